@@ -1,0 +1,11 @@
+namespace TellaRa.Enums.Comments;
+
+/// <summary>
+/// Actions in the comment dropdown menu.
+/// </summary>
+public enum CommentDropDownEnumeration
+{
+    Delete,
+    Edit,
+    Report
+}

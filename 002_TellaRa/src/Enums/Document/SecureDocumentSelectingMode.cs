@@ -1,0 +1,12 @@
+namespace TellaRa.Enums.Document;
+
+/// <summary>
+/// Modes that decide how selecting secure documents behaves.
+/// </summary>
+public enum SecureDocumentSelectingMode
+{
+    Attachment,
+    SecureDocumentExport,
+    Normal,
+    RemoveAssociation
+}

@@ -1,0 +1,18 @@
+using TellaRa.JsonConverters;
+using Newtonsoft.Json;
+
+namespace TellaRa.Enums.Messages;
+
+/// <summary>
+/// StartNewThread is passed to the converter as the default member.
+/// </summary>
+[JsonConverter(typeof(DefaultUnknownEnumConverter), MessageFormType.StartNewThread)]
+public enum MessageFormType
+{
+    StartNewThread,
+    ReplyInThread,
+    Forward,
+    StartNewThreadWithUser,
+    ReplyInThreadFromAnswerOptionsButton,
+    ForwardSingleMessage
+}

@@ -1,0 +1,11 @@
+namespace TellaRa.Enums.Messages.ThreadDetails;
+
+/// <summary>
+/// Actions available on a single message.
+/// </summary>
+public enum MessageMoreOption
+{
+    Edit,
+    Delete,
+    Forward
+}

@@ -1,0 +1,31 @@
+using TellaRa.JsonConverters;
+using Newtonsoft.Json;
+
+namespace TellaRa.Enums.Notifications;
+
+/// <summary>
+/// Other is passed to the converter as the default member, although it sits in the middle of the
+/// list.
+/// </summary>
+[JsonConverter(typeof(DefaultUnknownEnumConverter), NotificationEventTypeCategories.Other)]
+public enum NotificationEventTypeCategories
+{
+    AlertInviteWithResponse,
+
+    AlertChangedWithResponse,
+    AlertChangedWithoutResponse,
+    AlertInviteAssignedAsSubstituteTeacher,
+    AlertInviteGoToAfterClickAndShowCross,
+    AlertInvite,
+    NotificationWithoutAlert,
+    Posts,
+    Messages,
+    Schedule,
+    Other,
+    AlertSurveyInvite,
+    AlertDeletionRulesInfo,
+    AlertResourceReservationDeclined,
+    AlertGeneralInfo,
+    AlertOSOutdated,
+    FileScanFailed
+}

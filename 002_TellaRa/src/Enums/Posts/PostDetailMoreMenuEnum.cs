@@ -1,0 +1,9 @@
+namespace TellaRa.Enums.Posts;
+
+/// <summary>
+/// The only action in the post detail more menu.
+/// </summary>
+public enum PostDetailMoreMenuEnum
+{
+    ReportPost
+}

@@ -1,0 +1,10 @@
+namespace TellaRa.Enums.Profile.ContactList;
+
+/// <summary>
+/// Sort fields for the contact list.
+/// </summary>
+public enum GetProfileContactSortOrderFieldEnum
+{
+    Birthday,
+    Name
+}

@@ -1,0 +1,12 @@
+namespace TellaRa.Models.Calendar
+{
+    /// <summary>
+    /// Class with no members.
+    /// </summary>
+    class CreatorInstProfileId
+    {
+        public CreatorInstProfileId()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using TellaRa.Helper;
+using TellaRa.Services.Singleton;
+
+namespace TellaRa.Models.MessageThreads.Argument;
+
+/// <summary>
+/// Leave several threads at once, given by subscription id.
+/// </summary>
+public class LeaveThreadsRequest
+{
+    public long[] SubscriptionIds { get; set; }
+}

@@ -1,0 +1,15 @@
+using TellaRa.Models.Common.Report;
+using TellaRa.Repository.SchoolSchedule.Entity;
+using TellaRa.Repository.Thread;
+using Newtonsoft.Json;
+
+namespace TellaRa.Models.Messages
+{
+    /// <summary>
+    /// Holds a download address for a message file.
+    /// </summary>
+    public class MessageFileUrl
+    {
+        public string Url { get; set; }
+    }
+}

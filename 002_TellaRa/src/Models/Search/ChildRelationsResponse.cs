@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using TellaRa.Models.ProfileModels;
+using TellaRa.Models.SearchRecipients.SearchRecipientItems;
+
+namespace TellaRa.Models.Search;
+
+/// <summary>
+/// Holds child relations together with the groups that can be chosen as recipients.
+/// </summary>
+public class ChildRelationsResponse
+{
+    public List<ChildRelationsProfile> ChildRelationsProfileList { get; set; }
+
+    public List<SearchResultGroupItem> SearchRecipientGroupList { get; set; }
+}

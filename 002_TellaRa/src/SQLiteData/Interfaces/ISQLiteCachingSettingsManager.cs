@@ -1,0 +1,17 @@
+using TellaRa.SQLiteData.Models;
+using System.Threading.Tasks;
+
+namespace TellaRa.SQLiteData.Interfaces;
+
+/// <summary>
+/// Cached come-and-go filter settings.
+/// </summary>
+public interface ISQLiteCachingSettingsManager
+{
+    Task InsertOrUpdateComeGoFiltering(CachingSettingsModel.ComeGoFilteringModel filteringModel);
+    
+    /// <summary>
+    /// Reads the stored come-and-go filter.
+    /// </summary>
+    Task<CachingSettingsModel.ComeGoFilteringModel> GetComeGoFiltering();
+}

@@ -1,0 +1,8 @@
+namespace TellaRa.Services.CrossPlatform;
+/// <summary>
+/// Gives platform-neutral access to app metadata.
+/// </summary>
+public interface IAppInfo
+{
+    string AppName { get; }
+}

@@ -1,0 +1,10 @@
+namespace TellaRa.Services.CrossPlatform
+{
+    public interface ICrossPlatformKeyboardService
+    {
+        /// <summary>
+        /// Hide the keyboard
+        /// </summary>
+        void HideKeyboard();
+    }
+}

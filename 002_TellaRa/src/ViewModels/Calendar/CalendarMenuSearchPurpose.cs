@@ -1,0 +1,13 @@
+using MonkeyCache.SQLite;
+
+namespace TellaRa.ViewModels.Calendar
+{
+	/// <summary>
+	/// Why the calendar search was opened.
+	/// </summary>
+	public enum CalendarMenuSearchPurpose
+	{
+		ViewOtherCalendar,
+		DelegateAccess
+	}
+}

@@ -1,0 +1,22 @@
+using TellaRa.Cache;
+using TellaRa.Enums.ComeGo;
+using TellaRa.Helpers;
+using TellaRa.Models.Appointments;
+using TellaRa.Utils.Navigation;
+using TellaRa.ViewModels.FilterGroupingAndSorting;
+using Newtonsoft.Json;
+using TellaRa.ViewModels.Calendar.Vacation;
+
+namespace TellaRa.ViewModels.Calendar.Vacation.EmployeeVacationRegistration
+{
+    /// <summary>
+    /// Lets the filter page notify the overview of changes.
+    /// </summary>
+    public interface IEmployeeVacationRegistrationOverviewFilterViewModel
+    {
+        /// <summary>
+        /// Called after the department or group filter changes, so the overview can refresh.
+        /// </summary>
+        void OnDepartmentAndGroupFilterChanged();
+    }
+}

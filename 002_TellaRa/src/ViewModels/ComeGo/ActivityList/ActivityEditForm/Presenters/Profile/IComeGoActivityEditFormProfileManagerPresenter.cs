@@ -1,0 +1,28 @@
+using TellaRa.Controllers.ComeGo;
+using TellaRa.Database.Models;
+using TellaRa.DTOs.ComeGo.ActivityList;
+using TellaRa.Enums.ComeGo;
+using TellaRa.Helpers;
+using TellaRa.Models.Appointments;
+using TellaRa.Services.Web.ComeGo;
+using TellaRa.ViewModels.CheckInCheckOut;
+using TellaRa.ViewModels.CheckInCheckOut.CheckInCheckOutListPage;
+using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.ChildProfileSelection;
+using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.GuardianSelection.Models;
+using TellaRa.Views.ComeGo.ActivityList.ActivityEditForm;
+
+namespace TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Presenters.Profile;
+
+/// <summary>
+/// Shows the child profile or profiles in the edit form.
+/// </summary>
+public interface IComeGoActivityEditFormProfileManagerPresenter
+{
+    /// <summary>
+    /// Show methods take raw arguments, and Load methods take prepared view models.
+    /// </summary>
+    void ShowMultiple(ComeGoActivityEditFormChildArguments[] children, bool animated);
+    void ShowSingle(ComeGoActivityEditFormChildArguments child, bool animated);
+    void LoadMultiple(ComeGoActivityEditFormChildViewModel[] children);
+    void LoadSingle(ComeGoActivityEditFormChildViewModel child);
+}

@@ -1,0 +1,12 @@
+using TellaRa.Enums.ActivityList;
+
+namespace TellaRa.ViewModels.ComeGo.ActivityList.FilteringPage.Note;
+
+/// <summary>
+/// All notes, or only daily notes.
+/// </summary>
+public enum ActivityListNoteEnum
+{
+    All,
+    OnlyDailyNote
+}

@@ -1,0 +1,9 @@
+namespace TellaRa.ViewModels.ComeGo.ActivityList;
+
+/// <summary>
+/// A presence activity entry that exposes its status as text.
+/// </summary>
+public interface IPresenceActivityItem
+{
+    string StatusString { get; }
+}

@@ -1,0 +1,7 @@
+namespace TellaRa.ViewModels.Device;
+
+public enum DeviceType
+{
+    Phone,
+    Tablet
+}

@@ -1,0 +1,9 @@
+namespace TellaRa.ViewModels.Gallery;
+
+public enum AlbumDropDownTypeEnum
+{
+    Edit,
+    Download,
+    Delete,
+    AddMedias
+}

@@ -1,0 +1,16 @@
+using I18NPortable;
+using TellaRa.Services.Bootstrapping;
+using TellaRa.Services.Logging;
+
+namespace TellaRa.ViewModels.Groups {
+    /// <summary>
+    /// Holds only the translated accessibility label for the group search button.
+    /// </summary>
+    public class GroupViewModel {
+        // Access
+        public static string AccessGroupSearchButton => "GROUPSEARCH_TITLE".Translate();
+
+        public GroupViewModel() {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TellaRa.ViewModels.MasterData;
+
+public enum ContactInfoTypeEnum
+{
+    MobileNumber,
+    Email,
+    HomeNumber,
+    Other
+}

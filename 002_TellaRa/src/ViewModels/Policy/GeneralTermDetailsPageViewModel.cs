@@ -1,0 +1,28 @@
+using System.Threading.Tasks;
+using TellaRa.Enums.profile;
+
+namespace TellaRa.ViewModels.Policy;
+
+/// <summary>
+/// Each subclass supplies a page title and content, and Load must finish before either getter is
+/// read.
+/// </summary>
+public abstract class GeneralTermDetailsPageViewModel
+{
+    public abstract Task Load();
+    public abstract string GetPageTitle();
+    public abstract string GetContent();
+    public static GeneralTermDetailsPageViewModel Create(GeneralTermsEnum type)
+    {
+        switch (type)
+        {
+            case GeneralTermsEnum.DataEthicsPolicy:
+                return new GeneralTermDetailsDataEthicsPolicyPageViewModel();
+            case GeneralTermsEnum.PrivacyPolicy:
+            // Any value other than DataEthicsPolicy, including PrivacyPolicy, falls back to the
+            // privacy policy page.
+            default:
+                return new GeneralTermDetailsPrivatePolicyPageViewModel();
+        }
+    }
+}

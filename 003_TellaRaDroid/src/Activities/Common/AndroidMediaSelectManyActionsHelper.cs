@@ -1,0 +1,25 @@
+using Android.Content;
+using TellaRa.Enums.Gallery;
+using TellaRa.ViewModels.Gallery;
+
+namespace TellaRa.Droid.Activities.Common
+{
+    public static class AndroidMediaSelectManyActionsHelper
+    {
+        /// <summary>
+        /// Has no default arm, so any value not listed here throws SwitchExpressionException at
+        /// runtime.
+        /// </summary>
+        public static int GetImageResourceForSelectManyActions(MediaSelectManyAction option)
+        {
+            return option switch
+            {
+                MediaSelectManyAction.Edit => Resource.Drawable.edit_large_thin_icon,
+                MediaSelectManyAction.Share =>  Resource.Drawable.share_large_thin_icon,
+                MediaSelectManyAction.Publish =>  Resource.Drawable.publish_large_thin,
+                MediaSelectManyAction.AddToAlbum =>  Resource.Drawable.plus_large_thin,
+                MediaSelectManyAction.Tag =>  Resource.Drawable.tag_large_thin_icon
+            };
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using Android.Views;
+using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+
+namespace TellaRa.Droid.Activities.Common.GenericProfileList
+{
+	public class GenericProfileListSectionViewHolder : RecyclerView.ViewHolder
+	{
+		/// <summary>
+		/// Kept so SetData can collapse the whole row and not just its text.
+		/// </summary>
+		View _itemView;
+
+		protected TextView _textView { get; }
+		protected ImageView _imageView { get; }
+
+		public GenericProfileListSectionViewHolder(View itemView)
+	    : base(itemView)
+		{
+			_itemView = itemView;
+
+			_textView = itemView.FindViewById<TextView>(Resource.Id.listitem_detail_textView);
+			_imageView = itemView.FindViewById<ImageView>(Resource.Id.list_icon);
+			// The icon is never shown in section rows.
+			_imageView.Visibility = ViewStates.Gone;
+		}
+
+        public void SetData(string role)
+        {
+			// A null or empty role hides the row instead of showing a blank label.
+			if (string.IsNullOrEmpty(role) &&
+				_itemView != null)
+			{
+				_itemView.Visibility = ViewStates.Gone;
+				// Zero-size layout params keep the hidden row from taking up space in the list.
+				_itemView.LayoutParameters = new ViewGroup.LayoutParams(0, 0);
+
+				return;
+			}
+			_textView.Text = role;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace TellaRa.Droid.ViewModels
+{
+    public interface IAndroidSelection
+    {
+        /// <summary>
+        /// Nullable so an item can have no image at all.
+        /// </summary>
+        int? Image { get; set; }
+    }
+}
