@@ -1,4 +1,3 @@
-using TellaRa.PageModels;
 
 namespace TellaRa.Interfaces;
 

@@ -1,4 +1,3 @@
-using TellaRa.SQLiteData.Entities.Calendar;
 using TellaRa.Utils;
 using I18NPortable;
 

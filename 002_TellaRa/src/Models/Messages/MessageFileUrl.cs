@@ -1,6 +1,3 @@
-using TellaRa.Models.Common.Report;
-using TellaRa.Repository.SchoolSchedule.Entity;
-using TellaRa.Repository.Thread;
 using Newtonsoft.Json;
 
 namespace TellaRa.Models.Messages

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TellaRa.ViewModels.Messages.MessageFilter;
 
 namespace TellaRa.Models.ProfileModels
 {

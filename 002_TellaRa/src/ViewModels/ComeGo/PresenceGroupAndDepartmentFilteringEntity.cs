@@ -1,4 +1,3 @@
-using TellaRa.Resx;
 using TellaRa.Models.ComeGo;
 using TellaRa.Utils;
 using System.Linq;

@@ -1,6 +1,4 @@
 using I18NPortable;
-using TellaRa.Services.Bootstrapping;
-using TellaRa.Services.Logging;
 
 namespace TellaRa.ViewModels.Groups {
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TellaRa.Models.EntityFramework;
 using Newtonsoft.Json;
 using SQLite;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TellaRa.DTOs.ComeGo.GoHomeWithSuggestion;
 
 namespace TellaRa.Models.ComeGo.ParentsRegisterActivity
 {

@@ -1,4 +1,3 @@
-using TellaRa.Models.MessageThreads.Labels;
 
 namespace TellaRa.Models.MessageThreads.Argument;
 

@@ -1,4 +1,3 @@
-using TellaRa.Services.Singleton;
 
 namespace TellaRa.Models.MessageThreads.Result;
 

@@ -1,4 +1,3 @@
-using TellaRa.Infrastructure;
 using TellaRa.Models.Common.Api.Files.Parameters;
 
 namespace TellaRa.Models.ProfileModels.Argument

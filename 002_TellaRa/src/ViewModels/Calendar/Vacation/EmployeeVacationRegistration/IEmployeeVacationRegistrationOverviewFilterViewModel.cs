@@ -1,9 +1,4 @@
-using TellaRa.Cache;
 using TellaRa.Enums.ComeGo;
-using TellaRa.Helpers;
-using TellaRa.Models.Appointments;
-using TellaRa.Utils.Navigation;
-using TellaRa.ViewModels.FilterGroupingAndSorting;
 using Newtonsoft.Json;
 using TellaRa.ViewModels.Calendar.Vacation;
 

@@ -1,20 +1,9 @@
-using TellaRa.Controllers.Navigation;
-using TellaRa.Database.Models;
-using TellaRa.DTOs.ComeGo.EmployeeWeekOverview;
 using TellaRa.Enums.ComeGo;
-using TellaRa.Services.Web.ComeGo;
 using TellaRa.ViewModels.ComeGo.ActivityList.Filtering;
 using TellaRa.ViewModels.ComeGo.EmployeeWeekOverview.EditTimes;
-using TellaRa.ViewModels.ComeGo.EmployeeWeekOverview.SharedCells.EmployeeWeekOverview;
 using TellaRa.Enums;
-using TellaRa.Helpers;
-using TellaRa.Models.Appointments;
-using TellaRa.Models.ComeGo.Vacation.Calendar.Employee;
-using TellaRa.UserInterface;
 using TellaRa.Utils;
 using TellaRa.ViewModels.Calendar;
-using TellaRa.ViewModels.Calendar.EmployeeListAbsence.Overview.Models;
-using TellaRa.ViewModels.Calendar.PlanningPage;
 using Newtonsoft.Json;
 
 namespace TellaRa.ViewModels.ComeGo.EmployeeWeekOverview.EditTimes;

@@ -1,4 +1,3 @@
-using TellaRa.Models.Appointments;
 
 namespace TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Presenters;
 

@@ -1,4 +1,3 @@
-using TellaRa.Enums.ActivityList;
 
 namespace TellaRa.ViewModels.ComeGo.ActivityList.FilteringPage.Note;
 

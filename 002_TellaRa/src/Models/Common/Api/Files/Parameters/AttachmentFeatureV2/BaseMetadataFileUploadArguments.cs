@@ -1,4 +1,3 @@
-using TellaRa.ViewModels.MarketingName.Posts;
 
 namespace TellaRa.Models.Common.Api.Files.Parameters.AttachmentFeatureV2
 {
