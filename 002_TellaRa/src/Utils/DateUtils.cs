@@ -1,5 +1,3 @@
-using TellaRa.Utilities;
-using Microsoft.Maui.Controls.PlatformConfiguration;
 using System;
 using System.Buffers.Text;
 using System.Collections.Generic;

@@ -14,7 +14,7 @@ namespace TellaRa.Utils
 		/// A null exception is ignored. The insert is not awaited, so the caller continues before
 		/// the log row is written.
 		/// </summary>
-		public static void LogExceptionForReport(Exception e, string message, LogLevel logLevel, string additionalInfo = null, object additionalInfoObj = null, string apiTransactionTrace = null)
+		public static void LogExceptionForReport(this Exception e, string message, LogLevel logLevel = LogLevel.Error, string additionalInfo = null, object customObject = null, string apiTransactionTrace = null)
 		{
 			if (e == null) return;
 
@@ -26,7 +26,7 @@ namespace TellaRa.Utils
 				LogLevel = logLevel,
 				Message = message,
 				AdditionalInfo = additionalInfo,
-				AdditionalInfoObj = additionalInfoObj,
+				AdditionalInfoObj = customObject,
 				ApiTransactionTrace = apiTransactionTrace
 			};
 
@@ -46,14 +46,14 @@ namespace TellaRa.Utils
 			logger?.InsertNewLogItem(param, true).ConfigureAwait(false);
 		}
 
-		public static void LogMessageForReport(string message, LogLevel logLevel, string additionalInfo = null, object additionalInfoObj = null)
+		public static void LogMessageForReport(string message, LogLevel logLevel = LogLevel.Info, string additionalInfo = null, object customObject = null)
 		{
 			LogErrorAdditionalParameterDto param = new LogErrorAdditionalParameterDto()
 			{
 				LogLevel = logLevel,
 				Message = message,
 				AdditionalInfo = additionalInfo,
-				AdditionalInfoObj = additionalInfoObj
+				AdditionalInfoObj = customObject
 			};
 
 			ISQLiteLoggingManager logger = GetLoggingManager();

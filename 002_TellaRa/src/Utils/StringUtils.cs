@@ -35,6 +35,20 @@ namespace TellaRa.Utils
             return char.ToUpperInvariant(str[0]) + str[1..].ToLowerInvariant();
         }
 
+        /// <summary>
+        /// Upper-cases only the first character and leaves the rest as it is, so "mandag d. 3. Marts"
+        /// becomes "Mandag d. 3. Marts".
+        /// </summary>
+        public static string CapitalizeFirstCharacter(this string str)
+        {
+            if (string.IsNullOrEmpty(str))
+            {
+                return str;
+            }
+
+            return char.ToUpper(str[0], CultureInfo) + str[1..];
+        }
+
         public static string ShortenText(string text, int priority)
         {
             var openTag = $"@@{priority}@@";

@@ -47,7 +47,7 @@ namespace TellaRa.ServiceManagers.ServiceHandling.ErrorHandlers
         /// subclass has not forced the friendly message.
         /// </summary>
         protected bool ShouldShowDebugWarning(AulaServiceResponse serviceResponse) =>
-            !AlwaysShowFriendlyMessage && (Conf.Environment == EnvironmentType.Staging && serviceResponse != null);
+            !AlwaysShowFriendlyMessage && (Conf.Environment == AulaEnv.Staging && serviceResponse != null);
 
         /// <summary>
         /// A server-supplied PresentedMessage always wins over the debug and friendly texts. The

@@ -1,0 +1,9 @@
+namespace TellaRa.Models.Web;
+
+/// <summary>
+/// The reply of a create call: the id of the new entity.
+/// </summary>
+public class IdWrapperResultModel
+{
+	public long Id { get; set; }
+}
