@@ -1,5 +1,4 @@
 using TellaRa.Models.Common;
-using TellaRa.Models.Institution.Master;
 using TellaRa.Services.CrossPlatform;
 using I18NPortable;
 using TellaRa.ViewModels.MasterData;

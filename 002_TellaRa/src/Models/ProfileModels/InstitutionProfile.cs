@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using TellaRa.Enums;
 using TellaRa.Models.Common.Api.Files.Parameters;
-using TellaRa.Models.Common.Api.Institutions.Result;
-using TellaRa.Models.Common.Api.Sessions.Result;
 using TellaRa.Models.Institutions;
-using TellaRa.Services.ProfilePicture;
 
 namespace TellaRa.Models.ProfileModels
 {

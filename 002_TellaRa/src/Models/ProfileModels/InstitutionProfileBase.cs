@@ -2,7 +2,6 @@ using TellaRa.DTOs;
 using TellaRa.Enums;
 using TellaRa.Interfaces.Profile;
 using TellaRa.Mapper;
-using TellaRa.Models.Common.Api.Sessions.Result;
 using Newtonsoft.Json;
 
 namespace TellaRa.Models.ProfileModels

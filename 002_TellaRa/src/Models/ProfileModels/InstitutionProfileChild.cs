@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TellaRa.Enums;
 using TellaRa.Models.Common.Api.Files.Parameters;
-using TellaRa.Models.Common.Api.Sessions.Result;
 
 namespace TellaRa.Models.ProfileModels
 {

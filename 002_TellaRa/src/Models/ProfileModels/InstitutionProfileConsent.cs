@@ -1,9 +1,6 @@
 using TellaRa.Enums;
 using TellaRa.Models.Common.Api.Files.Result;
-using TellaRa.Models.Common.Api.Institutions.Result;
-using TellaRa.Models.Common.Api.Sessions.Result;
 using TellaRa.Models.Institutions;
-using TellaRa.Services.ProfilePicture;
 
 namespace TellaRa.Models.ProfileModels
 {

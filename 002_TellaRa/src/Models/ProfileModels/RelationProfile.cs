@@ -1,10 +1,7 @@
 using TellaRa.Enums;
 using TellaRa.Models.Common.Api.Files.Parameters;
 using TellaRa.Models.Common.Api.Files.Result;
-using TellaRa.Models.Common.Api.Institutions.Result;
-using TellaRa.Models.Common.Api.Sessions.Result;
 using TellaRa.Models.Institutions;
-using TellaRa.ViewModels.Messages.MessageDetail;
 using Newtonsoft.Json;
 
 namespace TellaRa.Models.ProfileModels

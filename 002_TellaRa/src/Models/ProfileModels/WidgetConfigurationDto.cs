@@ -1,10 +1,8 @@
 using System;
 using System.Threading.Tasks;
 using TellaRa.Configuration;
-using TellaRa.DTOs.Response.Common;
 using TellaRa.Enums;
 using TellaRa.Enums.Widget;
-using TellaRa.Infrastructure;
 using TellaRa.Models.Widgets;
 using TellaRa.Services.Singleton;
 using TellaRa.Services.WebUtils;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TellaRa.Models.Globalization;
 using TellaRa.Models.Institutions;
 
 namespace TellaRa.Models.Users;

@@ -1,7 +1,6 @@
 using I18NPortable;
 using TellaRa.Models.Common;
 using TellaRa.Utils;
-using TellaRa.Services.Logging;
 
 namespace TellaRa.ViewModels.Login {
     /// <summary>
