@@ -21,7 +21,7 @@ namespace TellaRa.DomainService.ComeGo
         /// </summary>
         public bool CheckIfCellShouldBeGray(ComeGoEmployeeWeekOverviewPresenceTypeEnum type, bool isClosed)
         {
-            return type != ComeGoEmployeeWeekOverviewPresenceTypeEnum.NORMAL_PRESENCE || isClosed;
+            return type != ComeGoEmployeeWeekOverviewPresenceTypeEnum.Present || isClosed;
         }
 
         /// <summary>
