@@ -184,4 +184,56 @@ namespace TellaRa.Enums.Calendar {
             return !FriendlyStringDictionary.ContainsKey(repeatType) ? null : FriendlyStringDictionary[repeatType];
         }
     }
+
+    /// <summary>
+    /// Calendar event types. The server keys of the listed ones are in EventTypeUtils; the rest
+    /// have none and convert to null.
+    /// </summary>
+    public enum EventType {
+        Unknown,
+        Event,
+        Holiday,
+        PresenceHoliday,
+        VacationRegistration,
+        Birthday,
+        Meeting,
+        Other,
+        Excursion,
+        SchoolHomeMeeting,
+        ClassMeeting,
+        PerformanceMeeting,
+        ParentalMeeting,
+        Lesson,
+        Unknown_Event,
+        Vacation,
+        ConversationMeeting,
+        TeacherMeeting,
+        HandlingMeeting,
+        ViewLesson,
+        ResourceBooking,
+        YouthEducationEvent,
+        ActivityListRequest,
+        PersonalEvent,
+        PreschoolGroupEvent,
+        SchoolEvent,
+        MeetingWithGuardian,
+        MeetingWithEmployee,
+        MeetingWithGuardians,
+        MeetingWithEmployees,
+        TaskReminder,
+    }
+
+    public enum RepeatType {
+        Never,
+        Daily,
+        Weekly,
+        Monthly,
+    }
+
+    public enum ResponseType {
+        Waiting,
+        Declined,
+        Accepted,
+        Tentative,
+    }
 }

@@ -1,5 +1,5 @@
 using System.Linq;
-using TellaRa.Models.Calendar.Event.EventProfile;
+using static TellaRa.Models.Calendar.Event.EventProfile;
 using TellaRa.ViewModels.Calendar.ConversationMeeting;
 
 namespace TellaRa.Models.Calendar;

@@ -9,7 +9,7 @@ using TellaRa.Enums;
 using TellaRa.Enums.Calendar;
 using TellaRa.Models.Calendar;
 using TellaRa.Models.Calendar.Event;
-using TellaRa.Models.Calendar.Event.EventProfile;
+using static TellaRa.Models.Calendar.Event.EventProfile;
 using TellaRa.Models.Calendar.RespondEvent;
 using TellaRa.Models.Institutions;
 using TellaRa.Models.Common;
