@@ -5,7 +5,6 @@ using TellaRa.DTOs.ComeGo;
 using TellaRa.DTOs.ComeGo.Vacation;
 using TellaRa.DTOs.ComeGo.VacationRegistration;
 using TellaRa.Enums.Calendar;
-using TellaRa.Event;
 using TellaRa.Exceptions.API;
 using TellaRa.Mapper;
 using TellaRa.Models.Calendar;
@@ -40,7 +39,6 @@ using TellaRa.ViewModels.Calendar.Lesson;
 using TellaRa.ViewModels.Calendar.Resource;
 using TellaRa.ViewModels.Calendar.Vacation.EmployeeVacationRegistration;
 using TellaRa.ViewModels.ComeGo.PresenceDataViewModels;
-using TellaRa.Views.Calendar.Update.UpdateSimpleEvent;
 using I18NPortable;
 using IdentityModel.OidcClient;
 

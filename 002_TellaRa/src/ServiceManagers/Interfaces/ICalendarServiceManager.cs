@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using TellaRa.DTOs.Calendar;
 using TellaRa.DTOs.Calendar.Vacation;
-using TellaRa.DTOs.Calendar.VacationOverview;
 using TellaRa.DTOs.ComeGo;
 using TellaRa.DTOs.ComeGo.VacationRegistration;
 using TellaRa.DTOs.Group.ResultModel;
@@ -195,10 +194,10 @@ namespace TellaRa.ServiceManagers.Interfaces
         /// </summary>
         Task<bool> DeleteBlockingOrResponseToTimeSlot(DeleteTimeslotRequest request);
         /// <summary>
-        /// Besides success, tells whether the caller should show a message about recurrence. Set
-        /// isUpdateEvent when changing an earlier answer.
+        /// Besides success, tells whether the answer exceeded the event's maximum number of
+        /// participants. Set isUpdateEvent when changing an earlier answer.
         /// </summary>
-        Task<(bool success, bool showRecurrenceMessage)> RespondToSimpleEvent(RespondSimpleEventRequest request, bool isUpdateEvent = false);
+        Task<(bool success, bool exceededMaximumParticipants)> RespondToSimpleEvent(RespondSimpleEventRequest request, bool isUpdateEvent = false);
         /// <summary>
         /// Gets aggregated daily events for one group between startTime and endTime.
         /// </summary>
@@ -243,12 +242,10 @@ namespace TellaRa.ServiceManagers.Interfaces
         /// <param name="request"></param>
         /// <returns>
         /// Boolean stating whether the creation was a success
-        /// Nullable integer that represents the hasChangedConditions flag, which is:
-        ///     - 0 if the event has been created without any changes made to it making it ready to invite attendees
-        ///     - 1 if changes have been made due to created event being overlapped by another event
-        ///     - 1 if event belongs to either a role type or id target audience but no attendees have been assigned
+        /// Nullable integer holding the server's sub code when an updated occurrence was moved out of
+        /// the series' range (31 or 32), else null
         /// </returns>
-        Task<(bool success, int? hasChangedConditions)> SendEventRequest(CreateSimpleEventRequest request);
+        Task<(bool success, int? statusCode)> SendEventRequest(CreateSimpleEventRequest request);
 
         /// <summary>
         /// Takes the vacation id as an int, while GetVacation takes a long.

@@ -20,7 +20,6 @@ using TellaRa.DTOs.Calendar;
 using TellaRa.DTOs.ComeGo.VacationRegistration;
 using TellaRa.DTOs.Calendar.Vacation;
 using TellaRa.Models.Calendar.Vacation;
-using TellaRa.ViewModels.Common;
 using TellaRa.Models.Calendar.Birthday;
 
 namespace TellaRa.Services.Web.Interfaces

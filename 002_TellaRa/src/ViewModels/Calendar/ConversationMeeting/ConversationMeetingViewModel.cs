@@ -1,7 +1,6 @@
 using TellaRa.Enums.Calendar;
 using TellaRa.Interfaces.Calendar;
 using TellaRa.Models.Calendar.Event;
-using TellaRa.Models.Calendar.Event.EventsParams;
 using TellaRa.Models.Groups;
 using TellaRa.Models.Institutions;
 using TellaRa.Models.ProfileModels;

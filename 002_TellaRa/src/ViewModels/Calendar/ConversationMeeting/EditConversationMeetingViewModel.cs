@@ -30,7 +30,6 @@ using TellaRa.Utils.MessagingCenter;
 using TellaRa.Utils.ValidationPattern.Attributes;
 using TellaRa.Utils.ValidationPattern.Helpers;
 using TellaRa.Utils.ValidationPattern.Models;
-using TellaRa.ViewModels.Calendar.Event;
 using TellaRa.ViewModels.common.Files;
 using TellaRa.ViewModels.Files.AulaFileResult;
 using TellaRa.Views.Calendar;
@@ -40,7 +39,7 @@ using TellaRa.ServiceManagers;
 
 namespace TellaRa.ViewModels.Calendar.ConversationMeeting
 {
-    public class EditConversationMeetingViewModel : BaseViewModel, IEditFormWithFileViewModel
+    public class EditConversationMeetingViewModel : BaseViewModel, IEditFormWithFileViewModel<IMetaDataFileViewModel>
     {
         public bool IsInGroup;
         public bool AllowToSelectForRecipient { get; private set; } = true;

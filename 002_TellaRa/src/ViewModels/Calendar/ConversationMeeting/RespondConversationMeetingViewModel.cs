@@ -17,7 +17,6 @@ using TellaRa.Mapper;
 using TellaRa.Services.Singleton;
 using TellaRa.ServiceManagers;
 using TellaRa.Utils;
-using TellaRa.ViewModels.Calendar.RespondToEvent;
 using TellaRa.DomainService.Calendar;
 using TellaRa.CustomViews.Dropdown;
 using TellaRa.Services.CrossPlatform;

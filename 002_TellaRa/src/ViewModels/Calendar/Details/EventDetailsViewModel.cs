@@ -1,7 +1,6 @@
 using TellaRa.DomainService.Calendar;
 using TellaRa.Interfaces;
 using TellaRa.Plugins.ControlValidationManager;
-using TellaRa.ViewModels.Calendar.DateTimePicker;
 using TellaRa.ViewModels.Calendar.Repeat;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.Models.Authentication.ServerResponse;
@@ -26,7 +25,6 @@ using Newtonsoft.Json;
 using TellaRa.CustomViews.Dropdown;
 using TellaRa.Enums.Notifications;
 using TellaRa.Enums;
-using TellaRa.Models.Calendar.ReplyForMeeting;
 using TellaRa.Models.Calendar.Event;
 using TellaRa.Models.Notification;
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;

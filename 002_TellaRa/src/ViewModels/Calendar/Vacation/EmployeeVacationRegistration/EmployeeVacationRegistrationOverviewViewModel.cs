@@ -14,7 +14,6 @@ using TellaRa.Services.CrossPlatform;
 using TellaRa.Services.Singleton;
 using TellaRa.ServiceManagers;
 using TellaRa.Utils;
-using TellaRa.ViewModels.Calendar.Vacation.CreateVacationRegistration;
 using TellaRa.ViewModels.ComeGo;
 using TellaRa.ViewModels.ComeGo.PresenceDataViewModels;
 using TellaRa.ViewModels.ComeGo.RequestRegisterVacation;
