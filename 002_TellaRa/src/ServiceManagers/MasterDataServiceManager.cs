@@ -5,7 +5,6 @@ using TellaRa.Interfaces;
 using TellaRa.Models.Profile;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Models.ProfileModels.Argument;
-using TellaRa.Resources.Helpers.Exceptions;
 using TellaRa.Services.Singleton;
 using TellaRa.Services.Web;
 using TellaRa.Services.WebUtils;

@@ -1,7 +1,6 @@
 using TellaRa.Common.SecureDocument.SharingUX.SQLite.Extension;
 using System.Collections.Generic;
 using System.Linq;
-using TellaRa.Common;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.CustomViews.Messages;
 using TellaRa.DTOs.Group.ResultModel;

@@ -5,6 +5,7 @@ using TellaRa.Enums.Calendar;
 using TellaRa.Helpers.Calendar;
 using TellaRa.Models.Calendar.Event;
 using TellaRa.ViewModels;
+using TellaRa.Resx;
 using TellaRa.ViewModels.Calendar.Repeat;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using static TellaRa.Utils.StringUtils;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using TellaRa.Controllers;
 using TellaRa.DTOs.BlockedCommunication;
 using TellaRa.Models.Common;
 using TellaRa.Models.Calendar;

@@ -1,7 +1,7 @@
 using TellaRa.Models.Calendar.CalendarSynchronisation;
 using TellaRa.Models.Common;
 using TellaRa.Plugins.ControlValidationManager;
-using TellaRa.Resources.Languages;
+using TellaRa.Resx;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.ServiceManagers;
 using TellaRa.Utils.ValidationPattern.Attributes;

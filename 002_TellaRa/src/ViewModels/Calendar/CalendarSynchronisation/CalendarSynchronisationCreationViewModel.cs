@@ -1,6 +1,6 @@
 using TellaRa.Models.Calendar.CalendarSynchronisation;
 using TellaRa.Plugins.ControlValidationManager;
-using TellaRa.Resources.Languages;
+using TellaRa.Resx;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Enums.Calendar;
 using TellaRa.ServiceManagers;

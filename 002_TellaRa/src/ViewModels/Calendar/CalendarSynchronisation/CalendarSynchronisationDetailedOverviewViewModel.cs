@@ -1,5 +1,5 @@
 using TellaRa.Models.Common;
-using TellaRa.Resources.Languages;
+using TellaRa.Resx;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.ServiceManagers;
 using TellaRa.Services.Singleton;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TellaRa.Models.ComeGo;
-using TellaRa.Models.Extensions;
 using TellaRa.Plugins;
 using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.Utils;

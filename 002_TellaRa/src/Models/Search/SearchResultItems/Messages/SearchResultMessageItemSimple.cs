@@ -7,7 +7,6 @@ using TellaRa.Enums.Calendar;
 using TellaRa.Models.Calendar;
 using TellaRa.Models.Calendar.Account;
 using TellaRa.Models.Common.Api.Files.Result;
-using TellaRa.Models.Common.Link;
 using TellaRa.Models.Messages;
 using TellaRa.Models.MessageThreads.Argument;
 using TellaRa.Models.Notifications;
@@ -15,7 +14,6 @@ using TellaRa.Models.Notifications.Std.Result;
 using TellaRa.Models.Post;
 using TellaRa.Models.Search.SearchResultItems;
 using TellaRa.Models.Search.SearchResultItems.Messages;
-using TellaRa.Converters;
 
 namespace TellaRa.Models.Search.SearchResultItems.Messages;
 /// <summary>

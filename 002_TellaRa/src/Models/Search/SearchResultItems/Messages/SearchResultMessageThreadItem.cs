@@ -11,7 +11,6 @@ using TellaRa.Models.Search.SearchResultItems.Messages;
 using TellaRa.Models.Group.Dashboard;
 using TellaRa.Models.Notifications.Std.Result;
 using TellaRa.Models.Search;
-using TellaRa.CustomControls.AulaSelectProfile;
 using TellaRa.Mapper;
 using Newtonsoft.Json;
 

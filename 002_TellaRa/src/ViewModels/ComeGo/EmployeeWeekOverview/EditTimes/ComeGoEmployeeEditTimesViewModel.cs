@@ -37,7 +37,6 @@ using TellaRa.ViewModels.ComeGo.PresenceDataViewModels;
 using TellaRa.DTOs.ComeGo.UpdatePresenceDay;
 using CommonServiceLocator;
 using TellaRa.Services.Utility;
-using TellaRa.Controls.Cells;
 using TellaRa.Enums;
 using TellaRa.DomainService.ComeGo;
 

@@ -1,5 +1,5 @@
 using TellaRa.Enums.Document;
-using TellaRa.Resources.Localization;
+using TellaRa.Resx;
 using TellaRa.ViewModels.Document.SecureDocument.Overview;
 using System.Collections.Generic;
 

@@ -13,7 +13,7 @@ using TellaRa.Models.Document;
 using TellaRa.Models.Document.Arguments;
 using TellaRa.Models.Institutions;
 using TellaRa.Models.Search.RequestModels;
-using TellaRa.Resources.Localization;
+using TellaRa.Resx;
 using TellaRa.ServiceManagers;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Services.Singleton;

@@ -1,4 +1,3 @@
-using TellaRa.Controllers.ComeGo;
 using TellaRa.Database.Models;
 using TellaRa.DTOs.ComeGo.ActivityList;
 using TellaRa.Enums.ComeGo;
