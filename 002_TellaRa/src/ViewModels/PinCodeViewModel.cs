@@ -144,7 +144,7 @@ namespace TellaRa.ViewModels
             // A null profile or null portal roles is treated like a failed update. The method
             // returns null with no dialog, and the caller has to handle that case.
             if (ProfileManager.Instance.Profile == null || ProfileManager.Instance.PortalRoles == null ||
-                fetchProfileResult != UpdateProfileInformationReturnCodeEnum.OK)
+                fetchProfileResult != UpdateProfileInformationReturnCodeEnum.Success)
             {
                 LogUtils.LogMessageForReport($"PinCodeViewModel.FetchProfile: Update profile failed ({fetchProfileResult.ToString()})", LogLevel.Warning);
                 return null;

@@ -13,9 +13,9 @@ namespace TellaRa.Services.Singleton
     public partial class ProfileManager
     {
         /// <summary>
-        /// Signs the user out on this device: the push device is unregistered when asked, the PIN
-        /// and other login settings are deleted when asked (a user's own sign-out), and the
-        /// profile, groups, delegate and cached data are dropped.
+        /// Signs the user out on this device: the push device is unregistered when asked, the
+        /// account's tokens are deleted, the PIN and other login settings too when asked (a user's
+        /// own sign-out), and the profile, groups, delegate and cached data are dropped.
         /// </summary>
         public async Task Logout(bool deleteLoginSettings, bool performUnregisterDevice)
         {
@@ -28,6 +28,8 @@ namespace TellaRa.Services.Singleton
                 {
                     await UnregisterDevice();
                 }
+
+                HttpClientManager.Instance.AuthenticationManager.DeleteAccount();
 
                 if (deleteLoginSettings)
                 {
