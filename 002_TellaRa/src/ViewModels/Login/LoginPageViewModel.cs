@@ -5,14 +5,10 @@ using TellaRa.Configuration;
 using TellaRa.Enums;
 using TellaRa.Enums.Login;
 using TellaRa.OAuth;
-using TellaRa.Resources;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Services.Singleton;
-using TellaRa.Services.Singleton.OAuth;
 using TellaRa.Utils;
 using TellaRa.ViewModels.AdditionalMasterData;
-using TellaRa.ViewModels.Challenges.ChallengeComponents;
-using TellaRa.ViewModels.MessageModule.UsageStatusBox;
 using CommonServiceLocator;
 using IdentityModel.Client;
 using System.Threading.Tasks;
@@ -21,7 +17,6 @@ using TellaRa.ServiceManagers;
 using TellaRa.Models.Configuration;
 using I18NPortable;
 using TellaRa.ViewModels.Onboarding;
-using TellaRa.Services.Singleton.DarkMode;
 
 namespace TellaRa.ViewModels.Login
 {
