@@ -76,6 +76,11 @@ namespace TellaRa.ServiceManagers
                 }
 
                 SetProfile(profileResponse.Data, portalRoles, loginProfiles.FirstOrDefault(p => p.PortalRole == portalRole));
+                ProfileManager.Instance.AllChildrenInstitutionProfiles = loginProfiles
+                    .SelectMany(p => p.Children ?? new List<StubbedChild>())
+                    .Select(child => child.InstitutionProfile)
+                    .Where(child => child != null)
+                    .ToList();
                 return UpdateProfileInformationReturnCodeEnum.Success;
             }
             catch (Exception e) when (ignoreException)

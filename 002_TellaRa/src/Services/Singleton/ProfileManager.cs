@@ -42,7 +42,7 @@ namespace TellaRa.Services.Singleton
         public List<PortalRole> PortalRoles { get; set; }
 
         /// <summary>
-        /// The children's institution profiles with their relations, as master data returns them.
+        /// The children's institution profiles with their relations, as the login's profiles list them.
         /// </summary>
         public List<InstitutionProfileChild> AllChildrenInstitutionProfiles { get; set; }
 
