@@ -1,6 +1,5 @@
 using System;
 using TellaRa.Enums.ComeGo.EmployeeWeekOverview;
-using TellaRa.ViewModels.ComeGo.EmployeeDashboardWeekOverview;
 using TellaRa.DomainService.ComeGo.AbsencePage;
 using System.Globalization;
 using I18NPortable;

@@ -1,4 +1,3 @@
-using TellaRa.Controllers.ComeGo.Guardian;
 using TellaRa.DomainService.ComeGo.AbsencePage;
 using TellaRa.ViewModels.ComeGo.GuardianOpeningHoursAndClosedDays;
 using I18NPortable;

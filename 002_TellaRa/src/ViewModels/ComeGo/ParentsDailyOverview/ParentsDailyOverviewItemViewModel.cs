@@ -12,7 +12,6 @@ using TellaRa.DTOs;
 using TellaRa.DTOs.ComeGo;
 using TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays;
 using TellaRa.DTOs.ComeGo.PresenceDataViewModels;
-using TellaRa.DTOs.ComeGo.SpareTimeActivity;
 using TellaRa.DTOs.ComeGo.UpdatePresenceDay;
 using TellaRa.Enums;
 using TellaRa.Enums.ComeGo;

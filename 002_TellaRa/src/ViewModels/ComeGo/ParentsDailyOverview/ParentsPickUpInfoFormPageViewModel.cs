@@ -1,7 +1,6 @@
 using TellaRa.CustomViews.AutoComplete.Models;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.CustomViews.SelectionTableView;
-using TellaRa.CustomViews.Spinner;
 using TellaRa.DomainService.ComeGo;
 using TellaRa.DTOs.ComeGo;
 using TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays;
@@ -10,7 +9,6 @@ using TellaRa.Enums;
 using TellaRa.Enums.ComeGo;
 using TellaRa.Interfaces;
 using TellaRa.Models.ComeGo.ParentsRegisterActivity;
-using TellaRa.Views.ComeGo.Components;
 using TellaRa.Models.ComeGo.PickupResponsible;
 using TellaRa.Models.Search;
 using TellaRa.ViewModels.ComeGo.ParentsRegisterActivity;
@@ -19,7 +17,6 @@ using TellaRa.Utils.ValidationPattern.Attributes;
 using TellaRa.Utils.ValidationPattern.Helpers;
 using I18NPortable;
 using Plugin.Fingerprint.Abstractions;
-using TimePicker = TellaRa.CustomViews.Spinner.TimePicker;
 
 namespace TellaRa.ViewModels.ComeGo.ParentsDailyOverview;
 

@@ -2,6 +2,7 @@ using TellaRa.DomainService.ComeGo;
 using TellaRa.DTOs.ComeGo;
 using TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays;
 using TellaRa.DTOs.ComeGo.PresenceDataViewModels;
+using UpdatePresenceDay = TellaRa.DTOs.ComeGo.UpdatePresenceDay;
 using TellaRa.Enums;
 using TellaRa.Enums.ComeGo;
 using TellaRa.Interfaces;

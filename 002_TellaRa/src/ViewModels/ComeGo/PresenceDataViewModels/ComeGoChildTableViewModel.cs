@@ -1,7 +1,6 @@
 using TellaRa.DTOs.ComeGo.PresenceDataViewModels;
 using System;
 using System.Collections.Generic;
-using TellaRa.DTOs.ComeGo.PresenceConfiguration;
 
 namespace TellaRa.ViewModels.ComeGo.PresenceDataViewModels;
 

@@ -23,8 +23,6 @@ using TellaRa.DTOs.Calendar.Vacation;
 using TellaRa.Models.Calendar.Vacation;
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
 using TellaRa.Models.ProfileModels;
-using TellaRa.Plugins.FormValidator;
-using TellaRa.ViewModels.ComeGo.ComeGoAreaViewModels;
 using TellaRa.DTOs.ComeGo;
 
 namespace TellaRa.ViewModels.ComeGo.PresenceDataViewModels

@@ -5,7 +5,6 @@ using TellaRa.Enums.ComeGo;
 using TellaRa.Models.Extensions;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Plugins;
-using TellaRa.Services.Institutions;
 using TellaRa.Utils;
 using TellaRa.Utils.ValidationPattern.Attributes;
 using static I18NPortable.Extensions;

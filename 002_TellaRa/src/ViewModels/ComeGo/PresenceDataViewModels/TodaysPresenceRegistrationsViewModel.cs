@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using TellaRa.DTOs.ComeGo.PresenceDataViewModels;
-using TellaRa.Models.ComeGo.PresenceRegistrations;
-using TellaRa.Models.MassageModels;
 using Newtonsoft.Json;
 
 namespace TellaRa.ViewModels.ComeGo.PresenceDataViewModels

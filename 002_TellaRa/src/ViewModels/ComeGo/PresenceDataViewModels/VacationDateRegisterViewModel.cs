@@ -5,7 +5,6 @@ using TellaRa.Enums.ComeGo;
 using TellaRa.Models.ComeGo;
 using TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays;
 using TellaRa.Plugins.ControlValidationManager;
-using TellaRa.Utils.DateUtils;
 
 namespace TellaRa.ViewModels.ComeGo.PresenceDataViewModels;
 

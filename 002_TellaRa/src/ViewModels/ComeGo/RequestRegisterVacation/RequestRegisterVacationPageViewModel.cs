@@ -6,8 +6,6 @@ using TellaRa.Models.Common;
 using TellaRa.Models.ComeGo;
 using TellaRa.Models.ComeGo.ActivityList;
 using TellaRa.Models.Institutions;
-using TellaRa.Models.OnMessages.MessageInFolder;
-using TellaRa.MonkeyCacheServices;
 using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.ServiceManagers;
 using TellaRa.Services.CrossPlatform;
@@ -18,7 +16,6 @@ using TellaRa.Utils.ValidationPattern.Helpers;
 using TellaRa.Utils.ValidationPattern.Models;
 using TellaRa.ViewModels.ComeGo.ActivityList.FilteringPage.DepartmentAndGroupFiltering.Department;
 using TellaRa.ViewModels.ComeGo.ActivityList.FilteringPage.DepartmentAndGroupFiltering.Group;
-using TellaRa.ViewModels.OnMessages.MessageActions;
 using CommonServiceLocator;
 using I18NPortable;
 

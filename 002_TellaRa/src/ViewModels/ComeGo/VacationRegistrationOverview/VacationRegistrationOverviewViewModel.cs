@@ -2,7 +2,6 @@ using TellaRa.ServiceManagers;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
-using TellaRa.Enums.Institution;
 using TellaRa.Resx;
 using TellaRa.Utils;
 using TellaRa.Models.Institutions;

@@ -1,7 +1,6 @@
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.Enums;
 using TellaRa.Models.ProfileModels.StubbedUsers;
-using TellaRa.ViewModels.Profile.Avatar;
 
 namespace TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TellaRa.DomainService.ComeGo;
 using TellaRa.DTOs.ComeGo.EmployeeWeekOverview;
 using TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays;
-using TellaRa.Models.ComeGo.Departures;
 using TellaRa.ServiceManagers;
 using I18NPortable;
 

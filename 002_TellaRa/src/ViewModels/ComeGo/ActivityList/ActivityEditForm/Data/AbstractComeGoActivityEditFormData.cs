@@ -1,4 +1,3 @@
-using TellaRa.ViewModels.ComeGo.QuickOverview.Base;
 using TellaRa.DTOs.ComeGo;
 using TellaRa.Interfaces;
 using System;

@@ -4,8 +4,6 @@ using TellaRa.Enums.ComeGo;
 using TellaRa.Interfaces;
 using TellaRa.Models.ComeGo.PresenceConfiguration;
 using TellaRa.Services.CrossPlatform;
-using TellaRa.ViewModels.Comego.ActivityEditForm.Presenters.Profile.Multi;
-using TellaRa.ViewModels.ComeGo.ActivityList.ActivityCreateForm.Presenters;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Presenters.Profile;
 using I18NPortable;
 using System;

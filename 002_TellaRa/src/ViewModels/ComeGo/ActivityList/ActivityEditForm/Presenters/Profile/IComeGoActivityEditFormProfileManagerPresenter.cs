@@ -1,15 +1,5 @@
-using TellaRa.Controllers.ComeGo;
-using TellaRa.Database.Models;
-using TellaRa.DTOs.ComeGo.ActivityList;
 using TellaRa.Enums.ComeGo;
 using TellaRa.Helpers;
-using TellaRa.Models.Appointments;
-using TellaRa.Services.Web.ComeGo;
-using TellaRa.ViewModels.CheckInCheckOut;
-using TellaRa.ViewModels.CheckInCheckOut.CheckInCheckOutListPage;
-using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.ChildProfileSelection;
-using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.GuardianSelection.Models;
-using TellaRa.Views.ComeGo.ActivityList.ActivityEditForm;
 
 namespace TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Presenters.Profile;
 

@@ -1,0 +1,34 @@
+namespace TellaRa.ViewModels.ComeGo
+{
+    /// <summary>
+    /// Names of the translation keys that the presence forms look up; each constant holds its own
+    /// name, so LocKeys.BUTTON_SAVE.Translate() translates "BUTTON_SAVE".
+    /// </summary>
+    public static class LocKeys
+    {
+        public const string ADVANCED_SEARCH_SEARCH = nameof(ADVANCED_SEARCH_SEARCH);
+        public const string BUTTON_ADD = nameof(BUTTON_ADD);
+        public const string BUTTON_SAVE = nameof(BUTTON_SAVE);
+        public const string COME_GO_ACTIVITY_PICK_UP = nameof(COME_GO_ACTIVITY_PICK_UP);
+        public const string COME_GO_ADD_NEW_PICKUP_PERSON_TITLE = nameof(COME_GO_ADD_NEW_PICKUP_PERSON_TITLE);
+        public const string COME_GO_COMMENT_MAX_CHARACTERS = nameof(COME_GO_COMMENT_MAX_CHARACTERS);
+        public const string COME_GO_CREATE_PICK_UP_RESPONSIBLE_INPUT_NAME_TITLE = nameof(COME_GO_CREATE_PICK_UP_RESPONSIBLE_INPUT_NAME_TITLE);
+        public const string COME_GO_CREATE_PICK_UP_RESPONSIBLE_MAX_IS_ = nameof(COME_GO_CREATE_PICK_UP_RESPONSIBLE_MAX_IS_);
+        public const string COME_GO_CREATE_PICK_UP_RESPONSIBLE_MIN_IS_ = nameof(COME_GO_CREATE_PICK_UP_RESPONSIBLE_MIN_IS_);
+        public const string COME_GO_DAILY_OVERVIEW_GO_HOME_WITH_TITLE = nameof(COME_GO_DAILY_OVERVIEW_GO_HOME_WITH_TITLE);
+        public const string COME_GO_EXIT_TIME_MUST_BE_AFTER_ENTRY_TIME_TEXT = nameof(COME_GO_EXIT_TIME_MUST_BE_AFTER_ENTRY_TIME_TEXT);
+        public const string COME_GO_GO_HOME_WITH_TIME_TITLE = nameof(COME_GO_GO_HOME_WITH_TIME_TITLE);
+        public const string COME_GO_NOT_FILLED_OUT = nameof(COME_GO_NOT_FILLED_OUT);
+        public const string COME_GO_PICK_UP_TIME_TITLE = nameof(COME_GO_PICK_UP_TIME_TITLE);
+        public const string COME_GO_SEND_HOME_TIME_TITLE = nameof(COME_GO_SEND_HOME_TIME_TITLE);
+        public const string COME_GO_WARNING_SPECIFIED_TIMES_OUTSIDE_OPENING_HOURS = nameof(COME_GO_WARNING_SPECIFIED_TIMES_OUTSIDE_OPENING_HOURS);
+        public const string GO_HOME_WITH_IS_REQUIRED_WARNING_TEXT = nameof(GO_HOME_WITH_IS_REQUIRED_WARNING_TEXT);
+        public const string MESSAGE_TYPING_PLACEHOLDER = nameof(MESSAGE_TYPING_PLACEHOLDER);
+        public const string PICKUP_RESPONSIBLE_CONTACT_PERSON = nameof(PICKUP_RESPONSIBLE_CONTACT_PERSON);
+        public const string PICKUP_RESPONSIBLE_IS_REQUIRED_WARNING_TEXT = nameof(PICKUP_RESPONSIBLE_IS_REQUIRED_WARNING_TEXT);
+        public const string PRESENCE_COMMENT = nameof(PRESENCE_COMMENT);
+        public const string PRESENCE_DEPARTURE_TIME_FROM = nameof(PRESENCE_DEPARTURE_TIME_FROM);
+        public const string PRESENCE_DEPARTURE_TIME_TO = nameof(PRESENCE_DEPARTURE_TIME_TO);
+        public const string SEARCH_FILTER_CHILDREN_LABEL = nameof(SEARCH_FILTER_CHILDREN_LABEL);
+    }
+}
