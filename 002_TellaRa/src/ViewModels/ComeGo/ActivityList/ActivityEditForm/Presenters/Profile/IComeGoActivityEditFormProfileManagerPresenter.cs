@@ -1,5 +1,4 @@
 using TellaRa.Enums.ComeGo;
-using TellaRa.Helpers;
 
 namespace TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Presenters.Profile;
 
