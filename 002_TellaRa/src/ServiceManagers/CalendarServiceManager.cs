@@ -2,7 +2,6 @@ using TellaRa.DomainService.ComeGo;
 using TellaRa.DTOs.Calendar;
 using TellaRa.DTOs.Calendar.Vacation;
 using TellaRa.DTOs.ComeGo;
-using TellaRa.DTOs.ComeGo.Vacation;
 using TellaRa.DTOs.ComeGo.VacationRegistration;
 using TellaRa.Enums.Calendar;
 using TellaRa.Exceptions.API;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TellaRa.Enums.Calendar;
-using TellaRa.Helpers.Calendar;
 using TellaRa.Models.Calendar.Event;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Calendar.Repeat;

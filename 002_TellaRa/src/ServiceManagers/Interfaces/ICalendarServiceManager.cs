@@ -8,7 +8,6 @@ using TellaRa.DTOs.ComeGo;
 using TellaRa.DTOs.ComeGo.VacationRegistration;
 using TellaRa.DTOs.Group.ResultModel;
 using TellaRa.Enums.Calendar;
-using TellaRa.DTOs.VacationRegistrationRequest;
 using TellaRa.Models.Calendar;
 using TellaRa.Models.Calendar.CalendarSynchronisation;
 using TellaRa.Models.Calendar.CreateEvent.Lesson;

@@ -5,16 +5,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using TellaRa.Enums;
 using TellaRa.Enums.Calendar;
-using TellaRa.Services.Implementations;
-using TellaRa.Services.Services;
 using TellaRa.Utils;
 using TellaRa.ViewModels.Calendar;
 using TellaRa.ViewModels.Calendar.Birthday;
 using TellaRa.ViewModels.Calendar.CalendarOverview;
 using TellaRa.ViewModels.Calendar.Lesson;
-using TellaRa.ViewModels.Dashboard.RightArea;
 using TellaRa.ViewModels.Notification;
-using TellaRa.ViewModels.Notification.MessageDetails;
 using TellaRa.ViewModels.common;
 using I18NPortable;
 

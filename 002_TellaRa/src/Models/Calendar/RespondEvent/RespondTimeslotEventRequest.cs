@@ -14,7 +14,7 @@ namespace TellaRa.Models.Calendar.RespondEvent
         public string ResponseType => ResponseTypeEnum.ToResponseTypeString();
 
         [JsonIgnore]
-        public ResponseType ResponseTypeEnum { get; set; } = ResponseType.Accepted;
+        public ResponseType ResponseTypeEnum { get; set; } = Enums.Calendar.ResponseType.Accepted;
 
         public long TimeSlotId { get; set; }
 

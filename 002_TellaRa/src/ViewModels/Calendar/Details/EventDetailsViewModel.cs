@@ -3,7 +3,6 @@ using TellaRa.Interfaces;
 using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.ViewModels.Calendar.Repeat;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
-using TellaRa.Models.Authentication.ServerResponse;
 using TellaRa.CustomViews.OptionListBottomSheet;
 using TellaRa.Services.CrossPlatform;
 using CommonServiceLocator;
