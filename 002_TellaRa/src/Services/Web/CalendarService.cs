@@ -306,12 +306,12 @@ namespace TellaRa.Services.Web
         }
 
 
-        public async Task<AulaServiceResponse<List<BirthdayEventDto>>> GetBirthdaysForInstitution(Models.Calendar.Birthday.GetBirthdayEvents arguments, CancellationToken ctoken)
+        public async Task<AulaServiceResponse<List<BirthdayEventDto>>> GetBirthdaysForInstitution(TellaRa.Models.Calendar.Birthday.GetBirthdayEvents arguments, CancellationToken ctoken)
         {
             return await Get<List<BirthdayEventDto>>(Urls.GET_BIRTHDAY_EVENT_FOR_INSTITUTION, arguments, ctoken: ctoken);
         }
 
-        public async Task<AulaServiceResponse<List<BirthdayEventDto>>> GetBirthdaysForGroup(Models.Calendar.Birthday.GetBirthdayEvents arguments, CancellationToken ctoken)
+        public async Task<AulaServiceResponse<List<BirthdayEventDto>>> GetBirthdaysForGroup(TellaRa.Models.Calendar.Birthday.GetBirthdayEvents arguments, CancellationToken ctoken)
         {
             return await Get<List<BirthdayEventDto>>(Urls.GET_BIRTHDAY_EVENT_FOR_GROUP, arguments, ctoken: ctoken);
         }

@@ -17,7 +17,6 @@ using TellaRa.SQLiteData.Managers;
 using TellaRa.SQLiteData.Models;
 using TellaRa.Utils.MessagingCenter;
 using TellaRa.Utils.ValidationPattern.Helpers;
-using TellaRa.ViewModels.Base;
 using TellaRa.ViewModels.Calendar.Filtering.SchoolFiltering;
 using CommonServiceLocator;
 using I18NPortable;

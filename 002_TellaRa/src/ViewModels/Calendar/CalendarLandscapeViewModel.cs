@@ -1,5 +1,4 @@
 using TellaRa.Utils;
-using TellaRa.Models.Extensions;
 using I18NPortable;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using TellaRa.Enums.Calendar;
 using TellaRa.Exceptions.API;
 using TellaRa.Models.Calendar;
 using TellaRa.Models.Calendar.Event;
-using TellaRa.Models.Extensions;
 using TellaRa.ServiceManagers;
 using TellaRa.Services.Singleton;
 using TellaRa.Utils;

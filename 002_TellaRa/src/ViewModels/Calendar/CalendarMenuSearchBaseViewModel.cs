@@ -1,4 +1,3 @@
-using TellaRa.CustomViews.AutoCompleteControl.SearchProfiles;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using I18NPortable;
 

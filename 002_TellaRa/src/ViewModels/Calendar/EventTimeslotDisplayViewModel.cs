@@ -9,7 +9,6 @@ using I18N = I18NPortable.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using TellaRa.Utils.Decorators.Polymorphic;
 
 
 

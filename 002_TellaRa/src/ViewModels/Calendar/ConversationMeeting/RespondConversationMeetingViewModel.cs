@@ -21,7 +21,6 @@ using TellaRa.DomainService.Calendar;
 using TellaRa.CustomViews.Dropdown;
 using TellaRa.Services.CrossPlatform;
 using CommonServiceLocator;
-using TellaRa.CustomViews.ImageTextView;
 using TellaRa.Models.Common.Api.Files.Parameters;
 using TellaRa.ViewModels.Files.AulaFileResult;
 using TellaRa.ViewModels.common;

@@ -152,6 +152,16 @@ public class TimeslotViewModel
             : GetAvailableSlotTextOfTimeSlot(TimeslotIndexes.FirstOrDefault(x => x.Index == index));
     }
 
+    /// <summary>
+    /// The people already registered at the index, for the participants label of the row.
+    /// </summary>
+    public RecipientLabelViewModel GetRecipientLabelViewModelForRemainingSlotsInTimeSlot(int index) =>
+        new RecipientLabelViewModel(
+            AnswersOfIndex(index).Where(a => a.ConcerningProfile != null)
+                .Select(a => RecipientViewModel.CreateFrom(a.ConcerningProfile)).ToList(),
+            2,
+            RecipientFilterGrouping.None);
+
     public void ResetTimeSlotIndexesSelectedState()
     {
         TimeslotIndexes.ForEach(x => x.ObservableSelected.Value = false);

@@ -15,7 +15,6 @@ using TellaRa.Models.Notification.Api;
 using TellaRa.Models.Web;
 using TellaRa.Services.Singleton;
 using TellaRa.Utils;
-using TellaRa.Utils.Notification;
 using TellaRa.ViewModels.Notification;
 using TellaRa.Utils.ValidationPattern.Attributes;
 using TellaRa.Utils.ValidationPattern.Helpers;

@@ -4,7 +4,6 @@ using TellaRa.Enums.Calendar;
 using TellaRa.Models.Calendar.CreateEvent.RepeatingEvent;
 using TellaRa.Models.Calendar.Event;
 using TellaRa.Models.Resources.RequestModels;
-using TellaRa.ViewModels.Validation;
 using TellaRa.Utils;
 using I18NPortable;
 using TellaRa.Utils.ValidationPattern.Attributes;
