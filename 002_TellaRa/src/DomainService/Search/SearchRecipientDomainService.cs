@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TellaRa.Models.Search.RequestModels.SearchRecipientParameters;
+using static TellaRa.Models.Search.RequestModels.SearchRecipientParameters;
 
 namespace TellaRa.DomainService.Search
 {

@@ -14,5 +14,6 @@ public enum MessageFormType
     Forward,
     StartNewThreadWithUser,
     ReplyInThreadFromAnswerOptionsButton,
-    ForwardSingleMessage
+    ForwardSingleMessage,
+    ReplyAllInThread
 }

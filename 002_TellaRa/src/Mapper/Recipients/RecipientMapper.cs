@@ -1,9 +1,7 @@
 using TellaRa.Enums;
 using TellaRa.Enums.Messages;
 using TellaRa.Models;
-using TellaRa.Models.Asset;
 using TellaRa.Models.Institutions;
-using TellaRa.Models.Profile.Children;
 using TellaRa.Models.SearchRecipients;
 using TellaRa.Utils;
 

@@ -1,5 +1,4 @@
 using TellaRa.Models.MessageThreads.Folders;
-using TellaRa.Models.MessageThreads.Labels;
 using TellaRa.Models.Messages;
 using Newtonsoft.Json;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TellaRa.Models.ProfileModels;
-using TellaRa.Models.SearchRecipients.SearchRecipientItems;
 
 namespace TellaRa.Models.Search;
 

@@ -1,4 +1,3 @@
-using TellaRa.Models.Notifications;
 using TellaRa.Utils;
 using TellaRa.Enums.Search;
 

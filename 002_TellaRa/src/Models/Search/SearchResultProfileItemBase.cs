@@ -1,6 +1,5 @@
 using TellaRa.Models.ProfileModels;
 using Newtonsoft.Json;
-using TellaRa.Models.Globalization;
 using System.Collections.Generic;
 using TellaRa.Utils;
 using TellaRa.Enums.Groups;

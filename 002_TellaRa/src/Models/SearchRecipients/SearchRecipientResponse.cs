@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using TellaRa.Models.Search;
-using TellaRa.Models.SearchRecipients.SearchRecipientItems;
 using Newtonsoft.Json;
 
 namespace TellaRa.Models.SearchRecipients;

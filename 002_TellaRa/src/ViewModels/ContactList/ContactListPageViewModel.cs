@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TellaRa.Models.ProfileModels.Contact;
-using TellaRa.Models.Profiles;
 using TellaRa.Utils;
 using TellaRa.ViewModels.MasterData;
 using TellaRa.ServiceManagers;

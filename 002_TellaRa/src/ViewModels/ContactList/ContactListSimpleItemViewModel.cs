@@ -3,12 +3,8 @@ using TellaRa.Enums.Profile.ContactList;
 using TellaRa.Interfaces;
 using TellaRa.Models.Common.Api.Files.Parameters;
 using TellaRa.Models.ProfileModels.Contact;
-using TellaRa.Models.QuickReply;
 using TellaRa.Services.CrossPlatform;
-using TellaRa.Services.Factory;
-using TellaRa.ViewModels.Base.Attachment;
 using TellaRa.Utils;
-using TellaRa.ViewModels.Event.FullEvent;
 using CommonServiceLocator;
 using ContentViews.Avatar.Util;
 using I18NPortable;
@@ -20,7 +16,6 @@ using TellaRa.Models.Common;
 using TellaRa.Models.Common.Api.Files.Result;
 using TellaRa.Models.Search;
 using TellaRa.Resources;
-using TellaRa.Services.CrossPlatform.Snackbar;
 using TellaRa.Services.Singleton;
 
 namespace TellaRa.ViewModels.ContactList

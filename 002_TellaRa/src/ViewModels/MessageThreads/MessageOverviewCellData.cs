@@ -1,7 +1,6 @@
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.Enums;
 using TellaRa.Enums.Messages;
-using TellaRa.Models.Beskeder.Interfaces;
 using TellaRa.Models.Institutions;
 using TellaRa.Models.MessageThreads;
 using TellaRa.Models.ProfileModels;

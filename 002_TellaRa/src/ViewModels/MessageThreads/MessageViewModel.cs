@@ -28,8 +28,6 @@ using TellaRa.ViewModels.Message;
 using CommonServiceLocator;
 using I18NPortable;
 using Newtonsoft.Json;
-using TellaRa.Utils.Image;
-using TellaRa.Utils.RoundButton;
 using MonkeyCache.SQLite;
 
 namespace TellaRa.ViewModels.MessageThreads

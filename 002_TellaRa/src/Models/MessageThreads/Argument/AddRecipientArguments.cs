@@ -1,4 +1,3 @@
-using TellaRa.Helper;
 using TellaRa.Models.MessageThreads.Argument.StartNewThread;
 using TellaRa.Services.Singleton;
 

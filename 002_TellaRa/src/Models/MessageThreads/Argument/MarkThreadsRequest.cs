@@ -1,4 +1,3 @@
-using TellaRa.Helper;
 using TellaRa.Services.Singleton;
 
 namespace TellaRa.Models.MessageThreads.Argument

@@ -11,5 +11,7 @@ public enum FolderType
 {
     Normal = 0,
     Deleted = 1,
-    ButtonCell = 2
+    ButtonCell = 2,
+    CustomFolder = Normal,
+    AddNewSubFolder = ButtonCell
 }

@@ -1,6 +1,5 @@
 using TellaRa.Enums;
 using TellaRa.Models.MessageThreads.Argument;
-using TellaRa.ViewModels.Message.FolderThreads;
 using TellaRa.Services.Singleton;
 
 namespace TellaRa.Models.MessageThreads.Result

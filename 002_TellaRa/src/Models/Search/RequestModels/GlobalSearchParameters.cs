@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TellaRa.CustomControls.AulaSelectProfile;
 using TellaRa.Enums.Groups;
 using TellaRa.Enums.Search;
 using TellaRa.Services.Singleton;

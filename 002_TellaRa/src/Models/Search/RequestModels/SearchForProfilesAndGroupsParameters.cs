@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using TellaRa.CustomControls.AulaSelectProfile;
 using TellaRa.Enums.Search;
 
 namespace TellaRa.Models.Search.RequestModels;

@@ -6,7 +6,6 @@ using TellaRa.Utils;
 using Newtonsoft.Json;
 using TellaRa.Services.Singleton;
 using TellaRa.Enums;
-using TellaRa.Services.Apis;
 using System.Runtime.Serialization;
 
 namespace TellaRa.Models.Search.RequestModels

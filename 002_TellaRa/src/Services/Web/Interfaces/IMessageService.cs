@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using TellaRa.Controllers;
 using TellaRa.DTOs.BlockedCommunication;
 using TellaRa.Models.Common;
 using TellaRa.Models.Calendar;
-using TellaRa.Models.Files.AddFilesToDocumentRequest;
 using TellaRa.Models.Messages;
 using TellaRa.Models.Messages.AttachMessagesToSecureDocument;
 using TellaRa.Models.MessageThreads;

@@ -5,8 +5,6 @@ using TellaRa.Models.Search;
 using TellaRa.Utils;
 using TellaRa.ViewModels.Files.AulaFileResult;
 using TellaRa.ViewModels.Gallery.MediaFilesPlayerOverviewPage;
-using TellaRa.ViewModels.TakeOutMedia;
-using TellaRa.ViewModels.TakeOutMedia.New;
 using I18NPortable;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;

@@ -4,6 +4,11 @@ namespace TellaRa.Models.MessageThreads.Argument.Folder
 {
     public class GetFoldersArguments
     {
+        public GetFoldersArguments(bool includeDeletedFolders = false)
+        {
+            IncludeDeletedFolders = includeDeletedFolders;
+        }
+
         /// <summary>
         /// Get-only with no constructor, so it is always false.
         /// </summary>

@@ -1,18 +1,11 @@
 using System;
 using System.Runtime.CompilerServices;
 using TellaRa.Enums.Calendar;
-using TellaRa.Enums.Message;
-using TellaRa.Enums.Notification;
 using TellaRa.Models.Calendar;
-using TellaRa.Models.Calendar.Account;
 using TellaRa.Models.Common.Api.Files.Result;
-using TellaRa.Models.Common.Link;
-using TellaRa.Models.Notifications.Std.Result;
 using TellaRa.Models.Search.SearchResultItems;
 using TellaRa.Models.MessageThreads;
-using TellaRa.Models.Post;
 using TellaRa.Models.Search.SearchResultItems.Messages;
-using TellaRa.SQLite;
 using TellaRa.Converters;
 using TellaRa.Enums.Document;
 

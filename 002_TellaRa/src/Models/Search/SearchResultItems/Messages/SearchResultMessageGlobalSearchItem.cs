@@ -1,8 +1,5 @@
 using System.Runtime.CompilerServices;
 using TellaRa.Enums.Document;
-using TellaRa.Enums.Notification;
-using TellaRa.Models.Common.Link;
-using TellaRa.Models.Notifications.Std.Result;
 using TellaRa.Models.Search.SearchResultItems.Messages;
 using TellaRa.ViewModels.MessageThreads;
 using Newtonsoft.Json;

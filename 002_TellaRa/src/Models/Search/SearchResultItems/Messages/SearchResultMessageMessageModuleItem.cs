@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using TellaRa.Models.Common;
 using TellaRa.Models.Common.Api.Files.Result;
-using TellaRa.Models.Common.Link;
 using TellaRa.Models.Messages;
 using TellaRa.Models.MessageThreads;
 using TellaRa.Models.Search.SearchResultItems.Messages;

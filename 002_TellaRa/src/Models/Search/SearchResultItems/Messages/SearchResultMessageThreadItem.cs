@@ -1,17 +1,11 @@
 using System.Runtime.CompilerServices;
 using TellaRa.Enums.Calendar;
 using TellaRa.Enums;
-using TellaRa.Enums.Message;
-using TellaRa.Enums.Notification;
 using TellaRa.Models.Calendar;
-using TellaRa.Models.Calendar.Account;
 using TellaRa.Models.MessageThreads;
 using TellaRa.Models.MessageThreads.Argument;
 using TellaRa.Models.Search.SearchResultItems.Messages;
-using TellaRa.Models.Group.Dashboard;
-using TellaRa.Models.Notifications.Std.Result;
 using TellaRa.Models.Search;
-using TellaRa.CustomControls.AulaSelectProfile;
 using TellaRa.Mapper;
 using Newtonsoft.Json;
 

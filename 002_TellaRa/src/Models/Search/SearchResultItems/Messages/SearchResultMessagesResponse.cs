@@ -1,17 +1,11 @@
 using System.Runtime.CompilerServices;
 using TellaRa.Models.MessageThreads;
-using TellaRa.Enums.Message;
 using TellaRa.Enums.Gallery;
 using TellaRa.Enums.Calendar;
 using TellaRa.Models.Calendar;
-using TellaRa.Models.Calendar.Account;
 using TellaRa.Models.Common.Api.Files.Result;
-using TellaRa.Models.Common.Link;
 using TellaRa.Models.Messages;
 using TellaRa.Models.MessageThreads.Argument;
-using TellaRa.Models.Notifications;
-using TellaRa.Models.Notifications.Std.Result;
-using TellaRa.Models.Post;
 using TellaRa.Models.Search.SearchResultItems;
 using TellaRa.Models.Search.SearchResultItems.Messages;
 using TellaRa.Converters;

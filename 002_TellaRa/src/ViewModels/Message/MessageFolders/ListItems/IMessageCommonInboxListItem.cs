@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using TellaRa.Models.MessageThreads.Folders;
+
+namespace TellaRa.ViewModels.Message.MessageFolders.ListItems
+{
+    /// <summary>
+    /// A folder row that belongs to a common inbox: the inbox header itself or one of its folders.
+    /// </summary>
+    public interface IMessageCommonInboxListItem : IMessageFolderListItem
+    {
+        long CommonInboxId { get; }
+        string InstitutionCode { get; }
+        IList<MessagingParticipantDto> Participants { get; }
+    }
+}
