@@ -1,9 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
-using TellaRa.ApiDataCache;
 using TellaRa.Enums;
 using TellaRa.Exceptions;
-using TellaRa.Helpers.ExtensionMethods;
 using TellaRa.Models.MessageThreads;
 using TellaRa.Models.Search.RequestModels;
 using TellaRa.Models.Search.SearchResultItems;

@@ -488,7 +488,7 @@ public class MessageServiceManager : GenericServiceManager<IMessageService>, Int
     }
 
 
-    public async Task<(GetMessageInfoLightDto messageInfoLightDto, bool success)> GetMessageInfoLight(GetMessageInfoLightRequest request)
+    public async Task<(GetMessageInfoLightDto messageModel, bool success)> GetMessageInfoLight(GetMessageInfoLightRequest request)
     {
         var response = await Service.GetMessageInfoLight(request);
         // Same 403 / sub-code 8 step-up handling as GetMessageList; the false flag lets the caller

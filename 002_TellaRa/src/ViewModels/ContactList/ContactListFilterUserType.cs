@@ -25,7 +25,7 @@ namespace TellaRa.ViewModels.ContactList
             {
                 // Kids use a dedicated phrase in the empty-list message; other types reuse their
                 // lowercased display text.
-                if (FilteringProfile == ContactListFilteringProfileTypeEnum.Kids)
+                if (FilteringProfile == ContactListFilteringProfileTypeEnum.AllChildren)
                 {
                     return "CONTACT_LIST_FILTER_NO_CHILDREN".Translate().ToLower();
                 }

@@ -6,7 +6,6 @@ using TellaRa.Models.ProfileModels.Contact;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Utils;
 using CommonServiceLocator;
-using ContentViews.Avatar.Util;
 using I18NPortable;
 using System;
 using System.Threading.Tasks;
@@ -15,7 +14,6 @@ using TellaRa.Enums;
 using TellaRa.Models.Common;
 using TellaRa.Models.Common.Api.Files.Result;
 using TellaRa.Models.Search;
-using TellaRa.Resources;
 using TellaRa.Services.Singleton;
 
 namespace TellaRa.ViewModels.ContactList

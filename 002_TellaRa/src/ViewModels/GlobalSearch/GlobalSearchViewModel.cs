@@ -16,8 +16,6 @@ using TellaRa.ViewModels.GlobalSearch.Sections;
 using TellaRa.Views.GlobalSearch;
 using I18NPortable;
 using TellaRa.Enums.Search;
-using TellaRa.Services.Bootstrapping;
-using TellaRa.Services.Logging;
 
 namespace TellaRa.ViewModels.GlobalSearch {
     /// <summary>

@@ -6,7 +6,6 @@ using TellaRa.Models.MessageThreads;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Models.Search;
 using TellaRa.Models.Search.SearchResultItems.Messages;
-using TellaRa.Resources.Fonts;
 using TellaRa.Services.Singleton;
 using TellaRa.SQLiteData;
 using TellaRa.Utils;

@@ -28,7 +28,6 @@ using TellaRa.Views.ImageAbbreviation;
 using CommonServiceLocator;
 using Plugin.Fingerprint.Abstractions;
 using I18N = I18NPortable.Extensions;
-using TellaRa.CustomAttributes;
 using TellaRa.DomainService.Messages;
 using TellaRa.Models.Institutions;
 using System.Runtime.CompilerServices;

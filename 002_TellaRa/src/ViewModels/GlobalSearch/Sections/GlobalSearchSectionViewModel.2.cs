@@ -1,4 +1,6 @@
 using TellaRa.Enums.Search;
+using TellaRa.Mapper;
+using TellaRa.Models.Search;
 
 namespace TellaRa.ViewModels.GlobalSearch.Sections;
 
@@ -23,6 +25,18 @@ public abstract class GlobalSearchSectionViewModel<TData>
         : base(facet)
     {
         Data = new List<TData>();
+    }
+
+    /// <summary>
+    /// Maps the results of the chosen facet to this section's items with the global search maps
+    /// and appends them, so paged responses accumulate until Reset.
+    /// </summary>
+    public override void AddSearchResponse(SearchResponse searchResponse)
+    {
+        var newItems = (searchResponse?.Results ?? new List<SearchResultItem>())
+            .Where(x => x != null)
+            .Select(x => AutoMapperConfig.AulaMapper.Map<TData>(x));
+        Data.AddRange(newItems);
     }
 
     public override object GetDataAt(int index)

@@ -6,7 +6,6 @@ using TellaRa.Models.Common.Api.Files.Result;
 using TellaRa.Models.Search.SearchResultItems;
 using TellaRa.Models.MessageThreads;
 using TellaRa.Models.Search.SearchResultItems.Messages;
-using TellaRa.Converters;
 using TellaRa.Enums.Document;
 
 namespace TellaRa.Models.Search.SearchResultItems.Messages;

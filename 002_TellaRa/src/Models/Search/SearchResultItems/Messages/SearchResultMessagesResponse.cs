@@ -8,7 +8,6 @@ using TellaRa.Models.Messages;
 using TellaRa.Models.MessageThreads.Argument;
 using TellaRa.Models.Search.SearchResultItems;
 using TellaRa.Models.Search.SearchResultItems.Messages;
-using TellaRa.Converters;
 
 namespace TellaRa.Models.Search.SearchResultItems.Messages;
 /// <summary>
