@@ -15,7 +15,7 @@ namespace TellaRa.Models.Gallery
 
         public string Name { get; set; }
 
-        public GalleryDto.AlbumCreatorDto Creator { get; set; }
+        public AlbumCreatorDto Creator { get; set; }
 
         public DateTime CreationDate { get; set; }
 

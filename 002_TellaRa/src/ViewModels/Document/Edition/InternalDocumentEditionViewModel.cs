@@ -138,7 +138,7 @@ public class InternalDocumentEditionViewModel : SecureDocumentEditionViewModel, 
 
         arguments.AttachedThread = MessageAttachment?.Request;
         // Only edited recipients produce overrides; an explicit NoAccess is kept, otherwise
-        // CanEdit picks Editor or Observer. InstitutionProfileId is assumed non-null for every
+        // CanEdit picks Write or Read. InstitutionProfileId is assumed non-null for every
         // implicit sharing.
         arguments.ImplicitSharingOverrides = shareWithRecipients
             .Where(institutionProfile => institutionProfile.HasBeenEdited)
@@ -146,7 +146,7 @@ public class InternalDocumentEditionViewModel : SecureDocumentEditionViewModel, 
             {
                 InstitutionProfileId = institutionProfile.InstitutionProfileId!.Value,
                 PermissionOverrideEnum = institutionProfile.PermissionOverride != ImplicitSharingPermissionOverride.NoAccess
-                    ? (institutionProfile.CanEdit ? ImplicitSharingPermissionOverride.Editor : ImplicitSharingPermissionOverride.Observer)
+                    ? (institutionProfile.CanEdit ? ImplicitSharingPermissionOverride.Write : ImplicitSharingPermissionOverride.Read)
                     : institutionProfile.PermissionOverride
             })
             .ToList();

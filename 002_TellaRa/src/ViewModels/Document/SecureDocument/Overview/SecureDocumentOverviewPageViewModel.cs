@@ -442,7 +442,7 @@ public class SecureDocumentOverviewPageViewModel : BaseViewModel
             new SortingModel()
             {
                 Field = Sorts.ChosenValue,
-                Order = Sorts.ChosenSortType?.SortOrder ?? SortOrderEnum.Asc
+                Order = Sorts.ChosenSortType?.SortOrder ?? SortOrderEnum.Ascending
             }
         };
         // Pages are fixed at 50 items; page 2 starts at index 100.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TellaRa.Models.Common.Api.Files.Enums;
 using TellaRa.ViewModels.Files.AulaFileResult;
-using TellaRa.ViewModels.MarketingName.Posts;
 using I18NPortable;
 using Newtonsoft.Json;
 

@@ -1,5 +1,4 @@
 using TellaRa.Models.Common.Api.Files.Enums;
-using TellaRa.ViewModels.MarketingName.Posts;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;

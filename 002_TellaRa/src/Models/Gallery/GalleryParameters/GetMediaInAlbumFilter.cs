@@ -1,0 +1,31 @@
+namespace TellaRa.Models.Gallery.GalleryParameters
+{
+    /// <summary>
+    /// Query for one page of an album's media. UserSpecificAlbum asks for the media the user is
+    /// tagged in instead of a stored album.
+    /// </summary>
+    public class GetMediaInAlbumFilter : GalleryViewFilter
+    {
+        /// <summary>
+        /// The size of an album's first page, as the album screens load it.
+        /// </summary>
+        public const int FirstPageLimit = 12;
+
+        public GetMediaInAlbumFilter(bool isSelectionMode = false, bool withStatistics = true) : base(isSelectionMode)
+        {
+            WithStatistics = withStatistics;
+        }
+
+        /// <summary>
+        /// Whether the server adds the album's counts (total media) to the page.
+        /// </summary>
+        public bool WithStatistics { get; set; }
+
+        public static GetMediaInAlbumFilter GetFilterForAlbumFirstPage(long? albumId) => new GetMediaInAlbumFilter
+        {
+            AlbumId = albumId,
+            Index = 0,
+            Limit = FirstPageLimit
+        };
+    }
+}
