@@ -7,7 +7,7 @@ namespace TellaRa.Enums.Gallery
         /// </summary>
         public static int? GetPixels(this ImageSizeEnum size)
         {
-            if (size == ImageSizeEnum.size_unknown)
+            if (size == ImageSizeEnum.Original)
             {
                 return null;
             }

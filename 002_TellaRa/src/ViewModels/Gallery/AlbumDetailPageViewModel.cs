@@ -1,3 +1,16 @@
+using System.Collections.ObjectModel;
+using TellaRa.CustomViews.AulaFilterAndSort;
+using TellaRa.CustomViews.Dropdown;
+using TellaRa.DomainService.Gallery;
+using TellaRa.Enums;
+using TellaRa.Models.Common;
+using TellaRa.Models.Common.Api.Files.Enums;
+using TellaRa.Services.CrossPlatform;
+using TellaRa.ServiceManagers;
+using TellaRa.Utils;
+using TellaRa.ViewModels.Files.AulaFileResult;
+using CommonServiceLocator;
+
 namespace TellaRa.ViewModels.Gallery;
 
 public abstract class AlbumDetailPageViewModel : BaseViewModel
@@ -229,7 +242,7 @@ public abstract class AlbumDetailPageViewModel : BaseViewModel
              }))
         {
             // A single album is sent as a one-element id array to the bulk delete call.
-            return await _serviceManager.DeleteAlbum(new GalleryParameters.DeleteAlbumParameters { AlbumIds = new long[] { albumId } });
+            return await _serviceManager.DeleteAlbum(new Models.Gallery.GalleryParameters.DeleteAlbumParameters { AlbumIds = new long[] { albumId } });
         }
         return false;
     }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using TellaRa.CustomViews.WelnoraFilterAndSort;
+using TellaRa.CustomViews.AulaFilterAndSort;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.CustomViews.Dropdown;
 using TellaRa.DomainService.Gallery;
@@ -17,7 +17,7 @@ using TellaRa.Resources;
 using TellaRa.ServiceManagers;
 using TellaRa.Services.Singleton;
 using TellaRa.Utils;
-using TellaRa.ViewModels.Files.WelnoraFileResult;
+using TellaRa.ViewModels.Files.AulaFileResult;
 using I18NPortable;
 using Newtonsoft.Json;
 using Task = System.Threading.Tasks.Task;
@@ -355,7 +355,7 @@ namespace TellaRa.ViewModels.Gallery
             return GenerateDownloadLink(albumTitle, files);
         }
 
-        public DownloadLinkForMedias GetDownloadLinks(ObservableCollection<WelnoraMediaResultViewModel> files)
+        public DownloadLinkForMedias GetDownloadLinks(ObservableCollection<AulaMediaResultViewModel> files)
         {
             // The title falls back to the translated "UNIDENTIFIED" text when the album has no
             // title.

@@ -1,4 +1,5 @@
 using TellaRa.Enums;
+using TellaRa.Models.Gallery;
 using TellaRa.Services.Singleton;
 using TellaRa.Utils.MessagingCenter;
 using TellaRa.ViewModels.Message;

@@ -12,7 +12,6 @@ using TellaRa.Models.Notification.Api;
 using TellaRa.Models.Notification.Dto;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Services.Singleton;
-using TellaRa.Services.Singleton.PermissionManager;
 using TellaRa.ServiceManagers;
 using TellaRa.Utils;
 using TellaRa.Utils.MessagingCenter;
