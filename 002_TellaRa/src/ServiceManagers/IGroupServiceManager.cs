@@ -10,11 +10,8 @@ using TellaRa.Models.Groups.GetGroupByProfileContext;
 using TellaRa.Models.Web;
 using TellaRa.ServiceManagers.ServiceHandling;
 using TellaRa.ServiceManagers.ServiceHandling.ErrorHandlers;
-using TellaRa.Services.LocalizedResources;
 using TellaRa.Services.Web;
 using TellaRa.SQLiteData.Managers;
-using TellaRa.SQLiteData.Managers.DAOs;
-using TellaRa.SQLiteData.Models.Groups;
 using TellaRa.ViewModels;
 
 namespace TellaRa.ServiceManagers
@@ -34,7 +31,7 @@ namespace TellaRa.ServiceManagers
         /// <summary>
         /// Create a handler to check if group isn't found and act according
         /// </summary>
-        ErrorHandlers.ThrowExceptionErrorHandler CreateGroupNotFoundHandler();
+        ServiceHandling.ErrorHandlers.ThrowExceptionErrorHandler CreateGroupNotFoundHandler();
 
         /// <summary>
         /// Sets a member to channel

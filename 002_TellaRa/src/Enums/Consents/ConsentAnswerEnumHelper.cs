@@ -1,6 +1,6 @@
 namespace TellaRa.Enums.Consents;
 
-public class ConsentAnswerEnumHelper {
+public static class ConsentAnswerEnumHelper {
     /// <summary>
     /// The priority of <see cref="ConsentAnswerEnum"/> answers. In case that the parent/guardian selected different answers
     /// in consent group, we should select biggest scope among them and that is based on the priority we have here.
@@ -19,7 +19,7 @@ public class ConsentAnswerEnumHelper {
     /// that is not valid</param>
     /// </summary>
     /// <param name="notAllowedEnum"></param>
-    public static ConsentAnswerEnum GetNextConsentAnswerThatIsMoreStrict(ConsentAnswerEnum notAllowedEnum) {
+    public static ConsentAnswerEnum GetNextConsentAnswerThatIsMoreStrict(this ConsentAnswerEnum notAllowedEnum) {
         // NotAtAll is last in the priority list and has no stricter successor, so it returns
         // itself.
         if (notAllowedEnum == DefaultConsentAnswerEnum) {

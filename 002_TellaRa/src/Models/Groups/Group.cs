@@ -2,7 +2,6 @@ using TellaRa.Enums;
 using TellaRa.Enums.Calendar;
 using TellaRa.Enums.Groups;
 using TellaRa.Interfaces.Calendar;
-using TellaRa.Models.Dashboard;
 using TellaRa.Models.Modules;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Models.Widgets;

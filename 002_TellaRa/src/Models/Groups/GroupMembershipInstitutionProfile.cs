@@ -2,13 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using TellaRa.Enums;
 using TellaRa.Enums.Groups;
-using TellaRa.Infrastructure;
 using TellaRa.Models.ProfileModels;
-using TellaRa.Resources.Localization;
-using TellaRa.Services.Authentication;
 using TellaRa.ViewModels;
-using TellaRa.ViewModels.Administration;
-using TellaRa.ViewModels.Administration.ListOfValues;
 using Newtonsoft.Json;
 
 namespace TellaRa.Models.Groups

@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
-using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients.RecipientEntityViews;
 using TellaRa.Enums;
-using TellaRa.Helpers;
 using TellaRa.Models.BlockedCommunication;
 using TellaRa.Models.Common;
-using TellaRa.Services.Utils;
-using TellaRa.Utils.Navigation;
 using TellaRa.ViewModels;
 using I18NPortable;
 

@@ -1,4 +1,5 @@
 using TellaRa.Utils;
+using I18NPortable;
 
 namespace TellaRa.ViewModels.Comments
 {

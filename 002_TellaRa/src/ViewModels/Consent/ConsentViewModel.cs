@@ -1,10 +1,7 @@
 using TellaRa.Interfaces;
 using TellaRa.Models.Common;
 using TellaRa.Plugins.ControlValidationManager;
-using TellaRa.Compontents.ContentPages;
-using TellaRa.Models.Menu;
 using TellaRa.Services.Singleton;
-using TellaRa.ViewModels.Base;
 using I18NPortable;
 using System;
 using System.Collections.Generic;
@@ -13,7 +10,6 @@ using TellaRa.Utils.ValidationPattern.Helpers;
 using TellaRa.Utils.ValidationPattern.Attributes;
 using TellaRa.ServiceManagers;
 using System.Threading.Tasks;
-using TellaRa.Resources;
 
 namespace TellaRa.ViewModels.Consent
 {

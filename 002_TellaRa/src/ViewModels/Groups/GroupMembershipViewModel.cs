@@ -10,10 +10,7 @@ using TellaRa.Exceptions.API;
 using TellaRa.Models.Common;
 using TellaRa.Models.Groups;
 using TellaRa.Models.Groups.GetMemberships;
-using TellaRa.Services.Bootstrapping;
 using TellaRa.Services.CrossPlatform;
-using TellaRa.Services.Logging;
-using TellaRa.Services.UnityIoC;
 using TellaRa.Utils;
 
 namespace TellaRa.ViewModels.Groups {

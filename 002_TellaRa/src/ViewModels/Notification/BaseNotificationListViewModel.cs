@@ -1,3 +1,5 @@
+using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
+
 namespace TellaRa.ViewModels.Notification;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using TellaRa.Models.Notification.Api;
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
 using TellaRa.Enums.Notifications;
+using TellaRa.ViewModels.Calendar;
 
 namespace TellaRa.ViewModels.Notification;
 

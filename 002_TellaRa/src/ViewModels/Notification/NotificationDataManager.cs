@@ -2,7 +2,6 @@ using TellaRa;
 using TellaRa.Enums;
 using TellaRa.Enums.Notifications;
 using TellaRa.Interfaces;
-using TellaRa.Managers;
 using TellaRa.Models.Notification.Api;
 using TellaRa.OAuth;
 using TellaRa.ServiceManagers;

@@ -1,4 +1,3 @@
-using TellaRa.Extensions;
 using TellaRa.Models.Notification.Api;
 using TellaRa.ServiceManagers;
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;

@@ -1,5 +1,4 @@
 using System;
-using TellaRa.Enums.Common;
 using TellaRa.Models.Common;
 using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.ServiceManagers;

@@ -1,7 +1,6 @@
 using TellaRa.Enums;
 using TellaRa.Enums.Onboarding;
 using TellaRa.Models.Common;
-using TellaRa.Models.Onboarding;
 using TellaRa.ServiceManagers;
 using TellaRa.Services.Singleton;
 using TellaRa.Utils;

@@ -16,10 +16,10 @@ public abstract class GeneralTermDetailsPageViewModel
     {
         switch (type)
         {
-            case GeneralTermsEnum.DataEthicsPolicy:
+            case GeneralTermsEnum.DataEthicsDetails:
                 return new GeneralTermDetailsDataEthicsPolicyPageViewModel();
-            case GeneralTermsEnum.PrivacyPolicy:
-            // Any value other than DataEthicsPolicy, including PrivacyPolicy, falls back to the
+            case GeneralTermsEnum.PrivatePolicyDetails:
+            // Any value other than DataEthicsPolicy, including PrivatePolicyDetails, falls back to the
             // privacy policy page.
             default:
                 return new GeneralTermDetailsPrivatePolicyPageViewModel();

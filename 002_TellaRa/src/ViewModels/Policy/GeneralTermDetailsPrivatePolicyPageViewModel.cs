@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using TellaRa.Models.Configuration;
 using TellaRa.ServiceManagers;
-using TellaRa.Services.ServiceInterfaces;
 using I18NPortable;
 
 namespace TellaRa.ViewModels.Policy;

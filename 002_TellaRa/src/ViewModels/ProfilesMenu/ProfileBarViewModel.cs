@@ -3,7 +3,6 @@ using System.Linq;
 using TellaRa.Enums;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Utils;
-using TellaRa.ViewModels.Conversations;
 using TellaRa.ViewModels.FilteringProfiles;
 using TellaRa.CustomViews;
 using CommonServiceLocator;

@@ -99,12 +99,12 @@ public class ReportContentPageViewModel : BaseViewModel, IViewModelValidation
         switch (ReportEnum)
         {
             case ReportEnum.Post:
-                return await new PostServiceManager().ReportPost(new ReportApiParameter(id: Id, text: Text));
+                return await new PostServiceManager().ReportPost(new ReportApiParameter(id: Id, reportReason: Text));
             case ReportEnum.Media:
-                return await new GalleryServiceManager().ReportMedia(new ReportApiParameter(id: Id, text: Text));
+                return await new GalleryServiceManager().ReportMedia(new ReportApiParameter(id: Id, reportReason: Text));
             case ReportEnum.Comments:
                 // Comments use their own parameter type, unlike posts and media.
-                return await new CommentServiceManager().ReportComment(new Models.Comments.Parameter.ReportCommentApiParameters(id: Id, text: Text));
+                return await new CommentServiceManager().ReportComment(new Models.Comments.Parameter.ReportCommentApiParameters(id: Id, reportReason: Text));
             default:
                 break;
         }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using TellaRa.DTOs.Group.ResponseModel;
 using TellaRa.Models.Common.Api;
 using TellaRa.Models.Common.Api.Files.Result;
-using TellaRa.Models.Common.Api.RawDto;
 
 namespace TellaRa.Models.Posts.Api
 {

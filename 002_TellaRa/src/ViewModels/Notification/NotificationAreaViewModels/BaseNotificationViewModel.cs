@@ -1,5 +1,4 @@
 using TellaRa.DTOs.Calendar;
-using TellaRa.DTOs.Notification;
 using TellaRa.Enums.Notifications;
 using TellaRa.ViewModels.Calendar;
 

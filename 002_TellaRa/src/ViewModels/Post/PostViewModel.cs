@@ -1,0 +1,173 @@
+using TellaRa.CustomViews.Dropdown;
+using TellaRa.Enums.Comments;
+using TellaRa.Enums.Notifications;
+using TellaRa.Models.Comments.Parameter;
+using TellaRa.Models.Common.Api;
+using TellaRa.Models.Common.Api.Files.Result;
+using TellaRa.Models.Notification.Api;
+using TellaRa.Models.Posts.Api;
+using TellaRa.ServiceManagers;
+using TellaRa.Services.Singleton;
+using TellaRa.Utils;
+using TellaRa.ViewModels.Comments;
+using TellaRa.ViewModels.Notification;
+using I18NPortable;
+
+namespace TellaRa.ViewModels.Post
+{
+    /// <summary>
+    /// One post as the post list and the post page show it.
+    /// </summary>
+    public class PostViewModel
+    {
+        public static string ImportantText => "POSTS_IMPORTANT".Translate();
+        public static string PostExpiredText => "POSTS_EXPIRED".Translate();
+        public static string PostPlannedText => "POSTS_PLANNED".Translate();
+        public static string MoreMenuText => "ACCESS_MORE_MENU".Translate();
+        public static string ReportPostText => "REPORT_POST".Translate();
+        public static string DeleteTitleText => "POSTS_DELETE_TITLE".Translate();
+        public static string EditActionTextViewText => "POSTS_EDITED".Translate();
+        public static string GoToPostText => "POSTS_GO_TO_POST".Translate();
+        public static string AccessDetailTitle => "ACCESS_POST_DETAIL".Translate();
+        public static string AccessFilterList => "ACCESS_POST_FILTER_LIST".Translate();
+        public static string AccessFilterPostInfo => "ACCESS_POST_FILTER_INFO".Translate();
+
+        public static string GetDeleteTexts() => "POSTS_DELETE_WARNING".Translate();
+
+        public PostViewModel(PostApiDto dto)
+        {
+            Id = dto.Id;
+            InstitutionCode = dto.InstitutionCode;
+            Subject = dto.Title;
+            Content = dto.Content?.Html ?? string.Empty;
+            CommentCount = dto.CommentCount;
+            TimeStamp = dto.TimeStamp;
+            OwnerProfile = dto.OwnerProfile;
+            AllowComments = dto.AllowComments;
+            IsImportant = dto.IsImportant;
+            ImportantFrom = dto.ImportantFrom;
+            ImportantTo = dto.ImportantTo;
+            SharedWithGroups = dto.SharedWithGroups?.ToList() ?? new List<ShareWithGroupDto>();
+            Attachments = dto.Attachments ?? new List<AulaFileResultDto>();
+            CanCurrentUserReport = dto.CanCurrentUserReport;
+            CanCurrentUserDelete = dto.CanCurrentUserDelete;
+            CanCurrentUserComment = dto.CanCurrentUserComment;
+            PublishAt = dto.PublishAt;
+            ExpireAt = dto.ExpireAt;
+            EditedAt = dto.EditedAt;
+        }
+
+        public long Id { get; }
+        public string InstitutionCode { get; }
+        public string Subject { get; }
+        public string Content { get; }
+        public int CommentCount { get; }
+        public DateTime TimeStamp { get; }
+        public ProfileApiDto OwnerProfile { get; }
+        public bool AllowComments { get; }
+        public bool IsImportant { get; }
+        public DateTime? ImportantFrom { get; }
+        public DateTime? ImportantTo { get; }
+        public List<ShareWithGroupDto> SharedWithGroups { get; }
+        public List<AulaFileResultDto> Attachments { get; }
+        public bool CanCurrentUserReport { get; }
+        public bool CanCurrentUserDelete { get; }
+        public bool CanCurrentUserComment { get; }
+        public DateTime PublishAt { get; }
+        public DateTime ExpireAt { get; }
+        public DateTime? EditedAt { get; }
+
+        public int UnreadCommentCount { get; private set; }
+
+        public string AuthorDisplayName => OwnerProfile?.FullName ?? string.Empty;
+
+        /// <summary>
+        /// The post is written by one of the signed-in user's institution profiles.
+        /// </summary>
+        public bool IsOwnPost => OwnerProfile != null &&
+                                 (ProfileManager.Instance.Profile?.InstitutionProfileIds?.Contains(OwnerProfile.InstitutionProfileId) ?? false);
+
+        public bool AllowToDelete => CanCurrentUserDelete;
+        public bool AllowToEdit => IsOwnPost;
+
+        public bool IsExpired => ExpireAt < DateTime.Now;
+        public bool IsPlanned => PublishAt > DateTime.Now;
+
+        /// <summary>
+        /// Marked important only within its important period; an open end keeps it important.
+        /// </summary>
+        public bool IsImportantNow => IsImportant &&
+                                      (ImportantFrom == null || ImportantFrom.Value.Date <= DateTime.Now.Date) &&
+                                      (ImportantTo == null || ImportantTo.Value.Date >= DateTime.Now.Date);
+
+        public bool ShowEditText => EditedAt.HasValue;
+
+        public string CreatedTextForDetails => DateUtils.GetLongDate(PublishAt);
+
+        public string DateText => EditedAt.HasValue
+            ? EditActionTextViewText + " " + DateUtils.GetLongDate(EditedAt)
+            : string.Empty;
+
+        public string CloseMoreMenuAccessibility => "ACCESS_CLOSE_MORE_MENU".Translate();
+
+        /// <summary>
+        /// Edit for the author, delete when the server allows it, report for others' posts when
+        /// the server allows it.
+        /// </summary>
+        public List<SimpleDropdownPickerModel<PostDropDownTypeEnum>> GetMoreActions()
+        {
+            var actions = new List<SimpleDropdownPickerModel<PostDropDownTypeEnum>>();
+            if (AllowToEdit)
+                actions.Add(new SimpleDropdownPickerModel<PostDropDownTypeEnum>(PostDropDownTypeEnum.Edit, "POSTS_EDIT".Translate()));
+            if (AllowToDelete)
+                actions.Add(new SimpleDropdownPickerModel<PostDropDownTypeEnum>(PostDropDownTypeEnum.Delete, "POSTS_DELETE".Translate()));
+            if (CanCurrentUserReport && !IsOwnPost)
+                actions.Add(new SimpleDropdownPickerModel<PostDropDownTypeEnum>(PostDropDownTypeEnum.Report, ReportPostText));
+            return actions;
+        }
+
+        public CommentPagedListViewModel GenerateCommentViewModel() =>
+            new CommentPagedListViewModel(new CommentItem { Type = CommentType.Post, Id = Id });
+
+        /// <summary>
+        /// Comments can be read when the post allows them or already has some, and written when the
+        /// post allows them and the server lets this user comment.
+        /// </summary>
+        public CommentButtonViewModel GenerateCommentButtonViewModel() =>
+            new CommentButtonViewModel(new CommentButtonViewModel.CommentButtonViewModelArgument
+            {
+                CommentCount = CommentCount,
+                AllowToViewComment = AllowComments || CommentCount > 0,
+                AllowToMakeComment = AllowComments && CanCurrentUserComment,
+                UnreadCommentCount = UnreadCommentCount
+            });
+
+        /// <summary>
+        /// The unread comments are the badge notifications of new comments on this post.
+        /// </summary>
+        public void SetUnreadCommentData(NotificationBadgeListViewModel badges)
+        {
+            UnreadCommentCount = badges?.PostsBadgeModels?
+                .Count(x => x.PostId == Id && x.NotificationEventType == NotificationEventType.NewPostComment) ?? 0;
+        }
+
+        public async Task<bool> DeletePost() => await new PostServiceManager().DeletePost(Id);
+
+        /// <summary>
+        /// Opening a post clears its badge notifications, except those of new comments, which go
+        /// when the comments are read.
+        /// </summary>
+        public async Task DeletePostBadgeNotificationIfAny(long postId)
+        {
+            var badges = await NotificationDataManager.Instance.GetBadgeNotificationViewModels(NotificationArea.Posts);
+            var toDelete = badges
+                .Where(x => x.PostId == postId && x.NotificationEventType != NotificationEventType.NewPostComment)
+                .Select(x => new DeleteNotificationParameter(x.NotificationId, x.InstitutionProfileId))
+                .ToArray();
+            if (toDelete.Any())
+            {
+                await new NotificationServiceManager().DeleteNotifications(toDelete, NotificationArea.Posts, NotificationType.Badge);
+            }
+        }
+    }
+}
