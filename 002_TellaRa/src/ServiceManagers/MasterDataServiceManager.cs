@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using TellaRa.DTOs;
 using TellaRa.DTOs.MasterData;
 using TellaRa.Interfaces;
-using TellaRa.Models.Profile;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Models.ProfileModels.Argument;
 using TellaRa.Services.Singleton;

@@ -1,11 +1,13 @@
 namespace TellaRa.Enums.App
 {
     /// <summary>
-    /// Choices offered on a long press on the bottom bar.
+    /// What a long press on a bottom bar item offers. The main page offers the option as
+    /// EditShortcuts and the bottom bar handles it as OPEN_MENU (opening the shortcut editor), so
+    /// both names stand for the one option.
     /// </summary>
     public enum BottomBarLongPressOption
     {
-        OPEN_MENU,
-        EditShortcuts
+        EditShortcuts,
+        OPEN_MENU = EditShortcuts
     }
 }

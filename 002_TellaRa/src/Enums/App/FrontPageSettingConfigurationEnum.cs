@@ -1,7 +1,8 @@
 namespace TellaRa.Enums.App
 {
     /// <summary>
-    /// The page the app opens on; stored as its number in the app settings table.
+    /// The page the app opens on, as the user chose it in the device settings. ActivityFeed comes
+    /// first, so it is the value of a missing setting.
     /// </summary>
     public enum FrontPageSettingConfigurationEnum
     {
@@ -11,9 +12,9 @@ namespace TellaRa.Enums.App
         ImportantDatesAndArrangements,
         Messages,
         ComeGo,
-        Document,
         Gallery,
-        ContactList,
-        PersonalReferenceData
+        Document,
+        PersonalReferenceData,
+        ContactList
     }
 }

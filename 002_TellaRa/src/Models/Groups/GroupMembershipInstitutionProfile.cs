@@ -3,10 +3,7 @@ using System.Linq;
 using TellaRa.Enums;
 using TellaRa.Enums.Groups;
 using TellaRa.Models.ProfileModels;
-using TellaRa.Services.Authentication;
 using TellaRa.ViewModels;
-using TellaRa.ViewModels.Administration;
-using TellaRa.ViewModels.Administration.ListOfValues;
 using Newtonsoft.Json;
 
 namespace TellaRa.Models.Groups

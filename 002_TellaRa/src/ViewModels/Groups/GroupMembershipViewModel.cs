@@ -11,7 +11,6 @@ using TellaRa.Models.Common;
 using TellaRa.Models.Groups;
 using TellaRa.Models.Groups.GetMemberships;
 using TellaRa.Services.CrossPlatform;
-using TellaRa.Services.UnityIoC;
 using TellaRa.Utils;
 
 namespace TellaRa.ViewModels.Groups {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using TellaRa.DTOs.BlockedCommunication;
 using TellaRa.Models.Common;
 using TellaRa.Models.Calendar;
-using TellaRa.Models.Files.AddFilesToDocumentRequest;
 using TellaRa.Models.Messages;
 using TellaRa.Models.Messages.AttachMessagesToSecureDocument;
 using TellaRa.Models.MessageThreads;

@@ -9,7 +9,6 @@ using TellaRa.Enums;
 using TellaRa.Enums.ComeGo;
 using TellaRa.Interfaces;
 using TellaRa.Models.ComeGo.ParentsRegisterActivity;
-using TellaRa.Views.ComeGo.Components;
 using TellaRa.Models.ComeGo.PickupResponsible;
 using TellaRa.Models.Search;
 using TellaRa.ViewModels.ComeGo.ParentsRegisterActivity;

@@ -4,7 +4,6 @@ using TellaRa.DTOs.ComeGo.UpdatePresenceDay;
 using TellaRa.Enums.ComeGo;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Plugins;
-using TellaRa.Services.Institutions;
 using TellaRa.Utils;
 using TellaRa.Utils.ValidationPattern.Attributes;
 using static I18NPortable.Extensions;

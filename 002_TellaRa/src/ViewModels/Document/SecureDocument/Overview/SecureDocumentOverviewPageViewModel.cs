@@ -12,7 +12,6 @@ using TellaRa.Models.Notification.Api;
 using TellaRa.Models.Notification.Dto;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Services.Singleton;
-using TellaRa.Services.Singleton.PermissionManager;
 using TellaRa.ServiceManagers;
 using TellaRa.Utils;
 using TellaRa.Utils.MessagingCenter;
@@ -442,7 +441,7 @@ public class SecureDocumentOverviewPageViewModel : BaseViewModel
             new SortingModel()
             {
                 Field = Sorts.ChosenValue,
-                Order = Sorts.ChosenSortType?.SortOrder ?? SortOrderEnum.Asc
+                Order = Sorts.ChosenSortType?.SortOrder ?? SortOrderEnum.Ascending
             }
         };
         // Pages are fixed at 50 items; page 2 starts at index 100.
