@@ -26,7 +26,7 @@ namespace TellaRa.DTOs
             AppType = "Private";
             DeviceId = deviceId;
             // Any platform other than android is reported as "IOS".
-            Os = platform == Platform.android ? "Android" : "IOS";
+            Os = platform == Platform.Android ? "Android" : "IOS";
             // A missing token is sent as an empty string, never null.
             PushNotificationToken = notificationToken ?? String.Empty;
             NotificationsActive = notificationsActive;

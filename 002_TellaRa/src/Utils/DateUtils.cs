@@ -336,7 +336,7 @@ public static class DateUtils
         return date.ToString("ddd dd. MMM yyyy", Dk);
     }
 
-    public static string GetDayIncludeMonthAndYear(DateTime date)
+    public static string GetDayIncludeMonthAndYear(this DateTime date)
     {
         return date.ToString("'d.' dd. MMM yyyy", Dk);
     }

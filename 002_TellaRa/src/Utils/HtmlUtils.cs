@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using TellaRa.CustomViews.HtmlCommonResources;
+using I18NPortable;
 
 namespace TellaRa.Utils
 {

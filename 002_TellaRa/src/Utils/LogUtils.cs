@@ -14,7 +14,7 @@ namespace TellaRa.Utils
 		/// A null exception is ignored. The insert is not awaited, so the caller continues before
 		/// the log row is written.
 		/// </summary>
-		public static void LogExceptionForReport(this Exception e, string message, LogLevel logLevel = LogLevel.Error, string additionalInfo = null, object customObject = null, string apiTransactionTrace = null)
+		public static void LogExceptionForReport(this Exception e, string message, LogLevel logLevel = LogLevel.Error, string extraInfo = null, object customObject = null, string apiTransactionTrace = null)
 		{
 			if (e == null) return;
 
@@ -25,7 +25,7 @@ namespace TellaRa.Utils
 				Exception = exceptionDto,
 				LogLevel = logLevel,
 				Message = message,
-				AdditionalInfo = additionalInfo,
+				AdditionalInfo = extraInfo,
 				AdditionalInfoObj = customObject,
 				ApiTransactionTrace = apiTransactionTrace
 			};

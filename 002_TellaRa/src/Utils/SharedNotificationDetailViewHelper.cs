@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using I18NPortable;
 using TellaRa.Configuration;
 using TellaRa.Models.Common;
 using TellaRa.Models.RemoteNotifications;

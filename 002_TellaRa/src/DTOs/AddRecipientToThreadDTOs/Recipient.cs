@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TellaRa.Enums;
-using TellaRa.Extensions.Mapping;
 using TellaRa.Mapper;
 using TellaRa.Models.Groups;
 

@@ -72,7 +72,7 @@ namespace TellaRa.Plugins.TaskManagers
                     LogUtils.LogExceptionForReport(
                         e,
                         "SingleTaskExecutionManager: task cancelled",
-                        LogLevel.Low,
+                        LogLevel.Verbose,
                         $"delay={DelayTimeSpan.TotalMilliseconds}ms; actions={actions?.Length ?? 0}");
                 }
             }

@@ -1,6 +1,5 @@
 using TellaRa.Enums;
 using TellaRa.SQLiteData.Managers;
-using TellaRa.SQLiteData.Models.DeviceSettings;
 using System.Threading.Tasks;
 
 namespace TellaRa.SQLiteData.Interfaces;

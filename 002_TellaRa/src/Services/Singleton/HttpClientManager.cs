@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net.Http;
 using TellaRa.Configuration;
 using TellaRa.OAuth;
 using TellaRa.Services.WebUtils;
@@ -24,6 +25,12 @@ namespace TellaRa.Services.Singleton
         public IHttpClientAccessor HttpClientAccessor { get; }
 
         public AuthenticationManager AuthenticationManager { get; }
+
+        /// <summary>
+        /// A client that hands back redirects instead of following them, for calls that must see
+        /// where the backend sends them (the alive check's maintenance page).
+        /// </summary>
+        public HttpClient NoRedirectHttpClient { get; } = new DefaultHttpClientAccessor(allowAutoRedirect: false).HttpClient;
 
         public HttpClientManager() : this(new DefaultHttpClientAccessor())
         {

@@ -140,13 +140,18 @@ public class SimpleService : ISimpleService
             var login = account != null && !account.IsExpired
                 ? account
                 : await _httpClientManager.AuthenticationManager.GetValidAccount(ctoken);
-            if (login == null || string.IsNullOrEmpty(login.AccessToken))
+            // Before sign-in (is-alive, login page texts) a call goes out without a token; a stored
+            // account whose token could not be renewed is a missing token.
+            if ((login == null || string.IsNullOrEmpty(login.AccessToken)) && _httpClientManager.AuthenticationManager.AccountSaved)
             {
                 throw new AulaMissingTokenException("AccessToken not found", null);
             }
 
             var request = new HttpRequestMessage(method, url.Url);
-            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", login.AccessToken);
+            if (!string.IsNullOrEmpty(login?.AccessToken))
+            {
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", login.AccessToken);
+            }
             if (method != HttpMethod.Get)
             {
                 var csrfpToken = _httpClientManager.CurrentCsrfpToken;
@@ -191,6 +196,23 @@ public class SimpleService : ISimpleService
 
         HandleErrors(result, errorContainer, json);
         return result;
+    }
+
+    /// <summary>
+    /// Sends a plain request with the given account's access token and hands back the reply as
+    /// it came, headers read and body not yet, e.g. for a download that is streamed to a file.
+    /// </summary>
+    protected async Task<HttpRequestResult> ExecuteAsyncWithToken(CancellationToken token, string method, Uri uri, LoginData account,
+        HttpContent content = null)
+    {
+        var request = new HttpRequestMessage(new HttpMethod(method), uri) { Content = content };
+        if (!string.IsNullOrEmpty(account?.AccessToken))
+        {
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", account.AccessToken);
+        }
+
+        var response = await HttpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, token);
+        return new HttpRequestResult(response);
     }
 
     private static JToken ParseReply(string json, out Exception parseError)

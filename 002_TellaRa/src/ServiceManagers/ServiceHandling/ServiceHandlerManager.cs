@@ -5,7 +5,7 @@ using TellaRa.Models.Web;
 using TellaRa.SQLiteData.Managers;
 using CommonServiceLocator;
 
-namespace TellaRa.ServiceManagers.ServiceHandling.ServiceHandler
+namespace TellaRa.ServiceManagers.ServiceHandling
 {
     /// <summary>
     /// Runs the first handler that is responsible for a response: the caller's handlers are asked

@@ -1,6 +1,5 @@
-using TellaRa.ServiceManagers.ServiceHandling.ErrorHandlers;
 
-namespace TellaRa.ServiceManagers.ServiceHandling.ServiceHandler
+namespace TellaRa.ServiceManagers.ServiceHandling.ErrorHandlers
 {
     /// <summary>
     /// The two handler chains of GenericServiceManager. The full chain shows the most specific
