@@ -8,7 +8,7 @@ namespace TellaRa.ServiceManagers
     using DTOs.Onboarding;
     using Enums;
     using Enums.Login;
-    using Interfaces;
+    using TellaRa.Interfaces;
     using Models.ProfileModels;
     using Models.ProfileModels.Contact;
     using Models.Web;

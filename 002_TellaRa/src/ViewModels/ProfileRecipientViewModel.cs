@@ -10,6 +10,7 @@ using TellaRa.Models.Common.Api.Files.Parameters;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Models.ProfileModels.StubbedUsers;
 using TellaRa.Models.Search;
+using MainGroup = TellaRa.Models.Search.MainGroup;
 using TellaRa.Resx;
 using TellaRa.Services.Singleton;
 using TellaRa.SQLiteData.Models.MessageDrafts;
