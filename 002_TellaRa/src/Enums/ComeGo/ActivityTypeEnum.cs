@@ -24,7 +24,10 @@ public enum ActivityTypeEnum
 
     SLEEPING = 8,
 
-    PICK_UP = 9,
+    /// <summary>
+    /// The same activity as PICKED_UP_BY, under the name the guardian's times tab uses.
+    /// </summary>
+    PICK_UP = PICKED_UP_BY,
 
     All = 99
 }

@@ -13,7 +13,6 @@ using TellaRa.Utils;
 using TellaRa.Utils.TaskScheduler;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm;
 using TellaRa.ViewModels.ComeGo.ActivityList.Filtering;
-using TellaRa.ViewModels.Extensions;
 using I18NPortable;
 using ResultModel = TellaRa.Models.ComeGo.ActivityList.ActivityListResultModel;
 using ProfileMigratedEvent = TellaRa.Utils.MessagingCenter.FilterProfileBarMessagingCenter;

@@ -2,7 +2,6 @@ using System;
 using TellaRa.DTOs.ComeGo.PresenceDataViewModels;
 using TellaRa.DTOs.ComeGo.UpdatePresenceDay;
 using TellaRa.Enums.ComeGo;
-using TellaRa.Models.Extensions;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Plugins;
 using TellaRa.Utils;

@@ -25,7 +25,7 @@ namespace TellaRa.ViewModels.ComeGo.PresenceDataViewModels
         public string MonthString => DateUtils.GetFullMonthAndYearFromDate(VacationDates.First().Date);
         public int WeekNumber { get; }
 
-        [WelnoraInnerValidation]
+        [AulaInnerValidation]
         public List<VacationDateRegisterViewModel> VacationDates { get; set; }
         
         public ControlValidationManager ControlValidationManager { get; } = new ControlValidationManager();

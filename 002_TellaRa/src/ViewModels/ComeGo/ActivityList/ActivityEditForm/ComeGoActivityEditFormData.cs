@@ -1,6 +1,5 @@
 using TellaRa.DTOs.ComeGo;
 using TellaRa.Enums.ComeGo;
-using TellaRa.Helpers.Extensions;
 using TellaRa.Interfaces;
 using TellaRa.ServiceManagers.Interfaces;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Data.CheckOutInfo;
