@@ -117,7 +117,7 @@ public static class DateUtils
 
     public static string LongMonthDateYearFormat => "MM/dd/yyyy hh:mm:ss";
 
-    public static string GetLongDate(DateTime? date)
+    public static string GetLongDate(this DateTime? date)
     {
         if (date.HasValue)
         {
@@ -210,7 +210,7 @@ public static class DateUtils
         return string.Empty;
     }
 
-    public static string GetShortDate(DateTime? date, string format)
+    public static string GetShortDate(this DateTime? date, string format)
     {
         if (date.HasValue)
         {
@@ -333,7 +333,7 @@ public static class DateUtils
         return date.ToString("dddd 'd.' dd. MMM", Dk);
     }
 
-    public static string GetDayIncludeWeekDayMonthAndYear(DateTime date)
+    public static string GetDayIncludeWeekDayMonthAndYear(this DateTime date)
     {
         return date.ToString("ddd dd. MMM yyyy", Dk);
     }
@@ -582,7 +582,7 @@ public static class DateUtils
         return compare;
     }
 
-    public static string GetDayDateMonthToAndFromTime(DateTime? date1, DateTime? date2)
+    public static string GetDayDateMonthToAndFromTime(this DateTime? date1, DateTime? date2)
     {
         if (date1 == null || date2 == null)
         {

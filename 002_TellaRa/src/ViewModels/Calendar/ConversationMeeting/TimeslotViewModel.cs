@@ -14,7 +14,7 @@ namespace TellaRa.ViewModels.Calendar.ConversationMeeting;
 /// One timeslot of a conversation meeting with its answers. The slot is split into bookable
 /// indexes, one per TimeSlotIndexes entry; an answer points at an index by its position.
 /// </summary>
-public class TimeslotViewModel
+public partial class TimeslotViewModel
 {
     public TimeslotViewModel(TimeSlot ts, int? numberOfParticipantsPerTimeSlot = null)
     {
@@ -151,16 +151,6 @@ public class TimeslotViewModel
             ? "CALENDAR_TIMESLOT_CELL_BLOCKED".Translate()
             : GetAvailableSlotTextOfTimeSlot(TimeslotIndexes.FirstOrDefault(x => x.Index == index));
     }
-
-    /// <summary>
-    /// The people already registered at the index, for the participants label of the row.
-    /// </summary>
-    public RecipientLabelViewModel GetRecipientLabelViewModelForRemainingSlotsInTimeSlot(int index) =>
-        new RecipientLabelViewModel(
-            AnswersOfIndex(index).Where(a => a.ConcerningProfile != null)
-                .Select(a => RecipientViewModel.CreateFrom(a.ConcerningProfile)).ToList(),
-            2,
-            RecipientFilterGrouping.None);
 
     public void ResetTimeSlotIndexesSelectedState()
     {
