@@ -1,13 +1,11 @@
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.Enums;
 using TellaRa.Enums.Messages;
-using TellaRa.Models.Beskeder.Interfaces;
 using TellaRa.Models.Institutions;
 using TellaRa.Models.MessageThreads;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Models.Search;
 using TellaRa.Models.Search.SearchResultItems.Messages;
-using TellaRa.Resources.Fonts;
 using TellaRa.Services.Singleton;
 using TellaRa.SQLiteData;
 using TellaRa.Utils;
