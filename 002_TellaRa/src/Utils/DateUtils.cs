@@ -301,7 +301,7 @@ public static class DateUtils
         return date.ToString("dddd d. MMM yyyy", Dk);
     }
 
-    public static string GetFullDateAndTimeIncludingWeekNameShortMonthWithoutYear(DateTime? date)
+    public static string GetFullDateAndTimeIncludingWeekNameShortMonthWithoutYear(this DateTime? date)
     {
         if (date == null || date == DateTime.MinValue)
         {
@@ -336,7 +336,7 @@ public static class DateUtils
         return date.ToString("ddd dd. MMM yyyy", Dk);
     }
 
-    public static string GetDayIncludeMonthAndYear(DateTime date)
+    public static string GetDayIncludeMonthAndYear(this DateTime date)
     {
         return date.ToString("'d.' dd. MMM yyyy", Dk);
     }
@@ -713,7 +713,7 @@ public static class DateUtils
         return dateTime;
     }
 
-    public static DateTime CombineDateTimeAndTimeSpan(DateTime dateTime, TimeSpan timespan)
+    public static DateTime CombineDateTimeAndTimeSpan(this DateTime dateTime, TimeSpan timespan)
     {
         return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, timespan.Hours, timespan.Minutes,
                             timespan.Seconds);
