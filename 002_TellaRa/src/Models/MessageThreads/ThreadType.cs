@@ -3,6 +3,7 @@ namespace TellaRa.Models.MessageThreads;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
 using TellaRa.Enums;
+using TellaRa.JsonConverters;
 
 /// <summary>
 /// Unknown values from JSON fall back to Thread rather than failing.

@@ -25,6 +25,7 @@ using TellaRa.SQLiteData;
 using TellaRa.SQLiteData.Helpers;
 using TellaRa.SQLiteData.Interfaces;
 using TellaRa.SQLiteData.Models.MessageDrafts;
+using TellaRa.SQLiteData.Models.MessageDrafts.MessageDraftRecipientModels;
 using TellaRa.Utils.BlockedCommunication;
 using TellaRa.Utils.ValidationPattern.Attributes;
 using TellaRa.Utils.ValidationPattern.Helpers;

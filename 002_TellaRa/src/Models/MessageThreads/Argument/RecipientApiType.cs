@@ -2,6 +2,7 @@ namespace TellaRa.Models.MessageThreads.Argument;
 
 using Newtonsoft.Json;
 using TellaRa.Enums;
+using TellaRa.JsonConverters;
 
 /// <summary>
 /// Unknown values from JSON map to Unknown (0).

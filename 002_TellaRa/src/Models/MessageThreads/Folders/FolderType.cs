@@ -2,6 +2,7 @@ namespace TellaRa.Models.MessageThreads.Folders;
 
 using Newtonsoft.Json;
 using TellaRa.Enums;
+using TellaRa.JsonConverters;
 
 /// <summary>
 /// Given no default value, unlike the other enums using this converter.

@@ -6,6 +6,7 @@ using TellaRa.Utils;
 using Newtonsoft.Json;
 using TellaRa.Services.Singleton;
 using TellaRa.Enums;
+using TellaRa.JsonConverters;
 using System.Runtime.Serialization;
 
 namespace TellaRa.Models.Search.RequestModels
