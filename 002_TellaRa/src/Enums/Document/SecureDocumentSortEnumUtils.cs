@@ -6,7 +6,7 @@ namespace TellaRa.Enums.Document;
 /// Turns a secure-document sort option into its translated column heading.
 /// </summary>
 public static class SecureDocumentSortEnumUtils {
-    public static String? ToFriendlyString(SecureDocumentSortEnum secureEnum) {
+    public static String? ToFriendlyString(this SecureDocumentSortEnum secureEnum) {
         switch (secureEnum) {
             case SecureDocumentSortEnum.Title:
                 return "DOCUMENTS_SHARED_OVERVIEW_TABLE_TITLE".Translate();

@@ -1,20 +1,28 @@
-using TellaRa.Models.ProfileModels.StubbedUsers;
-using Newtonsoft.Json;
+using TellaRa.Enums;
 
 namespace TellaRa.Models.Document
 {
     /// <summary>
     /// An institution profile named on a secure document (creator, association or sharing). Id is
-    /// the institution profile id that the JSON "id" carries.
+    /// its institution profile id.
     /// </summary>
-    public class SimpleInstitutionProfileDto : SimpleInstitutionProfile
+    public class SimpleInstitutionProfileDto
     {
-        [JsonIgnore]
-        public long Id
-        {
-            get => InstitutionProfileId;
-            set => InstitutionProfileId = value;
-        }
+        public long Id { get; set; }
+
+        public long ProfileId { get; set; }
+
+        public string Name { get; set; }
+
+        public string ShortName { get; set; }
+
+        public string InstitutionCode { get; set; }
+
+        public string InstitutionName { get; set; }
+
+        public PortalRole Role { get; set; }
+
+        public string Metadata { get; set; }
 
         public bool Alias { get; set; }
 

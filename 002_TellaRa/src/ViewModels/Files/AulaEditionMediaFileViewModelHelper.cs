@@ -1,4 +1,3 @@
-using TellaRa.Extensions.Main;
 using TellaRa.Services.Singleton;
 using System.Collections.Generic;
 

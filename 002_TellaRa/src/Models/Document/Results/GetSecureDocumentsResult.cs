@@ -29,11 +29,4 @@ namespace TellaRa.Models.Document.Results
             public string Name { get; set; }
         }
     }
-
-    public class GetCommonFilesResult
-    {
-        public int TotalCount { get; set; }
-
-        public List<CommonFileDto> CommonFiles { get; set; } = new List<CommonFileDto>();
-    }
 }

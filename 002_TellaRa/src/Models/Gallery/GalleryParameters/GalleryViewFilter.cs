@@ -1,6 +1,5 @@
 using System.Linq;
 using TellaRa.Enums;
-using TellaRa.Infrastructure;
 using TellaRa.Mapper;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Services.Singleton;

@@ -1,6 +1,7 @@
 namespace TellaRa.Models.Common.Api.Files.Enums;
 
 using Newtonsoft.Json;
+using TellaRa.JsonConverters;
 using System.Runtime.Serialization;
 using TellaRa.Enums;
 

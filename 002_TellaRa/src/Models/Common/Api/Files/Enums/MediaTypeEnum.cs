@@ -4,6 +4,7 @@ using System;
 using System.Runtime.Serialization;
 using TellaRa.Enums;
 using Newtonsoft.Json;
+using TellaRa.JsonConverters;
 
 /// <summary>
 /// Unknown values from JSON map to Unknown; flags combine by bit.
