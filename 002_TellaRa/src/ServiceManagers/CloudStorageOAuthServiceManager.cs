@@ -8,7 +8,6 @@ using TellaRa.OAuth;
 using TellaRa.Services.Web;
 using TellaRa.Utils.Files;
 using TellaRa.ViewModels.CloudStorageIntegration;
-using TellaRa.ViewModels.Folders;
 using CommonServiceLocator;
 
 namespace TellaRa.ServiceManagers;

@@ -1,5 +1,4 @@
 using TellaRa.CustomViews.RichEditor.File;
-using TellaRa.Enums.Common;
 using TellaRa.Extensions;
 using TellaRa.Interfaces;
 using TellaRa.Interfaces.ScanningStatus;

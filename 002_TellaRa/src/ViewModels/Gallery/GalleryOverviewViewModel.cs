@@ -1,6 +1,5 @@
 using System;
 using TellaRa.CustomViews.AulaFilterAndSort;
-using TellaRa.DomainService.Gallery.Alerts;
 using TellaRa.Enums;
 using TellaRa.Enums.Notifications;
 using TellaRa.Models.Gallery.GalleryParameters;
@@ -10,7 +9,6 @@ using TellaRa.Services.Singleton;
 using TellaRa.ViewModels.Notification;
 using I18NPortable;
 using TellaRa.Models.Notification.Api;
- using TellaRa.ViewModels.Message.Notification;
 using TellaRa.DomainService.Gallery;
 using TellaRa.ViewModels.Message;
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;

@@ -3,7 +3,6 @@ using TellaRa.Configuration;
 using TellaRa.Enums;
 using TellaRa.Models.Common.Api.Files;
 using TellaRa.ServiceManagers;
-using TellaRa.OAuth.OAuthCloudStorage;
 using TellaRa.Services.CrossPlatform;
 using CommonServiceLocator;
 using I18NPortable;

@@ -18,7 +18,6 @@ using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.Plugins.ProccessingDelegate;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Services.Singleton;
-using TellaRa.Services.ThreadSafe;
 using TellaRa.Utils;
 using TellaRa.Utils.ValidationPattern.Attributes;
 using TellaRa.ViewModels.Files.AulaFileResult;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using TellaRa.Models;
-using TellaRa.Models.Global;
 using TellaRa.Models.Document;
 using TellaRa.Models.Document.Arguments;
 using TellaRa.Models.Institutions;

@@ -9,12 +9,9 @@ using TellaRa.Interfaces;
 using TellaRa.Models.Common.Api.Files.Enums;
 using TellaRa.Models.Common.Api.Files.Parameters;
 using TellaRa.Models.Common.Api.Files.Parameters.AttachmentFeatureV2;
-using TellaRa.Models.Common.Api.Files.Parameters.PostFeature;
 using TellaRa.Models.Common.Api.Files.Result;
-using TellaRa.Models.Galleries;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Services.Singleton;
-using TellaRa.Utilities.Helpers;
 using TellaRa.ViewModels.GlobalSearch.Items;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using TellaRa.Controls;
 using TellaRa.Enums.Document;
 using TellaRa.Models.Document;
 using TellaRa.ServiceManagers;
