@@ -72,5 +72,9 @@ public enum NotificationEventType
     FileScanFailedExternalSecureFile,
     FileScanFailedAlbum,
     FileScanFailedProfilePicture,
-    FileScanFailedCommonFile
+    FileScanFailedCommonFile,
+    AlbumDeleted,
+    AlbumReassigned,
+    GalleryImagesDeleted,
+    GalleryImagesToNewAlbum
 }

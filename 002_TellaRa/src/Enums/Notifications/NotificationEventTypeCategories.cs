@@ -27,5 +27,11 @@ public enum NotificationEventTypeCategories
     AlertResourceReservationDeclined,
     AlertGeneralInfo,
     AlertOSOutdated,
-    FileScanFailed
+    FileScanFailed,
+    /// <summary>
+    /// The lists read the category of a notification that needs no special handling as None or
+    /// Standard; both are the fallback, Other.
+    /// </summary>
+    None = Other,
+    Standard = Other
 }

@@ -101,18 +101,18 @@ namespace TellaRa.Models.Groups
 
         /// <summary>
         /// Precedence is the explicitly set value, then Type, then Institutional as the fallback
-        /// when both are Unspecified.
+        /// when both are Unknown.
         /// </summary>
         public GroupTypeEnum GroupType
         {
             get
             {
-                if (_groupType != GroupTypeEnum.Unspecified)
+                if (_groupType != GroupTypeEnum.Unknown)
                 {
                     return _groupType;
                 }
 
-                if (Type != GroupTypeEnum.Unspecified)
+                if (Type != GroupTypeEnum.Unknown)
                 {
                     return Type;
                 }

@@ -1,4 +1,5 @@
 using TellaRa.Configuration;
+using I18NPortable;
 using TellaRa.Enums.Consents;
 using TellaRa.Utils.ValidationPattern.Attributes;
 using TellaRa.Plugins.ControlValidationManager;
@@ -153,7 +154,7 @@ namespace TellaRa.ViewModels.Consent
         /// The Enum.IsDefined check keeps an unknown ConsentId from matching.
         /// </summary>
         private bool IsSharingContactInformationOnBehalfOfChild =>
-            Enum.IsDefined(typeof(Enums.Consents.Consent), ConsentId) && ConsentId == (int)Enums.Consents.Consent.SharingContactInformationOnBehalfOfChild;
+            Enum.IsDefined(typeof(Enums.Consents.Consent), ConsentId) && ConsentId == (int)Enums.Consents.Consent.SHARE_CONTACT_INFORMATION_CHILD;
 
         public string SharingContactInformationTooltipUrl
         {

@@ -32,16 +32,16 @@ namespace TellaRa.ViewModels.Help
             HelpWebViewModel HelpModel = new HelpWebViewModel();
             List<HelpViewModel> helpList = new List<HelpViewModel>();
 
-            Consent consentEnum = ConsentIdEnumHelpers.ToEnum(singleConsent.ConsentId);
+            Enums.Consents.Consent consentEnum = ConsentIdEnumHelpers.ToEnum(singleConsent.ConsentId);
 
             switch (consentEnum)
             {
-                case Consent.SHARE_CONTACT_INFORMATION_PARENT:
+                case Enums.Consents.Consent.SHARE_CONTACT_INFORMATION_PARENT:
                     helpList.Add(new HelpViewModel(title: TEXT_TITLE_PARENT, helpText: TEXT_CONSENT_15));
 
                     HelpModel.TranslateOldHelpViewModelToHtml(helpList);
                     break;
-                case Consent.SHARE_CONTACT_INFORMATION_CHILD:
+                case Enums.Consents.Consent.SHARE_CONTACT_INFORMATION_CHILD:
                     // The child consent has two sections: one for the adult acting for the child
                     // and one addressed to the child.
                     helpList.Add(new HelpViewModel(title: TEXT_TITLE_ACTFORCHILD, helpText: TEXT_CONSENT_29_1));

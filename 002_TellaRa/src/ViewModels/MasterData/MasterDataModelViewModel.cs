@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using TellaRa.Enums;
 using TellaRa.Interfaces;
-using TellaRa.Resx;
 using TellaRa.Services;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Services.Singleton;
@@ -19,7 +18,6 @@ using TellaRa.Enums.Login;
 using I18NPortable;
 using Plugin.Fingerprint;
 using Newtonsoft.Json;
-using TellaRa.Models.Login.Responses;
 
 namespace TellaRa.ViewModels.MasterData
 {

@@ -79,6 +79,31 @@ namespace TellaRa.ViewModels.Post
 
         public int UnreadCommentCount { get; private set; }
 
+        /// <summary>
+        /// The post has a badge notification of its own, so the user has not opened it yet.
+        /// </summary>
+        public bool NotReadYet { get; private set; }
+
+        public bool HasUnreadComments => UnreadCommentCount > 0;
+
+        public bool ShowSpecialLabel => IsImportantNow || IsPlanned || IsExpired;
+
+        public bool AllowToReport => CanCurrentUserReport && !IsOwnPost;
+
+        public string NumberOfComments => $"{CommentCount} {(CommentCount == 1 ? "COMMENT_SINGULAR" : "COMMENT_PLURAL").Translate()}";
+
+        public string AccessibilityTextForListItem => string.Join(", ", new[]
+        {
+            IsImportantNow ? ImportantText : null, Subject, AuthorDisplayName, CreatedTextForDetails
+        }.Where(x => !string.IsNullOrEmpty(x)));
+
+        /// <summary>
+        /// The first group the post is shared with, and "+n" for the others, e.g. ("3.A", "+2").
+        /// </summary>
+        public (string, string) FirstGroupAndCountOfHiddenText => (
+            SharedWithGroups.FirstOrDefault()?.Name ?? string.Empty,
+            SharedWithGroups.Count > 1 ? $"+{SharedWithGroups.Count - 1}" : string.Empty);
+
         public string AuthorDisplayName => OwnerProfile?.FullName ?? string.Empty;
 
         /// <summary>
@@ -121,7 +146,7 @@ namespace TellaRa.ViewModels.Post
                 actions.Add(new SimpleDropdownPickerModel<PostDropDownTypeEnum>(PostDropDownTypeEnum.Edit, "POSTS_EDIT".Translate()));
             if (AllowToDelete)
                 actions.Add(new SimpleDropdownPickerModel<PostDropDownTypeEnum>(PostDropDownTypeEnum.Delete, "POSTS_DELETE".Translate()));
-            if (CanCurrentUserReport && !IsOwnPost)
+            if (AllowToReport)
                 actions.Add(new SimpleDropdownPickerModel<PostDropDownTypeEnum>(PostDropDownTypeEnum.Report, ReportPostText));
             return actions;
         }
@@ -147,8 +172,9 @@ namespace TellaRa.ViewModels.Post
         /// </summary>
         public void SetUnreadCommentData(NotificationBadgeListViewModel badges)
         {
-            UnreadCommentCount = badges?.PostsBadgeModels?
-                .Count(x => x.PostId == Id && x.NotificationEventType == NotificationEventType.NewPostComment) ?? 0;
+            var postBadges = badges?.PostsBadgeModels?.Where(x => x.PostId == Id).ToList() ?? new();
+            UnreadCommentCount = postBadges.Count(x => x.NotificationEventType == NotificationEventType.NewPostComment);
+            NotReadYet = postBadges.Any(x => x.NotificationEventType != NotificationEventType.NewPostComment);
         }
 
         public async Task<bool> DeletePost() => await new PostServiceManager().DeletePost(Id);
