@@ -4,6 +4,7 @@ using Android.Graphics;
 using Android.Util;
 using Android.Views;
 using TellaRa.Droid.Utils;
+using Path = Android.Graphics.Path;
 
 namespace TellaRa.Droid.CustomViews
 {

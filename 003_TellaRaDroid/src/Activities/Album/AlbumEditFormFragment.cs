@@ -37,6 +37,7 @@ using Microsoft.Maui.ApplicationModel;
 
 namespace TellaRa.Droid.Activities.Album
 {
+    using Configuration = Android.Content.Res.Configuration;
     public class AlbumEditFormFragment : AulaNaivgationRootFragment
     {
         private const int DefaultMediaWidth = 150;

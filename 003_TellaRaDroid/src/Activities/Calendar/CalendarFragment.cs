@@ -45,6 +45,7 @@ using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
 
 namespace TellaRa.Droid.Activities.Calendar
 {
+    using Configuration = Android.Content.Res.Configuration;
     public class CalendarFragment : AulaBaseFragment, ViewPager.IOnPageChangeListener,
     IAulaNotificationHandler, IAulaSettingsRedirectionHandler
     {

@@ -8,6 +8,7 @@ using TellaRa.ViewModels.Calendar;
 
 namespace TellaRa.Droid.Activities.Calendar
 {
+    using Configuration = Android.Content.Res.Configuration;
     /// <summary>
     /// Hosts either the portrait or the landscape calendar in a child container and swaps them on
     /// rotation, tab selection or the screen-reader toggle.

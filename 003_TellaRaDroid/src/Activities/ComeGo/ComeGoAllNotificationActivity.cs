@@ -19,8 +19,6 @@ using TellaRa.ViewModels;
 using TellaRa.ViewModels.Notification;
 using Plugin.SecureStorage;
 using AndroidX.SwipeRefreshLayout.Widget;
-using Android.Bluetooth;
-using Android.Hardware;
 using I18NPortable;
 using TellaRa.Enums.ComeGo;
 using TellaRa.Models.Filtering;

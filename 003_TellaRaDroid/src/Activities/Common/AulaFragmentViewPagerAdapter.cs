@@ -3,6 +3,8 @@ using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
 using TellaRa.Droid.ViewModels.Common;
 using Java.Lang;
+using Object = Java.Lang.Object;
+using String = Java.Lang.String;
 
 namespace TellaRa.Droid.Activities.Common
 {

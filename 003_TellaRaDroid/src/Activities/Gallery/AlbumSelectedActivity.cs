@@ -30,6 +30,7 @@ using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace TellaRa.Droid.Activities.Gallery
 {
+    using Configuration = Android.Content.Res.Configuration;
     /// <summary>
     /// Rotation and screen size changes are handled in OnConfigurationChanged instead of recreating
     /// the activity, which would lose the view model since the static slot is already cleared.

@@ -41,6 +41,7 @@ using TellaRa.ViewModels.Files;
 using TellaRa.ViewModels.Notification;
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
 using Microsoft.Maui.ApplicationModel;
+using Orientation = Android.Content.Res.Orientation;
 
 namespace TellaRa.Droid.Activities.Gallery;
 

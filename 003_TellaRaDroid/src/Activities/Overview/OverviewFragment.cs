@@ -33,16 +33,11 @@ using TellaRa.ViewModels.Overview;
 
 using CommonServiceLocator;
 
-using Com.Bumptech.Glide;
-using Com.Bumptech.Glide.Load.Engine;
-using Com.Bumptech.Glide.Request;
-using Com.Bumptech.Glide.Request.Transition;
 
 using Java.Lang;
 using Java.Util.Concurrent;
 
 using Object = Java.Lang.Object;
-using IListener = Com.Bumptech.Glide.Request.IRequestListener;
 using Uri = Android.Net.Uri;
 using I18NPortable;
 

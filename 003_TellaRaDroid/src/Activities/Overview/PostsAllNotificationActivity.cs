@@ -46,7 +46,6 @@ using TellaRa.ViewModels.Overview;
 using TellaRa.ViewModels.UserInfo;
 using CommonServiceLocator;
 using Microsoft.Maui.Graphics;
-using Com.Samuelmuras.Glidesvgandroidx;
 using Java.Lang;
 using TellaRa.Services.Common;
 using TellaRa.Services.CrossPlatform;

@@ -50,6 +50,8 @@ using Debug = System.Diagnostics.Debug;
 
 namespace TellaRa.Droid.Activities.Posts
 {
+    using Configuration = Android.Content.Res.Configuration;
+using Environment = System.Environment;
     public class PostListViewWithFilterFragment : AulaBaseFragment
     {
         private ImageView _createBtn;

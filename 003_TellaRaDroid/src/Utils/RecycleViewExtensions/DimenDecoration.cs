@@ -1,4 +1,3 @@
-using Android.Annotation;
 using Android.Content;
 using Android.Graphics;
 using Android.Views;

@@ -13,6 +13,8 @@ using I18NPortable;
 
 namespace TellaRa.Droid.Activities.Calendar.Event
 {
+    using Configuration = Android.Content.Res.Configuration;
+using Orientation = Android.Content.Res.Orientation;
 	public class EventMultiCreationLayout : RelativeLayout
 	{
 		public event Action OnCreateEventClicked;

@@ -20,6 +20,7 @@ using TellaRa.ViewModels;
 using TellaRa.ViewModels.Calendar.ConversationMeeting;
 using TellaRa.ViewModels.Calendar.Resource;
 using I18NPortable;
+using Action = System.Action;
 
 namespace TellaRa.Droid.Activities.Calendar.Event
 {

@@ -50,6 +50,7 @@ using I18NPortable;
 using Newtonsoft.Json;
 using DividerItemDecoration = AndroidX.RecyclerView.Widget.DividerItemDecoration;
 using View = Android.Views.View;
+using Environment = System.Environment;
 
 namespace TellaRa.Droid.Activities.Calendar.Event
 {

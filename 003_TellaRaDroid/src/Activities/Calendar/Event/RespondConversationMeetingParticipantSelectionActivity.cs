@@ -5,7 +5,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
-using Android.Icu.Text;
 using Android.OS;
 using Android.Views;
 using Android.Widget;

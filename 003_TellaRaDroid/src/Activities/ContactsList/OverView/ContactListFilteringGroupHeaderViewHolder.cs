@@ -1,5 +1,4 @@
 using Android.Content;
-using Android.Gestures;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;

@@ -1,5 +1,4 @@
 using Android.Graphics;
-using Android.Gestures;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;

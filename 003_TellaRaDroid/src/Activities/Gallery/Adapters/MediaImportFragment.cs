@@ -37,9 +37,11 @@ using AndroidX.Core.Content;
 using Android.Graphics.Drawables;
 using Android.Content;
 using TellaRa.Plugins.ProccessingDelegate;
+using Action = System.Action;
 
 namespace TellaRa.Droid.Activities.Gallery.Adapters
 {
+    using Configuration = Android.Content.Res.Configuration;
 	/// <summary>
 	/// Screen for picking media into an album before upload; the list, warnings and bulk actions
 	/// all read the shared import view model passed in.

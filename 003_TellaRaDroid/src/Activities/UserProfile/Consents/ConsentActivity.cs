@@ -12,6 +12,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
+using Environment = System.Environment;
 
 namespace TellaRa.Droid.Activities.UserProfile.Consents
 {

@@ -9,6 +9,7 @@ using Java.IO;
 using Object = Java.Lang.Object;
 using String = Java.Lang.String;
 using Uri = Android.Net.Uri;
+using File = Java.IO.File;
 
 namespace TellaRa.Droid.Utils.Document.DocumentIntentBuilder
 {

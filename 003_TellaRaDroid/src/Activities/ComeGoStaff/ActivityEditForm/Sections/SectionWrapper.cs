@@ -2,6 +2,7 @@ using Android.Content.Res;
 
 namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections
 {
+    using Configuration = Android.Content.Res.Configuration;
     /// <summary>
     /// No-op hooks the activity calls on every section in order; subclasses override only the ones
     /// they need.

@@ -4,6 +4,7 @@ using TellaRa.Droid.Linkify;
 using TellaRa.Droid.Views.AulaImageAbbreviation;
 using TellaRa.ViewModels.Consent;
 using Java.Lang;
+using Object = Java.Lang.Object;
 
 namespace TellaRa.Droid.Activities.UserProfile.Consents.ViewHolders
 {

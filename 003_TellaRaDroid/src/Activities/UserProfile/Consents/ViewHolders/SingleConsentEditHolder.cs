@@ -5,6 +5,7 @@ using TellaRa.ViewModels.Consent;
 using Android.Widget;
 using Android.Views;
 using Java.Lang;
+using Object = Java.Lang.Object;
 
 namespace TellaRa.Droid.Activities.UserProfile.Consents.ViewHolders
 {

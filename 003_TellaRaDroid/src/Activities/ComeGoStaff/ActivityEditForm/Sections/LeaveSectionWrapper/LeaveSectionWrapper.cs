@@ -11,9 +11,11 @@ using TellaRa.Droid.Views.DateTimePicker;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Data.LeaveType;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Presenters;
 using View = Android.Views.View;
+using Orientation = Android.Content.Res.Orientation;
 
 namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.LeaveSectionWrapper
 {
+    using Configuration = Android.Content.Res.Configuration;
 	/// <summary>
 	/// Leave section; it holds the leave-type grid and the add-vacation form with from and to
 	/// dates, a note, and cancel and save buttons.

@@ -11,9 +11,11 @@ using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Data.Location;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Presenters;
 using TellaRa.ViewModels.ComeGo.ActivityList;
 using View = Android.Views.View;
+using Orientation = Android.Content.Res.Orientation;
 
 namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.LocationSectionWrapper
 {
+    using Configuration = Android.Content.Res.Configuration;
 	/// <summary>
 	/// Section wrapper for choosing a location; it follows the same setup as the other grid
 	/// sections and registers itself as presenter of the location data.

@@ -8,9 +8,11 @@ using TellaRa.Droid.Activities.CommonGo.ComeGo.SelectionAdapter;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Data.OutOfSchool;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Presenters;
 using View = Android.Views.View;
+using Orientation = Android.Content.Res.Orientation;
 
 namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.OutOfSchoolSectionWrapper
 {
+    using Configuration = Android.Content.Res.Configuration;
 	/// <summary>
 	/// Section wrapper for choosing an out-of-school activity; it registers itself as the presenter
 	/// of the editable out-of-school data so that data can call back into this view.

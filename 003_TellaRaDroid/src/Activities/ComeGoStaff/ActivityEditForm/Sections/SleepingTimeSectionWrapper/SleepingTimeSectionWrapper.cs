@@ -15,6 +15,7 @@ using I18NPortable;
 
 namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.SleepingTimeSectionWrapper
 {
+    using Configuration = Android.Content.Res.Configuration;
     /// <summary>
     /// Sleep-interval section of the edit form. It is the presenter that SleepingTimeData calls
     /// back after add, edit and delete, and it keeps the add-new form, the list and the end-sleep

@@ -1,0 +1,78 @@
+// Stand-in for the Android platform: Firebase Cloud Messaging and the Google Play services task API.
+// Push delivery is a service that can't be had here: the device's token is made once per install and
+// kept; a message reaches the app's messaging service when the stand-in delivers it.
+using Task = Android.Gms.Tasks.Task;
+
+namespace Firebase.Messaging
+{
+    public class FirebaseMessaging : Java.Lang.Object
+    {
+        private static readonly Lazy<FirebaseMessaging> Default = new(() => new FirebaseMessaging());
+        private string _token;
+        public static FirebaseMessaging Instance => Default.Value;
+        public bool AutoInitEnabled { get; set; } = true;
+
+        public Task GetToken()
+        {
+            var prefs = Android.App.Application.Context.GetSharedPreferences("firebase_messaging", Android.Content.FileCreationMode.Private);
+            _token ??= prefs.GetString("token", null);
+            if (_token == null)
+            {
+                _token = Convert.ToBase64String(Guid.NewGuid().ToByteArray()).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+                prefs.Edit().PutString("token", _token).Apply();
+            }
+            return Task.FromResult(new Java.Lang.String(_token));
+        }
+
+        public Task DeleteToken()
+        {
+            _token = null;
+            Android.App.Application.Context.GetSharedPreferences("firebase_messaging", Android.Content.FileCreationMode.Private).Edit().Remove("token").Apply();
+            return Task.FromResult(null);
+        }
+
+        public Task SubscribeToTopic(string topic) => Task.FromResult(null);
+        public Task UnsubscribeFromTopic(string topic) => Task.FromResult(null);
+    }
+
+    public class RemoteMessage : Java.Lang.Object
+    {
+        public RemoteMessage(IDictionary<string, string> data) { Data = data; }
+        public IDictionary<string, string> Data { get; }
+        public string MessageId { get; set; }
+        public Notification GetNotification() => null;
+        public class Notification : Java.Lang.Object
+        {
+            public string Title { get; set; }
+            public string Body { get; set; }
+        }
+    }
+
+    public class FirebaseMessagingService : Android.App.Service
+    {
+        public virtual void OnMessageReceived(RemoteMessage message) { }
+        public virtual void OnNewToken(string token) { }
+    }
+}
+
+namespace Android.Gms.Tasks
+{
+    /// <summary>A Play services task: here always one that already holds its result.</summary>
+    public class Task : Java.Lang.Object
+    {
+        private Task(Java.Lang.Object result) { Result = result; }
+        public Java.Lang.Object Result { get; }
+        public bool IsComplete => true;
+        public bool IsSuccessful => true;
+        internal static Task FromResult(Java.Lang.Object result) => new Task(result);
+    }
+}
+
+namespace Android.Gms.Extensions
+{
+    public static class TasksExtensions
+    {
+        public static System.Runtime.CompilerServices.TaskAwaiter<Java.Lang.Object> GetAwaiter(this Android.Gms.Tasks.Task task) =>
+            System.Threading.Tasks.Task.FromResult(task.Result).GetAwaiter();
+    }
+}
