@@ -1,6 +1,5 @@
 using System;
 using TellaRa.Enums.ComeGo.EmployeeWeekOverview;
-using TellaRa.ViewModels.ComeGo.EmployeeDashboardWeekOverview;
 using TellaRa.DomainService.ComeGo.AbsencePage;
 using System.Globalization;
 using I18NPortable;
@@ -21,7 +20,7 @@ namespace TellaRa.DomainService.ComeGo
         /// </summary>
         public bool CheckIfCellShouldBeGray(ComeGoEmployeeWeekOverviewPresenceTypeEnum type, bool isClosed)
         {
-            return type != ComeGoEmployeeWeekOverviewPresenceTypeEnum.NORMAL_PRESENCE || isClosed;
+            return type != ComeGoEmployeeWeekOverviewPresenceTypeEnum.Present || isClosed;
         }
 
         /// <summary>
