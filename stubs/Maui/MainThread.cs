@@ -1,33 +1,21 @@
-// Stand-in for Microsoft.Maui.ApplicationModel.MainThread: the stand-in's main thread is one
-// long-lived thread that runs the actions posted to it, one after another, in order.
-using System.Collections.Concurrent;
+// Stand-in for Microsoft.Maui.ApplicationModel.MainThread: the main thread is the Android stand-in's
+// main looper, one long-lived thread that runs the work posted to it, one item after another.
+using Android.OS;
 
 namespace Microsoft.Maui.ApplicationModel
 {
     public static class MainThread
     {
-        private static readonly BlockingCollection<Action> Queue = new BlockingCollection<Action>();
-        private static readonly Thread Thread = StartThread();
+        private static readonly Handler Handler = new Handler(Looper.MainLooper);
 
-        private static Thread StartThread()
-        {
-            var thread = new Thread(() =>
-            {
-                foreach (var action in Queue.GetConsumingEnumerable())
-                    action();
-            }) { IsBackground = true, Name = "main" };
-            thread.Start();
-            return thread;
-        }
-
-        public static bool IsMainThread => Thread.CurrentThread == Thread;
+        public static bool IsMainThread => Looper.MainLooper.IsCurrentThread;
 
         public static void BeginInvokeOnMainThread(Action action)
         {
             if (IsMainThread)
                 action();
             else
-                Queue.Add(action);
+                Handler.Post(action);
         }
 
         public static Task InvokeOnMainThreadAsync(Action action) =>
@@ -38,7 +26,7 @@ namespace Microsoft.Maui.ApplicationModel
             if (IsMainThread)
                 return Task.FromResult(func());
             var source = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
-            Queue.Add(() =>
+            Handler.Post(() =>
             {
                 try { source.SetResult(func()); }
                 catch (Exception e) { source.SetException(e); }
