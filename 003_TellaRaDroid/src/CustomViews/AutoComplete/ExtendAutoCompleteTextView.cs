@@ -35,7 +35,7 @@ namespace TellaRa.Droid.CustomViews.AutoComplete
         {
         }
 
-        public ExtendAutoCompleteTextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes, Resources.Theme popupTheme) : base(context, attrs, defStyleAttr, defStyleRes, popupTheme)
+        public ExtendAutoCompleteTextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes, Android.Content.Res.Resources.Theme popupTheme) : base(context, attrs, defStyleAttr, defStyleRes, popupTheme)
         {
         }
 

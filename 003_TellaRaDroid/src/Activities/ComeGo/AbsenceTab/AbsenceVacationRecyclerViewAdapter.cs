@@ -26,11 +26,11 @@ namespace TellaRa.Droid.Activities.ComeGo.AbsenceTab
     {
         private readonly List<string> _childNameList;
         private readonly VacationEntryViewModel _vacationEntries;
-        private readonly Resources.Theme _theme;
+        private readonly Android.Content.Res.Resources.Theme _theme;
         private bool _isCreateMode;
         private bool _isEditMode;
 
-        public AbsenceVacationRecyclerViewAdapter(List<string> childNameList, VacationEntryViewModel vacationEntries, Resources.Theme theme, bool isCreateMode, bool isEditMode)
+        public AbsenceVacationRecyclerViewAdapter(List<string> childNameList, VacationEntryViewModel vacationEntries, Android.Content.Res.Resources.Theme theme, bool isCreateMode, bool isEditMode)
         {
             _childNameList = childNameList;
             _vacationEntries = vacationEntries;
@@ -119,7 +119,7 @@ namespace TellaRa.Droid.Activities.ComeGo.AbsenceTab
         private bool _isCreateMode;
         private bool _isEditMode;
 
-        public ChildSwitchCellRecyclerViewHolder(View ChildView, VacationEntryViewModel vacationEntries, Resources.Theme theme, bool isCreateMode, bool isEditMode) : base(ChildView)
+        public ChildSwitchCellRecyclerViewHolder(View ChildView, VacationEntryViewModel vacationEntries, Android.Content.Res.Resources.Theme theme, bool isCreateMode, bool isEditMode) : base(ChildView)
         {
             _isCreateMode = isCreateMode;
             _isEditMode = isEditMode;
