@@ -115,7 +115,7 @@ public static class DateUtils
 
     public static string LongMonthDateYearFormat => "MM/dd/yyyy hh:mm:ss";
 
-    public static string GetLongDate(DateTime? date)
+    public static string GetLongDate(this DateTime? date)
     {
         if (date.HasValue)
         {
@@ -208,7 +208,7 @@ public static class DateUtils
         return string.Empty;
     }
 
-    public static string GetShortDate(DateTime? date, string format)
+    public static string GetShortDate(this DateTime? date, string format)
     {
         if (date.HasValue)
         {
@@ -301,7 +301,7 @@ public static class DateUtils
         return date.ToString("dddd d. MMM yyyy", Dk);
     }
 
-    public static string GetFullDateAndTimeIncludingWeekNameShortMonthWithoutYear(DateTime? date)
+    public static string GetFullDateAndTimeIncludingWeekNameShortMonthWithoutYear(this DateTime? date)
     {
         if (date == null || date == DateTime.MinValue)
         {
@@ -331,12 +331,12 @@ public static class DateUtils
         return date.ToString("dddd 'd.' dd. MMM", Dk);
     }
 
-    public static string GetDayIncludeWeekDayMonthAndYear(DateTime date)
+    public static string GetDayIncludeWeekDayMonthAndYear(this DateTime date)
     {
         return date.ToString("ddd dd. MMM yyyy", Dk);
     }
 
-    public static string GetDayIncludeMonthAndYear(DateTime date)
+    public static string GetDayIncludeMonthAndYear(this DateTime date)
     {
         return date.ToString("'d.' dd. MMM yyyy", Dk);
     }
@@ -580,7 +580,7 @@ public static class DateUtils
         return compare;
     }
 
-    public static string GetDayDateMonthToAndFromTime(DateTime? date1, DateTime? date2)
+    public static string GetDayDateMonthToAndFromTime(this DateTime? date1, DateTime? date2)
     {
         if (date1 == null || date2 == null)
         {
@@ -713,7 +713,7 @@ public static class DateUtils
         return dateTime;
     }
 
-    public static DateTime CombineDateTimeAndTimeSpan(DateTime dateTime, TimeSpan timespan)
+    public static DateTime CombineDateTimeAndTimeSpan(this DateTime dateTime, TimeSpan timespan)
     {
         return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, timespan.Hours, timespan.Minutes,
                             timespan.Seconds);
