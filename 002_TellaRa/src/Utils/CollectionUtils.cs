@@ -5,7 +5,7 @@ namespace TellaRa.Utils
 {
     public static class CollectionUtils
     {
-        public static void ForEach<T>(IEnumerable<T> items, Action<T> action)
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
             foreach (var item in items)
             {

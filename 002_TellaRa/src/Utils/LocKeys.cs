@@ -21,6 +21,8 @@ namespace TellaRa.Utils
         public const string COME_GO_PICK_UP_TIME_TITLE = nameof(COME_GO_PICK_UP_TIME_TITLE);
         public const string COME_GO_SEND_HOME_TIME_TITLE = nameof(COME_GO_SEND_HOME_TIME_TITLE);
         public const string COME_GO_WARNING_SPECIFIED_TIMES_OUTSIDE_OPENING_HOURS = nameof(COME_GO_WARNING_SPECIFIED_TIMES_OUTSIDE_OPENING_HOURS);
+        public const string DELETE = nameof(DELETE);
+        public const string DOCUMENTS_SHARE_FOLDER_MODAL_CAN_EDIT = nameof(DOCUMENTS_SHARE_FOLDER_MODAL_CAN_EDIT);
         public const string GO_HOME_WITH_IS_REQUIRED_WARNING_TEXT = nameof(GO_HOME_WITH_IS_REQUIRED_WARNING_TEXT);
         public const string MESSAGE_TYPING_PLACEHOLDER = nameof(MESSAGE_TYPING_PLACEHOLDER);
         public const string PICKUP_RESPONSIBLE_CONTACT_PERSON = nameof(PICKUP_RESPONSIBLE_CONTACT_PERSON);
@@ -28,6 +30,7 @@ namespace TellaRa.Utils
         public const string PRESENCE_COMMENT = nameof(PRESENCE_COMMENT);
         public const string PRESENCE_DEPARTURE_TIME_FROM = nameof(PRESENCE_DEPARTURE_TIME_FROM);
         public const string PRESENCE_DEPARTURE_TIME_TO = nameof(PRESENCE_DEPARTURE_TIME_TO);
+        public const string PROFILE_NAME_ALIAS = nameof(PROFILE_NAME_ALIAS);
         public const string SEARCH_FILTER_CHILDREN_LABEL = nameof(SEARCH_FILTER_CHILDREN_LABEL);
     }
 }

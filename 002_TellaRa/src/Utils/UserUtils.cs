@@ -46,7 +46,7 @@ namespace TellaRa.Utils
             return $"{profile.FirstName} {profile.LastName}";
         }
 
-        public static string InstitutionAbbreviation(string institutionCode)
+        public static string InstitutionAbbreviation(this string institutionCode)
         {
             // Institutions is dereferenced without '?', so a profile with null Institutions throws
             // here.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.Enums;
 using TellaRa.Models.Search;
-using TellaRa.Models.SQLite;
 using TellaRa.SQLiteData.Models.MessageDrafts;
 using TellaRa.Utils;
 using IdentityModel;

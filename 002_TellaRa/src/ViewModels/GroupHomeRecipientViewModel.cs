@@ -1,8 +1,5 @@
-using TellaRa.Common.SecureDocument.SharingUX.SQLite.Extension;
 using System.Collections.Generic;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
-using TellaRa.CustomViews.GroupDetails;
-using TellaRa.DTOs.DataTransformations.SecureDocument;
 using TellaRa.DTOs.Group.ResultModel;
 using TellaRa.Enums;
 using TellaRa.Models.Common.Api.Files.Parameters;

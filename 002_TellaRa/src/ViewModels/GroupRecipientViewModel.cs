@@ -1,8 +1,6 @@
-using TellaRa.Common.SecureDocument.SharingUX.SQLite.Extension;
 using System.Collections.Generic;
 using System.Linq;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
-using TellaRa.CustomViews.Messages;
 using TellaRa.DTOs.Group.ResultModel;
 using TellaRa.Enums;
 using TellaRa.Models.Document;
@@ -217,7 +215,7 @@ namespace TellaRa.ViewModels
         {
             // Bit test on the search-type flags: the group is selectable only when the config
             // includes Group.
-            return ((int) config.SearchRecipientType & (int) SearchRecipientType.Group) > 0;
+            return ((int) config.SearchRecipientType & (int) SearchRecipientTypeEnum.Group) > 0;
         }
 
         /// <summary>

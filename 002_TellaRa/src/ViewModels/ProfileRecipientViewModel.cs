@@ -11,6 +11,7 @@ using TellaRa.Models.ProfileModels;
 using TellaRa.Models.ProfileModels.StubbedUsers;
 using TellaRa.Models.Search;
 using MainGroup = TellaRa.Models.Search.MainGroup;
+using Translations = TellaRa.Utils.LocKeys;
 using TellaRa.Resx;
 using TellaRa.Services.Singleton;
 using TellaRa.SQLiteData.Models.MessageDrafts;
@@ -114,7 +115,7 @@ namespace TellaRa.ViewModels
                     // teachers before children, while other users see children before teachers;
                     // guardians always come third and any other relation type last.
                     var orderedProfiles = rProfiles
-                        .GroupBy(x => AutoMapperConfig.WelnoraMapper.Map<UserRelationType>(x.RelationType))
+                        .GroupBy(x => AutoMapperConfig.AulaMapper.Map<UserRelationType>(x.RelationType))
                         .OrderBy(x => x.Key switch
                         {
                             UserRelationType.Child => ProfileManager.Instance.IsGuardian() ? 2 : 1,
@@ -136,7 +137,7 @@ namespace TellaRa.ViewModels
 
             // InitProfile is called even when no relations were built, so UserRelationsData is
             // always a non-null list.
-            InitProfile(item.WelnoraEmail, item.Name, item.InstitutionCode, item.InstitutionName, userRelationsData, item.Role, item.ProfileId, item.InstitutionProfileId, item.ShortName,
+            InitProfile(item.AulaEmail, item.Name, item.InstitutionCode, item.InstitutionName, userRelationsData, item.Role, item.ProfileId, item.InstitutionProfileId, item.ShortName,
                 metadata: item.Metadata, mainGroup: item.MainGroup, instRole: item.InstitutionRole);
         }
 
@@ -163,7 +164,7 @@ namespace TellaRa.ViewModels
                 childProfile.Name,
                 role: PortalRole.Child,
                 institutionProfileId: childProfile.Id,
-                profilePictureProvider: new DownloadFileFromWelnoraArguments(childProfile.ProfilePicture),
+                profilePictureProvider: new DownloadFileFromAulaArguments(childProfile.ProfilePicture),
                 metadata: childProfile.Metadata
             );
         }

@@ -119,11 +119,11 @@ namespace TellaRa.ViewModels
             // owner leaves the role at its default value.
             var profiles = message.NewRecipients?.Select(recipient =>
                 new ProfileRecipientViewModel(
-                    coreInstitutionCode: null,
-                    fullName: recipient.FullName,
-                    instName: null,
+                    institutionCode: null,
+                    entityName: recipient.FullName,
+                    institutionName: null,
                     metadata: recipient.Metadata,
-                    portalRole: recipient?.MailBoxOwner?.PortalRole ?? default,
+                    role: recipient?.MailBoxOwner?.PortalRole ?? default,
                     profilePicture: recipient.ProfilePicture
                 )).ToList();
 
@@ -151,10 +151,10 @@ namespace TellaRa.ViewModels
 
             var profiles = message.LeaverNames?.Select(recipient =>
                 new ProfileRecipientViewModel(
-                    coreInstitutionCode: null,
-                    fullName: recipient,
-                    instName: null,
-                    portalRole: PortalRole.Other
+                    institutionCode: null,
+                    entityName: recipient,
+                    institutionName: null,
+                    role: PortalRole.Other
                 )).ToList();
 
             var recipientLabelVm = new RecipientLabelViewModel(

@@ -17,8 +17,6 @@ using TellaRa.CustomViews.AutoComplete.Models;
 using System;
 using TellaRa.Models.Groups;
 using TellaRa.Models.Search;
-using TellaRa.CustomViews.AutoCompleteControl.SelectMap;
-using Microsoft.Maui.Storage;
 using TellaRa.Models.Common.Api.Files.Result;
 using TellaRa.Models.ProfileModels;
 using TellaRa.ServiceManagers;
@@ -97,7 +95,7 @@ public abstract class RecipientViewModel : IComparable<RecipientViewModel>, IAut
         var profileMaingroup = userRelation.MainGroup;
         var metadata = userRelation.Metadata;
 
-        return new ProfileRecipientViewModel(email, displayName, institutionCode, institutionName, portalRole: role, institutionProfileId: instPid, relType: relationType, mainGroup: profileMaingroup, profileMetadata: metadata);
+        return new ProfileRecipientViewModel(email, displayName, institutionCode, institutionName, role: role, institutionProfileId: instPid, relationType: relationType, mainGroup: profileMaingroup, metadata: metadata);
     }
 
     /// <summary>
@@ -150,14 +148,14 @@ public abstract class RecipientViewModel : IComparable<RecipientViewModel>, IAut
         var metadata = eventProfile.Metadata;
         
         return new ProfileRecipientViewModel(
-            email: email,
-            displayName: displayName,
+            welnoraEmail: email,
+            entityName: displayName,
             profileId: profileId,
             shortName: shortName,
-            profilePictureAulaArg: profilePictureArg,
-            portalRole: AutoMapperConfig.AulaMapper.Map<PortalRole>(eventProfile.Role),
+            profilePicture: profilePictureArg,
+            role: AutoMapperConfig.AulaMapper.Map<PortalRole>(eventProfile.Role),
             institutionProfileId: instPId,
-            profileMetadata: metadata);
+            metadata: metadata);
     }
 
     public static GroupHomeRecipientViewModel CreateFrom(InvitedGroupHome eventProfile)
@@ -198,12 +196,12 @@ public abstract class RecipientViewModel : IComparable<RecipientViewModel>, IAut
         var displayName = dto.Name;
         var role = PortalRole.Employee;
         var instutionProfileId = dto.InstProfileId;
-        return new ProfileRecipientViewModel(displayName: displayName, profileId: dto.ProfileId, portalRole: role, institutionProfileId: instutionProfileId);
+        return new ProfileRecipientViewModel(entityName: displayName, profileId: dto.ProfileId, role: role, institutionProfileId: instutionProfileId);
     }
 
     public static ProfileRecipientViewModel CreateFrom(DTOs.AddRecipientToThreadDTOs.Recipient recipient)
     {
-        return new ProfileRecipientViewModel(recipient.Email, recipient.DisplayName, portalRole: recipient.PortalRole,
+        return new ProfileRecipientViewModel(recipient.Email, recipient.DisplayName, role: recipient.PortalRole,
         profileId: recipient.ProfileId, institutionProfileId: recipient.InstitutionProfileId);
     }
 
@@ -215,7 +213,7 @@ public abstract class RecipientViewModel : IComparable<RecipientViewModel>, IAut
         var displayName = c.Name;
         var role = PortalRole.Employee;
         var instutionProfileId = c.InstProfileId;
-        return new ProfileRecipientViewModel(displayName: displayName, shortName: c.ShortName, profileId: c.ProfileId, portalRole: role, institutionProfileId: instutionProfileId);
+        return new ProfileRecipientViewModel(entityName: displayName, shortName: c.ShortName, profileId: c.ProfileId, role: role, institutionProfileId: instutionProfileId);
     }
 
     /// <summary>
@@ -235,9 +233,9 @@ public abstract class RecipientViewModel : IComparable<RecipientViewModel>, IAut
                 var instPidInstProfile = recipient.MailBoxOwner.Id;
                 var metadataInstProfile = recipient.Metadata;
                 // A missing portal role falls back to the enum default.
-                return new ProfileRecipientViewModel(displayName: displayNameInstProfile, profileId: recipient.MailBoxOwner.ProfileId,
-                        portalRole: recipient.MailBoxOwner.PortalRole ?? default(PortalRole), shortName: shortNameInstProfile,
-                        profilePictureAulaArg: profilePictureInstProfileArg, institutionProfileId: instPidInstProfile, profileMetadata: metadataInstProfile);
+                return new ProfileRecipientViewModel(entityName: displayNameInstProfile, profileId: recipient.MailBoxOwner.ProfileId,
+                        role: recipient.MailBoxOwner.PortalRole ?? default(PortalRole), shortName: shortNameInstProfile,
+                        profilePicture: profilePictureInstProfileArg, institutionProfileId: instPidInstProfile, metadata: metadataInstProfile);
             case RecipientApiType.OtpInbox:
                 var displayNameOtp = recipient.FullName;
                 var role = recipient.MailBoxOwner.PortalRole ?? default(PortalRole);

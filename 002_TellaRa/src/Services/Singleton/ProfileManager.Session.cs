@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using CommonServiceLocator;
 using MonkeyCache.SQLite;
 using TellaRa.DTOs;
+using TellaRa.Enums;
 using TellaRa.ServiceManagers;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Services.Web;

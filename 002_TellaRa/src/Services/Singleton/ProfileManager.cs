@@ -68,12 +68,7 @@ namespace TellaRa.Services.Singleton
         /// The role of the current profile, read from its portal role string; Other when there is
         /// no profile or the string is unknown.
         /// </summary>
-        public PortalRole PortalRole => ParsePortalRole(Profile?.PortalRole);
-
-        public static PortalRole ParsePortalRole(string role)
-        {
-            return Enum.TryParse(role, true, out PortalRole portalRole) ? portalRole : PortalRole.Other;
-        }
+        public PortalRole PortalRole => PortalRoleHelpers.ToPortalRoleEnum(Profile?.PortalRole) ?? PortalRole.Other;
 
         public bool IsEmployee() => Profile != null && PortalRole == PortalRole.Employee;
 

@@ -178,7 +178,7 @@ namespace TellaRa.ViewModels.AulaMainPage
         {
             // Items are compared by Id only, so a changed title or image on an existing item does
             // not count as missing.
-            List<T> missingBottomBarItems = originalData.Except(finalBottomTabData, Compare.By<AbstractMainPageBottomBarData, string>(data => data.Id)).ToList();
+            List<T> missingBottomBarItems = originalData.Except(finalBottomTabData, Compare.By<T, string>(data => data.Id)).ToList();
             // Example: with four kept items (positions 0 to 3), the first missing item gets
             // position 3 and the next gets 4. The first new item shares the last kept position.
             for (var i = 0; i < missingBottomBarItems.Count; i++)
