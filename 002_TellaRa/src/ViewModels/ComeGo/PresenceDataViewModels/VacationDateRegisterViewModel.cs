@@ -5,6 +5,7 @@ using TellaRa.Enums.ComeGo;
 using TellaRa.Models.ComeGo;
 using TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays;
 using TellaRa.Plugins.ControlValidationManager;
+using static TellaRa.Utils.DateUtils;
 
 namespace TellaRa.ViewModels.ComeGo.PresenceDataViewModels;
 
