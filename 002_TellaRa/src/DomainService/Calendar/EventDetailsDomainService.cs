@@ -4,6 +4,7 @@ using System.Linq;
 using TellaRa.Enums.Calendar;
 using TellaRa.Models.Calendar.Event;
 using TellaRa.ViewModels;
+using TellaRa.Resx;
 using TellaRa.ViewModels.Calendar.Repeat;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using static TellaRa.Utils.StringUtils;

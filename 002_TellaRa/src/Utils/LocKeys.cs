@@ -1,8 +1,7 @@
-namespace TellaRa.ViewModels.ComeGo
+namespace TellaRa.Utils
 {
     /// <summary>
-    /// Names of the translation keys that the presence forms look up; each constant holds its own
-    /// name, so LocKeys.BUTTON_SAVE.Translate() translates "BUTTON_SAVE".
+    /// Translation keys, each the text of its own name: LocKeys.X.Translate() gives the text.
     /// </summary>
     public static class LocKeys
     {
