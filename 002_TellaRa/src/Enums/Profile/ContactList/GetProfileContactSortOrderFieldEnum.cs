@@ -6,5 +6,6 @@ namespace TellaRa.Enums.Profile.ContactList;
 public enum GetProfileContactSortOrderFieldEnum
 {
     Birthday,
-    Name
+    Name,
+    GuardianRolesThenName
 }

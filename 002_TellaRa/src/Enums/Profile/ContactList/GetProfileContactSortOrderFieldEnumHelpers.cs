@@ -13,7 +13,8 @@ namespace TellaRa.Enums.Profile.ContactList
             new Dictionary<string, GetProfileContactSortOrderFieldEnum>()
             {
                 { "birthday" , GetProfileContactSortOrderFieldEnum.Birthday},
-                { "name", GetProfileContactSortOrderFieldEnum.Name}
+                { "name", GetProfileContactSortOrderFieldEnum.Name},
+                { "guardianRolesThenName", GetProfileContactSortOrderFieldEnum.GuardianRolesThenName}
             };
         
         /// <summary>
@@ -56,6 +57,8 @@ namespace TellaRa.Enums.Profile.ContactList
                     return "CONTACT_LIST_SORT_BIRTHDAY".Translate();
                 case GetProfileContactSortOrderFieldEnum.Name:
                     return "CONTACT_LIST_SORT_NAME".Translate();
+                case GetProfileContactSortOrderFieldEnum.GuardianRolesThenName:
+                    return "CONTACT_LIST_SORT_GUARDIAN_ROLES_THEN_NAME".Translate();
                 default:
                     return string.Empty;
             }
