@@ -1,0 +1,44 @@
+using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
+using TellaRa.Enums;
+using TellaRa.Enums.Messages;
+using TellaRa.Enums.Profile.ContactList;
+
+namespace TellaRa.Tests.Messages;
+
+public class RecipientSearchRulesTests
+{
+    [Fact]
+    public void RoleIsSelectableOnlyWhenTheMaskHoldsItsProfileOrSubGroupFlag()
+    {
+        Assert.True(SearchRecipientTypeEnumHelper.CompareRole(PortalRole.Child, SearchRecipientTypeEnum.AllInDefault));
+        Assert.True(SearchRecipientTypeEnumHelper.CompareRole(PortalRole.Otp, SearchRecipientTypeEnum.AllInDefault));
+        Assert.False(SearchRecipientTypeEnumHelper.CompareRole(PortalRole.Other, SearchRecipientTypeEnum.AllInDefault));
+
+        var employeesOnly = SearchRecipientTypeEnum.Employee | SearchRecipientTypeEnum.SubGroupEmployee;
+        Assert.True(SearchRecipientTypeEnumHelper.CompareRole(PortalRole.Employee, employeesOnly));
+        Assert.False(SearchRecipientTypeEnumHelper.CompareRole(PortalRole.Guardian, employeesOnly));
+        Assert.True(SearchRecipientTypeEnumHelper.CompareRole(UserRelationType.Teacher, employeesOnly));
+        Assert.False(SearchRecipientTypeEnumHelper.CompareRole(UserRelationType.Child, employeesOnly));
+
+        Assert.True(SearchRecipientTypeEnumHelper.CompareRole(PortalRole.Child, SearchRecipientTypeEnum.SubGroupChildren));
+        Assert.False(SearchRecipientTypeEnumHelper.CompareRole(PortalRole.Child, SearchRecipientTypeEnum.Group));
+    }
+
+    [Fact]
+    public void ContactSortFieldsRoundTripThroughTheirApiNames()
+    {
+        foreach (var field in Enum.GetValues<GetProfileContactSortOrderFieldEnum>())
+        {
+            Assert.Equal(field, field.ToApiString().ToEnum());
+        }
+        Assert.Null("unknown".ToEnum());
+    }
+
+    [Fact]
+    public void ReplyAndForwardFormsRelateToTheOriginalThread()
+    {
+        Assert.True(MessageFormType.ReplyAllInThread.IsTypeRelatedToMessageFromOriginalThread());
+        Assert.True(MessageFormType.Forward.IsTypeRelatedToMessageFromOriginalThread());
+        Assert.False(MessageFormType.StartNewThread.IsTypeRelatedToMessageFromOriginalThread());
+    }
+}
