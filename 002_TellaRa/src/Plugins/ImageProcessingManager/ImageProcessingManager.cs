@@ -55,7 +55,7 @@ namespace TellaRa.Plugins.ImageProcessingManager
                     using (var image = await Image.LoadAsync(media))
                     {
 
-                        currentOrientation = image.Metadata?.ExifProfile?.TryGetValue(ExifTag.Orientation, out var value) == true ? value.Value : (ushort)1;
+                        currentOrientation = image.Metadata?.ExifProfile?.GetValue(ExifTag.Orientation)?.Value ?? (ushort)1;
                     }
                 }
                 catch (Exception ex)
@@ -109,7 +109,7 @@ namespace TellaRa.Plugins.ImageProcessingManager
         
         private static void RotateByOrientationExif(RotatingEnum rotation, Image image)
         {
-            var currentOrientation = image.Metadata?.ExifProfile?.TryGetValue(ExifTag.Orientation, out var value) == true ? value.Value : (ushort)1;
+            var currentOrientation = image.Metadata?.ExifProfile?.GetValue(ExifTag.Orientation)?.Value ?? (ushort)1;
             var newOrientation = CalculateNewStep((Orientation)currentOrientation, rotation);
             image.Metadata.ExifProfile.SetValue(ExifTag.Orientation, (ushort)newOrientation);
         }

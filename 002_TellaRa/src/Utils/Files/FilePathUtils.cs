@@ -9,9 +9,12 @@ namespace TellaRa.Utils.Files;
 /// </summary>
 public static class FilePathUtils
 {
-    public const string TempPictureFolder = "tempPictures";
-    public const string TempCloudPictureFolder = "tempCloudPictures";
-    public const string TempCachingFolder = "tempCaching";
+    /// <summary>
+    /// Full paths, so they can be used as they are or handed to GetAulaFolderFilePath.
+    /// </summary>
+    public static readonly string TempPictureFolder = Path.Combine(RootFolder, "tempPictures");
+    public static readonly string TempCloudPictureFolder = Path.Combine(RootFolder, "tempCloudPictures");
+    public static readonly string TempCachingFolder = Path.Combine(RootFolder, "tempCaching");
 
     private static string RootFolder
     {
@@ -23,8 +26,8 @@ public static class FilePathUtils
     }
 
     /// <summary>
-    /// The full path of a working folder, created if missing; a rooted folder path is kept as it
-    /// is. With a file name, the path of that file in the folder is returned.
+    /// The full path of a working folder, created if missing; a name is taken inside the root
+    /// folder and a rooted path is kept as it is. With a file name, the path of that file in the folder is returned.
     /// </summary>
     public static string GetAulaFolderFilePath(string folderName, string fileName = null)
     {
