@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using TellaRa.Enums.Document;
 using TellaRa.Models.Messages.AttachMessagesToSecureDocument;
@@ -56,7 +57,7 @@ namespace TellaRa.Models.Document.Arguments
     {
         public string Content { get; set; }
 
-        public List<long> AttachmentIds { get; set; } = new List<long>();
+        public long[] AttachmentIds { get; set; } = Array.Empty<long>();
 
         public List<ImplicitSharingOverride> ImplicitSharingOverrides { get; set; } = new List<ImplicitSharingOverride>();
 
