@@ -11,7 +11,7 @@ namespace TellaRa.ViewModels.Notification
         /// Two null ids also compare equal.
         /// </summary>
         public static bool AreNotificationsFromTheSameTriggeredEvent(
-            BaseNotificationViewModel firstNotification,
+            this BaseNotificationViewModel firstNotification,
             BaseNotificationViewModel secondNotification)
         {
             return GetNotificationIdWithoutPostfix(firstNotification?.NotificationId) == 
