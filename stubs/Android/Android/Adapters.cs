@@ -336,6 +336,7 @@ namespace Android.Provider
         public const string ActionVideoCapture = "android.media.action.VIDEO_CAPTURE";
         public const string ExtraOutput = "output";
         public static class Images { public static class Media { public static Android.Net.Uri ExternalContentUri => Android.Net.Uri.Parse("content://media/external/images/media"); } }
+        public static class Audio { public static class Media { public static Android.Net.Uri ExternalContentUri => Android.Net.Uri.Parse("content://media/external/audio/media"); } }
         public static class Video { public static class Media { public static Android.Net.Uri ExternalContentUri => Android.Net.Uri.Parse("content://media/external/video/media"); } }
     }
 

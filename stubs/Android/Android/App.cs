@@ -182,6 +182,8 @@ namespace Android.App
             else below?.Pause();
             lock (Stack) Stack.Add(activity);
             activity.Create(null);
+            // An activity that finishes in OnCreate never shows: the one below was resumed again by Finish.
+            if (activity.IsFinishing) return;
             activity.Resume();
             if (below != null && !below.IsFinishing) below.Stop();
         }
@@ -453,7 +455,12 @@ namespace Android.App
         public string Name { get; }
         public NotificationImportance Importance { get; }
         public string Description { get; set; }
+        public NotificationVisibility LockscreenVisibility { get; set; }
+        public bool ShowBadge { get; private set; } = true;
+        public void SetShowBadge(bool showBadge) => ShowBadge = showBadge;
     }
+
+    public enum NotificationVisibility { Secret = -1, Private = 0, Public = 1 }
 
     public class Notification : Java.Lang.Object
     {
@@ -536,7 +543,7 @@ namespace Android.App
         }
     }
 
-    public enum DownloadVisibility { Visible = 0, VisibleNotifyCompleted = 1, Hidden = 2 }
+    public enum DownloadVisibility { Visible = 0, VisibleNotifyCompleted = 1, VisibilityVisibleNotifyCompleted = 1, Hidden = 2 }
 
     public abstract class Service : ContextWrapper
     {

@@ -237,6 +237,12 @@ namespace Android.Content
         }
     }
 
+    public class ClipDescription : Java.Lang.Object
+    {
+        public ClipDescription(string label) { Label = label; }
+        public string Label { get; }
+    }
+
     public class ClipboardManager : Java.Lang.Object
     {
         public ClipData PrimaryClip { get; set; }
@@ -352,7 +358,7 @@ namespace Android.Content.PM
     public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
 
     [Flags]
-    public enum PackageInfoFlags { Activities = 1, MatchDefaultOnly = 0x10000 }
+    public enum PackageInfoFlags { Activities = 1, MetaData = 128, MatchDefaultOnly = 0x10000 }
 
     public class PackageInfo : Java.Lang.Object
     {
@@ -380,6 +386,9 @@ namespace Android.Content.PM
         // No other app is installed beside this one.
         public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
         public Intent GetLaunchIntentForPackage(string packageName) => null;
+        /// <summary>The app's own activity the intent names, or none: no other app is installed.</summary>
+        public ResolveInfo ResolveActivity(Intent intent, PackageInfoFlags flags) =>
+            intent.Component == null ? null : new ResolveInfo { ActivityInfo = new ActivityInfo { Name = intent.Component.ClassName, PackageName = intent.Component.PackageName } };
         public bool HasSystemFeature(string name) => false;
     }
 }

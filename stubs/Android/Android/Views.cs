@@ -89,7 +89,13 @@ namespace Android.Views
 
     public class DragEvent : Java.Lang.Object
     {
-        public DragEvent(DragAction action, float x, float y, Java.Lang.Object localState) { Action = action; X = x; Y = y; LocalState = localState; }
+        public DragEvent(DragAction action, float x, float y, Java.Lang.Object localState, ClipData clipData = null)
+        {
+            Action = action; X = x; Y = y; LocalState = localState; ClipData = clipData;
+            ClipDescription = clipData == null ? null : new ClipDescription(clipData.Label);
+        }
+        public ClipData ClipData { get; }
+        public ClipDescription ClipDescription { get; }
         public DragAction Action { get; }
         public float X { get; }
         public float Y { get; }
@@ -733,7 +739,8 @@ namespace Android.Views
         public bool GetGlobalVisibleRect(Rect r) { r.Set((int)GetX(), (int)GetY(), (int)GetX() + Width, (int)GetY() + Height); return IsShown; }
         public void GetHitRect(Rect outRect) => outRect.Set(Left, Top, Right, Bottom);
         public void GetDrawingRect(Rect outRect) => outRect.Set(ScrollX, ScrollY, ScrollX + Width, ScrollY + Height);
-        public bool StartDragAndDrop(ClipData data, DragShadowBuilder shadowBuilder, Java.Lang.Object myLocalState, int flags) { DragLocalState = myLocalState; return true; }
+        public bool StartDragAndDrop(ClipData data, DragShadowBuilder shadowBuilder, Java.Lang.Object myLocalState, int flags) { DragLocalState = myLocalState; DragData = data; return true; }
+        internal ClipData DragData { get; private set; }
         internal Java.Lang.Object DragLocalState { get; private set; }
         public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) => Parent?.RequestDisallowInterceptTouchEvent(disallowIntercept);
         public void InvalidateDrawable(Drawable drawable) => Invalidate();

@@ -171,6 +171,7 @@ namespace AndroidX.Core.View.Accessibility
         public string Text { get; set; }
         public string HintText { get; set; }
         public string RoleDescription { get; set; }
+        public string StateDescription { get; set; }
         public string TooltipText { get; set; }
         public bool Clickable { get; set; }
         public bool Checkable { get; set; }

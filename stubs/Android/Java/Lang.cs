@@ -214,7 +214,8 @@ namespace Java.IO
         public string Path => _path;
         public string Name => System.IO.Path.GetFileName(_path);
         public bool Exists() => System.IO.File.Exists(_path) || System.IO.Directory.Exists(_path);
-        public bool Mkdirs() { System.IO.Directory.CreateDirectory(_path); return true; }
+        public bool Mkdirs() { if (Exists()) return false; System.IO.Directory.CreateDirectory(_path); return true; }
+        public bool Mkdir() => System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(AbsolutePath)) && Mkdirs();
         public bool Delete()
         {
             if (System.IO.File.Exists(_path)) { System.IO.File.Delete(_path); return true; }

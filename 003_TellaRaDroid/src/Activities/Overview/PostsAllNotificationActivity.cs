@@ -45,7 +45,6 @@ using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
 using TellaRa.ViewModels.Overview;
 using TellaRa.ViewModels.UserInfo;
 using CommonServiceLocator;
-using Microsoft.Maui.Graphics;
 using Java.Lang;
 using TellaRa.Services.Common;
 using TellaRa.Services.CrossPlatform;
