@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TellaRa.Models.ComeGo;
-using TellaRa.Models.Extensions;
 using TellaRa.Plugins;
 using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.Utils;
@@ -25,7 +24,7 @@ namespace TellaRa.ViewModels.ComeGo.PresenceDataViewModels
         public string MonthString => DateUtils.GetFullMonthAndYearFromDate(VacationDates.First().Date);
         public int WeekNumber { get; }
 
-        [WelnoraInnerValidation]
+        [AulaInnerValidation]
         public List<VacationDateRegisterViewModel> VacationDates { get; set; }
         
         public ControlValidationManager ControlValidationManager { get; } = new ControlValidationManager();
