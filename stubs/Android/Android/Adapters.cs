@@ -330,6 +330,24 @@ namespace Android.Provider
         public const string Size = IOpenableColumns.Size;
     }
 
+    public static class DocumentsContract
+    {
+        /// <summary>A document uri names its document after a "document" path segment (content://authority/document/id).</summary>
+        public static bool IsDocumentUri(Android.Content.Context context, Android.Net.Uri uri)
+        {
+            var segments = uri?.Scheme == "content" ? uri.PathSegments : null;
+            return segments != null && (segments.Count == 2 && segments[0] == "document" || segments.Count == 4 && segments[0] == "tree" && segments[2] == "document");
+        }
+
+        public static string GetDocumentId(Android.Net.Uri documentUri)
+        {
+            var segments = documentUri.PathSegments;
+            var at = segments.IndexOf("document");
+            if (at < 0 || at + 1 >= segments.Count) throw new Java.Lang.IllegalArgumentException("Invalid URI: " + documentUri);
+            return segments[at + 1];
+        }
+    }
+
     public static class MediaStore
     {
         public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";

@@ -342,6 +342,12 @@ namespace Android.App
             ActivityStack.Finish(this);
         }
 
+        /// <summary>Finishes the activity this one started with the request code.</summary>
+        public void FinishActivity(int requestCode)
+        {
+            foreach (var started in ActivityStack.Activities.Where(a => a.Caller == this && a.RequestCode == requestCode).ToList()) started.Finish();
+        }
+
         public void FinishAffinity() { foreach (var activity in ActivityStack.Activities.AsEnumerable().Reverse()) activity.Finish(); }
         public void FinishAndRemoveTask() => Finish();
         public void SetResult(Result resultCode) => SetResult(resultCode, null);

@@ -39,7 +39,7 @@ namespace Android.Net
         public string Query => Parsed?.Query.TrimStart('?');
         public string Fragment => Parsed?.Fragment.TrimStart('#');
         public string LastPathSegment => PathSegments.LastOrDefault();
-        public IList<string> PathSegments => Path.Split('/', StringSplitOptions.RemoveEmptyEntries).ToList();
+        public IList<string> PathSegments => (Parsed?.AbsolutePath ?? _text).Split('/', StringSplitOptions.RemoveEmptyEntries).Select(System.Uri.UnescapeDataString).ToList();
         public string GetQueryParameter(string key) =>
             (Query ?? "").Split('&', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=', 2))
                 .Where(p => System.Uri.UnescapeDataString(p[0]) == key).Select(p => p.Length > 1 ? System.Uri.UnescapeDataString(p[1].Replace('+', ' ')) : "").FirstOrDefault();

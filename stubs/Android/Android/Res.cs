@@ -13,6 +13,13 @@ namespace Android.Content.Res
         private static Dictionary<int, (string Type, string Name)> _byId;
         private static Dictionary<(string, string), int> _byName;
         private static Dictionary<(string, string), string> _values;
+        private static bool _loadedWithoutApp;
+
+        // The C# designer's class names, and the resource types aapt and the XML use.
+        private static readonly Dictionary<string, string> AaptTypes = new()
+        {
+            ["Animation"] = "anim", ["Attribute"] = "attr", ["Boolean"] = "bool", ["Dimension"] = "dimen",
+        };
 
         public static string ResourcesDirectory { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
@@ -20,16 +27,19 @@ namespace Android.Content.Res
         {
             lock (Lock)
             {
-                if (_byId != null) return;
+                if (_byId != null && !_loadedWithoutApp) return;
+                _loadedWithoutApp = false;
                 var byId = new Dictionary<int, (string, string)>();
                 var byName = new Dictionary<(string, string), int>();
                 var constants = AppDomain.CurrentDomain.GetAssemblies()
                     .Select(a => a.GetType("_Microsoft.Android.Resource.Designer.ResourceConstant"))
                     .FirstOrDefault(t => t != null);
+                // Until the app's assembly is loaded there is nothing to read: look again next time.
+                if (constants == null) { _byId = new(); _byName = new(); _values = new(); _loadedWithoutApp = true; return; }
                 foreach (var nested in constants?.GetNestedTypes() ?? Type.EmptyTypes)
                     foreach (var field in nested.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
                     {
-                        var type = nested.Name.ToLowerInvariant();
+                        var type = AaptTypes.TryGetValue(nested.Name, out var aapt) ? aapt : nested.Name.ToLowerInvariant();
                         var id = (int)field.GetValue(null);
                         byId.TryAdd(id, (type, field.Name));
                         byName[(type, field.Name)] = id;

@@ -82,7 +82,7 @@ namespace AndroidX.RecyclerView.Widget
             {
                 _adapter.OnViewDetachedFromWindow(holder);
                 _adapter.OnViewRecycled(holder);
-                holder.Position = NoPosition;
+                holder.BoundPosition = NoPosition;
                 RemoveView(holder.ItemView);
                 if (!_pool.TryGetValue(holder.ItemViewType, out var stack)) _pool[holder.ItemViewType] = stack = new Stack<ViewHolder>();
                 stack.Push(holder);
@@ -101,7 +101,7 @@ namespace AndroidX.RecyclerView.Widget
                 var type = _adapter.GetItemViewType(position);
                 var holder = _pool.TryGetValue(type, out var stack) && stack.Count > 0 ? stack.Pop() : _adapter.CreateViewHolder(this, type);
                 holder.Owner = this;
-                holder.Position = position;
+                holder.BoundPosition = position;
                 holder.ItemId = _adapter.HasStableIds ? _adapter.GetItemId(position) : NoPosition;
                 _adapter.BindViewHolder(holder, position);
                 if (holder.ItemView.Parent is ViewGroup oldParent) oldParent.RemoveView(holder.ItemView);
@@ -121,12 +121,12 @@ namespace AndroidX.RecyclerView.Widget
                 else { Rebind(); return; }
         }
 
-        public ViewHolder FindViewHolderForAdapterPosition(int position) => _holders.FirstOrDefault(h => h.Position == position);
+        public ViewHolder FindViewHolderForAdapterPosition(int position) => _holders.FirstOrDefault(h => h.BoundPosition == position);
         public ViewHolder FindViewHolderForLayoutPosition(int position) => FindViewHolderForAdapterPosition(position);
         public ViewHolder FindViewHolderForItemId(long id) => _holders.FirstOrDefault(h => h.ItemId == id);
         public ViewHolder GetChildViewHolder(View child) => _holders.FirstOrDefault(h => h.ItemView == child);
         public ViewHolder FindContainingViewHolder(View view) { while (view != null) { var h = GetChildViewHolder(view); if (h != null) return h; view = view.Parent as View; } return null; }
-        public int GetChildAdapterPosition(View child) => GetChildViewHolder(child)?.Position ?? NoPosition;
+        public int GetChildAdapterPosition(View child) => GetChildViewHolder(child)?.BoundPosition ?? NoPosition;
         public int GetChildLayoutPosition(View child) => GetChildAdapterPosition(child);
         public View FindChildViewUnder(float x, float y) => null;
 
@@ -210,7 +210,7 @@ namespace AndroidX.RecyclerView.Widget
 
             public void BindViewHolder(ViewHolder holder, int position)
             {
-                holder.Position = position;
+                holder.BoundPosition = position;
                 holder.BindingAdapter = this;
                 OnBindViewHolder(holder, position, new List<Java.Lang.Object>());
             }
@@ -246,12 +246,13 @@ namespace AndroidX.RecyclerView.Widget
             protected ViewHolder(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public View ItemView { get; }
             internal RecyclerView Owner { get; set; }
-            internal int Position { get; set; } = NoPosition;
+            internal int BoundPosition { get; set; } = NoPosition;
+            public int Position => BoundPosition;
             internal Adapter BindingAdapter { get; set; }
-            public int AdapterPosition => Position;
-            public int LayoutPosition => Position;
-            public int BindingAdapterPosition => Position;
-            public int AbsoluteAdapterPosition => Position;
+            public int AdapterPosition => BoundPosition;
+            public int LayoutPosition => BoundPosition;
+            public int BindingAdapterPosition => BoundPosition;
+            public int AbsoluteAdapterPosition => BoundPosition;
             public int OldPosition => NoPosition;
             public long ItemId { get; internal set; } = NoPosition;
             public int ItemViewType { get; internal set; }

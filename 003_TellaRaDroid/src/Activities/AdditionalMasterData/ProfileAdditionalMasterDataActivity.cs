@@ -24,6 +24,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
+using EventTypes = Android.Views.Accessibility.EventTypes;
 
 namespace TellaRa.Droid.Activities.AdditionalMasterData
 {
