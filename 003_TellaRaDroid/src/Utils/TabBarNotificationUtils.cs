@@ -12,7 +12,7 @@ namespace TellaRa.Droid.Utils
         /// Shows or hides the badge on a tab built by SetCustomViewWithBadgeForTopTabItem; null
         /// tabs and tabs without a LinearLayout custom view are ignored.
         /// </summary>
-        public static void SetBadge(TabLayout.Tab tab, string badge = null)
+        public static void SetBadge(this TabLayout.Tab tab, string badge = null)
         {
             if (tab == null)
             {
