@@ -3,6 +3,7 @@ using TellaRa.Configuration;
 using TellaRa.Enums;
 using TellaRa.Models.Common.Api.Files;
 using TellaRa.ServiceManagers;
+using TellaRa.OAuth.OAuthCloudStorage;
 using TellaRa.Services.CrossPlatform;
 using CommonServiceLocator;
 using I18NPortable;
