@@ -10,17 +10,17 @@ namespace TellaRa.Utils.MessagingCenter.ComeGo
 
         public static void SubscribeFilterChange(object subscriber, Action<object> action)
         {
-            Microsoft.Maui.Controls.MessagingCenter.Subscribe<object>(subscriber, FilterChangeKey, action, null);
+            MessagingCenter.Subscribe<object>(subscriber, FilterChangeKey, action, null);
         }
 
         public static void Unsubscribe(object subscriber)
         {
-            Microsoft.Maui.Controls.MessagingCenter.Unsubscribe<object>(subscriber, FilterChangeKey);
+            MessagingCenter.Unsubscribe<object>(subscriber, FilterChangeKey);
         }
 
         public static void NotifyFilterChanged(object sender)
         {
-            Microsoft.Maui.Controls.MessagingCenter.Send<object>(sender, FilterChangeKey);
+            MessagingCenter.Send<object>(sender, FilterChangeKey);
         }
     }
 }
