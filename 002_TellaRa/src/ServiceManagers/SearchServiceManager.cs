@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using TellaRa.Models.Search;
 using TellaRa.Models.Search.RequestModels;
 using TellaRa.Models.Search.SearchResultItems;
+using TellaRa.Models.Search.SearchResultItems.Messages;
 using TellaRa.Models.SearchRecipients;
 using TellaRa.Models.Web;
 using TellaRa.Services.Web;
@@ -31,6 +32,11 @@ public class SearchServiceManager : GenericServiceManager<ISearchService>, ISear
             await HandleResponseShowError(response);
         }
         return response;
+    }
+
+    public async Task<AulaServiceResponse<SearchResultMessagesResponse>> SearchForMessages(SearchMessageRequestModel request, CancellationToken ctoken)
+    {
+        return await Handle(await Service.SearchForMessages(request, ctoken), ctoken);
     }
 
     public async Task<AulaServiceResponse<SearchRecipientResponse>> SearchForProfilesAndGroups(SearchForProfilesAndGroupsParameters parameters, CancellationToken ctoken)

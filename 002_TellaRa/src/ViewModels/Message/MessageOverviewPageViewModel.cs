@@ -1,0 +1,346 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using TellaRa.Enums;
+using TellaRa.Enums.Messages;
+using TellaRa.Models.MessageThreads;
+using TellaRa.Models.MessageThreads.Argument;
+using TellaRa.Models.MessageThreads.Argument.Folder;
+using TellaRa.Models.MessageThreads.Result;
+using TellaRa.Models.Messages;
+using TellaRa.Models.Search.RequestModels;
+using TellaRa.ServiceManagers;
+using TellaRa.Services.Singleton;
+using TellaRa.SQLiteData;
+using TellaRa.SQLiteData.Interfaces;
+using TellaRa.Utils.TaskScheduler;
+using TellaRa.ViewModels.MessageThreads;
+using TellaRa.ViewModels.Notification;
+using CommonServiceLocator;
+using I18NPortable;
+
+namespace TellaRa.ViewModels.Message
+{
+    /// <summary>
+    /// The messages overview: the threads of the current inbox and folder, page by page, filtered,
+    /// sorted or searched, and the actions on chosen threads (mark, mute, read, delete).
+    /// </summary>
+    public class MessageOverviewPageViewModel : BaseViewModel
+    {
+        private readonly MessageServiceManager _messageServiceManager;
+        private readonly FolderServiceManager _folderServiceManager;
+        private IMessageOverviewPageViewModel _presenter;
+        private int _searchResultsLoaded;
+
+        public static string Ascending => "SORT_ASCENDING".Translate();
+        public static string Descending => "SORT_DESCENDING".Translate();
+        public static string AccessFilterChosen => "ACCESS_FILTER_CHOSEN".Translate();
+        public static string AccessNotification => " " + "ACCESS_NOTIFICATIONS".Translate();
+        public static string ReadBtnLabel => "MESSAGE_MARK_AS_READ".Translate();
+        public static string UnReadBtnLabel => "MESSAGE_MARK_AS_UNREAD".Translate();
+        public static string MarkBtnText => "MESSAGE_MARK".Translate();
+        public static string UnMarkBtnText => "MESSAGE_UNMARK".Translate();
+        public static string MoreBtnText => "MESSAGE_MORE".Translate();
+        public static string DeleteBtnText => "MESSAGE_DELETE".Translate();
+        public static string MembersText => "MESSAGE_COMMON_INBOX_MEMBERS".Translate();
+
+        /// <summary>
+        /// Messages may be written by anyone whose communication is not blocked.
+        /// </summary>
+        public static bool IsAllowedToSendMessage => !IsCommunicationBlock;
+
+        public static bool IsCommunicationBlock => ProfileManager.Instance.Profile?.InstitutionProfile?.CommunicationBlock ?? false;
+
+        public static bool CanAccessFoldersAndInboxesOptions => PermissionManager.Instance.CanAccessFolder();
+
+        public static bool CanAccessToFolderAndCommonInbox => CanAccessFoldersAndInboxesOptions;
+
+        public MessageOverviewPageViewModel() : this(new MessageServiceManager(), new FolderServiceManager())
+        {
+        }
+
+        public MessageOverviewPageViewModel(MessageServiceManager messageServiceManager, FolderServiceManager folderServiceManager)
+        {
+            _messageServiceManager = messageServiceManager;
+            _folderServiceManager = folderServiceManager;
+            FolderViewModel = new MessageFolderViewModel(true, folderServiceManager);
+        }
+
+        public MessageFolderViewModel FolderViewModel { get; }
+
+        /// <summary>
+        /// The list is refreshed when it has not been touched for a minute.
+        /// </summary>
+        public AulaTaskScheduler RefreshTaskScheduler { get; } = new AulaTaskScheduler(TimeSpan.FromMinutes(1));
+
+        public FilterAndSortType Filter { get; set; } = FilterAndSortType.FilterAll;
+        public FilterAndSortType SortType { get; set; } = FilterAndSortType.SortDate;
+        public SortOrderEnum SortOrder { get; set; } = SortOrderEnum.Descending;
+        public bool SearchActive { get; set; }
+        public int Page { get; set; }
+        public bool ShouldLoadMoreMessages { get; private set; }
+        public MessageOverviewCellData FocusingCell { get; private set; }
+
+        public long? CommonInboxId => FolderViewModel.CurrentCommonInboxId;
+        public string CurrentFolderName => FolderViewModel.CurrentFolder?.Name;
+        public string FolderName => CurrentFolderName;
+        public string CommonInboxName => FolderViewModel.IsInCommonInBox ? CurrentFolderName : null;
+
+        public ISQLiteMessageThreadDraftManager DbThreadManager => ServiceLocator.Current.GetInstance<ISQLiteMessageThreadDraftManager>();
+        public ISQLiteMessageDraftManager DbMessageManager => ServiceLocator.Current.GetInstance<ISQLiteMessageDraftManager>();
+
+        public void SetPresenter(IMessageOverviewPageViewModel presenter)
+        {
+            _presenter = presenter;
+        }
+
+        public void SetInitialFilterSort(FilterAndSortType filter, FilterAndSortType sortType, SortOrderEnum sortOrder)
+        {
+            Filter = filter;
+            SortType = sortType;
+            SortOrder = sortOrder;
+        }
+
+        /// <summary>
+        /// One page of threads; the page counter moves on after each page, and a fresh load (not a
+        /// load-more) starts again at the first page. A search asks the message search instead of
+        /// the thread list.
+        /// </summary>
+        public async Task<List<MessageOverviewCellData>> GetThreadList(bool viewModelSearchActive, string searchKeyWord, CancellationToken cancellationToken,
+            bool isAdvancedSearchActive = false, MessageFilterViewModel advancedSearchData = null, bool isRequestingLoadMore = false)
+        {
+            if (!isRequestingLoadMore)
+            {
+                Page = 0;
+            }
+
+            _presenter?.StartLoading();
+            try
+            {
+                return viewModelSearchActive
+                    ? await SearchThreads(searchKeyWord, cancellationToken, isAdvancedSearchActive ? advancedSearchData : null)
+                    : await LoadThreads(cancellationToken);
+            }
+            finally
+            {
+                _presenter?.StopLoading();
+            }
+        }
+
+        private async Task<List<MessageOverviewCellData>> LoadThreads(CancellationToken cancellationToken)
+        {
+            var arguments = new GetThreadListArguments(CommonInboxId, FolderViewModel.FolderIdOfCurrentFolder)
+            {
+                FilterType = Filter,
+                SortType = SortType,
+                SortOrder = SortOrder,
+                Page = Page
+            };
+            var response = await _messageServiceManager.GetThreadList(arguments, cancellationToken);
+            if (cancellationToken.IsCancellationRequested || response?.Data == null)
+            {
+                return null;
+            }
+
+            ShouldLoadMoreMessages = response.Data.MoreMessagesExist;
+            Page++;
+            return response.Data.Threads?.Select(t => new MessageOverviewCellData(t, BundledMessageType.NoBundledMessage)).ToList()
+                   ?? new List<MessageOverviewCellData>();
+        }
+
+        private async Task<List<MessageOverviewCellData>> SearchThreads(string keyword, CancellationToken cancellationToken, MessageFilterViewModel advancedFilter)
+        {
+            var request = new SearchMessageRequestModel
+            {
+                Keyword = keyword,
+                Filter = Filter,
+                SortType = SortType,
+                SortOrder = SortOrder,
+                Page = Page,
+                CommonInboxId = CommonInboxId,
+                FolderId = FolderViewModel.FolderIdOfCurrentFolder
+            };
+            if (advancedFilter != null)
+            {
+                request = request.AddAdvancedFilter(advancedFilter);
+            }
+
+            var response = await new SearchServiceManager().SearchForMessages(request, cancellationToken);
+            if (cancellationToken.IsCancellationRequested || response?.Data == null)
+            {
+                return null;
+            }
+
+            var results = response.Data.Results ?? new List<Models.Search.SearchResultItems.Messages.SearchResultMessageMessageModuleItem>();
+            _searchResultsLoaded = (Page == 0 ? 0 : _searchResultsLoaded) + results.Count;
+            ShouldLoadMoreMessages = results.Any() && response.Data.TotalHits > _searchResultsLoaded;
+            Page++;
+            return results.Select(r => new MessageOverviewCellData(r, FolderViewModel.FolderIdOfCurrentFolder)).ToList();
+        }
+
+        public Task<MessageThreadSubscription> GetThreadById(long threadId)
+        {
+            return _messageServiceManager.GetThreadById(threadId, CommonInboxId, FolderViewModel.FolderIdOfCurrentFolder);
+        }
+
+        /// <summary>
+        /// The thread of a bundle with the bundle's header state; the thread is null when the bundle
+        /// no longer holds it.
+        /// </summary>
+        public async Task<UpdateBundleMessageDto> GetBundledMessage(long bundleId, long threadId, CancellationToken ctoken)
+        {
+            var response = await _messageServiceManager.GetThreadsInBundleList(new GetThreadsInBundleArguments(bundleId), ctoken);
+            var threads = response?.Data?.Threads ?? new List<MessageThreadSubscription>();
+            return new UpdateBundleMessageDto
+            {
+                Thread = threads.FirstOrDefault(t => t.Id == threadId),
+                IsMarked = threads.Any(t => t.Marked),
+                IsMuted = threads.All(t => t.Muted) && threads.Any(),
+                IsUnread = threads.Any(t => !t.Read),
+                IsSensitive = threads.Any(t => t.Sensitive),
+                LastestMessageDate = threads.Select(t => t.LatestMessage?.SendDateTime ?? DateTime.MinValue).DefaultIfEmpty(DateTime.MinValue).Max()
+            };
+        }
+
+        /// <summary>
+        /// Loads the threads of a bundle header and hands them to the view under the header.
+        /// </summary>
+        public async Task GetBundledMessageForMessage(MessageOverviewCellData bundleHeader, CancellationToken ctoken)
+        {
+            var bundleId = bundleHeader.BundleId ?? bundleHeader.ThreadId;
+            var response = await _messageServiceManager.GetThreadsInBundleList(new GetThreadsInBundleArguments(bundleId), ctoken);
+            if (ctoken.IsCancellationRequested || response?.Data?.Threads == null)
+            {
+                return;
+            }
+            var cells = response.Data.Threads
+                .Where(t => t.Id != bundleHeader.ThreadId)
+                .Select(t => new MessageOverviewCellData(t, BundledMessageType.BundledMessageMiddle, bundleId))
+                .ToList();
+            _presenter?.InsertMessagesForBundle(cells);
+        }
+
+        public void SetSelectedMessageCell(IEnumerable<MessageOverviewCellData> data, long? threadId)
+        {
+            FocusingCell = threadId.HasValue ? data?.FirstOrDefault(x => x.ThreadId == threadId.Value) : null;
+        }
+
+        public void BindDraftMessage(MessageOverviewCellData cellData)
+        {
+            if (cellData?.ParentObject is not ISubscriptionContainDraft subscription)
+            {
+                return;
+            }
+            subscription.MessageDraft = DbMessageManager.GetMessageDrafts()
+                .FirstOrDefault(x => x.ThreadId == subscription.ThreadIdForDraft && x.CommonInboxId == CommonInboxId);
+        }
+
+        #region Thread actions
+
+        /// <summary>
+        /// Marks all when any of them is unmarked, else unmarks all.
+        /// </summary>
+        public async Task MarkThreads(List<MessageOverviewCellData> threads)
+        {
+            var mark = threads.Any(t => !t.Marked);
+            var ok = await _messageServiceManager.SetThreadMarked(new MarkThreadsRequest(mark, threads.Select(t => t.ThreadId).ToArray())
+            {
+                SubscriptionIds = threads.Select(t => t.SubscriptionId).ToArray(),
+                CommonInboxId = CommonInboxId
+            });
+            if (ok)
+            {
+                threads.ForEach(t => t.Marked = mark);
+            }
+        }
+
+        public Task UnmarkThreads(List<MessageOverviewCellData> threads) => SetMarked(threads, false);
+
+        private async Task SetMarked(List<MessageOverviewCellData> threads, bool mark)
+        {
+            if (await _messageServiceManager.SetThreadMarked(new MarkThreadsRequest(mark, threads.Select(t => t.ThreadId).ToArray()) { CommonInboxId = CommonInboxId }))
+            {
+                threads.ForEach(t => t.Marked = mark);
+            }
+        }
+
+        /// <summary>
+        /// Mutes all when any of them is not muted, else unmutes all.
+        /// </summary>
+        public Task MuteThreads(List<MessageOverviewCellData> threads) => SetMuted(threads, threads.Any(t => !t.IsMuted));
+
+        public Task UnmuteThreads(List<MessageOverviewCellData> threads) => SetMuted(threads, false);
+
+        private async Task SetMuted(List<MessageOverviewCellData> threads, bool mute)
+        {
+            var arguments = new MuteThreadRequestArguments(mute, threads.Select(t => t.ThreadId).ToArray())
+            {
+                SubscriptionIds = threads.Select(t => t.SubscriptionId).ToArray(),
+                CommonInboxId = CommonInboxId
+            };
+            if (await _messageServiceManager.SetThreadMuted(arguments))
+            {
+                threads.ForEach(t => t.IsMuted = mute);
+            }
+        }
+
+        public async Task SetMessageThreadsReadStatus(List<MessageOverviewCellData> threads, bool isRead)
+        {
+            await _messageServiceManager.SetMessageThreadsSubscriptionStatus(
+                new UpdateMessageThreadsSubscriptionStatusRequest(threads.Select(t => t.SubscriptionId).ToList(), isRead));
+        }
+
+        /// <summary>
+        /// In the deleted-threads folder the threads go for good, elsewhere they move there; the
+        /// user is warned accordingly.
+        /// </summary>
+        public async Task<bool> ShouldContinueDeleteThreads(List<MessageOverviewCellData> threads)
+        {
+            var multiple = threads.Count(t => !t.IsDraft) > 1;
+            return FolderViewModel.IsInDeletedThreadsFolder
+                ? await ThreadSubscriptionInfoViewModel.ShowHardDeleteThreadsWarning(FolderViewModel.IsInCommonInBox, multiple)
+                : await ThreadSubscriptionInfoViewModel.ShowSoftDeleteThreadsWarning(FolderViewModel.IsInCommonInBox, multiple);
+        }
+
+        public async Task<bool> DeleteThreads(List<MessageOverviewCellData> threads)
+        {
+            var threadIds = threads.Where(t => !t.IsDraft).Select(t => t.ThreadId).ToArray();
+            if (!threadIds.Any())
+            {
+                return true;
+            }
+            if (FolderViewModel.IsInDeletedThreadsFolder)
+            {
+                return await _messageServiceManager.DeleteThreads(new DeleteThreadArguments(threadIds) { CommonInboxId = CommonInboxId });
+            }
+
+            var deletedFolder = await FolderViewModel.GetCurrentDeletedThreadsFolder();
+            var leave = new LeaveThreadsRequest { SubscriptionIds = threads.Where(t => !t.IsDraft).Select(t => t.SubscriptionId).ToArray() };
+            return await _messageServiceManager.SoftDeleteThreads(leave, new MoveThreadsToFolderRequestArguments(threadIds, deletedFolder?.Id, CommonInboxId));
+        }
+
+        public void DeleteNewMessageDraft(MessageThreadDraft draft)
+        {
+            DbThreadManager.DeleteNewMessageDraft(draft);
+        }
+
+        #endregion
+
+        #region Notifications
+
+        public async Task DeleteNotification(long threadId)
+        {
+            var notifications = await NotificationDataManager.Instance.GetMessageViewModel();
+            await notifications.DeleteNotification(threadId);
+        }
+
+        public async Task LoadNotification()
+        {
+            await FolderViewModel.UpdateFolderBadgeNotification();
+        }
+
+        #endregion
+    }
+}
