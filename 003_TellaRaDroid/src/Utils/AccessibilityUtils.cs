@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Content.Res;
 using Android.Views;
 using Android.Views.Accessibility;
-using AndroidX.Core.Util;
 using AndroidX.Core.View;
 using AndroidX.Core.View.Accessibility;
 

@@ -246,19 +246,6 @@ namespace Android.Widget
         public int HeaderViewsCount => 0;
     }
 
-    public class GridView : AbsListView
-    {
-        public GridView(Context context) : base(context) { }
-        public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int NumColumns { get; set; } = 1;
-        public void SetNumColumns(int numColumns) => NumColumns = numColumns;
-    }
-
-    public class ExpandableListView : ListView
-    {
-        public ExpandableListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class Spinner : AdapterView<ISpinnerAdapter>
     {
         public Spinner(Context context) : base(context) { }

@@ -558,10 +558,6 @@ namespace Android.App
         public virtual void OnDestroy() { }
     }
 
-    public class ActivityManager : Java.Lang.Object
-    {
-        public class RunningAppProcessInfo : Java.Lang.Object { public int Importance { get; set; } }
-    }
 }
 
 namespace Android.Content

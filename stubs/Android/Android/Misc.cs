@@ -66,7 +66,6 @@ namespace Android.Net
         }
     }
 
-    public class ConnectivityManager : Java.Lang.Object { }
 }
 
 namespace Android.Views.InputMethods
@@ -266,18 +265,6 @@ namespace Android.Animation
         }
     }
 
-    public class AnimatorSet : Animator
-    {
-        private readonly List<Animator> _items = new();
-        public void PlayTogether(params Animator[] items) => _items.AddRange(items);
-        public void PlaySequentially(params Animator[] items) => _items.AddRange(items);
-        protected override void Run() { foreach (var a in _items) a.Start(); }
-    }
-
-    public class LayoutTransition : Java.Lang.Object
-    {
-        public void EnableTransitionType(int transitionType) { }
-    }
 }
 
 namespace Java.Lang
@@ -295,11 +282,6 @@ namespace Java.Lang
 namespace Android.Views.Animations
 {
     public interface IInterpolator : IJavaObject { }
-    public class LinearInterpolator : Java.Lang.Object, IInterpolator { }
-    public class AccelerateDecelerateInterpolator : Java.Lang.Object, IInterpolator { }
-    public class DecelerateInterpolator : Java.Lang.Object, IInterpolator { public DecelerateInterpolator() { } public DecelerateInterpolator(float factor) { } }
-    public class AccelerateInterpolator : Java.Lang.Object, IInterpolator { }
-    public class OvershootInterpolator : Java.Lang.Object, IInterpolator { }
 
     /// <summary>View animations end at once; their listeners hear start and end.</summary>
     public class Animation : Java.Lang.Object
@@ -327,12 +309,6 @@ namespace Android.Views.Animations
         public class AnimationStartEventArgs : EventArgs { public AnimationStartEventArgs(Animation animation) { Animation = animation; } public Animation Animation { get; } }
         public class AnimationEndEventArgs : EventArgs { public AnimationEndEventArgs(Animation animation) { Animation = animation; } public Animation Animation { get; } }
     }
-
-    public class TranslateAnimation : Animation { public TranslateAnimation(float fromX, float toX, float fromY, float toY) { } }
-    public class AlphaAnimation : Animation { public AlphaAnimation(float fromAlpha, float toAlpha) { } }
-    public class RotateAnimation : Animation { public RotateAnimation(float fromDegrees, float toDegrees, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue) { } }
-    public class ScaleAnimation : Animation { public ScaleAnimation(float fromX, float toX, float fromY, float toY) { } }
-    public enum Dimension { Absolute = 0, RelativeToSelf = 1, RelativeToParent = 2 }
 
     public static class AnimationUtils
     {
@@ -370,9 +346,7 @@ namespace Android.Webkit
         public string Url { get; private set; }
         public string LoadedData { get; private set; }
         public WebViewClient WebViewClient { get; private set; }
-        public WebChromeClient WebChromeClient { get; private set; }
         public void SetWebViewClient(WebViewClient client) => WebViewClient = client;
-        public void SetWebChromeClient(WebChromeClient client) => WebChromeClient = client;
         public virtual void LoadUrl(string url) { Url = url; LoadedData = null; if (WebViewClient?.ShouldOverrideUrlLoading(this, new WebResourceRequestImpl(url)) != true) Finish(url); }
         public virtual void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders) => LoadUrl(url);
         public void LoadData(string data, string mimeType, string encoding) { LoadedData = data; Finish("about:blank"); }
@@ -421,14 +395,6 @@ namespace Android.Webkit
         public int ErrorCode { get; set; }
     }
 
-    public class WebResourceResponse : Java.Lang.Object
-    {
-        public WebResourceResponse(string mimeType, string encoding, Stream data) { MimeType = mimeType; Encoding = encoding; Data = data; }
-        public string MimeType { get; }
-        public string Encoding { get; }
-        public Stream Data { get; }
-    }
-
     public class WebViewClient : Java.Lang.Object
     {
         public virtual bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request) => false;
@@ -436,12 +402,6 @@ namespace Android.Webkit
         public virtual void OnPageStarted(WebView view, string url, Graphics.Bitmap favicon) { }
         public virtual void OnPageFinished(WebView view, string url) { }
         public virtual void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error) { }
-        public virtual WebResourceResponse ShouldInterceptRequest(WebView view, IWebResourceRequest request) => null;
-    }
-
-    public class WebChromeClient : Java.Lang.Object
-    {
-        public virtual void OnProgressChanged(WebView view, int newProgress) { }
     }
 
     public class WebSettings : Java.Lang.Object
@@ -466,16 +426,6 @@ namespace Android.Webkit
 
     public enum CacheModes { Default = -1, NoCache = 2, CacheElseNetwork = 1 }
 
-    public class CookieManager : Java.Lang.Object
-    {
-        private readonly Dictionary<string, List<string>> _cookies = new();
-        public static CookieManager Instance { get; } = new CookieManager();
-        public void SetAcceptCookie(bool accept) { }
-        public void SetCookie(string url, string value) { lock (_cookies) { if (!_cookies.TryGetValue(url, out var list)) _cookies[url] = list = new List<string>(); list.Add(value); } }
-        public string GetCookie(string url) { lock (_cookies) return _cookies.TryGetValue(url, out var list) ? string.Join("; ", list) : null; }
-        public void RemoveAllCookies(IValueCallback callback) { lock (_cookies) _cookies.Clear(); callback?.OnReceiveValue(new Java.Lang.Boolean(true)); }
-        public void Flush() { }
-    }
 }
 
 namespace Android.Media
@@ -522,23 +472,4 @@ namespace Android.Media
 
     public enum MetadataKey { Duration = 9, VideoWidth = 18, VideoHeight = 19, VideoRotation = 24, Mimetype = 12 }
 
-    public class ExifInterface : Java.Lang.Object
-    {
-        public const string TagOrientation = "Orientation";
-        public ExifInterface(string filename) { }
-        public ExifInterface(Stream stream) { }
-        public int GetAttributeInt(string tag, int defaultValue) => defaultValue;
-    }
-
-    public enum Orientation { Normal = 1, Rotate90 = 6, Rotate180 = 3, Rotate270 = 8 }
-
-    public class ThumbnailUtils
-    {
-        public static Graphics.Bitmap CreateVideoThumbnail(string filePath, Android.Provider.ThumbnailKind kind) => null;
-    }
-}
-
-namespace Android.Provider
-{
-    public enum ThumbnailKind { MiniKind = 1, FullScreenKind = 2, MicroKind = 3 }
 }

@@ -130,14 +130,6 @@ namespace Android.OS
         public int[] GetIntArray(string key) => Get<int[]>(key, null);
     }
 
-    public class PersistableBundle : Bundle { }
-
-    public static class Process
-    {
-        public static int MyPid() => Environment.ProcessId;
-        public static void KillProcess(int pid) { }
-    }
-
     public class Environment
     {
         public static string DirectoryDownloads => "Download";
@@ -148,19 +140,6 @@ namespace Android.OS
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(Path.Combine(ExternalStorageDirectory.Path, type));
     }
 
-    public class CancellationSignal : Java.Lang.Object
-    {
-        public bool IsCanceled { get; private set; }
-        public void Cancel() => IsCanceled = true;
-    }
-
-    public class ParcelFileDescriptor : Java.Lang.Object
-    {
-        public const int ParcelModeReadOnly = 0x10000000;
-        public string Path { get; private set; }
-        public static ParcelFileDescriptor Open(Java.IO.File file, int mode) => new ParcelFileDescriptor { Path = file.AbsolutePath };
-        public void Close() { }
-    }
 }
 
 namespace Java.IO

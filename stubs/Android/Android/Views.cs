@@ -814,7 +814,6 @@ namespace Android.Views
         public bool ClipChildren { get; set; } = true;
         public bool ClipToPadding { get; set; } = true;
         public DescendantFocusability DescendantFocusability { get; set; }
-        public Animation.LayoutTransition LayoutTransition { get; set; }
         public event EventHandler<ChildViewAddedEventArgs> ChildViewAdded;
         public event EventHandler<ChildViewRemovedEventArgs> ChildViewRemoved;
 
@@ -1092,28 +1091,6 @@ namespace Android.Views
             public virtual bool OnDoubleTap(MotionEvent e) => false;
             public virtual bool OnDoubleTapEvent(MotionEvent e) => false;
             public virtual bool OnSingleTapConfirmed(MotionEvent e) => false;
-        }
-    }
-
-    public class ScaleGestureDetector : Java.Lang.Object
-    {
-        public ScaleGestureDetector(Context context, IOnScaleGestureListener listener) { }
-        public float ScaleFactor => 1f;
-        public float FocusX => 0f;
-        public float FocusY => 0f;
-        public bool IsInProgress => false;
-        public bool OnTouchEvent(MotionEvent e) => false;
-        public interface IOnScaleGestureListener : IJavaObject
-        {
-            bool OnScale(ScaleGestureDetector detector);
-            bool OnScaleBegin(ScaleGestureDetector detector);
-            void OnScaleEnd(ScaleGestureDetector detector);
-        }
-        public class SimpleOnScaleGestureListener : Java.Lang.Object, IOnScaleGestureListener
-        {
-            public virtual bool OnScale(ScaleGestureDetector detector) => false;
-            public virtual bool OnScaleBegin(ScaleGestureDetector detector) => true;
-            public virtual void OnScaleEnd(ScaleGestureDetector detector) { }
         }
     }
 

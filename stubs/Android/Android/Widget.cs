@@ -93,14 +93,6 @@ namespace Android.Widget
         }
     }
 
-    public class GridLayout : ViewGroup
-    {
-        public GridLayout(Context context) : base(context) { }
-        public GridLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int ColumnCount { get; set; }
-        public int RowCount { get; set; }
-    }
-
     public class ScrollView : FrameLayout
     {
         public ScrollView(Context context) : base(context) { }
@@ -334,11 +326,6 @@ namespace Android.Widget
         public void PerformItemClick(int position) => ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, this, position, position));
     }
 
-    public class MultiAutoCompleteTextView : AutoCompleteTextView
-    {
-        public MultiAutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class Button : TextView
     {
         public Button(Context context) : base(context) { Clickable = true; }
@@ -415,11 +402,6 @@ namespace Android.Widget
         public ColorStateList TrackTintList { get; set; }
         public string TextOn { get; set; }
         public string TextOff { get; set; }
-    }
-
-    public class ToggleButton : CompoundButton
-    {
-        public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class RadioGroup : LinearLayout
@@ -525,26 +507,6 @@ namespace Android.Widget
         public ColorStateList ProgressTintList { get; set; }
         public void SetProgress(int progress, bool animate) => Progress = progress;
         public void IncrementProgressBy(int diff) => Progress += diff;
-    }
-
-    public class SeekBar : ProgressBar
-    {
-        public SeekBar(Context context) : base(context) { }
-        public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
-        public event EventHandler<StartTrackingTouchEventArgs> StartTrackingTouch;
-        public event EventHandler<StopTrackingTouchEventArgs> StopTrackingTouch;
-        /// <summary>The user drags the thumb to a position.</summary>
-        public void PerformSeek(int progress)
-        {
-            StartTrackingTouch?.Invoke(this, new StartTrackingTouchEventArgs(this));
-            Progress = progress;
-            ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, true));
-            StopTrackingTouch?.Invoke(this, new StopTrackingTouchEventArgs(this));
-        }
-        public class ProgressChangedEventArgs : EventArgs { public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser) { SeekBar = seekBar; Progress = progress; FromUser = fromUser; } public SeekBar SeekBar { get; } public int Progress { get; } public bool FromUser { get; } }
-        public class StartTrackingTouchEventArgs : EventArgs { public StartTrackingTouchEventArgs(SeekBar seekBar) { SeekBar = seekBar; } public SeekBar SeekBar { get; } }
-        public class StopTrackingTouchEventArgs : EventArgs { public StopTrackingTouchEventArgs(SeekBar seekBar) { SeekBar = seekBar; } public SeekBar SeekBar { get; } }
     }
 
     public class Toast : Java.Lang.Object
@@ -674,83 +636,6 @@ namespace Android.Widget
         public void Hide() { }
     }
 
-    public class ViewFlipper : FrameLayout
-    {
-        public ViewFlipper(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int DisplayedChild { get; set; }
-        public void ShowNext() => DisplayedChild = (DisplayedChild + 1) % System.Math.Max(1, ChildCount);
-        public void ShowPrevious() => DisplayedChild = (DisplayedChild - 1 + ChildCount) % System.Math.Max(1, ChildCount);
-    }
-
-    public class Space : View
-    {
-        public Space(Context context) : base(context) { }
-        public Space(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class NumberPicker : LinearLayout
-    {
-        public NumberPicker(Context context) : base(context) { }
-        public NumberPicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        private int _value;
-        public int MinValue { get; set; }
-        public int MaxValue { get; set; }
-        public int Value { get => _value; set { var old = _value; _value = value; if (old != value) ValueChanged?.Invoke(this, new ValueChangeEventArgs(old, value)); } }
-        public bool WrapSelectorWheel { get; set; }
-        public string[] GetDisplayedValues() => DisplayedValues;
-        public string[] DisplayedValues { get; private set; }
-        public void SetDisplayedValues(string[] displayedValues) => DisplayedValues = displayedValues;
-        public event EventHandler<ValueChangeEventArgs> ValueChanged;
-        public class ValueChangeEventArgs : EventArgs { public ValueChangeEventArgs(int oldVal, int newVal) { OldVal = oldVal; NewVal = newVal; } public int OldVal { get; } public int NewVal { get; } }
-    }
-
-    public class DatePicker : FrameLayout
-    {
-        public DatePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public DateTime DateTime { get; set; } = DateTime.Today;
-        public long MinDate { get; set; }
-        public long MaxDate { get; set; }
-        public int Year => DateTime.Year;
-        public int Month => DateTime.Month - 1;
-        public int DayOfMonth => DateTime.Day;
-        public void UpdateDate(int year, int month, int dayOfMonth) => DateTime = new DateTime(year, month + 1, dayOfMonth);
-    }
-
-    public class TimePicker : FrameLayout
-    {
-        public TimePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int Hour { get; set; }
-        public int Minute { get; set; }
-        public void SetIs24HourView(Java.Lang.Boolean is24HourView) { }
-    }
-
-    public class CalendarView : FrameLayout
-    {
-        public CalendarView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public long Date { get; set; }
-        public long MinDate { get; set; }
-        public long MaxDate { get; set; }
-    }
-
-    public class SearchView : LinearLayout
-    {
-        public SearchView(Context context) : base(context) { }
-        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public string Query { get; private set; } = "";
-        public string QueryHint { get; set; }
-        public void SetQuery(string query, bool submit) => Query = query;
-    }
-
-    public class TableLayout : LinearLayout
-    {
-        public TableLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class TableRow : LinearLayout
-    {
-        public TableRow(Context context) : base(context) { }
-        public TableRow(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
 }
 
 namespace Android.Text.Util

@@ -236,15 +236,6 @@ namespace AndroidX.Core.Widget
         public static void SetCompoundDrawableTintList(Android.Widget.TextView textView, ColorStateList tint) { }
     }
 
-    public static class ImageViewCompat
-    {
-        public static void SetImageTintList(Android.Widget.ImageView view, ColorStateList tintList) => view.ImageTintList = tintList;
-    }
-
-    public static class CompoundButtonCompat
-    {
-        public static void SetButtonTintList(Android.Widget.CompoundButton button, ColorStateList tint) => button.ButtonTintList = tint;
-    }
 }
 
 namespace AndroidX.Core.Graphics
@@ -272,12 +263,6 @@ namespace AndroidX.Core.Graphics.Drawable
 
 namespace AndroidX.Core.Util
 {
-    public class Pair : Java.Lang.Object
-    {
-        public Pair(Java.Lang.Object first, Java.Lang.Object second) { First = first; Second = second; }
-        public Java.Lang.Object First { get; }
-        public Java.Lang.Object Second { get; }
-    }
 }
 
 namespace AndroidX.Core.Text

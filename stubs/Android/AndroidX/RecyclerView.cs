@@ -46,7 +46,6 @@ namespace AndroidX.RecyclerView.Widget
         public void SetHasFixedSize(bool hasFixedSize) => HasFixedSize = hasFixedSize;
         public void SetItemViewCacheSize(int size) { }
         public void SetItemAnimator(ItemAnimator animator) => _itemAnimator = animator;
-        public void SetRecycledViewPool(RecycledViewPool pool) { }
 
         public void SetAdapter(Adapter adapter) => SwapAdapter(adapter, true);
 
@@ -274,11 +273,6 @@ namespace AndroidX.RecyclerView.Widget
             public bool DidStructureChange() => false;
         }
 
-        public class RecycledViewPool : Java.Lang.Object
-        {
-            public void SetMaxRecycledViews(int viewType, int max) { }
-        }
-
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
@@ -345,18 +339,9 @@ namespace AndroidX.RecyclerView.Widget
             public long MoveDuration { get; set; }
         }
 
-        public abstract class SmoothScroller : Java.Lang.Object
-        {
-            public int TargetPosition { get; set; }
-        }
     }
 
     public class DefaultItemAnimator : RecyclerView.ItemAnimator
-    {
-        public bool SupportsChangeAnimations { get; set; } = true;
-    }
-
-    public abstract class SimpleItemAnimator : RecyclerView.ItemAnimator
     {
         public bool SupportsChangeAnimations { get; set; } = true;
     }
@@ -406,13 +391,6 @@ namespace AndroidX.RecyclerView.Widget
         public sealed class DefaultSpanSizeLookup : SpanSizeLookup { public override int GetSpanSize(int position) => 1; }
     }
 
-    public class StaggeredGridLayoutManager : RecyclerView.LayoutManager
-    {
-        public StaggeredGridLayoutManager(int spanCount, int orientation) { SpanCount = spanCount; }
-        public int SpanCount { get; }
-        public override RecyclerView.LayoutParams GenerateDefaultLayoutParams() => new RecyclerView.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
-    }
-
     public class DividerItemDecoration : RecyclerView.ItemDecoration
     {
         public const int Horizontal = 0;
@@ -423,20 +401,4 @@ namespace AndroidX.RecyclerView.Widget
         public void SetDrawable(Android.Graphics.Drawables.Drawable drawable) => Drawable = drawable;
     }
 
-    public class LinearSmoothScroller : RecyclerView.SmoothScroller
-    {
-        public LinearSmoothScroller(Context context) { }
-    }
-
-    public class PagerSnapHelper : Java.Lang.Object
-    {
-        public void AttachToRecyclerView(RecyclerView recyclerView) { }
-    }
-
-    public class ItemTouchHelper : RecyclerView.ItemDecoration
-    {
-        public ItemTouchHelper(Callback callback) { }
-        public void AttachToRecyclerView(RecyclerView recyclerView) { }
-        public abstract class Callback : Java.Lang.Object { }
-    }
 }

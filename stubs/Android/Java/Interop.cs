@@ -225,8 +225,6 @@ namespace Android.Runtime
         public IEnumerator GetEnumerator() => _items.GetEnumerator();
     }
 
-    public class JavaDictionary<TKey, TValue> : Dictionary<TKey, TValue> { }
-
     public static class Extensions
     {
         public static TResult JavaCast<TResult>(this IJavaObject instance) where TResult : class, IJavaObject => instance as TResult;

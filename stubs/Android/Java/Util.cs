@@ -45,29 +45,6 @@ namespace Java.Util
         public override string ToString() => string.IsNullOrEmpty(Country) ? Language : Language + "_" + Country;
     }
 
-    public class UUID : Java.Lang.Object
-    {
-        private readonly Guid _value;
-        private UUID(Guid value) { _value = value; }
-        public static UUID RandomUUID() => new UUID(Guid.NewGuid());
-        public override string ToString() => _value.ToString();
-    }
-}
-
-namespace Java.Util.Concurrent
-{
-    public enum TimeUnit { Milliseconds, Seconds, Minutes, Hours, Days }
-}
-
-namespace Java.Util.Logging
-{
-    public class Logger : Java.Lang.Object
-    {
-        private readonly string _name;
-        private Logger(string name) { _name = name; }
-        public static Logger GetLogger(string name) => new Logger(name);
-        public void Info(string message) => System.Diagnostics.Debug.WriteLine($"{_name}: {message}");
-    }
 }
 
 namespace Java.Security

@@ -3,7 +3,6 @@ using AndroidX.RecyclerView.Widget;
 using TellaRa.ViewModels;
 using System;
 using System.Collections.Generic;
-using Google.Android.Material.TextView;
 using System.Linq;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Activities.Common.GenericProfileList;

@@ -4,7 +4,6 @@ using Android.Content.PM;
 using Android.Views;
 using Android.Widget;
 using AndroidX.ViewPager.Widget;
-using Google.Android.Material.ProgressIndicator;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Widget;
 using AndroidX.Lifecycle;

@@ -10,7 +10,6 @@ using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.DTOs;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels.AulaMainPage;
-using Google.Android.Material.BottomNavigation;
 using Object = Java.Lang.Object;
 using System.Collections.Generic;
 using System.Threading;

@@ -73,7 +73,6 @@ using TellaRa.ViewModels.MessageThreads.ThreadSubscriptions.TaskExecutions.State
 using CommonServiceLocator;
 using Com.Norderel.Swipe;
 using CustomViews.AulaActionSheet;
-using Google.Android.Material.BottomSheet;
 using I18NPortable;
 using static TellaRa.Droid.Utils.AccessibilityUtils;
 using static TellaRa.Droid.Utils.Utils;

@@ -35,7 +35,6 @@ using CommonServiceLocator;
 
 
 using Java.Lang;
-using Java.Util.Concurrent;
 
 using Object = Java.Lang.Object;
 using Uri = Android.Net.Uri;

@@ -6,7 +6,6 @@ using TellaRa.Droid.CustomViews.AutoCompleteControl;
 using TellaRa.Droid.CustomViews.AutoCompleteControl.SearchRecipient;
 using TellaRa.ServiceManagers;
 using TellaRa.ViewModels.Message;
-using Google.Android.Material.ProgressIndicator;
 using I18NPortable;
 using System.Linq;
 

@@ -1,6 +1,5 @@
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
 using TellaRa.ViewModels.Topics;
-using Google.Android.Material.AppBar;
 using I18NPortable;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using TellaRa.CustomViews.RichEditor.File;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Files;
-using Google.Android.Material.Chip;
 
 namespace TellaRa.Droid.CustomViews.Editor
 {

@@ -7,7 +7,6 @@ using AndroidX.RecyclerView.Widget;
 using TellaRa.CustomViews.RichEditor.File;
 using TellaRa.Droid.CustomViews.Gallery;
 using TellaRa.ViewModels.Files;
-using Google.Android.Material.Chip;
 
 namespace TellaRa.Droid.CustomViews.Editor
 {

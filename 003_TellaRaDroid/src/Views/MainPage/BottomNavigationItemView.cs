@@ -15,7 +15,6 @@ using TellaRa.Droid.DTOs;
 using TellaRa.Droid.Helper;
 using TellaRa.Droid.Interfaces;
 
-using Java.Util.Logging;
 
 namespace TellaRa.Droid.Views.MainPage
 {

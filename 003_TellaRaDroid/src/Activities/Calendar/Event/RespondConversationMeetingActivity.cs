@@ -45,7 +45,6 @@ using TellaRa.ViewModels.Files.AulaFileResult;
 using TellaRa.ViewModels.MoreOptionsDropdown;
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
 using Google.Android.Material.Button;
-using Google.Android.Material.Snackbar;
 using I18NPortable;
 using Newtonsoft.Json;
 using DividerItemDecoration = AndroidX.RecyclerView.Widget.DividerItemDecoration;

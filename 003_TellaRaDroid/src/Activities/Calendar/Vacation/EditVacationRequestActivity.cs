@@ -19,7 +19,6 @@ using TellaRa.ViewModels.Calendar.Vacation.EmployeeVacationRegistration;
 using TellaRa.ViewModels;
 using System.Collections.Generic;
 using Android.Webkit;
-using Android.Graphics.Pdf;
 using TellaRa.Droid.Interface;
 using TellaRa.Models.Media;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using Android.Graphics.Drawables.Shapes;
 using Android.OS;
 using Android.Text;
 using Android.Views;
