@@ -165,13 +165,13 @@ public class GalleryDomainService
             {
                 // Filter entries carry no sort direction, so Unknown is used.
                 FilterAndSortType = FilterAndSortType.FilterAll,
-                SortOrder = SortOrderEnum.Unknown,
+                SortOrder = SortOrderEnum.None,
                 IsSelected = true
             },
             new FilterAndSortCellViewModel
             {
                 FilterAndSortType = FilterAndSortType.FilterMyMedia,
-                SortOrder = SortOrderEnum.Unknown,
+                SortOrder = SortOrderEnum.None,
                 IsSelected = false
             }
         };

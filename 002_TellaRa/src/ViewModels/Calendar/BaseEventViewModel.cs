@@ -52,7 +52,7 @@ public abstract class BaseEventViewModel : BaseViewModel
         // The name goes through ProfileRecipientViewModel so the creator's metadata shapes
         // DisplayName the same way as for other recipients.
         CreatorAulaName = new ProfileRecipientViewModel(null, ev.Creator?.Name, null, null,
-            null, PortalRole.Anonymous, null, null, null, null, UserRelationType.Others, null,
+            null, PortalRole.Other, null, null, null, null, UserRelationType.Others, null,
             false, null, null, null, ev.Creator?.Metadata).DisplayName;
         CreatorRole = ev.Creator?.Role;
     }

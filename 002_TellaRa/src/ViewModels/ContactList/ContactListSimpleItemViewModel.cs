@@ -63,7 +63,7 @@ namespace TellaRa.ViewModels.ContactList
                 InstitutionCode: profile.InstitutionCode, 
                 InstitutionName: profile.InstitutionName, 
                 MainGroups: null, 
-                Role: PortalRole.guardian,
+                Role: PortalRole.Guardian,
                 InstitutionProfileId: profile.ProfileId,
                 UserId: userId, 
                 ShortName: profile.ShortName, 

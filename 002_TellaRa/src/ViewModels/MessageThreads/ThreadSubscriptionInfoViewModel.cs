@@ -544,7 +544,7 @@ namespace TellaRa.ViewModels.MessageThreads
                 return string.Format(I18N.Translate("MESSAGE_CREATOR_AND_TIMESTAMP_FORMAT"),
                     new ProfileRecipientViewModel(
                         fullName: ThreadCreator?.FullName, 
-                        portalRole: PortalRole.Others,
+                        portalRole: PortalRole.Other,
                         institutionRole: null, 
                         metaData: ThreadCreator?.Metadata).DisplayName,
                     DateUtils.GetLongDateWithDayAbbreviation(ThreadStartedDateTime));

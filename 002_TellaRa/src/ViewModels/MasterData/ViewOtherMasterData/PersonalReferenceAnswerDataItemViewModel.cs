@@ -26,7 +26,7 @@ namespace TellaRa.ViewModels.MasterData.ViewOtherMasterData
                 null,
                 null,
                 null,
-                PortalRole.Parent,
+                PortalRole.Guardian,
                 null,
                 personalData.InstitutionProfileId,
                 personalData.ShortName,

@@ -25,7 +25,7 @@ public class ComeGoActivityEditFormChildViewModel
                                                  name: null,
                                                  null,
                                                  null,
-                                                 PortalRole.CHILD_ROLE,
+                                                 PortalRole.Child,
                                                  null,
                                                  null,
                                                  null,
