@@ -47,7 +47,7 @@ public partial class ViewModelUtils
     /// <summary>
     /// The warning box for a failed validation, showing its first popup message.
     /// </summary>
-    public ConfirmBoxTexts GetValidationsWarning(ValidationResult validationResult)
+    public ConfirmBoxTexts GetValidationsWarning(ValidationResult validationResult = null)
     {
         return new ConfirmBoxTexts
         {

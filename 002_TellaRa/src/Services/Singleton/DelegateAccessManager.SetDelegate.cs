@@ -1,8 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
 using CommonServiceLocator;
-using TellaRa.Models.Institutions;
-using TellaRa.Models.ProfileModels;
 using TellaRa.ServiceManagers;
 using TellaRa.SQLiteData.Managers;
 
@@ -18,7 +16,7 @@ namespace TellaRa.Services.Singleton
         public async Task SetDelegate(long? institutionProfileId = null)
         {
             var calendarServiceManager = new CalendarServiceManager();
-            InstitutionProfile newDelegate = null;
+            DelegatedProfile newDelegate = null;
 
             if (institutionProfileId != null)
             {
@@ -29,18 +27,13 @@ namespace TellaRa.Services.Singleton
                     return;
                 }
 
-                newDelegate = new InstitutionProfile
+                newDelegate = new DelegatedProfile
                 {
                     InstitutionProfileId = item.InstProfileId,
                     ProfileId = item.ProfileId,
-                    FirstName = item.FirstName,
-                    LastName = item.LastName,
                     FullName = item.FullName,
-                    Institution = new InstitutionIdentity
-                    {
-                        InstitutionCode = item.Institution?.InstitutionCode,
-                        InstitutionName = item.Institution?.InstitutionName
-                    }
+                    InstitutionCode = item.Institution?.InstitutionCode,
+                    InstitutionName = item.Institution?.InstitutionName
                 };
             }
 

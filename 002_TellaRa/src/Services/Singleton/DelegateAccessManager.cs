@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TellaRa.Models.ProfileModels;
 
 namespace TellaRa.Services.Singleton
 {
@@ -21,7 +20,7 @@ namespace TellaRa.Services.Singleton
         /// <summary>
         /// The delegating employee's institution profile; null when the user acts as themself.
         /// </summary>
-        public InstitutionProfile CurrentDelegate { get; private set; }
+        public DelegatedProfile CurrentDelegate { get; private set; }
 
         private void NotifySubscribers()
         {

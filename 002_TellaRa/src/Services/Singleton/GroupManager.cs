@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
 using TellaRa.Models.Groups;
+using TellaRa.ViewModels;
 
 namespace TellaRa.Services.Singleton
 {
@@ -21,6 +23,30 @@ namespace TellaRa.Services.Singleton
         public Group ChoosingGroup { get; set; }
 
         public bool IsInGroupDashboard => ChoosingGroup != null;
+
+        /// <summary>
+        /// The user's institutions through which they are a member of the open group (by the
+        /// group's memberships, or by its institution when those are not loaded); empty outside a
+        /// group dashboard.
+        /// </summary>
+        public List<InstitutionViewModel> GetLoggedInUsersAvailableInstitutionsFromGroupDashboard()
+        {
+            if (ChoosingGroup == null)
+            {
+                return new List<InstitutionViewModel>();
+            }
+
+            var memberIds = ChoosingGroup.Memberships?
+                .Select(m => m.InstitutionProfile?.InstitutionProfileId)
+                .ToList();
+
+            return ProfileManager.Instance.GetInstitutions()
+                .Where(i => memberIds?.Any() == true
+                    ? memberIds.Contains(i.InstitutionProfileId)
+                    : i.InstitutionCode == ChoosingGroup.InstitutionCode)
+                .Select(i => new InstitutionViewModel(i))
+                .ToList();
+        }
 
         /// <summary>
         /// Forgets the groups and leaves any group dashboard, as on sign-out.

@@ -241,6 +241,12 @@ namespace TellaRa.Services.Singleton
                 .Any(m => ModuleType.SupportedModules.Contains(m.Module?.Type)) ?? false;
         }
 
+        /// <summary>
+        /// A child over the consent age at one of its institutions may consent for itself; the
+        /// backend's answer counts, else the birthday.
+        /// </summary>
+        public bool IsAboveConsentAgeInOneInstitution => OverConsentAge ?? IsOlderThan15();
+
         public bool IsOlderThan15() => IsAtLeast(15);
 
         public bool Is18OrOlder() => IsAtLeast(18);

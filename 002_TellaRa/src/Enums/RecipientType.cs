@@ -1,4 +1,4 @@
-namespace TellaRa.ViewModels;
+namespace TellaRa.Enums;
 
 /// <summary>
 /// What a recipient stands for: a profile (a person, or a shared inbox treated as one) or a
