@@ -1,27 +1,13 @@
+using System;
+
 namespace TellaRa.Utils.MessagingCenter
 {
     /// <summary>
-    /// Tells open screens that a child's presence template was created, updated or deleted, so they
-    /// reload the schedule they show.
+    /// A presence template (planned drop-off and pick-up) was created, changed or deleted.
     /// </summary>
-    public class PresenceTemplateMessagingCenter
+    public static class PresenceTemplateMessagingCenter
     {
-        private static string PresenceTemplateChangeKey = "PresenceTemplateChangeKey";
-
-        public static void SubscribePresenceTemplateChange(object subscriber, Action<object, PresenceTemplateChangeArguments> action)
-        {
-            MessagingCenter.Subscribe<object, PresenceTemplateChangeArguments>(subscriber, PresenceTemplateChangeKey, action, null);
-        }
-
-        public static void Unsubscribe(object subscriber)
-        {
-            MessagingCenter.Unsubscribe<object, PresenceTemplateChangeArguments>(subscriber, PresenceTemplateChangeKey);
-        }
-
-        public static void NotifyPresenceTemplateChanged(object sender, PresenceTemplateChangeArguments args)
-        {
-            MessagingCenter.Send<object, PresenceTemplateChangeArguments>(sender, PresenceTemplateChangeKey, args);
-        }
+        private const string PresenceTemplateKey = "PresenceTemplateKey";
 
         public enum PresenceTemplateChangeType
         {
@@ -37,7 +23,22 @@ namespace TellaRa.Utils.MessagingCenter
                 Type = type;
             }
 
-            public PresenceTemplateChangeType Type { get; set; }
+            public PresenceTemplateChangeType Type { get; }
+        }
+
+        public static void SubscribePresenceTemplateChange(object subscriber, Action<object, PresenceTemplateChangeArguments> action)
+        {
+            MessagingCenter.Subscribe<object, PresenceTemplateChangeArguments>(subscriber, PresenceTemplateKey, action);
+        }
+
+        public static void Unsubscribe(object subscriber)
+        {
+            MessagingCenter.Unsubscribe<object, PresenceTemplateChangeArguments>(subscriber, PresenceTemplateKey);
+        }
+
+        public static void NotifyPresenceTemplateChanged(object sender, PresenceTemplateChangeArguments arguments)
+        {
+            MessagingCenter.Send<object, PresenceTemplateChangeArguments>(sender, PresenceTemplateKey, arguments);
         }
     }
 }
