@@ -8,6 +8,8 @@ namespace TellaRa.ViewModels.Calendar
 	public enum CalendarMenuSearchPurpose
 	{
 		ViewOtherCalendar,
-		DelegateAccess
+		DelegateAccess,
+		// The app's name for choosing whose calendar to act on.
+		SelectingDelegatedCalendarAccess = DelegateAccess
 	}
 }

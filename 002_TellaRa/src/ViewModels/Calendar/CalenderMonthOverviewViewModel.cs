@@ -1,5 +1,6 @@
 using TellaRa.Enums.Calendar;
 using TellaRa.Models.Calendar;
+using TellaRa.Models.Calendar.DailyAggregatedEvents;
 using TellaRa.ServiceManagers;
 
 namespace TellaRa.ViewModels.Calendar;
@@ -78,7 +79,7 @@ public class CalenderMonthOverviewViewModel
                 CalendarFilterViewModel.ChosenEventTypesForApiRequest), ctoken);
 
         var chosenTypes = CalendarFilterViewModel.ChosenEventTypesForApiRequest;
-        var datesWithEvents = (result ?? new List<Models.Calendar.DailyAggregatedEvents.DailyAggregatedEventsResultModel>())
+        var datesWithEvents = (result ?? new List<DailyAggregatedEventsResultModel>())
             .Where(x => x.AggregatedEvents != null && x.AggregatedEvents.Any(a => a.Count > 0 && (chosenTypes == null || !chosenTypes.Any() || chosenTypes.Contains(a.EventType))))
             .Select(x => x.Date.Date)
             .ToHashSet();
