@@ -89,7 +89,13 @@ namespace Android.Views
 
     public class DragEvent : Java.Lang.Object
     {
-        public DragEvent(DragAction action, float x, float y, Java.Lang.Object localState) { Action = action; X = x; Y = y; LocalState = localState; }
+        public DragEvent(DragAction action, float x, float y, Java.Lang.Object localState, ClipData clipData = null)
+        {
+            Action = action; X = x; Y = y; LocalState = localState; ClipData = clipData;
+            ClipDescription = clipData == null ? null : new ClipDescription(clipData.Label);
+        }
+        public ClipData ClipData { get; }
+        public ClipDescription ClipDescription { get; }
         public DragAction Action { get; }
         public float X { get; }
         public float Y { get; }
@@ -733,7 +739,8 @@ namespace Android.Views
         public bool GetGlobalVisibleRect(Rect r) { r.Set((int)GetX(), (int)GetY(), (int)GetX() + Width, (int)GetY() + Height); return IsShown; }
         public void GetHitRect(Rect outRect) => outRect.Set(Left, Top, Right, Bottom);
         public void GetDrawingRect(Rect outRect) => outRect.Set(ScrollX, ScrollY, ScrollX + Width, ScrollY + Height);
-        public bool StartDragAndDrop(ClipData data, DragShadowBuilder shadowBuilder, Java.Lang.Object myLocalState, int flags) { DragLocalState = myLocalState; return true; }
+        public bool StartDragAndDrop(ClipData data, DragShadowBuilder shadowBuilder, Java.Lang.Object myLocalState, int flags) { DragLocalState = myLocalState; DragData = data; return true; }
+        internal ClipData DragData { get; private set; }
         internal Java.Lang.Object DragLocalState { get; private set; }
         public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) => Parent?.RequestDisallowInterceptTouchEvent(disallowIntercept);
         public void InvalidateDrawable(Drawable drawable) => Invalidate();
@@ -807,7 +814,6 @@ namespace Android.Views
         public bool ClipChildren { get; set; } = true;
         public bool ClipToPadding { get; set; } = true;
         public DescendantFocusability DescendantFocusability { get; set; }
-        public Animation.LayoutTransition LayoutTransition { get; set; }
         public event EventHandler<ChildViewAddedEventArgs> ChildViewAdded;
         public event EventHandler<ChildViewRemovedEventArgs> ChildViewRemoved;
 
@@ -1085,28 +1091,6 @@ namespace Android.Views
             public virtual bool OnDoubleTap(MotionEvent e) => false;
             public virtual bool OnDoubleTapEvent(MotionEvent e) => false;
             public virtual bool OnSingleTapConfirmed(MotionEvent e) => false;
-        }
-    }
-
-    public class ScaleGestureDetector : Java.Lang.Object
-    {
-        public ScaleGestureDetector(Context context, IOnScaleGestureListener listener) { }
-        public float ScaleFactor => 1f;
-        public float FocusX => 0f;
-        public float FocusY => 0f;
-        public bool IsInProgress => false;
-        public bool OnTouchEvent(MotionEvent e) => false;
-        public interface IOnScaleGestureListener : IJavaObject
-        {
-            bool OnScale(ScaleGestureDetector detector);
-            bool OnScaleBegin(ScaleGestureDetector detector);
-            void OnScaleEnd(ScaleGestureDetector detector);
-        }
-        public class SimpleOnScaleGestureListener : Java.Lang.Object, IOnScaleGestureListener
-        {
-            public virtual bool OnScale(ScaleGestureDetector detector) => false;
-            public virtual bool OnScaleBegin(ScaleGestureDetector detector) => true;
-            public virtual void OnScaleEnd(ScaleGestureDetector detector) { }
         }
     }
 

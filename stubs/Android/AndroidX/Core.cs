@@ -171,6 +171,7 @@ namespace AndroidX.Core.View.Accessibility
         public string Text { get; set; }
         public string HintText { get; set; }
         public string RoleDescription { get; set; }
+        public string StateDescription { get; set; }
         public string TooltipText { get; set; }
         public bool Clickable { get; set; }
         public bool Checkable { get; set; }
@@ -235,15 +236,6 @@ namespace AndroidX.Core.Widget
         public static void SetCompoundDrawableTintList(Android.Widget.TextView textView, ColorStateList tint) { }
     }
 
-    public static class ImageViewCompat
-    {
-        public static void SetImageTintList(Android.Widget.ImageView view, ColorStateList tintList) => view.ImageTintList = tintList;
-    }
-
-    public static class CompoundButtonCompat
-    {
-        public static void SetButtonTintList(Android.Widget.CompoundButton button, ColorStateList tint) => button.ButtonTintList = tint;
-    }
 }
 
 namespace AndroidX.Core.Graphics
@@ -271,12 +263,6 @@ namespace AndroidX.Core.Graphics.Drawable
 
 namespace AndroidX.Core.Util
 {
-    public class Pair : Java.Lang.Object
-    {
-        public Pair(Java.Lang.Object first, Java.Lang.Object second) { First = first; Second = second; }
-        public Java.Lang.Object First { get; }
-        public Java.Lang.Object Second { get; }
-    }
 }
 
 namespace AndroidX.Core.Text

@@ -46,7 +46,6 @@ namespace AndroidX.RecyclerView.Widget
         public void SetHasFixedSize(bool hasFixedSize) => HasFixedSize = hasFixedSize;
         public void SetItemViewCacheSize(int size) { }
         public void SetItemAnimator(ItemAnimator animator) => _itemAnimator = animator;
-        public void SetRecycledViewPool(RecycledViewPool pool) { }
 
         public void SetAdapter(Adapter adapter) => SwapAdapter(adapter, true);
 
@@ -82,7 +81,7 @@ namespace AndroidX.RecyclerView.Widget
             {
                 _adapter.OnViewDetachedFromWindow(holder);
                 _adapter.OnViewRecycled(holder);
-                holder.Position = NoPosition;
+                holder.BoundPosition = NoPosition;
                 RemoveView(holder.ItemView);
                 if (!_pool.TryGetValue(holder.ItemViewType, out var stack)) _pool[holder.ItemViewType] = stack = new Stack<ViewHolder>();
                 stack.Push(holder);
@@ -101,7 +100,7 @@ namespace AndroidX.RecyclerView.Widget
                 var type = _adapter.GetItemViewType(position);
                 var holder = _pool.TryGetValue(type, out var stack) && stack.Count > 0 ? stack.Pop() : _adapter.CreateViewHolder(this, type);
                 holder.Owner = this;
-                holder.Position = position;
+                holder.BoundPosition = position;
                 holder.ItemId = _adapter.HasStableIds ? _adapter.GetItemId(position) : NoPosition;
                 _adapter.BindViewHolder(holder, position);
                 if (holder.ItemView.Parent is ViewGroup oldParent) oldParent.RemoveView(holder.ItemView);
@@ -121,12 +120,12 @@ namespace AndroidX.RecyclerView.Widget
                 else { Rebind(); return; }
         }
 
-        public ViewHolder FindViewHolderForAdapterPosition(int position) => _holders.FirstOrDefault(h => h.Position == position);
+        public ViewHolder FindViewHolderForAdapterPosition(int position) => _holders.FirstOrDefault(h => h.BoundPosition == position);
         public ViewHolder FindViewHolderForLayoutPosition(int position) => FindViewHolderForAdapterPosition(position);
         public ViewHolder FindViewHolderForItemId(long id) => _holders.FirstOrDefault(h => h.ItemId == id);
         public ViewHolder GetChildViewHolder(View child) => _holders.FirstOrDefault(h => h.ItemView == child);
         public ViewHolder FindContainingViewHolder(View view) { while (view != null) { var h = GetChildViewHolder(view); if (h != null) return h; view = view.Parent as View; } return null; }
-        public int GetChildAdapterPosition(View child) => GetChildViewHolder(child)?.Position ?? NoPosition;
+        public int GetChildAdapterPosition(View child) => GetChildViewHolder(child)?.BoundPosition ?? NoPosition;
         public int GetChildLayoutPosition(View child) => GetChildAdapterPosition(child);
         public View FindChildViewUnder(float x, float y) => null;
 
@@ -210,7 +209,7 @@ namespace AndroidX.RecyclerView.Widget
 
             public void BindViewHolder(ViewHolder holder, int position)
             {
-                holder.Position = position;
+                holder.BoundPosition = position;
                 holder.BindingAdapter = this;
                 OnBindViewHolder(holder, position, new List<Java.Lang.Object>());
             }
@@ -246,12 +245,13 @@ namespace AndroidX.RecyclerView.Widget
             protected ViewHolder(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public View ItemView { get; }
             internal RecyclerView Owner { get; set; }
-            internal int Position { get; set; } = NoPosition;
+            internal int BoundPosition { get; set; } = NoPosition;
+            public int Position => BoundPosition;
             internal Adapter BindingAdapter { get; set; }
-            public int AdapterPosition => Position;
-            public int LayoutPosition => Position;
-            public int BindingAdapterPosition => Position;
-            public int AbsoluteAdapterPosition => Position;
+            public int AdapterPosition => BoundPosition;
+            public int LayoutPosition => BoundPosition;
+            public int BindingAdapterPosition => BoundPosition;
+            public int AbsoluteAdapterPosition => BoundPosition;
             public int OldPosition => NoPosition;
             public long ItemId { get; internal set; } = NoPosition;
             public int ItemViewType { get; internal set; }
@@ -271,11 +271,6 @@ namespace AndroidX.RecyclerView.Widget
             public int ItemCount { get; }
             public bool IsPreLayout => false;
             public bool DidStructureChange() => false;
-        }
-
-        public class RecycledViewPool : Java.Lang.Object
-        {
-            public void SetMaxRecycledViews(int viewType, int max) { }
         }
 
         public new class LayoutParams : MarginLayoutParams
@@ -344,18 +339,9 @@ namespace AndroidX.RecyclerView.Widget
             public long MoveDuration { get; set; }
         }
 
-        public abstract class SmoothScroller : Java.Lang.Object
-        {
-            public int TargetPosition { get; set; }
-        }
     }
 
     public class DefaultItemAnimator : RecyclerView.ItemAnimator
-    {
-        public bool SupportsChangeAnimations { get; set; } = true;
-    }
-
-    public abstract class SimpleItemAnimator : RecyclerView.ItemAnimator
     {
         public bool SupportsChangeAnimations { get; set; } = true;
     }
@@ -405,13 +391,6 @@ namespace AndroidX.RecyclerView.Widget
         public sealed class DefaultSpanSizeLookup : SpanSizeLookup { public override int GetSpanSize(int position) => 1; }
     }
 
-    public class StaggeredGridLayoutManager : RecyclerView.LayoutManager
-    {
-        public StaggeredGridLayoutManager(int spanCount, int orientation) { SpanCount = spanCount; }
-        public int SpanCount { get; }
-        public override RecyclerView.LayoutParams GenerateDefaultLayoutParams() => new RecyclerView.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
-    }
-
     public class DividerItemDecoration : RecyclerView.ItemDecoration
     {
         public const int Horizontal = 0;
@@ -422,20 +401,4 @@ namespace AndroidX.RecyclerView.Widget
         public void SetDrawable(Android.Graphics.Drawables.Drawable drawable) => Drawable = drawable;
     }
 
-    public class LinearSmoothScroller : RecyclerView.SmoothScroller
-    {
-        public LinearSmoothScroller(Context context) { }
-    }
-
-    public class PagerSnapHelper : Java.Lang.Object
-    {
-        public void AttachToRecyclerView(RecyclerView recyclerView) { }
-    }
-
-    public class ItemTouchHelper : RecyclerView.ItemDecoration
-    {
-        public ItemTouchHelper(Callback callback) { }
-        public void AttachToRecyclerView(RecyclerView recyclerView) { }
-        public abstract class Callback : Java.Lang.Object { }
-    }
 }
