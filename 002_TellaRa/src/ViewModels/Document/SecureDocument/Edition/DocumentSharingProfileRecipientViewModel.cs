@@ -16,6 +16,15 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Edition
         }
 
         /// <summary>
+        /// A profile the document is already shared with, as the document's sharing lists it.
+        /// </summary>
+        public DocumentSharingProfileRecipientViewModel(string name, long institutionProfileId, PortalRole role, string metadata, bool canEdit)
+            : base(entityName: name, role: role, institutionProfileId: institutionProfileId, metadata: metadata)
+        {
+            CanEdit = canEdit;
+        }
+
+        /// <summary>
         /// Returns true only when the user confirms removing themselves; cancelling returns false
         /// and the removal should not go ahead.
         /// </summary>
