@@ -9,6 +9,7 @@ using TellaRa.Models.Groups;
 using TellaRa.Models.Groups.GetGroupByProfileContext;
 using TellaRa.Models.Web;
 using TellaRa.ServiceManagers.ServiceHandling;
+using TellaRa.ServiceManagers.ServiceHandling.ServiceHandler;
 using TellaRa.ServiceManagers.ServiceHandling.ErrorHandlers;
 using TellaRa.Services.Web;
 using TellaRa.SQLiteData.Managers;
