@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using TellaRa.Enums.Document;
 using TellaRa.Models.Messages.AttachMessagesToSecureDocument;
@@ -57,7 +56,7 @@ namespace TellaRa.Models.Document.Arguments
     {
         public string Content { get; set; }
 
-        public long[] AttachmentIds { get; set; } = Array.Empty<long>();
+        public List<long> AttachmentIds { get; set; } = new List<long>();
 
         public List<ImplicitSharingOverride> ImplicitSharingOverrides { get; set; } = new List<ImplicitSharingOverride>();
 
