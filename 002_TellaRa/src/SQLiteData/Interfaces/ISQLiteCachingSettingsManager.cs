@@ -8,10 +8,10 @@ namespace TellaRa.SQLiteData.Interfaces;
 /// </summary>
 public interface ISQLiteCachingSettingsManager
 {
-    Task InsertOrUpdateComeGoFiltering(CachingSettingsModel.ComeGoFilteringModel filteringModel);
+    Task InsertOrUpdateComeGoFiltering(Models.CachingSettingsModel.ComeGoFilteringModel filteringModel);
     
     /// <summary>
     /// Reads the stored come-and-go filter.
     /// </summary>
-    Task<CachingSettingsModel.ComeGoFilteringModel> GetComeGoFiltering();
+    Task<Models.CachingSettingsModel.ComeGoFilteringModel> GetComeGoFiltering();
 }
