@@ -15,6 +15,11 @@ namespace TellaRa.Enums
         }
 
         /// <summary>
+        /// The role as the backend names it, the reverse of ToPortalRoleEnum: "employee", "guardian", ...
+        /// </summary>
+        public static string ToPortalRoleString(this PortalRole role) => role.ToString().ToLowerInvariant();
+
+        /// <summary>
         /// The role as the sign-in buttons name it; roles without such a name give an empty text.
         /// </summary>
         public static string ToFriendlyString(this PortalRole role)

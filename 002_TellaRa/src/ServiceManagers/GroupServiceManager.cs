@@ -103,7 +103,7 @@ namespace TellaRa.ServiceManagers
                              instProfile.InstitutionProfileId,
                              instProfile.ShortName,
                              null,
-                             instProfile.OtpInboxId.HasValue ? UserRelationType.VarselModtager : UserRelationType.IkkeRelevant,
+                             instProfile.OtpInboxId.HasValue ? UserRelationType.Otp : UserRelationType.Others,
                              new DownloadFileFromAulaArguments() { Url = instProfile.ProfilePictureUrl },
                              false,
                              null,
