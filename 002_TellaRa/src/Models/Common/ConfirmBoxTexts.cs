@@ -23,6 +23,7 @@ namespace TellaRa.Models.Common
         public bool ShowCloseButton { get; set; }
         public bool ShowLogo { get; set; }
         public bool ShouldDismissOnOutsideClick { get; set; } = true;
+        public bool ShouldCloseWorkAsCancel { get; set; }
 
         public ConfirmBoxTexts()
         {

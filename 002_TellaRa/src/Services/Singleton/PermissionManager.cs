@@ -80,7 +80,7 @@ namespace TellaRa.Services.Singleton
 
         public bool CanViewCustody() => PermissionUtils.HasRightsOn(PermissionEnum.VIEW_CUSTODY);
 
-        public bool CanViewPersonalReferenceDataForAllChildrenAndGuardian() =>
+        public bool CanViewPersonalReferenceDataForAllChildrenAndGuardian =>
             PermissionUtils.HasRightsOn(PermissionEnum.VIEW_PERSONAL_REFERENCE_DATA_FOR_ALL_CHILDREN_AND_GUARDIAN);
     }
 }

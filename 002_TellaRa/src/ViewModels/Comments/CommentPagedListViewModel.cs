@@ -1,6 +1,7 @@
 using TellaRa.Enums.Comments;
 using TellaRa.Enums.Notifications;
 using TellaRa.Models.Comments.DTO;
+using TellaRa.Models.Common;
 using TellaRa.Models.Comments.Parameter;
 using TellaRa.Models.Notification.Api;
 using TellaRa.ServiceManagers;

@@ -2,6 +2,7 @@ using TellaRa.Enums.Consents;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Utils.ValidationPattern.Attributes;
 using TellaRa.Plugins.ControlValidationManager;
+using I18NPortable;
 
 namespace TellaRa.ViewModels.Consent
 {

@@ -146,8 +146,8 @@ namespace TellaRa.ViewModels.MasterData
         public ProfileRecipientViewModel ToProfileRecipientViewModel()
         {
             var recipient = new ProfileRecipientViewModel(
-                displayName: FullName,
-                portalRole: Role,
+                entityName: FullName,
+                role: Role,
                 profileId: ProfileId,
                 institutionProfileId: InstitutionProfileId,
                 institutionCode: InstitutionCode,
@@ -320,7 +320,7 @@ namespace TellaRa.ViewModels.MasterData
         {
             if (ValidationFlag)
             {
-                await ValidatorManager.Validate(this, isExplicit: true);
+                await ValidatorManager.Validate(this, showInErrorPopup: true);
             }
         }
 

@@ -138,7 +138,7 @@ public class PolicyViewModel : IViewModelValidation
     public async Task<bool> ValidateData()
     {
         // The policy UI (just before the confirmation) shows a frame with error message. When the control validation is triggered we need to show the frame, 
-        var validationResult = await TellaRa.Utils.ValidationPattern.Helpers.ValidatorManager.Validate(viewModelValidation: this);
+        var validationResult = await TellaRa.Utils.ValidationPattern.Helpers.ValidatorManager.Validate(this);
         if (!validationResult.Success)
             OnValidationFail?.Invoke();
 

@@ -50,7 +50,7 @@ public class ProfileBarViewModel
         // at the limit.
         if (!entity.Selected && selected >= MAXIMUM_CHOSEN_ENTITY)
         {
-            ServiceLocator.Current.GetInstance<ICrossPlatformDialogService>().ShowToast("FILTERING_ENTITY_CAN_NOT_OVER_6".Translate(), AulaToast.AulaToastType.Warning, true);
+            ServiceLocator.Current.GetInstance<ICrossPlatformDialogService>().ShowToast("FILTERING_ENTITY_CAN_NOT_OVER_6".Translate(), CustomViews.AulaToast.AulaToastType.Warning, true);
             return false;
         }
         
