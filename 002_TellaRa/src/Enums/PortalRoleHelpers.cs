@@ -9,7 +9,7 @@ namespace TellaRa.Enums
         /// The backend's role string ("employee", "guardian", ...) as a PortalRole, ignoring case;
         /// null for a string that names no role.
         /// </summary>
-        public static PortalRole? ToPortalRoleEnum(string role)
+        public static PortalRole? ToPortalRoleEnum(this string role)
         {
             return Enum.TryParse(role, true, out PortalRole portalRole) ? portalRole : null;
         }

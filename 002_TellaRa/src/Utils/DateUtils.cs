@@ -719,6 +719,13 @@ public static class DateUtils
                             timespan.Seconds);
     }
 
+    public static DateTime FirstDayOfMonth(this DateTime date) => new(date.Year, date.Month, 1);
+
+    /// <summary>
+    /// The ISO 8601 week number (weeks start on Monday, week 1 holds the year's first Thursday).
+    /// </summary>
+    public static int Iso8601WeekOfYear(this DateTime date) => ISOWeek.GetWeekOfYear(date);
+
     public static DateTime GetLastDateInMonth(DateTime startDate)
     {
         return new DateTime(startDate.Year, startDate.Month, DateTime.DaysInMonth(startDate.Year, startDate.Month), 23,

@@ -70,7 +70,7 @@ public class EventDetailsDomainService
         // Same calendar day: just the date is shown, because the time range goes in the companion
         // text. Different days: the "from" label, the start time and the start date are shown.
         return CompareDates(oldStartDateTime.Value, oldEndDateTime.Value) == 0 ? 
-            GetCommonDateTimeFormat(oldStartDateTime.Value) : $"{ToUpperFirstCharacter(nameof(AppResources.ALERT_FROM).Translate())} {oldStartTimeText} {GetCommonDateTimeFormat(oldStartDateTime.Value)}";
+            oldStartDateTime.Value.GetCommonDateTimeFormat() : $"{nameof(AppResources.ALERT_FROM).Translate().ToUpperFirstCharacter()} {oldStartTimeText} {oldStartDateTime.Value.GetCommonDateTimeFormat()}";
     }
     
     public string GetOldStartTimeEndTimeOrEndDateTimeText(DateTime? oldStartDateTime,
@@ -90,8 +90,8 @@ public class EventDetailsDomainService
         // Same day: "From <start> to <end>" with only the times. Different days: "To <end time>
         // <end date>" to complete the range started in the old-date text.
         return CompareDates(oldStartDateTime.Value, oldEndDateTime.Value) == 0
-            ? $"{ToUpperFirstCharacter(nameof(AppResources.ALERT_FROM).Translate())} {oldStartTimeText} {nameof(AppResources.MESSAGE_LABEL_TO).Translate().ToLower()} {oldEndTimeText}"
-            : $"{nameof(AppResources.MESSAGE_LABEL_TO).Translate()} {oldEndTimeText} {GetCommonDateTimeFormat(oldEndDateTime.Value)}";
+            ? $"{nameof(AppResources.ALERT_FROM).Translate().ToUpperFirstCharacter()} {oldStartTimeText} {nameof(AppResources.MESSAGE_LABEL_TO).Translate().ToLower()} {oldEndTimeText}"
+            : $"{nameof(AppResources.MESSAGE_LABEL_TO).Translate()} {oldEndTimeText} {oldEndDateTime.Value.GetCommonDateTimeFormat()}";
     }
     
     public bool ShouldShowAnswerSubtitle(

@@ -219,13 +219,13 @@ public class EventEditFormDomainService
                     // Non-repeating events compare the actual end. All-day events compare by date
                     // only, while timed events ignore seconds. A result of -1 means the end is
                     // already before now.
-                    return isAllDay ? CompareDates(endTime, currentTime) == -1 : CompareDatesIgnoringSeconds(endTime, currentTime) == -1;
+                    return isAllDay ? CompareDates(endTime, currentTime) == -1 : endTime.CompareDatesIgnoringSeconds(currentTime) == -1;
                 case RepeatTypeDaily:
                 case RepeatTypeMonthly:
                     // We need start date's date with end date's time.
                     var firstOccurenceEnd = new DateTime(startTime.Year, startTime.Month, startTime.Day, endTime.Hour,
                         endTime.Minute, endTime.Second);
-                    return isAllDay ? CompareDates(firstOccurenceEnd, currentTime) == -1 : CompareDatesIgnoringSeconds(firstOccurenceEnd, currentTime) == -1;
+                    return isAllDay ? CompareDates(firstOccurenceEnd, currentTime) == -1 : firstOccurenceEnd.CompareDatesIgnoringSeconds(currentTime) == -1;
                 case RepeatTypeWeekly weekly:
                     // We need start date's date with end date's time.
                     var weeklyOccurenceEnd = new DateTime(startTime.Year, startTime.Month, startTime.Day, endTime.Hour,
@@ -247,7 +247,7 @@ public class EventEditFormDomainService
                         }
                     }
 
-                    return isAllDay ? CompareDates(firstOccurence, currentTime) == -1 : CompareDatesIgnoringSeconds(firstOccurence, currentTime) == -1;
+                    return isAllDay ? CompareDates(firstOccurence, currentTime) == -1 : firstOccurence.CompareDatesIgnoringSeconds(currentTime) == -1;
             }
 
             // Repeat types not listed above are never treated as past.

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using TellaRa.Enums;
 using TellaRa.Enums.Calendar;
+using TellaRa.Services.Singleton;
 using TellaRa.Utils;
 using TellaRa.ViewModels.Calendar;
 using TellaRa.ViewModels.Calendar.Birthday;

@@ -291,8 +291,8 @@ namespace TellaRa.ViewModels.Calendar
             get
             {
                 return DelegateAccessManager.Instance.CurrentDelegate?.InstitutionProfileId == null
-                   ? CoCreators.Where(inst => inst.InstProfile.ProfileId == ProfileManager.Instance.ProfileId).Any(x => x.ResponseType != EventParticipationStatus.Undecided)
-                   : CoCreators.Where(inst => inst.InstProfile.InstitutionProfileId == DelegateAccessManager.Instance.CurrentDelegate.InstitutionProfileId).Any(x => x.ResponseType != EventParticipationStatus.Undecided);
+                   ? CoCreators.Where(inst => inst.InstProfile.ProfileId == ProfileManager.Instance.ProfileId).Any(x => x.ResponseType != ResponseType.Waiting)
+                   : CoCreators.Where(inst => inst.InstProfile.InstitutionProfileId == DelegateAccessManager.Instance.CurrentDelegate.InstitutionProfileId).Any(x => x.ResponseType != ResponseType.Waiting);
             }
         }
 

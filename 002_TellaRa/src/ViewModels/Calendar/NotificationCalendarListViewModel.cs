@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using TellaRa.Enums.Notifications;
 using TellaRa.Models.Notification.Api;
 using TellaRa.ServiceManagers;
+using TellaRa.Services.Singleton;
 using TellaRa.Utils;
 using TellaRa.ViewModels.Notification;
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;

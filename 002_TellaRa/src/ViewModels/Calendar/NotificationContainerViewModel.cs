@@ -1,6 +1,7 @@
 using TellaRa.Enums.Notifications;
 using TellaRa.Models.Calendar.CalenderNotification;
 using TellaRa.Utils;
+using TellaRa.ViewModels.Notification;
 using I18NPortable;
 using System;
 using TellaRa.DTOs.Calendar;

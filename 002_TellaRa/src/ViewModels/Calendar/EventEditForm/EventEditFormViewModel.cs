@@ -321,7 +321,7 @@ namespace TellaRa.ViewModels.Calendar.EventEditForm
         public bool AllDay { get; set; }
 
         [IsTrue(ErrorMessageKey = "CALENDAR_END_DATE_INVALID")]
-        public bool IsEndDateValid => this.RepeatType.RepeatType != RepeatType.Never || EndDateTime > StartDateTime;
+        public bool IsEndDateValid => this.RepeatType.RepeatType != TellaRa.Enums.Calendar.RepeatType.Never || EndDateTime > StartDateTime;
 
         [IsTrue(ErrorMessageKey = "CALENDAR_DEADLINE_TOO_LATE")]
         public bool DeadlineTimeIsBeforeEarliestTimeSlot => !IsResponseDeadlineEnabled || ResponseDeadline <= StartDateTime;
@@ -411,7 +411,7 @@ namespace TellaRa.ViewModels.Calendar.EventEditForm
                 // For a repeating event the end keeps the chosen time but takes its date from the
                 // series end date, for example end date 30 June with 15:00 gives 30 June 15:00,
                 // seconds dropped.
-                if (RepeatType is RepeatTypeOccurence repeatTypeOccurence && RepeatType.RepeatType != RepeatType.Never)
+                if (RepeatType is RepeatTypeOccurence repeatTypeOccurence && RepeatType.RepeatType != TellaRa.Enums.Calendar.RepeatType.Never)
                 {
                     if (repeatTypeOccurence.OccurenceEndDate != null)
                     {
@@ -670,7 +670,7 @@ namespace TellaRa.ViewModels.Calendar.EventEditForm
         {
             try
             {
-                return RepeatType.RepeatType == RepeatType.Never
+                return RepeatType.RepeatType == TellaRa.Enums.Calendar.RepeatType.Never
                     ? await ToCreateSimpleEventRequest(processingDelegate)
                     : await ToCreateRepeatingEventRequest(processingDelegate);
             }
