@@ -118,7 +118,7 @@ public class EventDetailsDomainService
         var recipientLabelViewModel = new RecipientLabelViewModel(
             filteredRecipients,
             10,
-            shouldShowAnswerSubtitle ? RecipientFilterGrouping.Role : RecipientFilterGrouping.None,
+            shouldShowAnswerSubtitle ? RecipientFilterGrouping.PortalRole : RecipientFilterGrouping.None,
             shouldShowAnswerSubtitle ? nameof(AppResources.CALENDAR_ANSWERED).Translate() : null);
 
         return recipientLabelViewModel;

@@ -39,11 +39,11 @@ public class DelegatedAccessViewModel : CalendarMenuSearchBaseViewModel
 
             return _usersWhoCanAccessMyCalendarList.Select(x => new ProfileRecipientViewModel(
                 institutionProfileId: x.InstProfileId,
-                fullName: x.FullName,
+                entityName: x.FullName,
                 institutionCode: x.InstitutionCode,
                 institutionName: x.InstitutionName,
-                metaData: x.MetaData,
-                portalRole: Enums.PortalRole.Employee)).ToList();
+                metadata: x.MetaData,
+                role: Enums.PortalRole.Employee)).ToList();
         }
     }
 

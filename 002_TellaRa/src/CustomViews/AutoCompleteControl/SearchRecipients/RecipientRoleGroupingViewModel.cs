@@ -27,6 +27,10 @@ namespace TellaRa.CustomViews.AutoCompleteControl.SearchRecipients
             UpperLevelEntity = group;
         }
 
+        public RecipientRoleGroupingViewModel()
+        {
+        }
+
         public RecipientRoleGroupingViewModel(long groupId, string groupName, PortalRole portalRole, string institutionCode,
             string institutionName = null, MembershipCountResultModel membershipCount = null, bool allowMembersToBeShown = true)
         {
@@ -48,6 +52,15 @@ namespace TellaRa.CustomViews.AutoCompleteControl.SearchRecipients
 
         public long GroupId { get; set; }
         public string GroupNameAndInstitutionName { get; set; }
+
+        /// <summary>
+        /// The group's name as the event form sets and reads it; the same text as GroupNameAndInstitutionName.
+        /// </summary>
+        public string GroupName
+        {
+            get => GroupNameAndInstitutionName;
+            set => GroupNameAndInstitutionName = value;
+        }
         public PortalRole PortalRole { get; set; }
         public string InstitutionCode { get; set; }
         public string InstitutionName { get; set; }

@@ -922,7 +922,7 @@ namespace TellaRa.ViewModels.Calendar.ConversationMeeting
                     // With several slot rows, the gap is the time needed for the missing meetings
                     // alone, breaks included.
                     warningTimeSpanText = EditConversationMeetingDomainService.GetTimeSpanText(
-                        TimeSpan.FromMinutes(GetTimeDurationForTimeSlots(NumberOfMissingTimeSlots)), includeSeconds: true);
+                        TimeSpan.FromMinutes(GetTimeDurationForTimeSlots(NumberOfMissingTimeSlots)));
                 }
                 var numberOfTimeSlotText = NumberOfTimeSlotText(NumberOfMissingTimeSlots);
                 return string.Format(MissingTimeSlotsWarningInfoTemplateText, numberOfTimeSlotText,
@@ -945,7 +945,7 @@ namespace TellaRa.ViewModels.Calendar.ConversationMeeting
                     return string.Empty;
                 }
                 // The surplus time includes the breaks that the surplus meetings would take.
-                var warningTimeSpanText = EditConversationMeetingDomainService.GetTimeSpanText(TimeSpan.FromMinutes(GetTimeDurationForTimeSlots(NumberOfTooManyTimeSlots)), includeSeconds: true);
+                var warningTimeSpanText = EditConversationMeetingDomainService.GetTimeSpanText(TimeSpan.FromMinutes(GetTimeDurationForTimeSlots(NumberOfTooManyTimeSlots)));
                 var numberOfTimeSlotText = NumberOfTimeSlotText(NumberOfTooManyTimeSlots);
                 return string.Format(TooManyTimeSlotsWarningInfoTemplateText, numberOfTimeSlotText, warningTimeSpanText);
             }

@@ -55,7 +55,7 @@ namespace TellaRa.ViewModels.Calendar.Vacation
             this.CreatorInstProfileId = dto.Creator?.InstitutionProfileId ?? -1L;
             // Builds a guardian recipient only to reuse its display-name formatting for the
             // creator.
-            this.CreatorName = new ProfileRecipientViewModel(null, dto.Creator?.Name, portalRole: Enums.PortalRole.Guardian, metadata: dto.Creator?.Metadata).DisplayName;
+            this.CreatorName = new ProfileRecipientViewModel(null, dto.Creator?.Name, role: Enums.PortalRole.Guardian, metadata: dto.Creator?.Metadata).DisplayName;
             _calendarServiceManager = new CalendarServiceManager();
         }
 
