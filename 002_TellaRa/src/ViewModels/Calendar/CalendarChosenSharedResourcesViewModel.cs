@@ -96,7 +96,7 @@ namespace TellaRa.ViewModels.Calendar
 
         public async Task<bool> SaveCalendarSetting(bool notifyDbChange = true)
         {
-            var validationResult = await ValidatorManager.Validate(this, defaultValidationError: false);
+            var validationResult = await ValidatorManager.Validate(this, showInErrorPopup: false);
             if (!validationResult.Success)
             {
                 var confirmboxtext = Utils.GetValidationsWarning(validationResult);

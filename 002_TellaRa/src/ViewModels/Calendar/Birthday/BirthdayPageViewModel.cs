@@ -49,7 +49,7 @@ namespace TellaRa.ViewModels.Calendar.Birthday
                 Start = d,
                 End = d.AddDays(7).AddSeconds(-1),
                 InstCodes = instCodes
-            }, ctoken:token);
+            }, ctoken:token, showError:true);
 
             // A null response gives an empty list rather than null, so Data is set after each
             // completed load.
