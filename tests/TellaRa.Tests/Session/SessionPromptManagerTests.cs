@@ -10,17 +10,17 @@ public class SessionPromptManagerTests
         var timeout = SessionPromptManager.SessionTimeout;
         try
         {
-            SessionPromptManager.SessionTimeout = TimeSpan.FromMilliseconds(300);
+            SessionPromptManager.SessionTimeout = TimeSpan.FromMilliseconds(2000);
             SessionPromptManager.SetLastActiveAndClearAllLocalStorageTimeValues();
             Assert.True(SessionPromptManager.IsSessionStillActiveForPinLogin());
 
-            await Task.Delay(200);
+            await Task.Delay(1200);
             SessionPromptManager.SetLastActive();
-            await Task.Delay(200);
+            await Task.Delay(1200);
             Assert.True(SessionPromptManager.IsSessionStillActiveForPinLogin());
 
             SessionPromptManager.SaveLastActiveBeforeMovedToBackground();
-            await Task.Delay(400);
+            await Task.Delay(2500);
             SessionPromptManager.RecalculateCountingThreadOnMovedToForeground();
             Assert.False(SessionPromptManager.IsSessionStillActiveForPinLogin());
         }
