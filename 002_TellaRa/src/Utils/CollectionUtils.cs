@@ -16,7 +16,7 @@ namespace TellaRa.Utils
         /// <summary>
         /// A list holding just the item, or an empty list when the item is null.
         /// </summary>
-        public static List<T> ToSingleElementList<T>(T item)
+        public static List<T> ToSingleElementList<T>(this T item)
         {
             return item == null ? new List<T>() : new List<T> { item };
         }

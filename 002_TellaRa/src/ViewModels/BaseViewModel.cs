@@ -1,3 +1,5 @@
+using TellaRa.Utils.ValidationPattern.Helpers;
+
 namespace TellaRa.ViewModels;
 
 /// <summary>
@@ -6,4 +8,30 @@ namespace TellaRa.ViewModels;
 public abstract class BaseViewModel
 {
     protected ViewModelUtils Utils => ViewModelUtils.Instance;
+
+    /// <summary>
+    /// Runs the light validations of this view model and shows the popup of a failure. True when
+    /// it passed.
+    /// </summary>
+    public async Task<bool> ValidateViewModel()
+    {
+        var result = await ValidatorManager.Validate(this);
+        if (result.Success)
+            return true;
+        await ValidatorManager.ShowValidationErrorPopup(result);
+        return false;
+    }
+
+    /// <summary>
+    /// Runs only the heavy validations (API calls, long checks) and shows the popup of a failure.
+    /// True when it passed.
+    /// </summary>
+    public async Task<bool> ValidateViewModelHeavy()
+    {
+        var result = await ValidatorManager.ValidateHeavyProcess(this);
+        if (result.Success)
+            return true;
+        await ValidatorManager.ShowValidationErrorPopup(result);
+        return false;
+    }
 }

@@ -82,8 +82,8 @@ namespace TellaRa.DomainService.ComeGo
 
         public void SetBackgroundShadeOnProfileImage(ImageViewModel imageViewmodel, bool ShouldGray)
         {
-            imageViewmodel.BackgroundStyle = ShouldGray ? ImageAbbreviation.BackgroundStyle.Gray : ImageAbbreviation.BackgroundStyle.White;
-            imageViewmodel.InitialColorType = ShouldGray ? ImageViewModel.InitialColorTypeEnum.Grey : ImageViewModel.InitialColorTypeEnum.White;
+            imageViewmodel.BackgroundStyle = ShouldGray ? Views.ImageAbbreviation.BackgroundStyle.Disabled : Views.ImageAbbreviation.BackgroundStyle.Enabled;
+            imageViewmodel.InitialColorType = ShouldGray ? ImageViewModel.InitialColorTypeEnum.MediumBaseBackground : ImageViewModel.InitialColorTypeEnum.DarkOnWhite;
         }
 
         /// <summary>

@@ -18,8 +18,8 @@ namespace TellaRa.ViewModels.ComeGo
 			
 			var monthText = "";
 			// A week crossing a month boundary shows both names, as in "JANUARY/FEBRUARY".
-			if (friday.Month == monday.Month) { monthText = friday.MonthInStringFormat().ToUpper(); }
-			else { monthText = monday.MonthInStringFormat().ToUpper() + "/" + friday.MonthInStringFormat().ToUpper(); }
+			if (friday.Month == monday.Month) { monthText = DateUtils.MonthInStringFormat(friday).ToUpper(); }
+			else { monthText = DateUtils.MonthInStringFormat(monday).ToUpper() + "/" + DateUtils.MonthInStringFormat(friday).ToUpper(); }
 
 			MonthLabel = monthText;
 			

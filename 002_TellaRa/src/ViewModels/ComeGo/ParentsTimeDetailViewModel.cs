@@ -245,7 +245,7 @@ namespace TellaRa.ViewModels.ComeGo
         {
             // Both validations run before either result is checked, and only the activity errors
             // get a popup; errors on this model only stop the save.
-            var chosenActivityValidationResult = await ValidatorManager.Validate(PickingActivity, bypassSuccesPopup: true, bypassValidationErrors: true);
+            var chosenActivityValidationResult = await ValidatorManager.Validate(PickingActivity, showInErrorPopup: false);
             var validationResult = await ValidatorManager.Validate(this, false, true);
 
             if (!chosenActivityValidationResult.Success)

@@ -13,7 +13,7 @@ namespace TellaRa.DTOs.ComeGo.EmployeeWeekOverview
 
     public class VacationRegistrationsDto
     {
-        public long VacationRegistrationId { get; set; }
+        public int VacationRegistrationId { get; set; }
         public string Title { get; set; }
         public List<string> RegardingDepartmentAndGroupsText { get; set; } = new List<string>();
         public DateTime? StartDate { get; set; }

@@ -27,5 +27,6 @@ namespace TellaRa.DTOs.ComeGo.PresenceDataViewModels
         public bool IsRepeating { get; set; }
         public DateTime? RepeatToDate { get; set; }
         public bool IsOnVacation { get; set; }
+        public bool IsPlannedTimesOutsideOpeningHours { get; set; }
     }
 }

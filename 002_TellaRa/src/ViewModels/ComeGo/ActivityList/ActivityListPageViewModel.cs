@@ -54,8 +54,8 @@ public class ActivityListPageViewModel : BaseViewModel
 
         // Refreshes are scheduled every ten minutes, with at least sixty seconds between runs.
         RefreshTaskScheduler = new AulaTaskScheduler(
-            refreshPeriod: TimeSpan.FromMinutes(10),
-            minTimeBetweenExecutions: TimeSpan.FromSeconds(60)
+            intervalBetweenEachAction: TimeSpan.FromMinutes(10),
+            intervalBetweenEachCheck: TimeSpan.FromSeconds(60)
         );
         RefreshTaskScheduler.Start();
 

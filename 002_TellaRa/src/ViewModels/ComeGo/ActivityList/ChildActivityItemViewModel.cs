@@ -209,7 +209,7 @@ namespace TellaRa.ViewModels.ComeGo.ActivityList
 		/// Anything not classed as not-present counts as present, which also drives the image
 		/// shading.
 		/// </summary>
-		public bool IsPresence => !_activityRemoteModel.PresenceState.IsNotPresent();
+		public bool IsPresence => !PresenceStatusEnumHelpers.IsNotPresent(_activityRemoteModel.PresenceState);
 		public long InstProfileId => _activityRemoteModel.UniStudent.Id;
 		public Enums.ComeGo.PresenceStatusEnum PresenceState => _activityRemoteModel.PresenceState;
 

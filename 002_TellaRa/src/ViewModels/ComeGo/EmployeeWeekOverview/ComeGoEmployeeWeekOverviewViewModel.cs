@@ -126,8 +126,8 @@ namespace TellaRa.ViewModels.ComeGo.EmployeeWeekOverview
 				DepartmentId = Filter.SelectingData.DepartmentId,
 				GroupIds = Filter.SelectingData.GroupIds.Length == 0 ? null : Filter.SelectingData.GroupIds.ToList(),
 				StatusFilters = Filter.SelectingData.PresenceStatus.Select(x => x.ToWeeklyOverviewFilterStatus().ToString().ToLower()).ToArray(),
-				StartDate = (Services.Singleton.DeviceManager.Instance.IsTablet ? _weekOverviewDomainService.GetTabletStartTime(_showingDate) : _showingDate).GetDateStringFormatForRequestApi(),
-				EndDate = (Services.Singleton.DeviceManager.Instance.IsTablet ? _weekOverviewDomainService.GetTabletEndTime(_showingDate) : _showingDate).GetDateStringFormatForRequestApi()
+				StartDate = DateUtils.GetDateStringFormatForRequestApi(Services.Singleton.DeviceManager.Instance.IsTablet ? _weekOverviewDomainService.GetTabletStartTime(_showingDate) : _showingDate),
+				EndDate = DateUtils.GetDateStringFormatForRequestApi(Services.Singleton.DeviceManager.Instance.IsTablet ? _weekOverviewDomainService.GetTabletEndTime(_showingDate) : _showingDate)
 			};
 		}
 
@@ -136,7 +136,7 @@ namespace TellaRa.ViewModels.ComeGo.EmployeeWeekOverview
 			return new PresenceChildrenDistributionRequestDto
 			{
 				DepartmentId = Filter.SelectingData.DepartmentId,
-				Date = (selectedDate ?? _showingDate).GetDateStringFormatForRequestApi(), //picked date
+				Date = DateUtils.GetDateStringFormatForRequestApi(selectedDate ?? _showingDate), //picked date
 				GroupIds = Filter.SelectingData.GroupIds,
 				StatusFilters = Filter.SelectingData.PresenceStatus.Select(item => item.ToWeeklyOverviewFilterStatus().ToStringForApiRequest()).ToArray()
 			};

@@ -281,7 +281,7 @@ namespace TellaRa.ViewModels.ComeGo.GuardianAbsence
 
                 // Children come from cache, so the section choice below reflects the last cached
                 // child list.
-                await this._dashboardViewModel.FetchChildrenList(fromCache: true);
+                await this._dashboardViewModel.FetchChildrenList(forceRefresh: false);
                 if (this._dashboardViewModel.ShowVacation && this._dashboardViewModel.ChildStatusListResigterVacation.Any())
                 {
                     // Both requests are started before either is awaited, so they run at the same

@@ -44,7 +44,7 @@ namespace TellaRa.ViewModels.ComeGo.GuardianAbsence
 			// the loading indicator on.
 			_pageViewInterface.StartLoading();
 
-			PresenceStatusEnum childStatus = currentState ? PresenceStatusEnum.Sick : PresenceStatusEnum.Attending;
+			PresenceStatusEnum childStatus = currentState ? PresenceStatusEnum.Sick : PresenceStatusEnum.Present;
 
 			var result = await _comeGoServiceManager.UpdateStatusByInstitutionProfileIds(new List<long> { _childConfigurationViewModel.UniStudentId }, (int)childStatus);
 

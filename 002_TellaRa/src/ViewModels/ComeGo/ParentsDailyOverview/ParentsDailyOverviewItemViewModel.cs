@@ -1,4 +1,5 @@
 using System;
+using I18NPortable;
 using System.Threading.Tasks;
 using TellaRa.DomainService.ComeGo;
 using TellaRa.Models.Common;
@@ -234,14 +235,15 @@ namespace TellaRa.ViewModels.ComeGo.ParentsDailyOverview
 
             var bottomSheetService = ServiceLocator.Current.GetInstance<ICrossPlatformOptionListBottomSheetService>();
             bottomSheetService.ShowStaticOptions(sourceView: sourceView,
+                payload: null,
                 title: ActivityTypeOptionListTitle,
                 options: availableOptions,
-                selectedAction: OnPickUpOptionSelected);
+                onOptionSelected: OnPickUpOptionSelected);
         }
 
         private void OnPickUpOptionSelected(object payload, ActivityTypeEnum pickUpType)
         {
-            _dailyOverviewPage?.NavigateToPickUpInfoForm(this, pickUpType);
+            _dailyOverviewPage?.NavigateToPickUpInfoForm(this, pickUpType, true);
         }
 
         private List<StaticOptionItem<ActivityTypeEnum>> GetAvailablePickUpOptions()
@@ -304,8 +306,10 @@ namespace TellaRa.ViewModels.ComeGo.ParentsDailyOverview
 
             var bottomSheetService = ServiceLocator.Current.GetInstance<ICrossPlatformOptionListBottomSheetService>();
             bottomSheetService.ShowStaticOptions(sourceView: sourceView,
+                payload: null,
+                title: null,
                 options: options,
-                selectedAction: OnSpareTimeActivityOptionSelected);
+                onOptionSelected: OnSpareTimeActivityOptionSelected);
         }
 
         /// <summary>
@@ -733,7 +737,7 @@ namespace TellaRa.ViewModels.ComeGo.ParentsDailyOverview
                 var currentState = _dailyOverviewRemoteViewModel.Status;
                 // Toggling always moves between Sick and At; any other status such as absence
                 // becomes Sick.
-                PresenceStatusEnum newState = (_dailyOverviewRemoteViewModel.Status == PresenceStatusEnum.Sick ? PresenceStatusEnum.At : PresenceStatusEnum.Sick);
+                PresenceStatusEnum newState = (_dailyOverviewRemoteViewModel.Status == PresenceStatusEnum.Sick ? PresenceStatusEnum.Present : PresenceStatusEnum.Sick);
 
                 var isStatusUpdatedWithSuccess =
                     await _comeGoServiceManager.UpdateStatusByInstitutionProfileIds([ChildInstProfileId],

@@ -31,7 +31,7 @@ public class ParentsPickUpInfoFormPageViewModel : BaseViewModel
     private bool IsInitialLoad { get; set; } = true;
 
     public SelectionTableDataGroup<SelectionControl> PickUpResponsibles { get; } =
-        new(PickUpPersonSelectionPageTitle);
+        new(PickUpPersonSelectionPageTitle, new List<SelectionControl>());
 
     public ParentsPickUpInfoFormPageViewModel(IComeGoServiceManager comeGoServiceManager)
     {
@@ -319,9 +319,9 @@ public class ParentsPickUpInfoFormPageViewModel : BaseViewModel
         // name are dropped so that the Contains and the ordering never see null.
         var goHomeWithData = goHomeWithArrayResult
             .Where(x=> !string.IsNullOrEmpty(x.FullName) && x.FullName.Contains(text, StringComparison.CurrentCultureIgnoreCase)).OrderBy(x => x.FullName).Select(x => new ProfileRecipientViewModel(null, x.FullName,
-                ProfileRecipientTypeEnum: PortalRole.Child,
-                ProfileId: x.InstitutionProfileId, InstitutionRole: InstitutionRole.Child,
-                MainGroup: new MainGroup() { Name = x.MainGroup }));
+                role: PortalRole.Child,
+                profileId: x.InstitutionProfileId, instRole: InstitutionRole.Child,
+                mainGroup: new MainGroup() { Name = x.MainGroup }));
 
         return new[]
         {
@@ -388,7 +388,7 @@ public class ParentsPickUpInfoFormPageViewModel : BaseViewModel
             // Only the two name-length rules are checked, so adding a person does not trigger the
             // other form errors, such as a missing responsible.
             var validationResult = await ValidatorManager.Validate(this,
-                propertyNames:
+                validateOnProperties:
                 new[]
                 {
                     nameof(IsPickUpTypeAndNewPickUpPersonNotTooLongValidation),

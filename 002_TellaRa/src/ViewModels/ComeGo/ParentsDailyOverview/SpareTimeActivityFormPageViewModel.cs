@@ -1,3 +1,4 @@
+using System.Reflection;
 using TellaRa.DomainService.ComeGo;
 using TellaRa.DTOs.ComeGo;
 using TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays;
@@ -148,9 +149,9 @@ public class SpareTimeActivityFormPageViewModel : BaseViewModel
     {
         // Opening-hour checks are skipped on first show so only the order of the times is flagged
         // when the page opens; SaveSpareTimeActivity runs every rule.
-        await ValidatorManager.Validate(this, skipVisualUpdate: false, notifyOnSuccess: true,
-            validationAttributesToIgnore: new[]
-                { nameof(IsFromTimeInsideOpeningHoursValidation), nameof(IsToTimeInsideOpeningHoursValidation) });
+        await ValidatorManager.Validate(this,
+            validateOnProperties: GetType().GetRuntimeProperties().Select(p => p.Name).Except(new[]
+                { nameof(IsFromTimeInsideOpeningHoursValidation), nameof(IsToTimeInsideOpeningHoursValidation) }).ToArray());
     }
 
     // MARK: - Save logic

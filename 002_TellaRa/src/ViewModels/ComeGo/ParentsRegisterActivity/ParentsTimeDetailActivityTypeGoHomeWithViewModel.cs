@@ -60,7 +60,7 @@ public class ParentsTimeDetailActivityTypeGoHomeWithViewModel : BaseActivityType
         // Only the name is known from the server, so the model is built without a main group.
         GoHomeWithChild = new ProfileRecipientViewModel(
             role: PortalRole.Employee,
-            fullName: arguments.ExitWith,
+            entityName: arguments.ExitWith,
             mainGroup: null);
         EntryTime = arguments.EntryTime.GetTimeCommonType();
         // A missing exit time from the server keeps the exit time already held.
@@ -130,9 +130,9 @@ public class ParentsTimeDetailActivityTypeGoHomeWithViewModel : BaseActivityType
                     .OrderBy(x => x.FullName)
                     .Select(x => new ProfileRecipientViewModel(
                         role: PortalRole.Child,
-                        fullName: x.FullName,
-                        id: x.InstitutionProfileId,
-                        institutionRole: InstitutionRole.Child,
+                        entityName: x.FullName,
+                        institutionProfileId: x.InstitutionProfileId,
+                        instRole: InstitutionRole.Child,
                         mainGroup: new MainGroup
                         {
                             Name = x.MainGroup

@@ -136,7 +136,7 @@ public class ParentsTimeDetailActivityTypePickedUpByViewModel : BaseActivityType
         if (string.IsNullOrWhiteSpace(PickupName.Text.Trim()) || PickupName.Text.Length < 2)
         {
             await ServiceLocator.Current.GetInstance<ICrossPlatformDialogService>()
-                .Show("WARNING_MODAL".Translate(), PickUpResponsibleNameTooShort, "OK".Translate(), null, dismissable: false);
+                .Show("WARNING_MODAL".Translate(), PickUpResponsibleNameTooShort, "OK".Translate(), null);
             result.HasWhiteSpaceError = true;
             return result;
         }

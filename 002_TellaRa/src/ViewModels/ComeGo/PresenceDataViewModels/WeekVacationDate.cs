@@ -69,7 +69,7 @@ namespace TellaRa.ViewModels.ComeGo.PresenceDataViewModels
                         return new
                         {
                             Year = firstDayInWeek.Year,
-                            Week = x.Date.Iso8601WeekOfYear()
+                            Week = ParentsComeGoViewModel.GetIso8601WeekOfYear(x.Date)
                         };
                     })
                     .Select(week => new WeekVacationDate(week.Key.Week, week.Select(date => new VacationDateRegisterViewModel(date)).ToList()))
@@ -93,7 +93,7 @@ namespace TellaRa.ViewModels.ComeGo.PresenceDataViewModels
                         return new
                         {
                             Year = firstDayInWeek.Year,
-                            Week = x.Date.Iso8601WeekOfYear()
+                            Week = ParentsComeGoViewModel.GetIso8601WeekOfYear(x.Date)
                         };
                     })
                     .Select(week => new WeekVacationDate(week.Key.Week, week.Select(date => new VacationDateRegisterViewModel(date, isPresenceTimesRequired)).ToList()))

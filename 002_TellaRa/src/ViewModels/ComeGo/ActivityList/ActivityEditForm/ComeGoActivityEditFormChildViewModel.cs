@@ -22,7 +22,7 @@ public class ComeGoActivityEditFormChildViewModel
         FullName = new ProfileRecipientViewModel(
                                                  null,
                                                  instProfile.Name,
-                                                 name: null,
+                                                 institutionCode: null,
                                                  null,
                                                  null,
                                                  PortalRole.Child,

@@ -277,7 +277,7 @@ namespace TellaRa.ViewModels.ComeGo.ActivityList.Filtering
             activityStatusArg.SelectedSorting = SelectingData.Sorting;
             activityStatusArg.SelectedNoteFilter = SelectingData.NoteFilter;
             activityStatusArg.SelectedLocationIds = SelectingData.LocationIds;
-            return new ActivityGeneralListFilteringPageViewModel(activityStatusArg, this);
+            return new ActivityGeneralListFilteringPageViewModel(activityStatusArg, this, false);
         }
 
         public ActivityGeneralListFilteringPageViewModel GetWeekOverviewListGeneralFilteringPageViewModel(IComeGoActivityListStatusFilterListItem[] customStatusSource)
@@ -453,6 +453,32 @@ namespace TellaRa.ViewModels.ComeGo.ActivityList.Filtering
             headerItem.ChildFilteringItems = childItems.ToArray();
             statusItems.AddRange(childItems);
             presenceStatuses.AddRange(statusItems);
+        }
+
+        /// <summary>
+        /// A header with the given title followed by one item for each of the statuses that is
+        /// available, in the given order; nothing when none of them is available.
+        /// </summary>
+        private static List<IComeGoActivityListStatusFilterListItem> BuildPresenceStatusFilteringSection(PresenceStatusEnum[] availableStatus,
+            PresenceStatusEnum[] typesToCheck, string title)
+        {
+            var statusItems = new List<IComeGoActivityListStatusFilterListItem>();
+            if (!availableStatus.Any(typesToCheck.Contains))
+            {
+                return statusItems;
+            }
+
+            var headerItem = new ComeGoActivityListStatusFilterListHeaderItem { Text = title };
+            statusItems.Add(headerItem);
+            var childItems = new List<IComeGoActivityListStatusFilterListInnerItem>();
+            foreach (var type in typesToCheck)
+            {
+                ShouldInsertPresenceStatus(ref childItems, availableStatus, headerItem, type);
+            }
+
+            headerItem.ChildFilteringItems = childItems.ToArray();
+            statusItems.AddRange(childItems);
+            return statusItems;
         }
 
         private static void ShouldInsertPresenceStatus(ref List<IComeGoActivityListStatusFilterListInnerItem> childItems, PresenceStatusEnum[] availableStatus, ComeGoActivityListStatusFilterListHeaderItem headerItem,

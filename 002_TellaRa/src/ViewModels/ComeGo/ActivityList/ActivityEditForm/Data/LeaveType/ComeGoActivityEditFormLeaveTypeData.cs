@@ -72,14 +72,14 @@ public class ComeGoActivityEditFormLeaveTypeData : AbstractComeGoActivityEditFor
     {
         var presenceStatusList = new List<ComeGoActivityEditFormPresenceStatusTypeViewModel>();
 
-        var vacationUserPermissionState = presenceConfiguration.ConvertEmployeePermissionToSectionState(PresenceModuleSettingsModule.Vacation);
-        var sickUserPermissionState = presenceConfiguration.ConvertEmployeePermissionToSectionState(PresenceModuleSettingsModule.ReportSick);
+        var vacationUserPermissionState = SectionStateHelper.ConvertEmployeePermissionToSectionState(presenceConfiguration, PresenceModuleSettingsModule.Vacation);
+        var sickUserPermissionState = SectionStateHelper.ConvertEmployeePermissionToSectionState(presenceConfiguration, PresenceModuleSettingsModule.ReportSick);
         
         if (vacationUserPermissionState >= ComeGoEditTypeSectionState.Editable)
         {
             presenceStatusList.Add(new ComeGoActivityEditFormPresenceStatusTypeViewModel(PresenceStatusEnum.ReportedAbsence, true));
         }
-        if (sickUserPermissionState >= ComeGoEditTypeSectionState.Visible)
+        if (sickUserPermissionState >= ComeGoEditTypeSectionState.Viewable)
         {
             presenceStatusList.Add(new ComeGoActivityEditFormPresenceStatusTypeViewModel(PresenceStatusEnum.Sick, sickUserPermissionState==ComeGoEditTypeSectionState.Editable));
         }
@@ -243,10 +243,10 @@ public class ComeGoActivityEditFormLeaveTypeData : AbstractComeGoActivityEditFor
     /// </summary>
     public void SetReportedAbsenceAndSickViewState(PresenceConfigurationResultModel presenceConfiguration)
     {
-        var vacationUserPermissionState = presenceConfiguration.ConvertEmployeePermissionToSectionState(PresenceModuleSettingsModule.Vacation);
-        var sickUserPermissionState = presenceConfiguration.ConvertEmployeePermissionToSectionState(PresenceModuleSettingsModule.ReportSick);
+        var vacationUserPermissionState = SectionStateHelper.ConvertEmployeePermissionToSectionState(presenceConfiguration, PresenceModuleSettingsModule.Vacation);
+        var sickUserPermissionState = SectionStateHelper.ConvertEmployeePermissionToSectionState(presenceConfiguration, PresenceModuleSettingsModule.ReportSick);
         
-        if (vacationUserPermissionState >= ComeGoEditTypeSectionState.Editable || sickUserPermissionState >= ComeGoEditTypeSectionState.Visible)
+        if (vacationUserPermissionState >= ComeGoEditTypeSectionState.Editable || sickUserPermissionState >= ComeGoEditTypeSectionState.Viewable)
         {
             SetSectionVisibility(ComeGoEditTypeSectionState.Editable);
         }

@@ -108,7 +108,7 @@ public class ComeGoActivityEditFormLocationData : AbstractComeGoActivityEditForm
     {
         // The presenter is told the state before SectionState is stored, and a null presenter is
         // skipped.
-        var sectionState = configuration.ConvertEmployeePermissionToSectionState(PresenceModuleSettingsModule.Location);
+        var sectionState = SectionStateHelper.ConvertEmployeePermissionToSectionState(configuration, PresenceModuleSettingsModule.Location);
         Presenter?.SetSectionVisibility(sectionState);
 
         SectionState = sectionState;

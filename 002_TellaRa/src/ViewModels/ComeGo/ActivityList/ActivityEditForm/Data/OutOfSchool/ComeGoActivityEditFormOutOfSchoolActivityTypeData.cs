@@ -53,13 +53,13 @@ public class ComeGoActivityEditFormOutOfSchoolActivityTypeData : AbstractComeGoA
     {
         var presenceStatusList = new List<ComeGoActivityEditFormPresenceStatusTypeViewModel>();
 
-        var fieldTripSectionState = presenceConfiguration.ConvertEmployeePermissionToSectionState(PresenceModuleSettingsModule.FieldTrip);
-        var spareTimeActivitySectionState = presenceConfiguration.ConvertEmployeePermissionToSectionState(PresenceModuleSettingsModule.SpareTimeActivity);
+        var fieldTripSectionState = SectionStateHelper.ConvertEmployeePermissionToSectionState(presenceConfiguration, PresenceModuleSettingsModule.FieldTrip);
+        var spareTimeActivitySectionState = SectionStateHelper.ConvertEmployeePermissionToSectionState(presenceConfiguration, PresenceModuleSettingsModule.SpareTimeActivity);
 
-        if (fieldTripSectionState >= ComeGoEditTypeSectionState.ReadOnly)
+        if (fieldTripSectionState >= ComeGoEditTypeSectionState.Viewable)
             presenceStatusList.Add(new ComeGoActivityEditFormPresenceStatusTypeViewModel(PresenceStatusEnum.FieldTrip, fieldTripSectionState == ComeGoEditTypeSectionState.Editable));
 
-        if (spareTimeActivitySectionState >= ComeGoEditTypeSectionState.ReadOnly)
+        if (spareTimeActivitySectionState >= ComeGoEditTypeSectionState.Viewable)
             presenceStatusList.Add(new ComeGoActivityEditFormPresenceStatusTypeViewModel(PresenceStatusEnum.SpareTimeActivity, spareTimeActivitySectionState == ComeGoEditTypeSectionState.Editable));
 
         await _outOfSchoolActivityTypeSemaphore.WaitAsync();
@@ -130,10 +130,10 @@ public class ComeGoActivityEditFormOutOfSchoolActivityTypeData : AbstractComeGoA
     /// </summary>
     public void SetFieldTripAndSpareTimeVisibility(PresenceConfigurationResultModel presenceConfiguration)
     {
-        var fieldTripSectionState = presenceConfiguration.ConvertEmployeePermissionToSectionState(PresenceModuleSettingsModule.FieldTrip);
-        var spareTimeActivitySectionState = presenceConfiguration.ConvertEmployeePermissionToSectionState(PresenceModuleSettingsModule.SpareTimeActivity);
+        var fieldTripSectionState = SectionStateHelper.ConvertEmployeePermissionToSectionState(presenceConfiguration, PresenceModuleSettingsModule.FieldTrip);
+        var spareTimeActivitySectionState = SectionStateHelper.ConvertEmployeePermissionToSectionState(presenceConfiguration, PresenceModuleSettingsModule.SpareTimeActivity);
 
-        if (fieldTripSectionState >= ComeGoEditTypeSectionState.ReadOnly || spareTimeActivitySectionState >= ComeGoEditTypeSectionState.ReadOnly)
+        if (fieldTripSectionState >= ComeGoEditTypeSectionState.Viewable || spareTimeActivitySectionState >= ComeGoEditTypeSectionState.Viewable)
             SetSectionVisibility(ComeGoEditTypeSectionState.Editable);
         else
             SetSectionVisibility(ComeGoEditTypeSectionState.Hide);

@@ -81,7 +81,7 @@ namespace TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Data.Profile
             }
             else
             {
-                Presenter.ShowMultiple(arguments);
+                Presenter.ShowMultiple(arguments, _shouldAnimated);
             }
 
             _shouldAnimated = true;

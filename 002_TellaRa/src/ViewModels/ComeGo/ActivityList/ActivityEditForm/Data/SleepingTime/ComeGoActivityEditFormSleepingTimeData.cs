@@ -160,7 +160,7 @@ namespace TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Data.SleepingT
 
         private async Task AddNewSleepingInterval()
         {
-            var validationsResult = await ValidatorManager.Validate(this, validateAllBindingedProperty: false, includeDetailValidationMessage: true);
+            var validationsResult = await ValidatorManager.Validate(this, showInErrorPopup: false);
 
             if (validationsResult.Success == false)
             {
@@ -205,7 +205,7 @@ namespace TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Data.SleepingT
 
         private async Task UpdateSleepingInterval()
         {
-            var validationsResult = await ValidatorManager.Validate(this, validateAllBindingedProperty: false, includeDetailValidationMessage: true);
+            var validationsResult = await ValidatorManager.Validate(this, showInErrorPopup: false);
 
             if (validationsResult.Success == false)
             {
