@@ -1,4 +1,5 @@
 using System;
+using I18NPortable;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -204,7 +205,7 @@ namespace TellaRa.ViewModels.ComeGo
             {
                 if (_dailyOverviwRemoteViewModel.CheckInTime != null)
                 {
-                    return "COME_GO_TIME_ABBREVIATION".Translate().ToUpperFirstCharacter() + " " + _dailyOverviwRemoteViewModel.CheckInTime.GetTime();
+                    return "COME_GO_TIME_ABBREVIATION".Translate().ToUpperFirstCharacter() + " " + DateUtils.GetTime(_dailyOverviwRemoteViewModel.CheckInTime);
                 }
                 return string.Empty;
             }
@@ -216,7 +217,7 @@ namespace TellaRa.ViewModels.ComeGo
             {
                 if (_dailyOverviwRemoteViewModel.CheckOutTime != null)
                 {
-                    return "COME_GO_TIME_ABBREVIATION".Translate().ToUpperFirstCharacter() + " " + _dailyOverviwRemoteViewModel.CheckOutTime.GetTime();
+                    return "COME_GO_TIME_ABBREVIATION".Translate().ToUpperFirstCharacter() + " " + DateUtils.GetTime(_dailyOverviwRemoteViewModel.CheckOutTime);
                 }
                 return string.Empty;
             }
@@ -337,7 +338,7 @@ namespace TellaRa.ViewModels.ComeGo
 
                 // Self-decider shows the start and end times, for example "14:00 - 16:00", not
                 // ExitTime.
-                return _dailyOverviwRemoteViewModel.SelfDeciderStartTime.GetTime() + " - " + _dailyOverviwRemoteViewModel.SelfDeciderEndTime.GetTime();
+                return DateUtils.GetTime(_dailyOverviwRemoteViewModel.SelfDeciderStartTime) + " - " + DateUtils.GetTime(_dailyOverviwRemoteViewModel.SelfDeciderEndTime);
             }
             else
             {
@@ -351,7 +352,7 @@ namespace TellaRa.ViewModels.ComeGo
                     return string.Empty;
                 }
 
-                return _dailyOverviwRemoteViewModel.ExitTime.GetTime() ?? "";
+                return DateUtils.GetTime(_dailyOverviwRemoteViewModel.ExitTime) ?? "";
             }
         }
 
@@ -375,7 +376,7 @@ namespace TellaRa.ViewModels.ComeGo
         /// </summary>
         public bool ShouldShowSpareActivity => _dailyOverviwRemoteViewModel.SpareTimeActivity?.StartTime != null || _dailyOverviwRemoteViewModel.SpareTimeActivity?.EndTime != null;
 
-        public string SpareActivityTimeContent => _dailyOverviwRemoteViewModel.SpareTimeActivity?.StartTime.GetTime() + " - " + _dailyOverviwRemoteViewModel.SpareTimeActivity?.EndTime.GetTime();
+        public string SpareActivityTimeContent => DateUtils.GetTime(_dailyOverviwRemoteViewModel.SpareTimeActivity?.StartTime) + " - " + DateUtils.GetTime(_dailyOverviwRemoteViewModel.SpareTimeActivity?.EndTime);
         public string SpareActivityCommentContent => _dailyOverviwRemoteViewModel.SpareTimeActivity?.Comment;
 
         public string CommentContent
