@@ -1,3 +1,4 @@
+using TellaRa.Enums.Gallery;
 using TellaRa.Extensions;
 using TellaRa.Models.Document;
 using TellaRa.Models.Document.Arguments;

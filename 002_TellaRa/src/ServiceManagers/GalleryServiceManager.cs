@@ -1,3 +1,4 @@
+using I18NPortable;
 using TellaRa.Enums.Gallery;
 using TellaRa.Models.Common.Api.Files.Result;
 using TellaRa.Models.Gallery;

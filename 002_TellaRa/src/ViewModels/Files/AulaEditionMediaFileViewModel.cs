@@ -80,7 +80,7 @@ public class AulaEditionMediaFileViewModel : IFileAccessibilityViewModel, ICanSh
         get
         {
             // MediaType is a flag set; either the video or the audio bit qualifies.
-            var isValidMediaType = (this.RemoteFileViewModel.MediaType & MediaTypeEnum.Video) > 0 || (this.RemoteFileViewModel.MediaType & MediaTypeEnum.Audio) > 0;
+            var isValidMediaType = (this.RemoteFileViewModel.MediaType & MediaTypeEnum.Video) > 0 || (this.RemoteFileViewModel.MediaType & MediaTypeEnum.Sound) > 0;
             return this.RemoteFileViewModel.Duration.HasValue && isValidMediaType;
         }
     }

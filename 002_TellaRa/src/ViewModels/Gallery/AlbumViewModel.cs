@@ -1,6 +1,10 @@
 using TellaRa.Enums;
+using TellaRa.Plugins.ControlValidationManager;
+using ControlValidationManager = TellaRa.Plugins.ControlValidationManager;
+using NotificationAreaViewModels = TellaRa.ViewModels.Notification.NotificationAreaViewModels;
 using TellaRa.Models.Gallery;
 using TellaRa.Services.Singleton;
+using TellaRa.Utils;
 using TellaRa.Utils.MessagingCenter;
 using TellaRa.ViewModels.Message;
 using JsonIgnore = Newtonsoft.Json.JsonIgnoreAttribute;
@@ -111,6 +115,12 @@ public class AlbumViewModel : BaseViewModel, IViewModelValidation
         Notifications = new List<NotificationAreaViewModels.NotificationGalleryViewModel>();
     }
 
+    /// <summary>
+    /// Hash of the editable fields taken when the album was loaded; the mapper leaves it alone.
+    /// </summary>
+    [JsonIgnore]
+    public int? ModelState { get; set; }
+
     [JsonIgnore]
     public ControlValidationManager.ControlValidationManager ControlValidationManager { get; } = new ControlValidationManager.ControlValidationManager();
 
@@ -143,7 +153,7 @@ public class AlbumViewModel : BaseViewModel, IViewModelValidation
     {
         get
         {
-            var createdText = new ProfileRecipientViewModel(name: Creator?.Name, metadata: Creator?.Metadata);
+            var createdText = new ProfileRecipientViewModel(entityName: Creator?.Name, metadata: Creator?.Metadata);
 
             if (Creator != null && CreationDateTimeString == null)
             {
@@ -173,7 +183,7 @@ public class AlbumViewModel : BaseViewModel, IViewModelValidation
             // leaves out the date.
             try
             {
-                return CreationDate.GetFullDateIncludingWeekName();
+                return DateUtils.GetFullDateIncludingWeekName(CreationDate);
             }
             catch (Exception)
             {

@@ -82,7 +82,7 @@ namespace TellaRa.ViewModels.Document.Edition
             AssociatedProfiles = secureDocument.AssociatedInstitutionProfiles
                 .Select(aip =>
                 {
-                    return new ProfileRecipientViewModel(name: aip.Name, portalRole: PortalRole.Child, institutionProfileId: aip.Id, institutionRole: null,metadata: aip.Metadata);
+                    return new ProfileRecipientViewModel(entityName: aip.Name, role: PortalRole.Child, institutionProfileId: aip.Id, instRole: null,metadata: aip.Metadata);
                 })
                 .ToList();
 

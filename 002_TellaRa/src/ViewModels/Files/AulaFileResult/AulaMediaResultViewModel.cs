@@ -1,5 +1,6 @@
 namespace TellaRa.ViewModels.Files.AulaFileResult;
 
+using I18NPortable;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.DomainService.Attachment;
 using TellaRa.Enums;
@@ -312,7 +313,7 @@ public class AulaMediaResultViewModel : AulaFileResultViewModel, ICanBeSnapshot,
                 null,
                 UserRelationType.Others,
                 new DownloadFileFromAulaArguments(t.ProfilePicture),
-                metaData: t.Metadata)).ToList();
+                metadata: t.Metadata)).ToList();
         Duration = fileContent.DurationNumber;
         Title = fileContent.Title;
         Description = fileContent.Description;

@@ -1,5 +1,6 @@
 namespace TellaRa.ViewModels.Files.AulaFileResult;
 
+using I18NPortable;
 using TellaRa.DomainService.Attachment;
 using TellaRa.Enums;
 using TellaRa.Enums.File;

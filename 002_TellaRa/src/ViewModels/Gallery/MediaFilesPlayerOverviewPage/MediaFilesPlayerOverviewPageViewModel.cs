@@ -641,11 +641,10 @@ namespace TellaRa.ViewModels.Gallery.MediaFilesPlayerOverviewPage
                 // role.
                 var portalRole = PortalRole.Employee;
                 var institutionMetadata = SelectedMedia.Creator.Metadata;
-                var profileViewModel = new ProfileRecipientViewModel(imageUrl: null, name: name, shortName: null,
-                    email: null, groups: null, portalRole: portalRole, portalRoleId: null, institutionProfileId: null,
-                    initials: null, subTitle: null, relationToChild: UserRelationType.Others, mainGroup: null,
-                    lowerCaseOriginatorPortalRole: null,
-                    groupId: null, institutionMetadata: institutionMetadata);
+                var profileViewModel = new ProfileRecipientViewModel(entityName: name, shortName: null,
+                    role: portalRole, institutionProfileId: null,
+                    relationType: UserRelationType.Others, mainGroup: null,
+                    metadata: institutionMetadata);
                 return profileViewModel.DisplayName + " - " +
                        DateUtils.GetCommonDateTimeFormat(SelectedMedia.CreationDate);
             }

@@ -30,7 +30,7 @@ namespace TellaRa.ViewModels.Document.CommonFiles.Overview
         /// which checks for null.
         /// </summary>
         private FileScanningStatus ScanningStatus => CommonFileDto.Attachment.File.ScanningStatus;
-        public string UpdatedString => CommonFileDto.Created.GetFullDateIncludingWeekName();
+        public string UpdatedString => DateUtils.GetFullDateIncludingWeekName(CommonFileDto.Created);
         public string InstitutionString => CommonFileDto.Institution?.Name;
         public string TitleString => GetTrueTitle();
         public bool HasFile => CommonFileDto?.Attachment?.File != null;

@@ -72,7 +72,7 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Details
         /// </summary>
         public RecipientLabelViewModel SharedWithInstitutionProfilesDisplayViewModel {
             get {
-            var implicitAndDirectSharingRecipients = DetailsDto.SharedWithInstitutionProfiles.Select(swip => new ProfileRecipientViewModel(displayName: swip.Name,
+            var implicitAndDirectSharingRecipients = DetailsDto.SharedWithInstitutionProfiles.Select(swip => new ProfileRecipientViewModel(entityName: swip.Name,
                     institutionName: swip.InstitutionName,
                     role: swip.Role,
                     institutionProfileId: swip.Id,
@@ -82,7 +82,7 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Details
                 })
                 .ToList<IDocumentRecipient>();
 
-            implicitAndDirectSharingRecipients.AddRange(DetailsDto.ImplicitSharings.Select(swip => new ProfileRecipientViewModel(displayName: swip.SimpleInstitutionProfileDto.Name,
+            implicitAndDirectSharingRecipients.AddRange(DetailsDto.ImplicitSharings.Select(swip => new ProfileRecipientViewModel(entityName: swip.SimpleInstitutionProfileDto.Name,
                 institutionName: swip.SimpleInstitutionProfileDto.InstitutionName,
                 role: swip.SimpleInstitutionProfileDto.Role,
                 institutionProfileId: swip.SimpleInstitutionProfileDto.Id,
@@ -92,9 +92,11 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Details
                     IsImplicitSharing = true
                 }));
 
-            implicitAndDirectSharingRecipients.AddRange(DetailsDto.SharedWithGroups.Select(swg => new GroupRecipientViewModel(groupId: swg.Id,
-                groupName: swg.Name,
-                isSelected: true)));
+            implicitAndDirectSharingRecipients.AddRange(DetailsDto.SharedWithGroups.Select(swg => new GroupRecipientViewModel(swg.Id,
+                swg.Name, null, null)
+                {
+                    IsSelected = true
+                }));
 
             var recipientLabelVm = new RecipientLabelViewModel(implicitAndDirectSharingRecipients, NUMBER_OF_SHOWN_RECIPIENTS, RecipientFilterGrouping.ImplicitAndDirectSharing);
             recipientLabelVm.RecipientsViewPageTitle = I18NPortable.Extensions.Translate("MESSAGE_RECIPIENT_PAGE_TITLE");

@@ -50,7 +50,7 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Overview
         /// </summary>
         public string AssociationProfileString =>
             string.Join(", ", SecureDocumentDto.AssociatedInstitutionProfiles.Select(ag =>
-                new ProfileRecipientViewModel(name: ag.Name, portalRole: PortalRole.Employee, profileId: ag.Metadata,
+                new ProfileRecipientViewModel(entityName: ag.Name, role: PortalRole.Employee, metadata: ag.Metadata,
                     alias: ag.Alias).DisplayName));
 
         public string UpdatedDateString => DateUtils.GetLongDate(SecureDocumentDto.UpdatedAt);
@@ -59,8 +59,8 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Overview
         /// </summary>
         public string CreatedByString => SecureDocumentDto.Creator == null
             ? string.Empty
-            : new ProfileRecipientViewModel(name: SecureDocumentDto.Creator.Name, portalRole: PortalRole.Employee,
-                profileId: SecureDocumentDto.Creator.Metadata, alias: SecureDocumentDto.Creator.Alias).DisplayName;
+            : new ProfileRecipientViewModel(entityName: SecureDocumentDto.Creator.Name, role: PortalRole.Employee,
+                metadata: SecureDocumentDto.Creator.Metadata, alias: SecureDocumentDto.Creator.Alias).DisplayName;
 
         /// <summary>
         /// Groups come first, then profiles, joined with ", ". Unlike AssociationProfileString, no
@@ -73,7 +73,7 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Overview
                 var list = new List<string>();
                 list.AddRange(SecureDocumentDto.SharedWithGroups.Select(x => x.Name));
                 list.AddRange(SecureDocumentDto.SharedWithInstitutionProfiles.Select(x =>
-                    new ProfileRecipientViewModel(name: x.Name, portalRole: PortalRole.Employee, profileId: x.Metadata).DisplayName));
+                    new ProfileRecipientViewModel(entityName: x.Name, role: PortalRole.Employee, metadata: x.Metadata).DisplayName));
                 return string.Join(", ", list);
             }
         }
