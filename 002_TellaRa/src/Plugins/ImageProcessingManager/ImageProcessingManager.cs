@@ -51,7 +51,7 @@ namespace TellaRa.Plugins.ImageProcessingManager
                 ushort currentOrientation = 1; 
                 try
                 {
-                    using (var media = mediaFileViewModel.GetStream())
+                    using (var media = mediaFileViewModel.GetStream(null))
                     using (var image = await Image.LoadAsync(media))
                     {
 
@@ -85,7 +85,7 @@ namespace TellaRa.Plugins.ImageProcessingManager
 
         private void RotateImage(IMediaFileViewModel mediaFileViewModel, string filePath)
         {
-            using (var media = mediaFileViewModel.GetStream())
+            using (var media = mediaFileViewModel.GetStream(null))
             using (var image =  Image.Load(media))
             {
                 // If the image has EXIF data, only the orientation tag is changed and the pixels
@@ -193,7 +193,7 @@ namespace TellaRa.Plugins.ImageProcessingManager
                 LogUtils.LogExceptionForReport(
                     e,
                     "Something wrong when trying to cleanup temp images",
-                    level: LogLevel.Error);
+                    logLevel: LogLevel.Error);
             }
         }
     }

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using TellaRa.CustomViews.AulaFilterAndSort;
 using TellaRa.CustomViews.Dropdown;
 using TellaRa.DomainService.Gallery;
 using TellaRa.Enums;
@@ -276,7 +277,7 @@ public abstract class AlbumOverviewPageViewModel : BaseViewModel
         // Short-circuits: if the user cancels the dialog, the delete request is never sent and the
         // result is false.
         return await ServiceLocator.Current.GetInstance<ICrossPlatformDialogService>().Show(new ConfirmBoxTexts { Description = "GALLERY_WARNING_DELETE_ALBUM_HTML".Translate(), CancelBtnTxt = ConfirmBoxTexts.GenericCancelBtnTitle, IsHtmlText = true })
-               && await _serviceManager.DeleteAlbum(new Models.Gallery.GalleryParameters.DeleteAlbumParameters { AlbumId = albumId });
+               && await _serviceManager.DeleteAlbum(new Models.Gallery.GalleryParameters.DeleteAlbumParameters { AlbumIds = new[] { albumId } });
     }
 
     public virtual async Task<bool> DeleteMedias(long[] mediaIds)

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TellaRa.CustomViews;
 using TellaRa.Enums;
+using TellaRa.Enums.CloudStorageIntegration;
 using TellaRa.Enums.Gallery;
 using TellaRa.Exceptions.API;
 using TellaRa.Models.Common;
@@ -149,15 +150,15 @@ namespace TellaRa.ViewModels.Gallery
                 var availablePicker = AulaFilePickerEnum.MediaLibrary | AulaFilePickerEnum.PhotoCamera |
                                       AulaFilePickerEnum.VideoCamera | AulaFilePickerEnum.FilesForMedia;
 
-                List<CloudStorageIntegration.CloudStorageService>
+                List<CloudStorageService>
                     storageProviders = PermissionManager.Instance.AllowedToUseCloudStorageProvidersForGallery();
 
-                if (storageProviders.Contains(CloudStorageIntegration.CloudStorageService.GoogleDrive))
+                if (storageProviders.Contains(CloudStorageService.GoogleDrive))
                 {
                     availablePicker |= AulaFilePickerEnum.DownloadMediaGoogleDrive;
                 }
 
-                if (storageProviders.Contains(CloudStorageIntegration.CloudStorageService.OneDrive))
+                if (storageProviders.Contains(CloudStorageService.OneDrive))
                 {
                     availablePicker |= AulaFilePickerEnum.DownloadMediaOneDrive;
                 }

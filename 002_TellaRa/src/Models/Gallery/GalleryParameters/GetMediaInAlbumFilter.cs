@@ -21,6 +21,21 @@ namespace TellaRa.Models.Gallery.GalleryParameters
         /// </summary>
         public bool WithStatistics { get; set; }
 
+        /// <summary>
+        /// The institution chosen in the album's filter; the same value as SelectedInstitutionCodeForFilter.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public string SelectedInstitutionCode
+        {
+            get => SelectedInstitutionCodeForFilter;
+            set => SelectedInstitutionCodeForFilter = value;
+        }
+
+        /// <summary>
+        /// A copy that can take another page (Index, Limit) without changing this filter.
+        /// </summary>
+        public GetMediaInAlbumFilter Clone() => (GetMediaInAlbumFilter)MemberwiseClone();
+
         public static GetMediaInAlbumFilter GetFilterForAlbumFirstPage(long? albumId) => new GetMediaInAlbumFilter
         {
             AlbumId = albumId,

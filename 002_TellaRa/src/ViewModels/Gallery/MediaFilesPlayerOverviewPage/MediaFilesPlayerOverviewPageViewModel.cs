@@ -445,10 +445,10 @@ namespace TellaRa.ViewModels.Gallery.MediaFilesPlayerOverviewPage
         {
             if (!isMultipleTagging)
             {
-                return new MediaTaggingPageViewModel(SelectedMedia);
+                return new MediaTaggingPageViewModel(SelectedMedia, null);
             }
             
-            return new MediaTaggingPageViewModel(NotDisabledFiles.Value.ToArray());
+            return new MediaTaggingPageViewModel(NotDisabledFiles.Value.ToArray(), null);
         }
         
         public CommentPagedListViewModel GenerateCommentViewModel()
@@ -567,7 +567,7 @@ namespace TellaRa.ViewModels.Gallery.MediaFilesPlayerOverviewPage
                     SelectedMedia.Tags.RemoveAll(x => x.InstitutionProfileId == profile.InstitutionProfileId);
                 }
 
-                var result = await FileServiceManager.UpdateAttachments(SelectedMedia.ToSingleElementList());
+                var result = await FileServiceManager.UpdateAttachments(CollectionUtils.ToSingleElementList(SelectedMedia));
 
                 if (result.Success)
                 {
