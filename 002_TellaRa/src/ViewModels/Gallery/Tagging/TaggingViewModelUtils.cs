@@ -43,7 +43,7 @@ public class TaggingViewModelUtils
 	public async Task<List<AutoCompleteGroupData<RecipientViewModel>>> GetTaggingDataSource(string text, string? institutionCode = null, CancellationToken cToken = default, 
 		SearchRecipientParameters.SearchRecipientDocTypeEnum? docType = null, SearchRecipientParameters.GroupSearchScopeEnum? groupSearchScope = null)
 	{
-		var searchResult = await RecipientViewModel.GetAutoCompleteGroupDatas(new (text)
+		var searchResult = await RecipientViewModel.GetAutoCompleteGroupDatas(new SearchRecipientParameters(text)
 			{FromModule = SearchRecipientParameters.SearchRecipientModuleEnum.Gallery,
 				DocTypes = docType ?? SearchRecipientParameters.SearchRecipientDocTypeEnum.Profile | SearchRecipientParameters.SearchRecipientDocTypeEnum.Group, 
 				ScopeEmployeesToInstitution = true, InstCode = institutionCode, GroupSearchScope = groupSearchScope}, cToken);

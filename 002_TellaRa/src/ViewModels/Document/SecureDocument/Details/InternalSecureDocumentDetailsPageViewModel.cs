@@ -8,7 +8,6 @@ using TellaRa.Models.Document;
 using TellaRa.Models.Document.Requests;
 using TellaRa.Models.Search;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
-using TellaRa.CustomViews.AutoCompleteControl.Utils;
 using TellaRa.Enums;
 using TellaRa.Enums.Document;
 using TellaRa.ServiceManagers;
@@ -164,7 +163,7 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Details
         /// Both lists read Attachments again, so each builds its own view model instances.
         /// </summary>
         public List<AulaFileResultViewModel> AttachmentsWithoutMediaFiles => Attachments.StripMediaFiles().ToList();
-        public ObservableCollection<AulaMediaResultViewModel> AttachmentsWithOnlyMediaFiles => new ObservableCollection<AulaMediaResultViewModel>(Attachments.GetMediaFiles().ToList());
+        public ObservableCollection<AulaMediaResultViewModel> AttachmentsWithOnlyMediaFiles => new ObservableCollection<AulaMediaResultViewModel>(FileUtils.GetMediaFiles(Attachments).ToList());
 
         public static string ShareWithTitleText => I18NPortable.Extensions.Translate("DOCUMENTS_SHARED_OVERVIEW_MENU_SHARE") + ": ";
         public static string CreatedByTitleText => I18NPortable.Extensions.Translate("DOCUMENTS_SHARED_OVERVIEW_TABLE_CREATED") + ": ";

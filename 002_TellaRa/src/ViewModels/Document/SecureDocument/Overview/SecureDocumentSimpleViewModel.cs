@@ -88,7 +88,11 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Overview
                 var list = new List<IDocumentRecipient>();
                 list.AddRange(SecureDocumentDto.SharedWithGroups.Select(gr => new GroupRecipientViewModel(gr)));
                 list.AddRange(SecureDocumentDto.SharedWithInstitutionProfiles.Select(x =>
-                    new ProfileRecipientViewModel(x)));
+                    new ProfileRecipientViewModel(entityName: x.Name, institutionCode: x.InstitutionCode, institutionName: x.InstitutionName,
+                        role: x.Role, profileId: x.ProfileId, institutionProfileId: x.Id, shortName: x.ShortName, alias: x.Alias, metadata: x.Metadata)
+                    {
+                        CanEdit = x.CanEdit
+                    }));
                 return list;
             }
         }
