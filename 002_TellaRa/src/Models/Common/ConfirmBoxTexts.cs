@@ -1,3 +1,4 @@
+using System;
 using I18NPortable;
 
 namespace TellaRa.Models.Common
@@ -23,6 +24,15 @@ namespace TellaRa.Models.Common
         public bool ShowCloseButton { get; set; }
         public bool ShowLogo { get; set; }
         public bool ShouldDismissOnOutsideClick { get; set; } = true;
+
+        /// <summary>
+        /// Shows two text fields, labelled FirstTextFieldLabel and SecondTextFieldLabel; on OK the
+        /// dialog hands their values, in that order, to GetTextFieldsValueHandler.
+        /// </summary>
+        public bool ShowTextFields { get; set; }
+        public string FirstTextFieldLabel { get; set; }
+        public string SecondTextFieldLabel { get; set; }
+        public Action<string, string> GetTextFieldsValueHandler { get; set; }
 
         public ConfirmBoxTexts()
         {

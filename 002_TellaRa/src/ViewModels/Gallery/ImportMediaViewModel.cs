@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TellaRa.CustomViews;
+using AulaToast = TellaRa.CustomViews.AulaToast;
 using TellaRa.Enums;
 using TellaRa.Enums.CloudStorageIntegration;
 using TellaRa.Enums.Gallery;
