@@ -24,6 +24,7 @@ namespace TellaRa.Models.Common
         public bool ShowCloseButton { get; set; }
         public bool ShowLogo { get; set; }
         public bool ShouldDismissOnOutsideClick { get; set; } = true;
+        public bool ShouldCloseWorkAsCancel { get; set; }
 
         /// <summary>
         /// Shows two text fields, labelled FirstTextFieldLabel and SecondTextFieldLabel; on OK the
