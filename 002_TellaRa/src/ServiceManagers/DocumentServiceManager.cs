@@ -1,3 +1,4 @@
+using System.Net;
 using TellaRa.Enums.Gallery;
 using TellaRa.Extensions;
 using TellaRa.Models.Document;
@@ -46,9 +47,9 @@ namespace TellaRa.ServiceManagers
         /// </summary>
         private void SetSecureDocumentNotAvailableErrorMessage(AulaServiceResponse webApiResponse)
         {
-            if (webApiResponse.Status.HttpCode == (int)HttpStatusCodes.Forbidden)
+            if (webApiResponse.Status.HttpCode == (int)HttpStatusCode.Forbidden)
                 webApiResponse.SetManualErrorMessage("MOBILE_NO_ACCESS_CONTENT".Translate());
-            else if(webApiResponse.Status.HttpCode == (int)HttpStatusCodes.NotFound)
+            else if(webApiResponse.Status.HttpCode == (int)HttpStatusCode.NotFound)
                 webApiResponse.SetManualErrorMessage("SECURE_FILE_NOT_FOUND_ERROR_MESSAGE".Translate());
         }
 
