@@ -320,10 +320,8 @@ namespace TellaRa.ViewModels.Document.Edition
         public SearchRecipientsAutoCompleteControlSelectionPageViewModel GetSearchRecipientPageViewModel()
         {
             var autoCompleteViewModel = SearchRecipientsAutoCompleteControlSelectionPageViewModel.Create(
-                            dataSourceDelegate: GetAssociatedProfileAutoCompleteData,
-                            searchRecipientCellConfig: new SearchRecipientCellDataConfig(SearchRecipientTypeEnum.Children | SearchRecipientTypeEnum.SubGroupChildren),
-                            dynamicText: false,
-                            fetchInstitutionProfilePhoto: false);
+                            GetAssociatedProfileAutoCompleteData,
+                            new SearchRecipientCellDataConfig(SearchRecipientTypeEnum.Children | SearchRecipientTypeEnum.SubGroupChildren));
 
             autoCompleteViewModel.FilterSelectedData += AssociatedProfileAndGroupFilterSelectedData;
 
@@ -357,7 +355,7 @@ namespace TellaRa.ViewModels.Document.Edition
             {
                 // Only child role groupings are expanded into their profiles; other role groupings
                 // are removed further down without expansion.
-                await roleGrouping.PrepareProfiles(showOnlyValidRoles: false);
+                await roleGrouping.PrepareProfiles();
                 roleGrouping.FilterOutWrongMemberships();
 
                 if (roleGrouping.Profiles != null)
@@ -405,9 +403,9 @@ namespace TellaRa.ViewModels.Document.Edition
             return RecipientViewModel.GroupDataFromResult<
                 DocumentSharingProfileRecipientViewModel,
                 GroupRecipientViewModel>(
-                    data: result.Data,
-                    filterData: parameters.FilterDelegate,
-                    profileFactoryOverride: (profile) => new DocumentSharingProfileRecipientViewModel(profile));
+                    result.Data,
+                    parameters.FilterDelegate,
+                    generateProfile: (profile) => new DocumentSharingProfileRecipientViewModel(profile));
         }
 
         public async Task LoadImplicitSharing()
@@ -449,7 +447,7 @@ namespace TellaRa.ViewModels.Document.Edition
         /// </summary>
         public bool ShouldShowInstitutionPicker => ProfileManager.Instance.Profile.Institutions.Count > 1 && !IsEdit;
         public List<InstitutionViewModel> InstitutionsDataSource =>
-           ProfileManager.Instance.Profile.Institutions.Where(x => x.Permissions.Exists(p => p.PermissionId == PermissionEnum.HANDLE_SECURE_FILES)).Select(y => new InstitutionViewModel(y, addCurrentSuffix: false)).ToList();
+           ProfileManager.Instance.Profile.Institutions.Where(x => x.Permissions.Exists(p => p.PermissionId == PermissionEnum.HANDLE_SECURE_FILES)).Select(y => new InstitutionViewModel(y)).ToList();
 
         #endregion
         #region DocumentCategory
