@@ -65,10 +65,17 @@ namespace TellaRa.ViewModels.Comments
 
         public CommentViewModel ReplyToComment { get; set; }
 
+        private bool _allowComment = true;
+
         /// <summary>
-        /// The user may comment when at least one of their institution profiles may.
+        /// The user may comment when at least one of their institution profiles may, unless the
+        /// host turned commenting off (a media whose album does not allow comments).
         /// </summary>
-        public bool AllowComment => CommentableInstitutionProfiles.Any();
+        public bool AllowComment
+        {
+            get => _allowComment && CommentableInstitutionProfiles.Any();
+            set => _allowComment = value;
+        }
 
         public bool ShouldShowInstitutionPicker => CommentableInstitutionProfiles.Count > 1;
 
