@@ -82,7 +82,7 @@ namespace TellaRa.ViewModels.Document.Edition
             AssociatedProfiles = secureDocument.AssociatedInstitutionProfiles
                 .Select(aip =>
                 {
-                    return new ProfileRecipientViewModel(name: aip.Name, portalRole: PortalRole.Child, institutionProfileId: aip.Id, institutionRole: null,metadata: aip.Metadata);
+                    return new ProfileRecipientViewModel(entityName: aip.Name, role: PortalRole.Child, institutionProfileId: aip.Id, instRole: null,metadata: aip.Metadata);
                 })
                 .ToList();
 
@@ -98,7 +98,20 @@ namespace TellaRa.ViewModels.Document.Edition
                 );
             }).ToList();
 
-            ImplicitSharing = secureDocument.ImplicitSharings.Select(implicitSharingProfile => (IDocumentRecipient)new ProfileRecipientViewModel(implicitSharingProfile.SimpleInstitutionProfileDto, implicitSharingProfile.PermissionOverrideEnum)).ToList();
+            ImplicitSharing = secureDocument.ImplicitSharings.Select(implicitSharingProfile => (IDocumentRecipient)new ProfileRecipientViewModel(entityName: implicitSharingProfile.SimpleInstitutionProfileDto.Name,
+                institutionCode: implicitSharingProfile.SimpleInstitutionProfileDto.InstitutionCode,
+                institutionName: implicitSharingProfile.SimpleInstitutionProfileDto.InstitutionName,
+                role: implicitSharingProfile.SimpleInstitutionProfileDto.Role,
+                profileId: implicitSharingProfile.SimpleInstitutionProfileDto.ProfileId,
+                institutionProfileId: implicitSharingProfile.SimpleInstitutionProfileDto.Id,
+                shortName: implicitSharingProfile.SimpleInstitutionProfileDto.ShortName,
+                alias: implicitSharingProfile.SimpleInstitutionProfileDto.Alias,
+                metadata: implicitSharingProfile.SimpleInstitutionProfileDto.Metadata)
+            {
+                CanEdit = implicitSharingProfile.PermissionOverrideEnum == ImplicitSharingPermissionOverride.Write,
+                IsImplicitSharing = true,
+                PermissionOverride = implicitSharingProfile.PermissionOverrideEnum
+            }).ToList();
 
 
             ShareWithRecipients.AddRange(secureDocument.SharedWithGroups.Select(swg =>
@@ -307,10 +320,8 @@ namespace TellaRa.ViewModels.Document.Edition
         public SearchRecipientsAutoCompleteControlSelectionPageViewModel GetSearchRecipientPageViewModel()
         {
             var autoCompleteViewModel = SearchRecipientsAutoCompleteControlSelectionPageViewModel.Create(
-                            dataSourceDelegate: GetAssociatedProfileAutoCompleteData,
-                            searchRecipientCellConfig: new SearchRecipientCellDataConfig(SearchRecipientTypeEnum.Children | SearchRecipientTypeEnum.SubGroupChildren),
-                            dynamicText: false,
-                            fetchInstitutionProfilePhoto: false);
+                            GetAssociatedProfileAutoCompleteData,
+                            new SearchRecipientCellDataConfig(SearchRecipientTypeEnum.Children | SearchRecipientTypeEnum.SubGroupChildren));
 
             autoCompleteViewModel.FilterSelectedData += AssociatedProfileAndGroupFilterSelectedData;
 
@@ -344,7 +355,7 @@ namespace TellaRa.ViewModels.Document.Edition
             {
                 // Only child role groupings are expanded into their profiles; other role groupings
                 // are removed further down without expansion.
-                await roleGrouping.PrepareProfiles(showOnlyValidRoles: false);
+                await roleGrouping.PrepareProfiles();
                 roleGrouping.FilterOutWrongMemberships();
 
                 if (roleGrouping.Profiles != null)
@@ -392,9 +403,9 @@ namespace TellaRa.ViewModels.Document.Edition
             return RecipientViewModel.GroupDataFromResult<
                 DocumentSharingProfileRecipientViewModel,
                 GroupRecipientViewModel>(
-                    data: result.Data,
-                    filterData: parameters.FilterDelegate,
-                    profileFactoryOverride: (profile) => new DocumentSharingProfileRecipientViewModel(profile));
+                    result.Data,
+                    parameters.FilterDelegate,
+                    generateProfile: (profile) => new DocumentSharingProfileRecipientViewModel(profile));
         }
 
         public async Task LoadImplicitSharing()
@@ -412,7 +423,20 @@ namespace TellaRa.ViewModels.Document.Edition
             var result = await DocumentServiceManager.GetImplicitSharings(AssociatedProfiles.Where(x => x.InstitutionProfileId != null).Select(x => x.InstitutionProfileId.Value).ToList(), DocumentId);
             // The whole list is replaced rather than merged, so earlier implicit entries do not
             // survive a reload.
-            ImplicitSharing = result.ImplicitSharings.Select(implicitSharingProfile => (IDocumentRecipient)new ProfileRecipientViewModel(implicitSharingProfile.SimpleInstitutionProfileDto, implicitSharingProfile.PermissionOverrideEnum)).ToList();
+            ImplicitSharing = result.ImplicitSharings.Select(implicitSharingProfile => (IDocumentRecipient)new ProfileRecipientViewModel(entityName: implicitSharingProfile.SimpleInstitutionProfileDto.Name,
+                institutionCode: implicitSharingProfile.SimpleInstitutionProfileDto.InstitutionCode,
+                institutionName: implicitSharingProfile.SimpleInstitutionProfileDto.InstitutionName,
+                role: implicitSharingProfile.SimpleInstitutionProfileDto.Role,
+                profileId: implicitSharingProfile.SimpleInstitutionProfileDto.ProfileId,
+                institutionProfileId: implicitSharingProfile.SimpleInstitutionProfileDto.Id,
+                shortName: implicitSharingProfile.SimpleInstitutionProfileDto.ShortName,
+                alias: implicitSharingProfile.SimpleInstitutionProfileDto.Alias,
+                metadata: implicitSharingProfile.SimpleInstitutionProfileDto.Metadata)
+            {
+                CanEdit = implicitSharingProfile.PermissionOverrideEnum == ImplicitSharingPermissionOverride.Write,
+                IsImplicitSharing = true,
+                PermissionOverride = implicitSharingProfile.PermissionOverrideEnum
+            }).ToList();
         }
 
         #region Institution
@@ -423,7 +447,7 @@ namespace TellaRa.ViewModels.Document.Edition
         /// </summary>
         public bool ShouldShowInstitutionPicker => ProfileManager.Instance.Profile.Institutions.Count > 1 && !IsEdit;
         public List<InstitutionViewModel> InstitutionsDataSource =>
-           ProfileManager.Instance.Profile.Institutions.Where(x => x.Permissions.Exists(p => p.PermissionId == PermissionEnum.HANDLE_SECURE_FILES)).Select(y => new InstitutionViewModel(y, addCurrentSuffix: false)).ToList();
+           ProfileManager.Instance.Profile.Institutions.Where(x => x.Permissions.Exists(p => p.PermissionId == PermissionEnum.HANDLE_SECURE_FILES)).Select(y => new InstitutionViewModel(y)).ToList();
 
         #endregion
         #region DocumentCategory

@@ -8,7 +8,6 @@ using TellaRa.Models.Document;
 using TellaRa.Models.Document.Requests;
 using TellaRa.Models.Search;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
-using TellaRa.CustomViews.AutoCompleteControl.Utils;
 using TellaRa.Enums;
 using TellaRa.Enums.Document;
 using TellaRa.ServiceManagers;
@@ -72,7 +71,7 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Details
         /// </summary>
         public RecipientLabelViewModel SharedWithInstitutionProfilesDisplayViewModel {
             get {
-            var implicitAndDirectSharingRecipients = DetailsDto.SharedWithInstitutionProfiles.Select(swip => new ProfileRecipientViewModel(displayName: swip.Name,
+            var implicitAndDirectSharingRecipients = DetailsDto.SharedWithInstitutionProfiles.Select(swip => new ProfileRecipientViewModel(entityName: swip.Name,
                     institutionName: swip.InstitutionName,
                     role: swip.Role,
                     institutionProfileId: swip.Id,
@@ -82,7 +81,7 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Details
                 })
                 .ToList<IDocumentRecipient>();
 
-            implicitAndDirectSharingRecipients.AddRange(DetailsDto.ImplicitSharings.Select(swip => new ProfileRecipientViewModel(displayName: swip.SimpleInstitutionProfileDto.Name,
+            implicitAndDirectSharingRecipients.AddRange(DetailsDto.ImplicitSharings.Select(swip => new ProfileRecipientViewModel(entityName: swip.SimpleInstitutionProfileDto.Name,
                 institutionName: swip.SimpleInstitutionProfileDto.InstitutionName,
                 role: swip.SimpleInstitutionProfileDto.Role,
                 institutionProfileId: swip.SimpleInstitutionProfileDto.Id,
@@ -92,9 +91,11 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Details
                     IsImplicitSharing = true
                 }));
 
-            implicitAndDirectSharingRecipients.AddRange(DetailsDto.SharedWithGroups.Select(swg => new GroupRecipientViewModel(groupId: swg.Id,
-                groupName: swg.Name,
-                isSelected: true)));
+            implicitAndDirectSharingRecipients.AddRange(DetailsDto.SharedWithGroups.Select(swg => new GroupRecipientViewModel(swg.Id,
+                swg.Name, null, null)
+                {
+                    IsSelected = true
+                }));
 
             var recipientLabelVm = new RecipientLabelViewModel(implicitAndDirectSharingRecipients, NUMBER_OF_SHOWN_RECIPIENTS, RecipientFilterGrouping.ImplicitAndDirectSharing);
             recipientLabelVm.RecipientsViewPageTitle = I18NPortable.Extensions.Translate("MESSAGE_RECIPIENT_PAGE_TITLE");
@@ -162,7 +163,7 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Details
         /// Both lists read Attachments again, so each builds its own view model instances.
         /// </summary>
         public List<AulaFileResultViewModel> AttachmentsWithoutMediaFiles => Attachments.StripMediaFiles().ToList();
-        public ObservableCollection<AulaMediaResultViewModel> AttachmentsWithOnlyMediaFiles => new ObservableCollection<AulaMediaResultViewModel>(Attachments.GetMediaFiles().ToList());
+        public ObservableCollection<AulaMediaResultViewModel> AttachmentsWithOnlyMediaFiles => new ObservableCollection<AulaMediaResultViewModel>(FileUtils.GetMediaFiles(Attachments).ToList());
 
         public static string ShareWithTitleText => I18NPortable.Extensions.Translate("DOCUMENTS_SHARED_OVERVIEW_MENU_SHARE") + ": ";
         public static string CreatedByTitleText => I18NPortable.Extensions.Translate("DOCUMENTS_SHARED_OVERVIEW_TABLE_CREATED") + ": ";
