@@ -16,9 +16,17 @@ namespace TellaRa.Utils
         /// <summary>
         /// A list holding just the item, or an empty list when the item is null.
         /// </summary>
-        public static List<T> ToSingleElementList<T>(T item)
+        public static List<T> ToSingleElementList<T>(this T item)
         {
             return item == null ? new List<T>() : new List<T> { item };
+        }
+
+        /// <summary>
+        /// An array holding just the item, e.g. one id for a request that takes many.
+        /// </summary>
+        public static T[] ToSingleElementArray<T>(this T item)
+        {
+            return new[] { item };
         }
 
         /// <summary>

@@ -104,7 +104,7 @@ namespace TellaRa.Utils
 						}
 						else
 						{
-							ProfileRecipientViewModel profileRecipientViewModel = new ProfileRecipientViewModel(fullName: recipientDto.FullName, metaData: recipientDto.Metadata);
+							ProfileRecipientViewModel profileRecipientViewModel = new ProfileRecipientViewModel(entityName: recipientDto.FullName, metadata: recipientDto.Metadata);
 							seenByModel.LongString.Add(profileRecipientViewModel.DisplayName);
 						}
 					}

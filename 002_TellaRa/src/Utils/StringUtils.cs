@@ -127,6 +127,20 @@ namespace TellaRa.Utils
             return string.IsNullOrEmpty(text);
         }
 
+        public static bool IsNotNullOrEmpty(this string text)
+        {
+            return !string.IsNullOrEmpty(text);
+        }
+
+        /// <summary>
+        /// The portal role named by a role string from the server ("employee", "guardian", ...),
+        /// ignoring case; Other for a string that names no role.
+        /// </summary>
+        public static Enums.PortalRole GetInstitutionRole(this string role)
+        {
+            return Enums.PortalRoleHelpers.ToPortalRoleEnum(role) ?? Enums.PortalRole.Other;
+        }
+
         public static string GetTruncatedTextAtMaxLength(this string text, int maxLength)
         {
             if (string.IsNullOrEmpty(text) || text.Length <= maxLength)

@@ -27,5 +27,14 @@ public enum BundledMessageType
     SecondaryMessage,
 
     /// Special message type for generating a secondary bundled item from both parents and staff message thread bundled item.  This must be used when the message is the last message of the combined parents and staff response.
-    LastOfSecondaryMessage
+    LastOfSecondaryMessage,
+
+    /// A thread of a reply-to-creator bundle that holds one recipient's reply to the creator's message.
+    RegularMessageReply,
+
+    /// A thread of a reply-to-creator bundle where a recipient replied to all.
+    RegularReplyToAll,
+
+    /// A thread of a reply-to-creator bundle opened by the system notice that a recipient replied to all.
+    SystemMessageRepliedToAll
 }

@@ -5,5 +5,5 @@ namespace TellaRa.Models.Web;
 /// </summary>
 public class IdWrapperResultModel
 {
-	public long Id { get; set; }
+	public long Data { get; set; }
 }

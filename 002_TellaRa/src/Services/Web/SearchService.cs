@@ -47,7 +47,7 @@ public class SearchService : WebUtils.SimpleService, ISearchService
 
     public async Task<AulaServiceResponse<SearchRecipientResponse>> SearchForRecipients(SearchRecipientParameters searchRecipientParameters, System.Threading.CancellationToken ctoken)
     {
-        Models.Web.AulaUrl url = Configuration.Urls.FIND_RECIPIENTS;
+        AulaUrl url = Configuration.Urls.FIND_RECIPIENTS;
 
         var response = await Get<SearchRecipientResponse>(url, searchRecipientParameters.ToApiObject(), MapRecipientResult, ctoken);
 
@@ -59,7 +59,7 @@ public class SearchService : WebUtils.SimpleService, ISearchService
     /// </summary>
     public async Task<AulaServiceResponse<SearchRecipientResponse>> SearchForRecipientsForPersonalReference(SearchRecipientParameters searchRecipientParameters, System.Threading.CancellationToken ctoken)
     {
-        Models.Web.AulaUrl url = Configuration.Urls.FIND_RECIPIENTS_FOR_PERSONAL_REFERENCE;
+        AulaUrl url = Configuration.Urls.FIND_RECIPIENTS_FOR_PERSONAL_REFERENCE;
 
         var response = await Get<SearchRecipientResponse>(url, searchRecipientParameters.ToApiObject(), MapRecipientResult, ctoken);
 
@@ -71,7 +71,7 @@ public class SearchService : WebUtils.SimpleService, ISearchService
     /// </summary>
     public async Task<AulaServiceResponse<SearchRecipientResponse>> SearchForRecipientsForSecureDocument(SearchRecipientParameters searchRecipientParameters, System.Threading.CancellationToken ctoken)
     {
-        Models.Web.AulaUrl url = Configuration.Urls.FIND_RECIPIENTS_FOR_SECURED_DOCUMENT;
+        AulaUrl url = Configuration.Urls.FIND_RECIPIENTS_FOR_SECURED_DOCUMENT;
 
         var response = await Get<SearchRecipientResponse>(url, searchRecipientParameters.ToApiObject(), MapRecipientResult, ctoken);
 
@@ -83,7 +83,7 @@ public class SearchService : WebUtils.SimpleService, ISearchService
     /// </summary>
     public async Task<AulaServiceResponse<SearchRecipientResponse>> SearchForGroupsToAssociateDocument(SearchForAssociateSecureDocumentsParameter searchRecipientParameters, System.Threading.CancellationToken ctoken)
     {
-        Models.Web.AulaUrl url = Configuration.Urls.FIND_PROFILE_AND_GROUPS_TO_ASSOCIATE_DOCUMENT;
+        AulaUrl url = Configuration.Urls.FIND_PROFILE_AND_GROUPS_TO_ASSOCIATE_DOCUMENT;
 
         var response = await Get<SearchRecipientResponse>(url, searchRecipientParameters.ToApiObject(), MapRecipientResult, ctoken);
 
@@ -142,7 +142,7 @@ public class SearchService : WebUtils.SimpleService, ISearchService
     /// </summary>
     public async Task<AulaServiceResponse<SearchGroupResultModel>> SearchGroups(SearchGroupRequestModel searchGroupRequestModel, System.Threading.CancellationToken ctoken)
     {
-        Models.Web.AulaUrl url = Configuration.Urls.FIND_GROUPS;
+        AulaUrl url = Configuration.Urls.FIND_GROUPS;
 
         var response = await Get<SearchGroupResultModel>(url, searchGroupRequestModel, ctoken: ctoken);
 

@@ -178,7 +178,7 @@ namespace TellaRa.ViewModels.GlobalSearch {
             var response = new AulaServiceResponse<Group>();
             
             // Pargruppe logikken gør, at man gerne vil hente gruppen igen når de melder sig ind.
-            if (action == GroupActionType.Add || groupResultViewModel.GroupAccessType == GroupsAccesType.Application) {
+            if (action == GroupActionType.Join || groupResultViewModel.GroupAccessType == GroupsAccesType.Application) {
                 try {
                     // Hent gruppen igen, så vi kan få den nye opdaterede status for current user can access group - se mainView for videre behandling:
                     response = await _groupServiceManager.GetGroup(newGroupResultViewModel.Id);

@@ -11,6 +11,7 @@ using TellaRa.Services.Singleton;
 using TellaRa.ViewModels.Message.MessageFolders;
 using TellaRa.ViewModels.Message.MessageFolders.ListItems;
 using TellaRa.ViewModels.Notification;
+using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
 using I18NPortable;
 
 namespace TellaRa.ViewModels.Message
@@ -81,6 +82,12 @@ namespace TellaRa.ViewModels.Message
         /// Inbox rows have no folder id; null means the inbox itself.
         /// </summary>
         public long? FolderIdOfCurrentFolder => CurrentFolder is MessageFolderItem ? CurrentFolder.Id : null;
+
+        /// <summary>
+        /// The folder a draft written here is stored with and restored into: the current folder's
+        /// id, or null for an inbox.
+        /// </summary>
+        public long? FolderIdForSavingDraft => FolderIdOfCurrentFolder;
 
         public bool IsInDeletedThreadsFolder => CurrentFolder?.FolderType == FolderType.Deleted;
 

@@ -146,7 +146,7 @@ namespace TellaRa.ViewModels.Message
 
             ShouldLoadMoreMessages = response.Data.MoreMessagesExist;
             Page++;
-            return response.Data.Threads?.Select(t => new MessageOverviewCellData(t, BundledMessageType.NoBundledMessage)).ToList()
+            return response.Data.Threads?.Select(t => new MessageOverviewCellData(t, BundledMessageType.IsRegularMessage)).ToList()
                    ?? new List<MessageOverviewCellData>();
         }
 
@@ -217,7 +217,7 @@ namespace TellaRa.ViewModels.Message
             }
             var cells = response.Data.Threads
                 .Where(t => t.Id != bundleHeader.ThreadId)
-                .Select(t => new MessageOverviewCellData(t, BundledMessageType.BundledMessageMiddle, bundleId))
+                .Select(t => new MessageOverviewCellData(t, BundledMessageType.MiddleMessage, bundleId))
                 .ToList();
             _presenter?.InsertMessagesForBundle(cells);
         }

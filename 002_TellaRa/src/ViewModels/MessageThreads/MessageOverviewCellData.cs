@@ -209,21 +209,12 @@ public class MessageOverviewCellData
         string.IsNullOrEmpty(recipient?.FullName)
             ? "MESSAGE_UNKNOWN_RECIPIENT".Translate()
             : new ProfileRecipientViewModel(
-                    inputText: null,
-                    fullName: recipient.FullName,
-                    alias: null,
-                    portalProfile: null,
-                    groupViewModels: null,
-                    portalRole: PortalRole.Child,
+                    entityName: recipient.FullName,
+                    role: PortalRole.Child,
                     profileId: recipient.MailBoxOwner?.ProfileId,
-                    inboxId: recipient.MailBoxOwner?.Id,
-                    inboxType: null,
-                    color: null,
-                    relationToUser: UserRelationType.Others,
-                    parent: null,
-                    isOnlySelectableForGroups: false,
+                    relationType: UserRelationType.Others,
                     mainGroup: null,
-                    institutionRole: null,
+                    instRole: null,
                     institutionProfileId: null,
                     metadata: recipient.Metadata)
                 .ResultText;
@@ -265,7 +256,7 @@ public class MessageOverviewCellData
 
     private long? FolderIdOfCurrentFolder { get; set; }
 
-    public bool IsRegularThreadOrBundleHeader => BundledMessageType == BundledMessageType.RegularMessage ||
+    public bool IsRegularThreadOrBundleHeader => BundledMessageType == BundledMessageType.IsRegularMessage ||
                                                  IsBundledMessageHeader;
 
     public bool ShouldShowRelationsView =>
@@ -457,12 +448,12 @@ public class MessageOverviewCellData
     public bool ShouldShowMoreMenu => !IsReminderThread && IsRegularOrSearchedCell;
 
     /// <summary>
-    /// Status-change and call threads count as reminders, and reminders get no mute action or more
+    /// Event and vacation-request reminder threads count as reminders, and reminders get no mute action or more
     /// menu.
     /// </summary>
     private bool IsReminderThread => ParentObject is MessageThreadSubscription
     {
-        ThreadEntityLinkDto.ThreadType: ThreadType.StatusChanged or ThreadType.Call
+        ThreadEntityLinkDto.ThreadType: ThreadType.EventReminder or ThreadType.VacationRequestReminder
     };
 
     /// <summary>
@@ -544,7 +535,7 @@ public class MessageOverviewCellData
             $"+{ExtraRecipientsCount + 1}" : // If there are extra recipients that are not listed, then add the plus to the name with "+ number of not listed recipients"
             string.Empty;
 
-    public bool IsFoldOutCell => BundledMessageType != BundledMessageType.RegularMessage &&
+    public bool IsFoldOutCell => BundledMessageType != BundledMessageType.IsRegularMessage &&
                                  BundledMessageType != BundledMessageType.PrimaryMessage;
 
     public bool ShouldShowDraftLabel => IsDraft && !IsBundledMessageHeader;
@@ -571,7 +562,7 @@ public class MessageOverviewCellData
     /// Fold-out children show participants instead.
     /// </summary>
     public string ThreadTitleText =>
-        BundledMessageType == BundledMessageType.RegularMessage ||
+        BundledMessageType == BundledMessageType.IsRegularMessage ||
         BundledMessageType == BundledMessageType.PrimaryMessage
         || IsBundledMessageHeader
             ? Title

@@ -111,7 +111,7 @@ namespace TellaRa.ViewModels.MessageThreads
         /// </summary>
         [JsonIgnore]
         public ObservableCollection<AulaMediaResultViewModel> AttachmentsWithOnlyMediaFiles =>
-            new(Attachments.GetMediaFiles().ToList());
+            new(FileUtils.GetMediaFiles(Attachments).ToList());
 
         public MessageRecipient? NewRecipient { get; set; }
         public List<MessageRecipient>? NewRecipients { get; set; }
@@ -159,7 +159,7 @@ namespace TellaRa.ViewModels.MessageThreads
 
             // The display name is always built as for a guardian profile, using the sender's name
             // and metadata.
-            return new ProfileRecipientViewModel(null, Sender.FullName, Portalrole: PortalRole.Guardian, Metadata: Sender.Metadata).DisplayName;
+            return new ProfileRecipientViewModel(null, Sender.FullName, role: PortalRole.Guardian, metadata: Sender.Metadata).DisplayName;
         }
 
         public string GetNewRecipientDisplayName()
@@ -265,7 +265,7 @@ namespace TellaRa.ViewModels.MessageThreads
                 var recipientVmList = OriginalRecipients.Select(RecipientViewModel.CreateFrom).ToList();
 
                 var allRecipientsLabel =
-                    new RecipientLabelViewModel(recipientVmList, minToDisplayGroupText: 1, RecipientFilterGrouping.PortalRole)
+                    new RecipientLabelViewModel(recipientVmList, numberOfFullyShown: 1, RecipientFilterGrouping.PortalRole)
                     {
                         //This should be same side effect as if we were in the create new tread or a reply to thread.
                         //But all those use vm.

@@ -10,6 +10,7 @@ using TellaRa.Models;
 using TellaRa.Models.Common;
 using TellaRa.Models.MessageThreads.Messages;
 using TellaRa.Utils;
+using MessagingCenter = TellaRa.Utils.MessagingCenter;
 using TellaRa.Enums;
 using TellaRa.Enums.Messages.ThreadDetails;
 using TellaRa.Interfaces;
@@ -543,10 +544,10 @@ namespace TellaRa.ViewModels.MessageThreads
             {
                 return string.Format(I18N.Translate("MESSAGE_CREATOR_AND_TIMESTAMP_FORMAT"),
                     new ProfileRecipientViewModel(
-                        fullName: ThreadCreator?.FullName, 
-                        portalRole: PortalRole.Other,
-                        institutionRole: null, 
-                        metaData: ThreadCreator?.Metadata).DisplayName,
+                        entityName: ThreadCreator?.FullName, 
+                        role: PortalRole.Other,
+                        instRole: null, 
+                        metadata: ThreadCreator?.Metadata).DisplayName,
                     DateUtils.GetLongDateWithDayAbbreviation(ThreadStartedDateTime));
             }
         }

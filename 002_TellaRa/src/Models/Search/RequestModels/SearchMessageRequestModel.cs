@@ -104,7 +104,7 @@ namespace TellaRa.Models.Search.RequestModels
                         creator is CommonInboxRecipientViewModel commonInboxRecipient? 
                             commonInboxRecipient.CommonInboxId : -1,
                     Type = creator is ProfileRecipientViewModel ? RecipientApiType.InstitutionProfile :
-                        creator is CommonInboxRecipientViewModel? RecipientApiType.CommonInbox : RecipientApiType.Group
+                        creator is CommonInboxRecipientViewModel? RecipientApiType.CommonInbox : RecipientApiType.Unknown
                 }).Where(el => el.Id != -1).ToList();
             
             var participants = Participants?.Select(creator =>
@@ -114,7 +114,7 @@ namespace TellaRa.Models.Search.RequestModels
                     creator is CommonInboxRecipientViewModel commonInboxRecipient? 
                         commonInboxRecipient.CommonInboxId : -1,
                     Type = creator is ProfileRecipientViewModel ? RecipientApiType.InstitutionProfile :
-                    creator is CommonInboxRecipientViewModel? RecipientApiType.CommonInbox : RecipientApiType.Group
+                    creator is CommonInboxRecipientViewModel? RecipientApiType.CommonInbox : RecipientApiType.Unknown
                 }).Where(el => el.Id != -1).ToList();
             
             // Anonymous type; property names become the JSON keys, so renaming a local such as

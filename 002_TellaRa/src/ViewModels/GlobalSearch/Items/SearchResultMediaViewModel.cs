@@ -193,7 +193,7 @@ public class SearchResultMediaViewModel : SearchResultItem
     {
         var media = new AulaMediaResultViewModel(this);
         // Opens the player with just this one media item, so the starting index is 0.
-        var vm = new MediaFilesPlayerOverviewPageViewModel(new ObservableCollection<AulaMediaResultViewModel> { media }, isDetailOrSingle: true, AllowComments, false);
+        var vm = new MediaFilesPlayerOverviewPageViewModel(new ObservableCollection<AulaMediaResultViewModel> { media }, overrideDeleteFeature: true, AllowComments, false);
         vm.ChoosingIndexFromAllMedia = 0;
         return vm;
     }
