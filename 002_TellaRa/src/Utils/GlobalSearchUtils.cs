@@ -15,9 +15,16 @@ namespace TellaRa.Utils
         /// </summary>
         public static SearchResultItemType GenerateSearchResultItemTypeFromString(string docType)
         {
-            return Enum.TryParse(docType, true, out SearchResultItemType type) && Enum.IsDefined(type)
-                ? type
-                : SearchResultItemType.None;
+            // Only member names count: a number such as "7" names no document type.
+            foreach (var type in Enum.GetValues<SearchResultItemType>())
+            {
+                if (string.Equals(type.ToString(), docType, StringComparison.OrdinalIgnoreCase))
+                {
+                    return type;
+                }
+            }
+
+            return SearchResultItemType.None;
         }
 
         /// <summary>
