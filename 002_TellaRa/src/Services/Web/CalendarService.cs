@@ -168,6 +168,18 @@ namespace TellaRa.Services.Web
             return Get<List<CreateEventLocationResource>>(Urls.GET_AVAILABLE_RESOURCES, parameters, null, ctoken);
         }
 
+        /// <summary>The available resources of GetCalendarResources, read as the view models the manager hands on.</summary>
+        public Task<AulaServiceResponse<List<ViewModels.Calendar.Resource.ResourceViewModel>>> GetGroupLocations(GetCalendarResourcesParameters parameters, CancellationToken ctoken)
+        {
+            return Get<List<ViewModels.Calendar.Resource.ResourceViewModel>>(Urls.GET_AVAILABLE_RESOURCES, parameters, null, ctoken);
+        }
+
+        /// <summary>The resource search of SearchResources, read as the view models the manager hands on.</summary>
+        public Task<AulaServiceResponse<List<ViewModels.Calendar.Resource.ResourceViewModel>>> SearchLocations(SearchResourceParameters resourceParameters, CancellationToken ctoken)
+        {
+            return Get<List<ViewModels.Calendar.Resource.ResourceViewModel>>(Urls.SEARCH_RESOURCES, resourceParameters.ToApiObject(), null, ctoken);
+        }
+
         /// <summary>
         /// A read that goes out as a POST, with the parameters in the body.
         /// </summary>

@@ -146,7 +146,7 @@ namespace TellaRa.ViewModels.Calendar
             // The matches are copied with ToList before removal because the list cannot be changed
             // while its own query is being enumerated; every entry for the logged-in profile is
             // removed, not just the first.
-            foreach (var selectedResource in resources.Where(arg => arg.Type == SearchForRecipientAndResourceViewModel.Types.Profile && arg.RecipientViewModel is ProfileRecipientViewModel{ ProfileId: var profileId } && profileId == Services.Singleton.ProfileManager.Instance.ProfileId).ToList())
+            foreach (var selectedResource in resources.Where(arg => arg.Type == TypeResult.Recipient && arg.RecipientViewModel is ProfileRecipientViewModel{ ProfileId: var profileId } && profileId == Services.Singleton.ProfileManager.Instance.ProfileId).ToList())
             {
                 resources.Remove(selectedResource);
             }

@@ -126,6 +126,10 @@ namespace TellaRa.Services.Web.Interfaces
 
         Task<AulaServiceResponse<List<CreateEventLocationResource>>> GetCalendarResources(GetCalendarResourcesParameters parameters, CancellationToken ctoken);
 
+        Task<AulaServiceResponse<List<ViewModels.Calendar.Resource.ResourceViewModel>>> GetGroupLocations(GetCalendarResourcesParameters parameters, CancellationToken ctoken);
+
+        Task<AulaServiceResponse<List<ViewModels.Calendar.Resource.ResourceViewModel>>> SearchLocations(SearchResourceParameters resourceParameters, CancellationToken ctoken);
+
         Task<AulaServiceResponse<List<EventSimpleDto>>> GetEvents(GetEventsParameters parameters, CancellationToken ctoken);
 
         Task<AulaServiceResponse<List<EventSimpleDto>>> GetSchoolEvents(GetEventsForInstitutionRequestModel requestModel, CancellationToken ctoken);

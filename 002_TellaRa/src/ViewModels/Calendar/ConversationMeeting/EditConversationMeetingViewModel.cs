@@ -603,8 +603,8 @@ namespace TellaRa.ViewModels.Calendar.ConversationMeeting
                 recipientTypeEnum |= SearchRecipientTypeEnum.Employee | SearchRecipientTypeEnum.SubGroupEmployee;
             }
 
-            var vm = SearchRecipientsAutoCompleteControlSelectionPageViewModel.Create(GetRecipientTask, recipientTypeEnum, isAddToGroup: true,
-                loadDataForCurrentUser: ProfileManager.Instance.IsEmployee(),
+            var vm = SearchRecipientsAutoCompleteControlSelectionPageViewModel.Create(GetRecipientTask, recipientTypeEnum, isSingleSelection: false,
+                allowCallOnInitialFocus: ProfileManager.Instance.IsEmployee(),
                    new List<PermissionEnum>{PermissionEnum.INVITE_TO_EVENT});
             vm.FilterSelectedData = FilterSelectedData;
             return vm;
@@ -613,8 +613,8 @@ namespace TellaRa.ViewModels.Calendar.ConversationMeeting
         public SearchRecipientsAutoCompleteControlSelectionPageViewModel GetSearchCoCreatorViewModel()
         {
             var recipientTypeEnum = SearchRecipientTypeEnum.Employee;
-            var vm = SearchRecipientsAutoCompleteControlSelectionPageViewModel.Create(GetCoCreatorTask, recipientTypeEnum, isAddToGroup: true,
-                loadDataForCurrentUser: false);
+            var vm = SearchRecipientsAutoCompleteControlSelectionPageViewModel.Create(GetCoCreatorTask, recipientTypeEnum, isSingleSelection: false,
+                allowCallOnInitialFocus: false);
             vm.FilterSelectedData = FilterSelectedData;
             return vm;
         }
