@@ -194,6 +194,20 @@ namespace TellaRa.ViewModels
                 alias, mainGroup, instRole, otpInboxId, metadata);
         }
 
+        /// <summary>
+        /// A profile that a secure document is shared with implicitly; it may edit when the override
+        /// grants write access.
+        /// </summary>
+        public ProfileRecipientViewModel(Models.Document.SimpleInstitutionProfileDto profile, ImplicitSharingPermissionOverride permissionOverride)
+            : this(entityName: profile.Name, institutionCode: profile.InstitutionCode, institutionName: profile.InstitutionName,
+                role: profile.Role, profileId: profile.ProfileId, institutionProfileId: profile.Id, shortName: profile.ShortName,
+                alias: profile.Alias, metadata: profile.Metadata)
+        {
+            CanEdit = permissionOverride == ImplicitSharingPermissionOverride.Write;
+            IsImplicitSharing = true;
+            PermissionOverride = permissionOverride;
+        }
+
         public ProfileRecipientViewModel(ChildProfile child)
         {
             InitProfile(null, child.Name, institutionCode: child.InstCode, role: PortalRole.Child, profileId: child.ProfileId, institutionProfileId: child.InstProfileId,

@@ -98,20 +98,7 @@ namespace TellaRa.ViewModels.Document.Edition
                 );
             }).ToList();
 
-            ImplicitSharing = secureDocument.ImplicitSharings.Select(implicitSharingProfile => (IDocumentRecipient)new ProfileRecipientViewModel(entityName: implicitSharingProfile.SimpleInstitutionProfileDto.Name,
-                institutionCode: implicitSharingProfile.SimpleInstitutionProfileDto.InstitutionCode,
-                institutionName: implicitSharingProfile.SimpleInstitutionProfileDto.InstitutionName,
-                role: implicitSharingProfile.SimpleInstitutionProfileDto.Role,
-                profileId: implicitSharingProfile.SimpleInstitutionProfileDto.ProfileId,
-                institutionProfileId: implicitSharingProfile.SimpleInstitutionProfileDto.Id,
-                shortName: implicitSharingProfile.SimpleInstitutionProfileDto.ShortName,
-                alias: implicitSharingProfile.SimpleInstitutionProfileDto.Alias,
-                metadata: implicitSharingProfile.SimpleInstitutionProfileDto.Metadata)
-            {
-                CanEdit = implicitSharingProfile.PermissionOverrideEnum == ImplicitSharingPermissionOverride.Write,
-                IsImplicitSharing = true,
-                PermissionOverride = implicitSharingProfile.PermissionOverrideEnum
-            }).ToList();
+            ImplicitSharing = secureDocument.ImplicitSharings.Select(implicitSharingProfile => (IDocumentRecipient)new ProfileRecipientViewModel(implicitSharingProfile.SimpleInstitutionProfileDto, implicitSharingProfile.PermissionOverrideEnum)).ToList();
 
 
             ShareWithRecipients.AddRange(secureDocument.SharedWithGroups.Select(swg =>
@@ -423,20 +410,7 @@ namespace TellaRa.ViewModels.Document.Edition
             var result = await DocumentServiceManager.GetImplicitSharings(AssociatedProfiles.Where(x => x.InstitutionProfileId != null).Select(x => x.InstitutionProfileId.Value).ToList(), DocumentId);
             // The whole list is replaced rather than merged, so earlier implicit entries do not
             // survive a reload.
-            ImplicitSharing = result.ImplicitSharings.Select(implicitSharingProfile => (IDocumentRecipient)new ProfileRecipientViewModel(entityName: implicitSharingProfile.SimpleInstitutionProfileDto.Name,
-                institutionCode: implicitSharingProfile.SimpleInstitutionProfileDto.InstitutionCode,
-                institutionName: implicitSharingProfile.SimpleInstitutionProfileDto.InstitutionName,
-                role: implicitSharingProfile.SimpleInstitutionProfileDto.Role,
-                profileId: implicitSharingProfile.SimpleInstitutionProfileDto.ProfileId,
-                institutionProfileId: implicitSharingProfile.SimpleInstitutionProfileDto.Id,
-                shortName: implicitSharingProfile.SimpleInstitutionProfileDto.ShortName,
-                alias: implicitSharingProfile.SimpleInstitutionProfileDto.Alias,
-                metadata: implicitSharingProfile.SimpleInstitutionProfileDto.Metadata)
-            {
-                CanEdit = implicitSharingProfile.PermissionOverrideEnum == ImplicitSharingPermissionOverride.Write,
-                IsImplicitSharing = true,
-                PermissionOverride = implicitSharingProfile.PermissionOverrideEnum
-            }).ToList();
+            ImplicitSharing = result.ImplicitSharings.Select(implicitSharingProfile => (IDocumentRecipient)new ProfileRecipientViewModel(implicitSharingProfile.SimpleInstitutionProfileDto, implicitSharingProfile.PermissionOverrideEnum)).ToList();
         }
 
         #region Institution
