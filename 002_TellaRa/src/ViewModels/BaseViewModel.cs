@@ -9,6 +9,19 @@ public abstract class BaseViewModel
 {
     protected ViewModelUtils Utils => ViewModelUtils.Instance;
 
+    private int? _modelState;
+
+    /// <summary>
+    /// Takes the form's hash (GetHashCode covers the fields that count) as the baseline for
+    /// CheckModelIsDirty.
+    /// </summary>
+    public void MarkModelState() => _modelState = GetHashCode();
+
+    /// <summary>
+    /// True when the hash differs from the one that MarkModelState took; never before it ran.
+    /// </summary>
+    public bool CheckModelIsDirty() => _modelState != null && _modelState != GetHashCode();
+
     /// <summary>
     /// Runs the light validations of this view model and shows the popup of a failure. True when
     /// it passed.

@@ -8,5 +8,6 @@ public enum SecureDocumentSelectingMode
     Attachment,
     SecureDocumentExport,
     Normal,
-    RemoveAssociation
+    RemoveAssociation,
+    SecureDocumentOverview
 }

@@ -127,9 +127,9 @@ public class CreateAlbumViewModel : BaseViewModel, ICheckBlockCommuncationViewMo
     }
 
     public SearchRecipientsAutoCompleteControlSelectionPageViewModel GetSearchRecipientViewModel() => SearchRecipientsAutoCompleteControlSelectionPageViewModel.Create(SearchShareWithGroupsTask,
-        doWithSubGroup: new SearchRecipientCellDataConfig(SearchRecipientTypeEnum.SubGroup, showDescendantGroups:true ),
-        shouldAutoAddSelf: false,
-        shouldShowPriority: ProfileManager.Instance.IsEmployee(),[
+        config: new SearchRecipientCellDataConfig(SearchRecipientTypeEnum.SubGroup, showDescendantGroups:true ),
+        isSingleSelection: false,
+        allowCallOnInitialFocus: ProfileManager.Instance.IsEmployee(),[
             PermissionEnum.SHARE_MEDIA
         ]);
     

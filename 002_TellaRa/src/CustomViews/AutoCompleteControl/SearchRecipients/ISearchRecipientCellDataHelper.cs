@@ -3,6 +3,7 @@ using System.Linq;
 using TellaRa.DTOs.Group.RequestModel;
 using TellaRa.DTOs.Group.ResultModel;
 using TellaRa.Enums;
+using TellaRa.Models.Common.Api.Files.Result;
 using TellaRa.ViewModels;
 
 namespace TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
@@ -54,6 +55,28 @@ public static class ISearchRecipientCellDataHelper
             }
         }
         return linkedGroups;
+    }
+
+    /// <summary>
+    /// The reverse of ConvertIntoLinkedGroupRequestModel: a group linked for all three roles (or
+    /// with no roles named) becomes the whole group, any other one a role entry per role.
+    /// </summary>
+    public static List<ISearchRecipientCellData> ConvertLinkedGroupIntoViewModel(IEnumerable<ShareWithGroupDto> linkedGroups)
+    {
+        var recipients = new List<ISearchRecipientCellData>();
+        foreach (var linkedGroup in linkedGroups ?? Enumerable.Empty<ShareWithGroupDto>())
+        {
+            var group = new GroupRecipientViewModel(linkedGroup.Id, linkedGroup.Name, linkedGroup.InstitutionCode,
+                linkedGroup.InstitutionName, linkedGroup.MembershipCount, linkedGroup.ShortName, linkedGroup.AllowMembersToBeShown);
+            if (linkedGroup.PortalRoles is null || expectedPortalrolesInAGroupRecipient.All(linkedGroup.PortalRoles.Contains))
+            {
+                recipients.Add(group);
+                continue;
+            }
+            recipients.AddRange(linkedGroup.PortalRoles.Select(role =>
+                new RecipientRoleGroupingViewModel(group, role, SearchRecipientTypeEnum.SubGroup, linkedGroup.InstitutionCode)));
+        }
+        return recipients;
     }
 
     public static string GetGroupNames(this ILinkedGroupResultModel dto)

@@ -9,7 +9,7 @@ using TellaRa.Models.Document.Requests;
 using TellaRa.Models.Document.Results;
 using TellaRa.Models.Institutions;
 using TellaRa.Models.Notification.Api;
-using TellaRa.Models.Notification.Dto;
+using TellaRa.Models.Web;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Services.Singleton;
 using TellaRa.ServiceManagers;
@@ -105,6 +105,14 @@ public class SecureDocumentOverviewPageViewModel : BaseViewModel
     private static bool AllSelectedInstitutionsAllowedToJournalize => ProfileManager.Instance.SelectedInstitutions
         .Any(institution => institution.Permissions
             .Any(permission => permission.PermissionId == PermissionEnum.JOURNALING_TO_ESDH));
+
+    /// <summary>
+    /// The status filters offered: the publishing states only when every selected institution may
+    /// journalize.
+    /// </summary>
+    private static IEnumerable<DocumentFilterEnum> DocumentFilters => AllSelectedInstitutionsAllowedToJournalize
+        ? Enum.GetValues<DocumentFilterEnum>()
+        : [DocumentFilterEnum.All, DocumentFilterEnum.Unread, DocumentFilterEnum.Locked];
     
     public async Task RefreshData()
     {
@@ -330,7 +338,7 @@ public class SecureDocumentOverviewPageViewModel : BaseViewModel
 
         if (result)
         {
-            DocumentNotificationListViewModel documentVm = await NotificationDataManager.Instance.GetDocumentNotificationListViewModel();
+            NotificationDocumentListViewModel documentVm = await NotificationDataManager.Instance.GetDocumentNotificationListViewModel();
             // A notification matches when its id contains the document id as text, so id 12 also
             // matches notifications whose id contains 112 or 120.
             NotificationDocumentViewModel[] notificationsToUpdate = documentVm.SecureDocumentNotifications.ToList()
@@ -339,7 +347,7 @@ public class SecureDocumentOverviewPageViewModel : BaseViewModel
             DeleteNotificationParameter[] parametersToDelete = notificationsToUpdate
                 ?.Select(document => new DeleteNotificationParameter(document.NotificationId, document.InstitutionProfileId)).ToArray();
             
-            ApiResponse<bool> response = await ServiceLocator.Current.GetInstance<NotificationServiceManager>().
+            AulaServiceResponse<bool> response = await ServiceLocator.Current.GetInstance<NotificationServiceManager>().
                 DeleteNotifications(parametersToDelete ?? Array.Empty<DeleteNotificationParameter>(), NotificationArea.Documents, NotificationType.Badge);
             
             // The badge list is refreshed only when the server confirms the delete.
