@@ -12,6 +12,8 @@ namespace Android.Content.Res
         private static readonly object Lock = new object();
         private static Dictionary<int, (string Type, string Name)> _byId;
         private static Dictionary<(string, string), int> _byName;
+        // File-based resources keep their file's case in the designer, while the XML may name them in lower case.
+        private static Dictionary<(string, string), int> _byLowerName;
         private static Dictionary<(string, string), string> _values;
         private static bool _loadedWithoutApp;
 
@@ -31,11 +33,12 @@ namespace Android.Content.Res
                 _loadedWithoutApp = false;
                 var byId = new Dictionary<int, (string, string)>();
                 var byName = new Dictionary<(string, string), int>();
+                var byLowerName = new Dictionary<(string, string), int>();
                 var constants = AppDomain.CurrentDomain.GetAssemblies()
                     .Select(a => a.GetType("_Microsoft.Android.Resource.Designer.ResourceConstant"))
                     .FirstOrDefault(t => t != null);
                 // Until the app's assembly is loaded there is nothing to read: look again next time.
-                if (constants == null) { _byId = new(); _byName = new(); _values = new(); _loadedWithoutApp = true; return; }
+                if (constants == null) { _byId = new(); _byName = new(); _byLowerName = new(); _values = new(); _loadedWithoutApp = true; return; }
                 foreach (var nested in constants?.GetNestedTypes() ?? Type.EmptyTypes)
                     foreach (var field in nested.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
                     {
@@ -43,6 +46,7 @@ namespace Android.Content.Res
                         var id = (int)field.GetValue(null);
                         byId.TryAdd(id, (type, field.Name));
                         byName[(type, field.Name)] = id;
+                        byLowerName.TryAdd((type, field.Name.ToLowerInvariant()), id);
                     }
                 var values = new Dictionary<(string, string), string>();
                 var valuesDir = Path.Combine(ResourcesDirectory, "values");
@@ -56,6 +60,7 @@ namespace Android.Content.Res
                             values[(type, name.Replace('.', '_'))] = element.Value.Trim();
                         }
                 _byName = byName;
+                _byLowerName = byLowerName;
                 _values = values;
                 _byId = byId;
             }
@@ -70,7 +75,8 @@ namespace Android.Content.Res
         public static int IdOf(string type, string name)
         {
             Load();
-            return _byName.TryGetValue((type, name.Replace('.', '_')), out var id) ? id : 0;
+            name = name.Replace('.', '_');
+            return _byName.TryGetValue((type, name), out var id) || _byLowerName.TryGetValue((type, name.ToLowerInvariant()), out id) ? id : 0;
         }
 
         /// <summary>The value of a values/ resource, following @type/name references.</summary>
