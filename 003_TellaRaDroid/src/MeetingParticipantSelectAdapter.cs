@@ -6,7 +6,7 @@ using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid;
 using TellaRa.Droid.Activities.Calendar.Event;
 using TellaRa.Enums.Calendar;
-using TellaRa.Models.Calendar.Event.EventProfile;
+using static TellaRa.Models.Calendar.Event.EventProfile;
 
 /// <summary>
 /// Shows one header row per response group followed by one cell row per participant in that group,

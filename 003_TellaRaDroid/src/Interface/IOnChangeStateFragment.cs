@@ -1,4 +1,3 @@
-using TellaRa.ViewModels.Common.BaseViewModels;
 
 namespace TellaRa.Droid.Interface
 {

@@ -8,14 +8,14 @@ namespace TellaRa.Droid.Utils
 {
     public static class TextViewUtils
     {
-        public static bool IsTruncatedWidth(this TextView textView, string text)
+        public static bool IsTruncatedWidth(TextView textView, string text)
         {
             var textBounds = new Rect();
             textView.Paint.GetTextBounds(text, 0, text.Length, textBounds);
             return textBounds.Width() > textView.Width;
         }
 
-        public static void TruncateText(this TextView textView, string textToTruncate)
+        public static void TruncateText(TextView textView, string textToTruncate)
         {
             var count = 1;
             // Markers of the form @@digit@@ become spaces before measuring, so the width check
@@ -34,7 +34,7 @@ namespace TellaRa.Droid.Utils
             textView.Text = cleanedText;
         }
 
-        public static void StrikeThroughText(this TextView textView, bool strikeThrough)
+        public static void StrikeThroughText(TextView textView, bool strikeThrough)
         {
             if (strikeThrough)
             {

@@ -12,7 +12,6 @@ using Android.Widget;
 using Android.OS;
 using TellaRa.Droid.Utils;
 using TellaRa.Interfaces;
-using TellaRa.InternetConection;
 using FileManager = TellaRa.Services.Singleton.FileManager;
 
 namespace TellaRa.Droid.Activities.Common

@@ -14,9 +14,7 @@ using Activity = AndroidX.AppCompat.App.AppCompatActivity;
 using TellaRa.ViewModels.Gallery;
 using TellaRa.Droid.Utils.BackButtonPressedHandler;
 using TellaRa.Droid.Activities.Gallery.Adapters;
-using TellaRa.ViewModels.Common.BaseViewModels;
 using TellaRa.Droid.Utils;
-using TellaRa.Droid.ViewModels.Gallery;
 
 namespace TellaRa.Droid.Activities.Common
 {

@@ -570,13 +570,13 @@ namespace TellaRa.Droid.Activities.Messages
         {
             if (cellData.IsRead)
             {
-                int readOpacityAlpha = ColorUtils.SetAlphaComponent((int)Color.White, 217);
+                int readOpacityAlpha = AndroidX.Core.Graphics.ColorUtils.SetAlphaComponent((int)Color.White, 217);
                 var readColor = new Color(readOpacityAlpha);
                 MultiProfileImage.Foreground = new ColorDrawable(readColor);
             }
             else
             {
-                int unreadOpacityAlpha = ColorUtils.SetAlphaComponent(ContextCompat.GetColor(_parentView.Context, Resource.Color.read_message_bg_color), 217);
+                int unreadOpacityAlpha = AndroidX.Core.Graphics.ColorUtils.SetAlphaComponent(ContextCompat.GetColor(_parentView.Context, Resource.Color.read_message_bg_color), 217);
                 var unreadColor = new Color(unreadOpacityAlpha);
                 MultiProfileImage.Foreground = new ColorDrawable(unreadColor);
             }

@@ -21,8 +21,8 @@ namespace TellaRa.Droid.Utils.AndroidKeyboardHandler
             {
                 LogUtils.LogMessageForReport(
                     message: "FallbackKeyboardHandler: InputMethodManager is null.",
-                    level: LogLevel.Warning,
-                    messageTemplate: $"Context: {context}, View ID: {view.Id}, " +
+                    logLevel: LogLevel.Warning,
+                    additionalInfo: $"Context: {context}, View ID: {view.Id}, " +
                                      $"View Visibility: {view.Visibility}, View Focusable: {view?.Focusable}.");
                 return false;
             }
@@ -45,8 +45,8 @@ namespace TellaRa.Droid.Utils.AndroidKeyboardHandler
                 LogUtils.LogExceptionForReport(
                     e,
                     message: "Error toggling soft input in FallbackKeyboardHandler",
-                    level: LogLevel.Critical,
-                    messageTemplate: $"Context: {context}, View ID: {view.Id}, " +
+                    logLevel: LogLevel.Critical,
+                    extraInfo: $"Context: {context}, View ID: {view.Id}, " +
                                      $"View Visibility: {view?.Visibility}, View Focusable: {view?.Focusable}.");
                 return false;
             }

@@ -23,8 +23,8 @@ namespace TellaRa.Droid.Utils.AndroidKeyboardHandler
             {
                 LogUtils.LogMessageForReport(
                     message: $"ModernKeyboardHandler: Preconditions failed.",
-                    level: LogLevel.Warning,
-                    messageTemplate: $"Context is Activity: {context is Activity}, " +
+                    logLevel: LogLevel.Warning,
+                    additionalInfo: $"Context is Activity: {context is Activity}, " +
                                      $"Activity.Window is null: {(context is Activity && ((Activity)context).Window == null)}, " +
                                      $"IME Insets Supported: {IsAndroidVersionSupportingImeInsets()}.");
                 return false;
@@ -35,8 +35,8 @@ namespace TellaRa.Droid.Utils.AndroidKeyboardHandler
             {
                 LogUtils.LogMessageForReport(
                     message: "ModernKeyboardHandler: WindowInsetsController is null.",
-                    level: LogLevel.Warning,
-                    messageTemplate: $"Failed to retrieve WindowInsetsController. " +
+                    logLevel: LogLevel.Warning,
+                    additionalInfo: $"Failed to retrieve WindowInsetsController. " +
                                      $"Activity: {activity}, View ID: {view?.Id}, " +
                                      $"View Visibility: {view?.Visibility}, View Focus: {view?.HasFocus}.");
                 return false;

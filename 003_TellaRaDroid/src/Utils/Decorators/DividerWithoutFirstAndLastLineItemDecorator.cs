@@ -1,7 +1,6 @@
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.Droid.Utils.Colors;
 using static AndroidX.RecyclerView.Widget.RecyclerView;
 
 namespace TellaRa.Droid.Utils.Decorators

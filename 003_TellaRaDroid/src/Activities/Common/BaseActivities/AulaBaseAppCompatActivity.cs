@@ -8,9 +8,7 @@ using Android.OS;
 using AndroidX.AppCompat.App;
 using TellaRa.Droid.Activities.Common.Processors;
 using TellaRa.Droid.Activities.Login;
-using TellaRa.Droid.Services.Notifications;
 using TellaRa.Droid.Utils;
-using TellaRa.Services.Abstract;
 using TellaRa.Services.CrossPlatform;
 using CommonServiceLocator;
 
@@ -241,7 +239,7 @@ namespace TellaRa.Droid.Activities.Common.BaseActivities
 			}
 
 			// Otherwise resume propagates only when this module is the configured front page.
-			if (ViewModels.ViewModelUtils.CompareModuleWithFrontpageSetting(MainModuleType, GetFrontPageConfiguration()))
+			if (TellaRa.ViewModels.ViewModelUtils.CompareModuleWithFrontpageSetting(MainModuleType, GetFrontPageConfiguration()))
 			{
 				OnMainModuleResume();
 			}
@@ -437,7 +435,7 @@ namespace TellaRa.Droid.Activities.Common.BaseActivities
 				return;
 			}
 
-			if (ViewModels.ViewModelUtils.CompareModuleWithFrontpageSetting(MainModuleType, GetFrontPageConfiguration()))
+			if (TellaRa.ViewModels.ViewModelUtils.CompareModuleWithFrontpageSetting(MainModuleType, GetFrontPageConfiguration()))
 			{
 				OnMainModuleResume();
 			}

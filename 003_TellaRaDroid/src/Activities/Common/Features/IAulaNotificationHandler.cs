@@ -1,7 +1,5 @@
 using Android.Content;
 using AndroidX.AppCompat.App;
-using TellaRa.Droid.AppBase;
-using TellaRa.Droid.CustomViews.AlertDialog;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums.App;
 using TellaRa.Enums.Notifications;

@@ -7,7 +7,6 @@ using TellaRa.Droid.Utils;
 using TellaRa.Droid.Views.AulaImageAbbreviation;
 using TellaRa.ViewModels;
 using I18NPortable;
-using TellaRa.Extension;
 using System;
 
 namespace TellaRa.Droid.Activities.Common.GenericProfileList

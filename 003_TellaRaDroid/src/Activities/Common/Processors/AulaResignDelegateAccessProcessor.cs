@@ -6,6 +6,7 @@ using TellaRa.Droid.Activities.Common.Features;
 using TellaRa.Droid.Utils;
 using TellaRa.Plugins.LifeCycleInterceptor;
 using TellaRa.Utils;
+using TellaRa.Services.Singleton;
 
 namespace TellaRa.Droid.Activities.Common.Processors
 {
