@@ -88,8 +88,8 @@ namespace TellaRa.Droid
         private List<BottomNavigationItemDTO> _bottomNavigationItemDTOs;
         private bool _isTabBarLoaded = false;
         public NotificationBadgeListViewModel NotificationOverviewViewModel { get; set; } = new NotificationBadgeListViewModel();
-        public FilterAndSortType Filter = FilterAndSortType.CommentedPost;
-        public FilterAndSortType Sort = FilterAndSortType.PublishedAt;
+        public FilterAndSortType Filter = FilterAndSortType.FilterAll;
+        public FilterAndSortType Sort = FilterAndSortType.SortDate;
         public SortOrderEnum SortType = SortOrderEnum.Descending;
         private BackButtonPressedHandler _backHandler;
 

@@ -127,7 +127,7 @@ namespace TellaRa.Droid
             // ExceptionObject is typed as object, so the cast assumes a managed Exception.
             if (args?.ExceptionObject != null)
             {
-                LogUtils.LogExceptionForReport((Exception)args.ExceptionObject, "Unhandled exception - Making the app crash.", LogLevel.CRITICAL);
+                LogUtils.LogExceptionForReport((Exception)args.ExceptionObject, "Unhandled exception - Making the app crash.", LogLevel.Critical);
             }
         }
 

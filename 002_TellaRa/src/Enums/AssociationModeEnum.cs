@@ -7,5 +7,7 @@ public enum AssociationModeEnum
     /// </summary>
     None,
     Select,
-    Confirm
+    Confirm,
+    FilterHeader,
+    Add
 }

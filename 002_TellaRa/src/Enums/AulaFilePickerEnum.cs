@@ -25,6 +25,8 @@ namespace TellaRa.Enums
         CloudFileOneDriveIntegrationAttach,
         AttachFileOneDrive,
         DownloadMediaOneDrive,
-        DownloadMediaGoogleDrive
+        DownloadMediaGoogleDrive,
+        Mediehuset,
+        Teams
     }
 }

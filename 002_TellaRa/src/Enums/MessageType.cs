@@ -21,6 +21,10 @@ namespace TellaRa.Enums
         MessageDeleted = 512,
         MessageEdited = 1024,
         SystemForwardSingleMessage = 2048,
-        Other = 4096
+        Other = 4096,
+        DateSeparator = 8192,
+        DateSeparatorIsForwarded = 16384,
+        DateSeparatorIsReplied = 32768,
+        SystemSender = 65536
     }
 }

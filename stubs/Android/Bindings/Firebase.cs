@@ -76,3 +76,22 @@ namespace Android.Gms.Extensions
             System.Threading.Tasks.Task.FromResult(task.Result).GetAwaiter();
     }
 }
+
+namespace Android.Gms.Common
+{
+    public static class ConnectionResult
+    {
+        public const int Success = 0;
+        public const int ServiceMissing = 1;
+    }
+
+    /// <summary>Google Play services on the device: the stand-in device has them, as the push stand-in needs.</summary>
+    public class GoogleApiAvailability : Java.Lang.Object
+    {
+        private static readonly Lazy<GoogleApiAvailability> Default = new(() => new GoogleApiAvailability());
+        public static GoogleApiAvailability Instance => Default.Value;
+        public int IsGooglePlayServicesAvailable(Android.Content.Context context) => ConnectionResult.Success;
+        public bool IsUserResolvableError(int errorCode) => errorCode != ConnectionResult.Success;
+        public Android.App.Dialog GetErrorDialog(Android.App.Activity activity, int errorCode, int requestCode) => null;
+    }
+}

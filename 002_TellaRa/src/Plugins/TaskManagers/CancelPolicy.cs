@@ -16,5 +16,14 @@ public enum CancelPolicy
     /// <summary>
     /// Handles the cancellation by logging it.
     /// </summary>
-    Log
+    Log,
+    /// <summary>
+    /// The names the screens give for how a new run replaces the one before it; every run is
+    /// debounced the same way, and a cancellation under any of them is handled silently.
+    /// </summary>
+    CancelImmediate,
+    WaitFirst,
+    FutureCallCancelPreviousCall,
+    NonCancelling,
+    CancelAfterTimeout
 }

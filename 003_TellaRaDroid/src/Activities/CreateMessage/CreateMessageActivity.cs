@@ -324,11 +324,11 @@ public class CreateMessageActivity : AulaBaseAppCompatActivity, IMustSelectInsti
             // Mediehuset. OneDrive and Teams options are hidden unless it permits MicrosoftTeams.
             if (attachmentTags.All(permission => permission != Enums.CloudStorageIntegration.CloudStorageService.Mediehuset))
             {
-                _androidAulaAttachmentFeature.AddOptionsToFilterOut(new[] { Enums.AulaFilePickerEnum.OPTION_MEDIA, Enums.AulaFilePickerEnum.OPTION_MEDIEHUSET });
+                _androidAulaAttachmentFeature.AddOptionsToFilterOut(new[] { Enums.AulaFilePickerEnum.MediaLibrary, Enums.AulaFilePickerEnum.Mediehuset });
             }
             if (attachmentTags.All(permission => permission != Enums.CloudStorageIntegration.CloudStorageService.MicrosoftTeams))
             {
-                _androidAulaAttachmentFeature.AddOptionsToFilterOut(new[] { Enums.AulaFilePickerEnum.OPTION_ONE_DRIVE, Enums.AulaFilePickerEnum.OPTION_TEAMS });
+                _androidAulaAttachmentFeature.AddOptionsToFilterOut(new[] { Enums.AulaFilePickerEnum.OneDrive, Enums.AulaFilePickerEnum.Teams });
             }
         }
         _androidAulaAttachmentFeature.SetupSelectionLists(_attachmentTableResults, _mediaResults);

@@ -304,12 +304,12 @@ namespace TellaRa.Droid.Activities.Login
 
                 if (!errors.ShowConfirmBox)
                 {
-                    LogUtils.LogMessageForReport("EnterPressed(PinValidation)-1: No errors", LogLevel.Information);
+                    LogUtils.LogMessageForReport("EnterPressed(PinValidation)-1: No errors", LogLevel.Info);
                     LoginWithPin(sender, default);
                 }
                 else
                 {
-                    LogUtils.LogMessageForReport("EnterPressed(PinValidation)-2: With errors", LogLevel.Information, "The user got error message: " + errors.Description);
+                    LogUtils.LogMessageForReport("EnterPressed(PinValidation)-2: With errors", LogLevel.Info, "The user got error message: " + errors.Description);
                     ThreadingUtils.ExecuteOnMainThread(() =>
                     {
                         new CustomDialog(this, errors, null, null).Show();
@@ -417,7 +417,7 @@ namespace TellaRa.Droid.Activities.Login
                     return;
                 }
 
-                if (confirmBoxTexts.Key == BioAuthStatus.CanTryAgain && confirmBoxTexts.Value?.ShowConfirmBox == true)
+                if (confirmBoxTexts.Key == BioAuthStatus.BIOAUTH_DENIED && confirmBoxTexts.Value?.ShowConfirmBox == true)
                 {
                     LogUtils.LogMessageForReport($"LoginWithFingerPrint-1: CanTryAgain");
                     ThreadingUtils.ExecuteOnMainThread(() =>
@@ -425,7 +425,7 @@ namespace TellaRa.Droid.Activities.Login
                         new CustomDialog(this, confirmBoxTexts.Value, LoginWithFingerPrint, null).Show();
                     });
                 }
-                else if (confirmBoxTexts.Key == BioAuthStatus.CanNotTryAgain && confirmBoxTexts.Value?.ShowConfirmBox == true)
+                else if (confirmBoxTexts.Key == BioAuthStatus.BIOAUTH_DENIED_SUPPORTED && confirmBoxTexts.Value?.ShowConfirmBox == true)
                 {
                     LogUtils.LogMessageForReport($"LoginWithFingerPrint-2: CanNotTryAgain");
                     ThreadingUtils.ExecuteOnMainThread(() =>
@@ -434,7 +434,7 @@ namespace TellaRa.Droid.Activities.Login
                         LoginFinishedMessagingCenter.NotifyLoginAndInitialRenderingFinished(this, false);
                     });
                 }
-                else if (confirmBoxTexts.Key == BioAuthStatus.Accepted)
+                else if (confirmBoxTexts.Key == BioAuthStatus.BIOAUTH_APPROVED)
                 {
                     LogUtils.LogMessageForReport($"LoginWithFingerPrint-3: Fingerprint Accepted");
                     LoginUser(this, default);

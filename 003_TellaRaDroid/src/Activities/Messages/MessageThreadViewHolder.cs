@@ -462,7 +462,7 @@ namespace TellaRa.Droid.Activities.Messages
 
             MultiCheckIcon.Visibility = isEditing ? ViewStates.Visible : ViewStates.Gone;
 
-            CellSensitiveIcon.Visibility = _cellData.SensitivityLevel == SensitivityLevel.Private ? ViewStates.Visible : ViewStates.Gone;
+            CellSensitiveIcon.Visibility = _cellData.SensitivityLevel == SensitivityLevel.Level3 ? ViewStates.Visible : ViewStates.Gone;
 
             IvMute.Visibility = _cellData.IsMuted ? ViewStates.Visible : ViewStates.Invisible;
 

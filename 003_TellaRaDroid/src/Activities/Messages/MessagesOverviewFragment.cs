@@ -603,7 +603,7 @@ namespace TellaRa.Droid.Activities.Messages
         /// </summary>
         private void ShouldBindDraftMessage()
         {
-            if ((_viewModel.Filter & FilterAndSortType.Draft) == FilterAndSortType.Draft)
+            if ((_viewModel.Filter & FilterAndSortType.FilterDraft) == FilterAndSortType.FilterDraft)
             {
                 _adapter.BindDraftMessages(_viewModel.DbMessageManager);
             }
@@ -837,7 +837,7 @@ namespace TellaRa.Droid.Activities.Messages
 
                     // Thread drafts are merged only outside search and with the Draft filter.
                     if (!_viewModel.SearchActive &&
-                        (_viewModel.Filter & FilterAndSortType.Draft) == FilterAndSortType.Draft)
+                        (_viewModel.Filter & FilterAndSortType.FilterDraft) == FilterAndSortType.FilterDraft)
                     {
                         await _adapter.BindThreadDraftsMessage(_viewModel.DbThreadManager);
                     }
@@ -1736,30 +1736,30 @@ namespace TellaRa.Droid.Activities.Messages
             _btMapper.Text = _viewModel.FolderName;
             _btMapper.ContentDescription = _viewModel.FolderName;
 
-            _tvFilterAll.Text = FilterAndSortType.NoFilter.ToUiString();
-            _tvFilterUnread.Text = FilterAndSortType.Unread.ToUiString();
-            _tvFilterAnnotated.Text = FilterAndSortType.Annotate.ToUiString();
-            _tvFilterDraft.Text = FilterAndSortType.Draft.ToUiString();
-            _tvSortDate.Text = FilterAndSortType.Date.ToUiString();
-            _tvSortSubject.Text = FilterAndSortType.Subject.ToUiString();
+            _tvFilterAll.Text = FilterAndSortType.FilterAll.ToUiString();
+            _tvFilterUnread.Text = FilterAndSortType.FilterUnread.ToUiString();
+            _tvFilterAnnotated.Text = FilterAndSortType.FilterMarked.ToUiString();
+            _tvFilterDraft.Text = FilterAndSortType.FilterDraft.ToUiString();
+            _tvSortDate.Text = FilterAndSortType.SortDate.ToUiString();
+            _tvSortSubject.Text = FilterAndSortType.SortSubject.ToUiString();
             _filterButtonText.Text = _viewModel.CurrentFilterText;
             _sortButtonText.Text = _viewModel.CurrentSortTypeText;
 
             // Only the active sort option carries the direction in its spoken text.
-            if (_viewModel.SortType == FilterAndSortType.Date)
+            if (_viewModel.SortType == FilterAndSortType.SortDate)
             {
-                _tvSortDate.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Decrease
+                _tvSortDate.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Descending
                     ? _tvSortDate.Text + ", " + MessageOverviewPageViewModel.Descending
                     : _tvSortDate.Text + ", " + MessageOverviewPageViewModel.Ascending;
             }
             else
             {
-                _tvSortSubject.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Decrease
+                _tvSortSubject.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Descending
                     ? _tvSortSubject.Text + ", " + MessageOverviewPageViewModel.Descending
                     : _tvSortSubject.Text + ", " + MessageOverviewPageViewModel.Ascending;
             }
 
-            _btSort.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Decrease
+            _btSort.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Descending
                 ? _sortButtonText.Text + ", " + MessageOverviewPageViewModel.Descending
                 : _sortButtonText.Text + ", " + MessageOverviewPageViewModel.Ascending;
 
@@ -1962,15 +1962,15 @@ namespace TellaRa.Droid.Activities.Messages
 
             _tvFilterAll.Click +=
                 (object o, EventArgs e) =>
-                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.NoFilter); });
+                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.FilterAll); });
 
             _tvFilterUnread.Click +=
                 (object o, EventArgs e) =>
-                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.Unread); });
+                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.FilterUnread); });
 
             _tvFilterAnnotated.Click +=
                 (object o, EventArgs e) =>
-                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.Annotate); });
+                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.FilterMarked); });
 
             _tvFilterDraft.Click +=
                 (object o, EventArgs e) =>
@@ -1979,18 +1979,18 @@ namespace TellaRa.Droid.Activities.Messages
                         if (_viewModel.SearchActive)
                             return;
 
-                        ClickFilter(FilterAndSortType.Draft);
+                        ClickFilter(FilterAndSortType.FilterDraft);
                     });
 
             _tvSortDate.Click +=
                 (object o, EventArgs e) =>
-                    _stressClickHelper.Run(() => { ClickSort(FilterAndSortType.Date); });
+                    _stressClickHelper.Run(() => { ClickSort(FilterAndSortType.SortDate); });
 
             _tvSortSubject.Click +=
                 (object o, EventArgs e) =>
                     _stressClickHelper.Run(() =>
                     {
-                        ClickSort(FilterAndSortType.Subject);
+                        ClickSort(FilterAndSortType.SortSubject);
                     });
         }
 
@@ -2002,51 +2002,51 @@ namespace TellaRa.Droid.Activities.Messages
         {
             switch (_viewModel.Filter)
             {
-                case FilterAndSortType.NoFilter:
+                case FilterAndSortType.FilterAll:
                 {
                     SetVisibility(_ivFilterAll, true);
                     _tvFilterAll.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAll.Text;
                     break;
                 }
-                case FilterAndSortType.Unread:
+                case FilterAndSortType.FilterUnread:
                 {
                     SetVisibility(_ivFilterUnread, true);
                     _tvFilterUnread.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterUnread.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Unread.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterUnread.ToFilterTypeString();
                     break;
                 }
-                case FilterAndSortType.Annotate:
+                case FilterAndSortType.FilterMarked:
                 {
                     SetVisibility(_ivFilterAnnotated, true);
                     _tvFilterAnnotated.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAnnotated.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Annotate.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterMarked.ToFilterTypeString();
                     break;
                 }
-                case FilterAndSortType.Draft:
+                case FilterAndSortType.FilterDraft:
                 {
                     SetVisibility(_ivFilterDraft, true);
                     _tvFilterDraft.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterDraft.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Draft.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterDraft.ToFilterTypeString();
                     break;
                 }
             }
 
-            var sortIcon = _viewModel.SortOrder == SortOrderEnum.Decrease
+            var sortIcon = _viewModel.SortOrder == SortOrderEnum.Descending
                 ? Resource.Drawable.icon_arrow_down
                 : Resource.Drawable.icon_arrow_up;
             switch (_viewModel.SortType)
             {
-                case FilterAndSortType.Date:
+                case FilterAndSortType.SortDate:
                 {
                     SetVisibility(_ivSortDate, true);
                     _ivSortDate.SetBackgroundResource(sortIcon);
                     break;
                 }
-                case FilterAndSortType.Subject:
+                case FilterAndSortType.SortSubject:
                 {
                     SetVisibility(_ivSortSubject, true);
                     _ivSortSubject.SetBackgroundResource(sortIcon);
@@ -2100,36 +2100,36 @@ namespace TellaRa.Droid.Activities.Messages
 
             switch (filter)
             {
-                case FilterAndSortType.NoFilter:
+                case FilterAndSortType.FilterAll:
                 {
                     SetVisibility(_ivFilterAll, true);
                     _tvFilterAll.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAll.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.NoFilter.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterAll.ToFilterTypeString();
                     break;
                 }
-                case FilterAndSortType.Unread:
+                case FilterAndSortType.FilterUnread:
                 {
                     SetVisibility(_ivFilterUnread, true);
                     _tvFilterUnread.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterUnread.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Unread.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterUnread.ToFilterTypeString();
                     break;
                 }
-                case FilterAndSortType.Annotate:
+                case FilterAndSortType.FilterMarked:
                 {
                     SetVisibility(_ivFilterAnnotated, true);
                     _tvFilterAnnotated.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAnnotated.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Annotate.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterMarked.ToFilterTypeString();
                     break;
                 }
-                case FilterAndSortType.Draft:
+                case FilterAndSortType.FilterDraft:
                 {
                     SetVisibility(_ivFilterDraft, true);
                     _tvFilterDraft.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterDraft.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Draft.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterDraft.ToFilterTypeString();
                     break;
                 }
             }
@@ -2151,7 +2151,7 @@ namespace TellaRa.Droid.Activities.Messages
         /// </summary>
         public void OnSortChanged(FilterAndSortType filter, SortOrderEnum sortOrder)
         {
-            var sortIcon = sortOrder == SortOrderEnum.Decrease
+            var sortIcon = sortOrder == SortOrderEnum.Descending
                 ? Resource.Drawable.icon_arrow_down
                 : Resource.Drawable.icon_arrow_up;
 
@@ -2160,22 +2160,22 @@ namespace TellaRa.Droid.Activities.Messages
 
             switch (_viewModel.SortType)
             {
-                case FilterAndSortType.Date:
+                case FilterAndSortType.SortDate:
                 {
                     SetVisibility(_ivSortDate, true);
                     MakeViewInvisible(_ivSortSubject, true);
-                    _tvSortDate.ContentDescription = sortOrder == SortOrderEnum.Decrease
+                    _tvSortDate.ContentDescription = sortOrder == SortOrderEnum.Descending
                         ? _tvSortDate.Text + ", " + MessageOverviewPageViewModel.Descending
                         : _tvSortDate.Text + ", " + MessageOverviewPageViewModel.Ascending;
                     _btSort.ContentDescription = _tvSortDate.ContentDescription;
                     _ivSortDate.SetBackgroundResource(sortIcon);
                     break;
                 }
-                case FilterAndSortType.Subject:
+                case FilterAndSortType.SortSubject:
                 {
                     MakeViewInvisible(_ivSortDate, true);
                     SetVisibility(_ivSortSubject, true);
-                    _tvSortSubject.ContentDescription = sortOrder == SortOrderEnum.Decrease
+                    _tvSortSubject.ContentDescription = sortOrder == SortOrderEnum.Descending
                         ? _tvSortSubject.Text + ", " + MessageOverviewPageViewModel.Descending
                         : _tvSortSubject.Text + ", " + MessageOverviewPageViewModel.Ascending;
                     _btSort.ContentDescription = _tvSortSubject.ContentDescription;

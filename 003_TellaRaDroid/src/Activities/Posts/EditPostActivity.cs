@@ -208,7 +208,7 @@ namespace TellaRa.Droid.Activities.Posts
         {
             var selectedTimePeriod = selected as CommonTimePeriodViewModel;
             EditPostViewModel.SelectedTimePeriod = selectedTimePeriod;
-            if (EditPostViewModel.SelectedTimePeriod.Period is not TimePeriod.UntilIFixItMyself)
+            if (EditPostViewModel.SelectedTimePeriod.Period is not TimePeriod.None)
             {
                 var expireDateTime = EditPostViewModel.GetEndDateTimeFromTimePeriod();
                 _expireTimeDatePicker.DateTime = expireDateTime;
@@ -612,7 +612,7 @@ namespace TellaRa.Droid.Activities.Posts
             EditPostViewModel.PublishAt = _publishTimeDatePicker.DateTime.Value;
             _expireTimeDatePicker.MinimumDate = EditPostViewModel.ExpireAtMinimumDate;
 
-            if (EditPostViewModel.SelectedTimePeriod.Period is not TimePeriod.UntilIFixItMyself)
+            if (EditPostViewModel.SelectedTimePeriod.Period is not TimePeriod.None)
             {
                 var expireDateTime = EditPostViewModel.GetEndDateTimeFromTimePeriod();
                 _expireTimeDatePicker.DateTime = expireDateTime;

@@ -182,7 +182,7 @@ namespace TellaRa.Droid.CustomViews.Gallery
                     var localUrl = await _cachingManager.GetImage(
                         new AndroidImageCachingObj(ServiceLocator.Current.GetInstance<SQLiteImageCachingManager>(), new FileServiceManager()) { Url = fileUrl }, 
                         true, 
-                        isVideo: _aulaFileResult?.MediaType == MediaTypeEnum.VIDEO, 
+                        isVideo: _aulaFileResult?.MediaType == MediaTypeEnum.Video, 
                         isSecondTry: _aulaFileResult?.HasVideoThumbnail ?? false
                     );
 
@@ -203,7 +203,7 @@ namespace TellaRa.Droid.CustomViews.Gallery
 
                                 // This only fires while the activity is alive. After it is
                                 // destroyed, neither completion nor failure is raised.
-                                OnSetImageCompleted?.Invoke(_aulaFileResult?.MediaType ?? MediaTypeEnum.IMAGE);
+                                OnSetImageCompleted?.Invoke(_aulaFileResult?.MediaType ?? MediaTypeEnum.Image);
                             }
                         }
                         else {

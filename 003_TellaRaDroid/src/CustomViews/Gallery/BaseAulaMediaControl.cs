@@ -44,11 +44,11 @@ namespace TellaRa.Droid.CustomViews.Gallery
         {
         }
 
-        public virtual void OnSetImageCompleted(MediaTypeEnum type = MediaTypeEnum.IMAGE)
+        public virtual void OnSetImageCompleted(MediaTypeEnum type = MediaTypeEnum.Image)
         {
             AulaThumbnailView.OnImageSet(type);
             // Message media keeps its thumbnail visible after loading.
-            if (type != MediaTypeEnum.MESSAGE)
+            if (type != MediaTypeEnum.Message)
             {
                 AulaThumbnailView.Visibility = ViewStates.Gone;
             }
@@ -61,7 +61,7 @@ namespace TellaRa.Droid.CustomViews.Gallery
             // finished file is not skipped.
             if (aulaFileResult != null && aulaFileResult.Status == FileStatusEnum.PENDING)
             {
-                if (aulaFileResult.MediaType != MediaTypeEnum.VIDEO && aulaFileResult.MediaType != MediaTypeEnum.MESSAGE)
+                if (aulaFileResult.MediaType != MediaTypeEnum.Video && aulaFileResult.MediaType != MediaTypeEnum.Message)
                 {
                     SetPendingImagePlaceholder(aulaFileResult);
 

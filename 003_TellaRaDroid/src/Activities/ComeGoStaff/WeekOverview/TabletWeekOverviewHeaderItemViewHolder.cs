@@ -199,11 +199,11 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
         public void SetWeekDayNames()
         {
             _nameTv.Text = "COME_GO_EMPLOYEE_WEEK_OVERVIEW_TABLET_NAME".Translate().ToUpper();
-            _mondayDayTv.Text = WeekDay.monday.ToFriendlyUpperString();
-            _tuesdayDayTv.Text = WeekDay.tuesday.ToFriendlyUpperString();
-            _wednesdayDayTv.Text = WeekDay.wednesday.ToFriendlyUpperString();
-            _thursdayDayTv.Text = WeekDay.thursday.ToFriendlyUpperString();
-            _fridayDayTv.Text =WeekDay.friday.ToFriendlyUpperString();
+            _mondayDayTv.Text = WeekDay.Monday.ToFriendlyUpperString();
+            _tuesdayDayTv.Text = WeekDay.Tuesday.ToFriendlyUpperString();
+            _wednesdayDayTv.Text = WeekDay.Wednesday.ToFriendlyUpperString();
+            _thursdayDayTv.Text = WeekDay.Thursday.ToFriendlyUpperString();
+            _fridayDayTv.Text =WeekDay.Friday.ToFriendlyUpperString();
         }
 
         /// <summary>

@@ -153,7 +153,7 @@ namespace TellaRa.Droid.Activities.Messages.MessageThread
 					mHolder.SetSelectStatusOfExportingDocument(message, _threadSubscription, _parentFragment.MessageListViewModel.ExportMessageToDocViewModel.IsSelectingForMessageId(message.Id));
 				}
 
-				if (message.MessageType == MessageType.MessageIsDeleted)
+				if (message.MessageType == MessageType.MessageDeleted)
 				{
 					mHolder.StyleAsDeletedMessage();
 				}

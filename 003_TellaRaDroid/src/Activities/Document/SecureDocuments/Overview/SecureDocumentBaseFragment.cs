@@ -216,7 +216,7 @@ public abstract class SecureDocumentBaseFragment : AulaBaseFragment, IAulaNotifi
     /// </summary>
     private void OnAssociationModeChange(AssociationModeEnum mode)
     {
-        if (mode == AssociationModeEnum.PersistingChange)
+        if (mode == AssociationModeEnum.Confirm)
         {
             _refresher.Enabled = false;
         }
@@ -673,7 +673,7 @@ public abstract class SecureDocumentBaseFragment : AulaBaseFragment, IAulaNotifi
                     // across the refresh. Otherwise it is cleared. Either way the owner is sent
                     // the new selection.
                     if (SecureDocumentSimpleViewModel.AssociationMode.Value !=
-                        AssociationModeEnum.PersistingChange)
+                        AssociationModeEnum.Confirm)
                     {
                         ResetSelectionState();
                     }

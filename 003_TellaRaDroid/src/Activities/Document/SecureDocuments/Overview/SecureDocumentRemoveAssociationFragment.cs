@@ -103,7 +103,7 @@ public class SecureDocumentRemoveAssociationFragment : SecureDocumentBaseFragmen
         {
             // With preselected documents, the list shows exactly those documents, all marked
             // selected, instead of the paged source.
-            SecureDocumentSimpleViewModel.AssociationMode.Value = AssociationModeEnum.DocumentsSelecting;
+            SecureDocumentSimpleViewModel.AssociationMode.Value = AssociationModeEnum.Select;
             adapter.DocumentSource = new RangeObservableCollection<SecureDocumentSimpleViewModel>(_selectingDocumentArguments.SelectedDocuments ?? new List<SecureDocumentSimpleViewModel>());
             adapter.IsSelectingList = _selectingDocumentArguments.SelectedDocuments?.Select(document => document.Id).ToList() ?? new List<long>();
             
@@ -154,7 +154,7 @@ public class SecureDocumentRemoveAssociationFragment : SecureDocumentBaseFragmen
                 if (_questionLabel != null)
                     Utils.Utils.SetVisibility(_questionLabel, false);
                 break;
-            case AssociationModeEnum.DocumentsSelecting:
+            case AssociationModeEnum.Select:
                 UpdateSelectAllCheckboxVisibility();
                 UpdateFilterAndSortLayoutVisibility(false);
                 UpdateSelectAllTextAndCheckBoxAccessibility();
@@ -177,7 +177,7 @@ public class SecureDocumentRemoveAssociationFragment : SecureDocumentBaseFragmen
         if (Activity is { IsFinishing: false })
         {
             // The select-all checkbox is hidden while preselected documents are being shown.
-            Utils.Utils.SetVisibility(_selectAllCheckbox, SecureDocumentSimpleViewModel.AssociationMode.Value != AssociationModeEnum.DocumentsSelecting);
+            Utils.Utils.SetVisibility(_selectAllCheckbox, SecureDocumentSimpleViewModel.AssociationMode.Value != AssociationModeEnum.Select);
         }
     }
 
@@ -249,7 +249,7 @@ public class SecureDocumentRemoveAssociationFragment : SecureDocumentBaseFragmen
     {
         SecureDocumentOverviewChooseModeAdapter? adapter = SecureDocumentsRecycleViewAdapter as SecureDocumentOverviewChooseModeAdapter;
 
-        if (SecureDocumentSimpleViewModel.AssociationMode.Value is AssociationModeEnum.DocumentsSelecting)
+        if (SecureDocumentSimpleViewModel.AssociationMode.Value is AssociationModeEnum.Select)
             return;
         
         await base.ShouldLoadMore();
@@ -273,7 +273,7 @@ public class SecureDocumentRemoveAssociationFragment : SecureDocumentBaseFragmen
     /// </summary>
     protected override async void OnLoadMoreScrollCheck(int dx, int dy)
     {
-        if (SecureDocumentSimpleViewModel.AssociationMode.Value is AssociationModeEnum.DocumentsSelecting)
+        if (SecureDocumentSimpleViewModel.AssociationMode.Value is AssociationModeEnum.Select)
         {
             int firstVisibleItemPosition = _secureDocumentsLayoutManager!.FindFirstVisibleItemPosition();
             int lastVisibleItemPosition = _secureDocumentsLayoutManager.FindLastVisibleItemPosition();

@@ -20,5 +20,9 @@ public enum MediaTypeEnum
     /// Combined masks: Video | Sound is 2 | 4 = 6, and adding Image gives 7.
     /// </summary>
     MediaWithDuration = Video | Sound, // 6
-    Media = MediaWithDuration | Image // 7
+    Media = MediaWithDuration | Image, // 7
+    /// <summary>
+    /// Media shown inside a message: it keeps its thumbnail after loading.
+    /// </summary>
+    Message = 1 << 3 // 8
 }
