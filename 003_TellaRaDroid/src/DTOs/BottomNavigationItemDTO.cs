@@ -7,6 +7,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using TellaRa.Droid.Utils;
+using TellaRa.Droid.Utils.Styles.StyleSet;
 using TellaRa.Services.Singleton;
 using TellaRa.Utils;
 using TellaRa.ViewModels.AulaMainPage;
@@ -20,21 +21,6 @@ namespace TellaRa.Droid.DTOs
     public class BottomNavigationItemDTO : AbstractMainPageBottomBarData
     {
         private static readonly HttpClient _iconClient = new HttpClient();
-
-        /// <summary>
-        /// The icon of each module, as the notification settings show the modules too.
-        /// </summary>
-        private static readonly Dictionary<string, int> _moduleIcons = new()
-        {
-            { "overview", Resource.Drawable.posts },
-            { "calendar", Resource.Drawable.calendar },
-            { "messages", Resource.Drawable.messages },
-            { "gallery", Resource.Drawable.media },
-            { "documents", Resource.Drawable.folder },
-            { "presence", Resource.Drawable.schedule_icon },
-            { "groups", Resource.Drawable.icon_group },
-            { "more-item", Resource.Drawable.ic_ellipsis },
-        };
 
         public BottomNavigationItemDTO()
         {
@@ -59,7 +45,7 @@ namespace TellaRa.Droid.DTOs
 
         /// <summary>
         /// A widget's icon is loaded from its address (the employee's icon for an employee); a
-        /// module's comes from the app, tinted when the entry is the selected one. Null when there
+        /// module's comes from the profile's style set, tinted when the entry is the selected one. Null when there
         /// is none or it cannot be loaded.
         /// </summary>
         public async Task<Drawable> GetImage(Context context, bool isSelected)
@@ -71,7 +57,8 @@ namespace TellaRa.Droid.DTOs
                 return await LoadIcon(context, iconUrl);
             }
 
-            if (Id == null || !_moduleIcons.TryGetValue(Id, out var iconResource))
+            var iconResource = AulaStyleSetManager.ResponsibleSet.GetImageForTabBar(Id, isSelected);
+            if (iconResource == 0)
                 return null;
 
             var drawable = context.GetDrawable(iconResource);

@@ -52,7 +52,7 @@ namespace TellaRa.Droid.Plugins.SpecialTextHandler
             registrationManager
                 .Register(new AndroidSpecialTextCopyTextExecutioner());
             return new SpecialTextController(registrationManager,
-                decoderRegistrationManager:SpecialTextDecoderRegistrationManager.CreateCopyOnly());
+                decoderManager:SpecialTextDecoderRegistrationManager.CreateCopyOnly());
         }
     }
 }

@@ -8,7 +8,7 @@ namespace TellaRa.Droid.Plugins.SpecialTextHandler.Executioner
     /// <summary>
     /// Adds no behaviour of its own; copying relies entirely on the base executioner.
     /// </summary>
-    public class AndroidSpecialTextCopyTextExecutioner: SpecialTextExecutioner<SpecialTextCopyDecoderModel>
+    public class AndroidSpecialTextCopyTextExecutioner: SpecialTextCopyTextExecutioner
     {
        
     }
