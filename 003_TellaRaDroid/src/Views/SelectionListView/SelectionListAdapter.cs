@@ -68,7 +68,7 @@ namespace TellaRa.Droid.Views.SelectionListView
             return new AulaSelectionHeaderViewHolder(headerView);
         }
 
-        protected override void OnBindViewHolderForCell(RecyclerView.ViewHolder holder, ViewModels.IndexPath indexPath)
+        protected override void OnBindViewHolderForCell(RecyclerView.ViewHolder holder, IndexPath indexPath)
         {
             var selectionViewHolder = holder as AulaSelectionViewHolder;
             if (selectionViewHolder == null)

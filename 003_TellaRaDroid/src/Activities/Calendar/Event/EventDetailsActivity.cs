@@ -7,7 +7,6 @@ using TellaRa.Droid.CustomViews.OptionListBottomSheet;
 using TellaRa.Droid.Utils.ViewExtension;
 using TellaRa.Configuration;
 using TellaRa.CustomViews.OptionListBottomSheet;
-using TellaRa.Droid.CustomViews.RecipientsGroupTextView;
 using TellaRa.Droid.Services;
 using TellaRa.Enums.MetricsEnums;
 using TellaRa.Services.CrossPlatform;
