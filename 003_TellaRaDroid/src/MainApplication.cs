@@ -1,8 +1,6 @@
 using Android.App;
 using Android.Runtime;
 using TellaRa.Droid.CrossPlatformServices;
-using TellaRa.Droid.Interfaces;
-using TellaRa.Droid.Receivers;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums;
 using TellaRa.ServiceManagers.Keystore;
@@ -127,7 +125,7 @@ namespace TellaRa.Droid
             // ExceptionObject is typed as object, so the cast assumes a managed Exception.
             if (args?.ExceptionObject != null)
             {
-                LogUtils.LogExceptionForReport((Exception)args.ExceptionObject, "Unhandled exception - Making the app crash.", LogLevel.CRITICAL);
+                LogUtils.LogExceptionForReport((Exception)args.ExceptionObject, "Unhandled exception - Making the app crash.", LogLevel.Critical);
             }
         }
 

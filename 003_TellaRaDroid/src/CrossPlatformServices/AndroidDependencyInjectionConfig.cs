@@ -53,7 +53,7 @@ namespace TellaRa.Droid.CrossPlatformServices
             // "large" each keep one shared instance, and callers choose between them by name.
             unityContainer.RegisterSingleton<TellaRa.Plugins.ImageCachingManager.ImageCachingManager, AndroidImageCachingManager>();
             unityContainer.RegisterSingleton<TellaRa.Plugins.ImageCachingManager.ImageCachingManager, AndroidLargeImageCachingManager>("large");
-            unityContainer.RegisterSingleton<IEmailNotificationsHandler, AndroidEmailNotificationsHandler>();
+            unityContainer.RegisterSingleton<IEmailNotificationsHandler, AndroidEmailNotificationsHandler.AndroidEmailNotificationsHandler>();
             unityContainer.RegisterType<ISecureStorageHelper, DroidSecureStorageHelper>();
             unityContainer.RegisterType<IBadgeUpdate, DroidBadgeUpdateService>();
             unityContainer.RegisterType<ICrossPlatformNotificationPermissionService, AndroidNotificationPermissionService>();

@@ -373,6 +373,27 @@ namespace Android.Webkit
         }
     }
 
+    /// <summary>The web views' cookie jar: cookies set for a site are kept by its host.</summary>
+    public class CookieManager : Java.Lang.Object
+    {
+        private readonly Dictionary<string, Dictionary<string, string>> _cookies = new();
+        public static CookieManager Instance { get; } = new CookieManager();
+        public bool AcceptCookie { get; private set; } = true;
+        public void SetAcceptCookie(bool accept) => AcceptCookie = accept;
+        public void SetCookie(string url, string value)
+        {
+            if (!AcceptCookie || value == null) return;
+            var pair = value.Split(';')[0].Split('=', 2);
+            lock (_cookies)
+            {
+                var host = Android.Net.Uri.Parse(url).Host ?? url;
+                if (!_cookies.TryGetValue(host, out var site)) _cookies[host] = site = new Dictionary<string, string>();
+                site[pair[0].Trim()] = pair.Length > 1 ? pair[1].Trim() : string.Empty;
+            }
+        }
+        public void Flush() { }
+    }
+
     public class AbsoluteLayout : ViewGroup
     {
         public AbsoluteLayout(Context context) : base(context) { }

@@ -64,6 +64,7 @@ namespace AndroidX.AppCompat.App
         protected AlertDialog(Context context) : base(context) { }
         public string Title { get; private set; }
         public string Message { get; private set; }
+        public void SetMessage(string message) => Message = message;
         private readonly Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Handler)> _buttons = new();
         private readonly Dictionary<int, Button> _buttonViews = new();
 

@@ -12,7 +12,6 @@ namespace TellaRa.Utils.MessagingCenter
         private const string LogoutKey = "LogoutNeededKey";
         private const string LogoutIfPinCodeViewKey = "LogoutNeededIfPinCodeViewKey";
         private const string LoginScreenEncounteredKey = "LoginScreenEncounteredKey";
-        private const string LoginAndInitialRenderingFinishedKey = "LoginAndInitialRenderingFinishedKey";
         private const string ForceUpdateKey = "ForceUpdateKey";
 
         public static void SubscribeLogout(object subscriber, Action<object, bool> action)
@@ -58,9 +57,13 @@ namespace TellaRa.Utils.MessagingCenter
             MessagingCenter.Send<object>(sender, LoginScreenEncounteredKey);
         }
 
+        /// <summary>
+        /// The first screen after sign-in was drawn: those waiting on LoginFinishedMessagingCenter
+        /// go on.
+        /// </summary>
         public static void NotifyLoginAndInitialRenderingFinished(object sender)
         {
-            MessagingCenter.Send<object>(sender, LoginAndInitialRenderingFinishedKey);
+            LoginFinishedMessagingCenter.NotifyLoginAndInitialRenderingFinished(sender, true);
         }
 
         public static void SubscribeForceUpdate(object subscriber, Action<object, bool> action)

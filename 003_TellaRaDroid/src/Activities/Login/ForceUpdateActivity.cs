@@ -8,7 +8,6 @@ using TellaRa.Configuration;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.CustomViews.AulaTextView;
 using TellaRa.Droid.Utils;
-using TellaRa.Mobile.Droid;
 using TellaRa.ViewModels;
 using System;
 

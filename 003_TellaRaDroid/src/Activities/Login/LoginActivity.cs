@@ -224,7 +224,7 @@ namespace TellaRa.Droid.Activities.Login
 
             var iconDrawable = GetDrawable(Resource.Drawable.tabler_icon_info_circle);
             var image = new Tuple<TextView, Android.Graphics.Drawables.Drawable>(_tvImportantInformation, iconDrawable);
-            image.SetStyleOnInfoTextView(this, 28, 28, 12);
+            TextViewExtension.SetStyleOnInfoTextView(image, this, 28, 28, 12);
         }
 
         private void OnLinkClicked(string url)
@@ -523,7 +523,7 @@ namespace TellaRa.Droid.Activities.Login
             {
                 _progressBar.Visibility = ViewStates.Visible;
 
-                OperationResult result;
+                bool? result;
 
                 OnboardingViewModel onboardingViewModel = new OnboardingViewModel();
                 result = await onboardingViewModel.LoadOnboardingFromLogin();

@@ -10,7 +10,6 @@ using Android.Widget;
 using Microsoft.Maui.ApplicationModel;
 using AndroidX.Activity;
 using CommonServiceLocator;
-using TellaRa.Droid.Activities.Articles;
 using TellaRa.Droid.Activities.Onboarding;
 using TellaRa.Droid.FireBase;
 using TellaRa.Droid.Utils;
@@ -34,7 +33,6 @@ using TellaRa.ViewModels.Login;
 using TellaRa.Utils.MessagingCenter;
 using TellaRa.ViewModels.Onboarding;
 using TellaRa.Droid.Activities.Partials;
-using TellaRa.UtilsService.UserData;
 using Android.Graphics.Drawables;
 
 namespace TellaRa.Droid.Activities.Login
@@ -124,7 +122,7 @@ namespace TellaRa.Droid.Activities.Login
 
 
             _pin.Hint = PinCodeViewModel.AccessInsertPinHint;
-            _pin.SetHintTextColor(Platform.AppContext.Resources.GetColor(Resource.Color.et_pin_hint));
+            _pin.SetHintTextColor(Microsoft.Maui.ApplicationModel.Platform.AppContext.Resources.GetColor(Resource.Color.et_pin_hint));
             description.Text = PinCodeViewModel.DescriptionTxt;
             hintdescriptionfour.Text = PinCodeViewModel.Hint6NumberTxt;
             startFingerprint.Text = PinCodeViewModel.StartFingerprint;
@@ -304,12 +302,12 @@ namespace TellaRa.Droid.Activities.Login
 
                 if (!errors.ShowConfirmBox)
                 {
-                    LogUtils.LogMessageForReport("EnterPressed(PinValidation)-1: No errors", LogLevel.Information);
+                    LogUtils.LogMessageForReport("EnterPressed(PinValidation)-1: No errors", LogLevel.Info);
                     LoginWithPin(sender, default);
                 }
                 else
                 {
-                    LogUtils.LogMessageForReport("EnterPressed(PinValidation)-2: With errors", LogLevel.Information, "The user got error message: " + errors.Description);
+                    LogUtils.LogMessageForReport("EnterPressed(PinValidation)-2: With errors", LogLevel.Info, "The user got error message: " + errors.Description);
                     ThreadingUtils.ExecuteOnMainThread(() =>
                     {
                         new CustomDialog(this, errors, null, null).Show();
@@ -417,7 +415,7 @@ namespace TellaRa.Droid.Activities.Login
                     return;
                 }
 
-                if (confirmBoxTexts.Key == BioAuthStatus.CanTryAgain && confirmBoxTexts.Value?.ShowConfirmBox == true)
+                if (confirmBoxTexts.Key == BioAuthStatus.BIOAUTH_DENIED && confirmBoxTexts.Value?.ShowConfirmBox == true)
                 {
                     LogUtils.LogMessageForReport($"LoginWithFingerPrint-1: CanTryAgain");
                     ThreadingUtils.ExecuteOnMainThread(() =>
@@ -425,7 +423,7 @@ namespace TellaRa.Droid.Activities.Login
                         new CustomDialog(this, confirmBoxTexts.Value, LoginWithFingerPrint, null).Show();
                     });
                 }
-                else if (confirmBoxTexts.Key == BioAuthStatus.CanNotTryAgain && confirmBoxTexts.Value?.ShowConfirmBox == true)
+                else if (confirmBoxTexts.Key == BioAuthStatus.BIOAUTH_DENIED_SUPPORTED && confirmBoxTexts.Value?.ShowConfirmBox == true)
                 {
                     LogUtils.LogMessageForReport($"LoginWithFingerPrint-2: CanNotTryAgain");
                     ThreadingUtils.ExecuteOnMainThread(() =>
@@ -434,7 +432,7 @@ namespace TellaRa.Droid.Activities.Login
                         LoginFinishedMessagingCenter.NotifyLoginAndInitialRenderingFinished(this, false);
                     });
                 }
-                else if (confirmBoxTexts.Key == BioAuthStatus.Accepted)
+                else if (confirmBoxTexts.Key == BioAuthStatus.BIOAUTH_APPROVED)
                 {
                     LogUtils.LogMessageForReport($"LoginWithFingerPrint-3: Fingerprint Accepted");
                     LoginUser(this, default);

@@ -1,6 +1,5 @@
 using AndroidX.Core.Content;
 using TellaRa.CustomViews.AulaToast;
-using TellaRa.Droid.Enums;
 using TellaRa.Droid.Utils;
 
 namespace TellaRa.Droid.Activities.Partials

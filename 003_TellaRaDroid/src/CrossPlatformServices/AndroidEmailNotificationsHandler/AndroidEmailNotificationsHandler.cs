@@ -4,7 +4,6 @@ using TellaRa.Droid.Activities.Login;
 using TellaRa.Utils.MessagingCenter;
 using TellaRa.Interfaces;
 using System;
-using TellaRa.Messaging;
 
 namespace TellaRa.Droid.CrossPlatformServices.AndroidEmailNotificationsHandler
 {

@@ -59,7 +59,7 @@ namespace TellaRa.Droid.CrossPlatformServices.ConfigureDeviceService
 
         public string GetOSVersion()
         {
-            return DeviceInfo.VersionString;
+            return Microsoft.Maui.Devices.DeviceInfo.VersionString;
         }
 
         /// <summary>
