@@ -13,5 +13,9 @@ namespace TellaRa.DataManager
         public PresenceConfigurationResultModel PresenceConfiguration { get; set; }
         public ComeGoUniStudentProfile UniStudent { get; set; }
         public PresenceStatusEnum State { get; set; }
+        /// <summary>
+        /// The state chosen on screen and not yet saved; null when it matches State.
+        /// </summary>
+        public PresenceStatusEnum? NewState { get; set; }
     }
 }

@@ -29,5 +29,9 @@ public enum ActivityTypeEnum
     /// </summary>
     PICK_UP = PICKED_UP_BY,
 
-    All = 99
+    All = 99,
+    /// <summary>
+    /// No one picks the child up; the daily overview shows the no-pickup icon for it.
+    /// </summary>
+    NoPickup
 }

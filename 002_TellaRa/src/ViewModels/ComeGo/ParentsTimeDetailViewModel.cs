@@ -1,3 +1,4 @@
+using TellaRa.Plugins.ControlValidationManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,8 +25,10 @@ using I18NPortable;
 
 namespace TellaRa.ViewModels.ComeGo
 {
-    public class ParentsTimeDetailViewModel : BaseViewModel
+    public class ParentsTimeDetailViewModel : BaseViewModel, IViewModelValidation
     {
+        public ControlValidationManager ControlValidationManager { get; } = new ControlValidationManager();
+
         public List<BaseActivityTypeViewModel> Activities { get; set; } = new List<BaseActivityTypeViewModel>();
         public DateTime? PrefilledStartTime;
         public DateTime? PrefilledEndTime;

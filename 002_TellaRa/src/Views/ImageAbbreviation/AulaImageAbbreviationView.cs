@@ -36,5 +36,8 @@ public enum ProfilePictureStyle
 {
     Rounded,
     Square,
-    RoundedCorner
+    RoundedCorner,
+    Gray,
+    Small,
+    CheckIn
 }

@@ -175,16 +175,16 @@ namespace TellaRa.Droid.Activities.ActivityList
             Fragment fragment = null;
             switch (type)
             {
-                case ComeGoStaffTabEnum.Overview:
+                case ComeGoStaffTabEnum.ActivityList:
                     fragment = new ActivityListOverviewFragment();
                     break;
                 case ComeGoStaffTabEnum.WeekOverview:
                     fragment = new WeekOverviewFragment();
                     break;
-                case ComeGoStaffTabEnum.VacationRegistration:
+                case ComeGoStaffTabEnum.VacationRegistrationOverview:
                     fragment = new VacationRegistrationOverviewFragment();
                     break;
-                case ComeGoStaffTabEnum.Closed:
+                case ComeGoStaffTabEnum.OpeningHoursAndClosedDays:
                     {
                         // Staff allowed to pick an institution get a list first; otherwise the
                         // overview opens for the view model's institution code.

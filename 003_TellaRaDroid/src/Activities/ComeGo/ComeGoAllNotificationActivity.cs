@@ -21,15 +21,10 @@ using Plugin.SecureStorage;
 using AndroidX.SwipeRefreshLayout.Widget;
 using I18NPortable;
 using TellaRa.Enums.ComeGo;
-using TellaRa.Models.Filtering;
-using TellaRa.Droid.CustomViews.AulaProfileBar;
 using TellaRa.Utils.MessagingCenter;
 using TellaRa.Enums.Notifications;
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
-using TellaRa.Models.Notifications;
-using TellaRa.ViewModels.Calendar.Event.Notifications;
 using TellaRa.Services.Singleton;
-using TellaRa.Droid.Utils.Chat;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace TellaRa.Droid.Activities.ComeGo

@@ -160,27 +160,27 @@ namespace TellaRa.Droid.Activities.ComeGo
 
 		private void OnNavigateToOpeningHoursAndClosedDaysInstitutionPageClick(object sender, EventArgs e)
 		{
-			NavigateToSubPageHandler(ComeGoTabEnum.OpeningHoursAndClosedDaysinstitutionweeklyoverview);
+			NavigateToSubPageHandler(ComeGoTabEnum.OpeningHoursAndClosedDaysInstitutionListPage);
 		}
 
 		private void OnNavigateToOpeningHoursAndClosedDaysClick(object sender, EventArgs e)
 		{
-			NavigateToSubPageHandler(ComeGoTabEnum.OpeningHoursAndClosedDaysOverview);
+			NavigateToSubPageHandler(ComeGoTabEnum.OpeningHoursAndClosedDays);
 		}
 
 		private void OnNavigateToPickUpResponsibleClick(object sender, EventArgs e)
 		{
-			NavigateToSubPageHandler(ComeGoTabEnum.ResponsiblePickup);
+			NavigateToSubPageHandler(ComeGoTabEnum.PickupResponsible);
 		}
 
 		private void OnNavigateToPickUpAndArrivalTimesClick(object sender, EventArgs e)
 		{
-			NavigateToSubPageHandler(ComeGoTabEnum.Times);
+			NavigateToSubPageHandler(ComeGoTabEnum.TimeTab);
 		}
 
 		private void OnNavigateToVacationRegistrationClick(object sender, EventArgs e)
 		{
-			NavigateToSubPageHandler(ComeGoTabEnum.Absence);
+			NavigateToSubPageHandler(ComeGoTabEnum.AbsenceTab);
 		}
 
 		private void NavigateToSubPageHandler(ComeGoTabEnum page)

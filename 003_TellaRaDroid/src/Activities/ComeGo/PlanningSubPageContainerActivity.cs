@@ -12,11 +12,9 @@ using TellaRa.Droid.Activities.ComeGo.AbsenceTab;
 using TellaRa.Droid.Activities.ComeGo.OpeningHoursAndClosedDays;
 using TellaRa.Droid.Activities.ComeGo.ResponsiblePickup;
 using TellaRa.Droid.Activities.ComeGo.TimesTab;
-using TellaRa.Droid.CustomViews.AulaProfileBar;
 using TellaRa.Droid.Interface;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Utils.BackButtonPressedHandler;
-using TellaRa.Droid.Utils.MessageBoxUtils;
 using TellaRa.Enums;
 using TellaRa.Enums.ComeGo;
 using TellaRa.Interfaces;
@@ -24,10 +22,6 @@ using TellaRa.Models.Messages;
 using TellaRa.Services.Singleton;
 using TellaRa.Utils;
 using TellaRa.ViewModels;
-using TellaRa.ViewModels.ComeGo.AbsenceTab;
-using TellaRa.ViewModels.ComeGo.AbsenceTab.AbsenceTabFeature;
-using TellaRa.ViewModels.OtherApps;
-using TellaRa.ViewModels.Portal;
 using I18NPortable;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
@@ -86,12 +80,12 @@ namespace TellaRa.Droid.Activities.ComeGo
 			// reading InstitutionCode throw.
 			return Data switch
 			{
-				ComeGoTabEnum.Absence => new VacationRequestPageFragment(),
-				ComeGoTabEnum.Times => new ComeGoTimesTabFragment(),
-				ComeGoTabEnum.ResponsiblePickup => new ComeGoPickupFragment(),
-				ComeGoTabEnum.OpeningHoursAndClosedDaysinstitutionweeklyoverview =>
+				ComeGoTabEnum.AbsenceTab => new VacationRequestPageFragment(),
+				ComeGoTabEnum.TimeTab => new ComeGoTimesTabFragment(),
+				ComeGoTabEnum.PickupResponsible => new ComeGoPickupFragment(),
+				ComeGoTabEnum.OpeningHoursAndClosedDaysInstitutionListPage =>
 					new ComeGoOpeningHoursAndClosedDaysInstitutionListFragment(),
-				ComeGoTabEnum.OpeningHoursAndClosedDaysOverview =>
+				ComeGoTabEnum.OpeningHoursAndClosedDays =>
 					new ComeGoOpeningHoursAndClosedDaysOverviewPageFragment(
 						ProfileManager.Instance.GetInstitutionsFromSelectedChildren().FirstOrDefault()
 							.InstitutionCode)

@@ -259,6 +259,16 @@ namespace TellaRa.ViewModels.ComeGo.GuardianAbsence
         }
 
 
+        /// <summary>
+        /// Set by the page while it is on screen; filter changes are acted on only then.
+        /// </summary>
+        public bool IsShowing { get; set; }
+
+        /// <summary>
+        /// The selected children changed: the sections are fetched again for the new selection.
+        /// </summary>
+        public Task ChildFilterChanged() => FetchDataAsync();
+
         public async Task FetchDataAsync()
         {
             // Overlapping fetches are turned away or serialized by the queue lock; a call that may

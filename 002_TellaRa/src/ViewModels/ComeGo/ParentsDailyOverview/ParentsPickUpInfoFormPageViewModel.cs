@@ -1,3 +1,4 @@
+using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.CustomViews.AutoComplete.Models;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.CustomViews.SelectionTableView;
@@ -20,8 +21,10 @@ using Plugin.Fingerprint.Abstractions;
 
 namespace TellaRa.ViewModels.ComeGo.ParentsDailyOverview;
 
-public class ParentsPickUpInfoFormPageViewModel : BaseViewModel
+public class ParentsPickUpInfoFormPageViewModel : BaseViewModel, IViewModelValidation
 {
+    public ControlValidationManager ControlValidationManager { get; } = new ControlValidationManager();
+
     public const int RemarkMaxChar = 250;
     private const int NewPickUpPersonMaxChar = 100;
     private const int NewPickUpPersonMinChar = 2;

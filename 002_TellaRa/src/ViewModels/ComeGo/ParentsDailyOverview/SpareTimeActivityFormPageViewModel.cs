@@ -1,3 +1,4 @@
+using TellaRa.Plugins.ControlValidationManager;
 using System.Reflection;
 using TellaRa.DomainService.ComeGo;
 using TellaRa.DTOs.ComeGo;
@@ -19,8 +20,10 @@ namespace TellaRa.ViewModels.ComeGo.ParentsDailyOverview;
 /// View model for the form where a parent edits one day's after-school activity times and comment,
 /// validates them against today's opening hours and saves them.
 /// </summary>
-public class SpareTimeActivityFormPageViewModel : BaseViewModel
+public class SpareTimeActivityFormPageViewModel : BaseViewModel, IViewModelValidation
 {
+    public ControlValidationManager ControlValidationManager { get; } = new ControlValidationManager();
+
     public const int RemarkMaxChar = 250;
 
     public class SpareTimeActivityFormArgument

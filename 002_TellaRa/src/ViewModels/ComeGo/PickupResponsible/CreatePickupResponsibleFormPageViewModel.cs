@@ -32,7 +32,7 @@ public class CreatePickupResponsibleFormPageViewModel : BaseViewModel, IViewMode
 
     public ControlValidationManager ControlValidationManager { get; } = new ControlValidationManager();
 
-    public CreatePickupResponsibleFormPageViewModel(long? childInstId)
+    public CreatePickupResponsibleFormPageViewModel(long? childInstId = null)
     {
         _comeGoServiceManager = new ComeGoServiceManager();
         _configurationDataManager = ServiceLocator.Current.GetInstance<ComeGoConfigurationDataManager>();

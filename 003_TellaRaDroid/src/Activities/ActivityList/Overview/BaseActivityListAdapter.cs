@@ -11,8 +11,6 @@ using TellaRa.Droid.Activities.Common;
 using TellaRa.Droid.Utils;
 using Android.Content;
 using TellaRa.Droid.Activities.ComeGoStaff.Overview;
-using TellaRa.Interactors;
-using TellaRa.Services.Utils;
 
 namespace TellaRa.Droid.Activities.ActivityList.Overview
 {

@@ -79,7 +79,7 @@ namespace TellaRa.Droid.Activities.ComeGo.AbsenceTab
                 {
                     if (PresenceStatusEnum.Present == _childStatus.State)
                     {
-                        _childStatus.NewState = PresenceStatusEnum.Absent;
+                        _childStatus.NewState = PresenceStatusEnum.NotPresent;
                     }
                     else
                     {

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Widget;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.Common.Server.Exceptions;
 using TellaRa.DomainService.ComeGo.AbsencePage;
 using TellaRa.DTOs.ComeGo;
 using TellaRa.Droid.Activities.Common.BaseActivities;

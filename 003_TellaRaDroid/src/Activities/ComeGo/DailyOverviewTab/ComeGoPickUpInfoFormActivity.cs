@@ -15,16 +15,12 @@ using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.CustomViews.AutoCompleteSingleSelectionControl;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Utils.BackButtonPressedHandler;
-using TellaRa.Droid.Utils.TypeFace;
-using TellaRa.Droid.Utils.ViewExtension;
+using static TellaRa.Droid.Utils.ViewExtension;
 using TellaRa.Droid.Views.AulaSelectionEditor;
 using TellaRa.Droid.Views.AulaValidationField;
 using TellaRa.Droid.Views.DateTimePicker;
-using TellaRa.EventBus;
-using TellaRa.EventBus.Events.ComeGo;
 using TellaRa.Interfaces;
 using TellaRa.Plugins.ControlValidationManager;
-using TellaRa.Resources.Languages;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.ComeGo.ParentsDailyOverview;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
@@ -327,10 +323,10 @@ namespace TellaRa.Droid.Activities.ComeGo.DailyOverviewTab
             // of 0 lets suggestions show before anything is typed.
             _goHomeWithPersonSelector.AllowFreeText = false;
             _goHomeWithPersonSelector.MinimumLength = 0;
-            // Both pickers get the same style override and text picker type in a single chained
+            // Both pickers get the same style override and time picker type in a single chained
             // assignment.
             _leaveTimePicker.ShouldOverrideStylesForTimePicker = _selfDeciderStartLeaveTimePicker.ShouldOverrideStylesForTimePicker = true;
-            _leaveTimePicker.PickerType = _selfDeciderStartLeaveTimePicker.PickerType = DateTimePickerType.Text;
+            _leaveTimePicker.PickerType = _selfDeciderStartLeaveTimePicker.PickerType = DateTimePickerType.Time;
 
             // Limits the comment to 250 characters.
             _etPickUpTypeCommentInput.AddTextLengthLimit(250);

@@ -343,7 +343,7 @@ namespace TellaRa.Droid.Activities.ComeGo.DailyOverviewTab
             // Both pickers first get DateAndTime. The check-out picker is then set again to Time
             // further down, so only check-in keeps the date part. Moving that later assignment
             // would change the check-out picker type.
-            _tvCheckInTimePicker.PickerType = _tvCheckOutTimePicker.PickerType = DateTimePickerType.DateAndTime;
+            _tvCheckInTimePicker.PickerType = _tvCheckOutTimePicker.PickerType = DateTimePickerType.DateTime;
 
             _tvCheckOutTimePicker.RelatedDatePickerParams = new[]
             {
@@ -536,7 +536,7 @@ namespace TellaRa.Droid.Activities.ComeGo.DailyOverviewTab
 
             // An unhealthy child with no location symbol has no image to show. The status image is
             // hidden in that case, and the status text stays visible.
-            var noStatusButUnhealthy = _viewModel.Status == PresenceStatusEnum.Unhealthy
+            var noStatusButUnhealthy = _viewModel.Status == PresenceStatusEnum.Sick
                                        && string.IsNullOrEmpty(_viewModel.LocationSymbol);
             _statusImageView.SetVisibility(!noStatusButUnhealthy);
         }

@@ -8,7 +8,7 @@ using AndroidX.AppCompat.Widget;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
-using TellaRa.Droid.Utils.ViewExtension;
+using static TellaRa.Droid.Utils.ViewExtension;
 using TellaRa.Droid.Views.AulaValidationField;
 using TellaRa.Droid.Views.DateTimePicker;
 using TellaRa.Interfaces;

@@ -9,7 +9,6 @@ using TellaRa.Utils;
 using System.Collections.Generic;
 using Android.Views;
 using Android.Widget;
-using TellaRa.Hybrid.HybridFeatures.TabFooter;
 using TellaRa.ViewModels.ComeGo.PresenceDataViewModels;
 using TellaRa.Utils.ValidationPattern.Models;
 using TellaRa.Utils.ValidationPattern.Helpers;
@@ -19,7 +18,6 @@ using TellaRa.Droid.Views.AulaValidationField;
 using TellaRa.ViewModels;
 using TellaRa.Droid.Views.DateTimePicker;
 using TellaRa.DomainService.ComeGo;
-using TellaRa.Extensions.Extensions;
 using I18NPortable;
 
 namespace TellaRa.Droid.Activities.ComeGo.ForcedRegisterVacation
@@ -62,7 +60,7 @@ namespace TellaRa.Droid.Activities.ComeGo.ForcedRegisterVacation
 
                 return;
             }
-            else if (holder is not ForcedRegisterVacationContentViewHolder contentViewHolder)
+            if (holder is not ForcedRegisterVacationContentViewHolder contentViewHolder)
             {
                 return;
             }
@@ -586,7 +584,7 @@ namespace TellaRa.Droid.Activities.ComeGo.ForcedRegisterVacation
                 // views change views.
                 ThreadingUtils.ExecuteOnMainThread(async () =>
                 {
-                    await ValidatorManager.Validate(_vacationDate, validateOnChange: true, triggerUpdateUi: true);
+                    await ValidatorManager.Validate(_vacationDate, showInErrorPopup: false, markValidation: true);
                 });
             }
 

@@ -16,7 +16,6 @@ using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Utils.BackButtonPressedHandler;
-using TellaRa.Droid.Utils.PopUpHandlers;
 using TellaRa.Droid.Views.AulaValidationField;
 using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.ViewModels.ComeGo.PresenceDataViewModels;

@@ -13,6 +13,8 @@ using TellaRa.Utils;
 using TellaRa.Utils.MessagingCenter;
 using TellaRa.ViewModels.ComeGo;
 using TellaRa.ViewModels.ComeGo.ParentsDailyOverview;
+using ParentsDailyOverviewViewModel = TellaRa.ViewModels.ComeGo.ParentsDailyOverview.ParentsDailyOverviewViewModel;
+using ParentsDailyOverviewItemViewModel = TellaRa.ViewModels.ComeGo.ParentsDailyOverview.ParentsDailyOverviewItemViewModel;
 using TellaRa.ViewModels.Notification;
 using CommonServiceLocator;
 using Microsoft.Maui.ApplicationModel;

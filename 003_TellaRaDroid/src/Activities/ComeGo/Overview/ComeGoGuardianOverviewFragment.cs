@@ -13,7 +13,6 @@ using TellaRa.Droid.Activities.Partials;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.CustomViews.CustomViewPager;
 using TellaRa.Droid.CustomViews.TooltipButton;
-using TellaRa.Droid.Services;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.ViewModels.Common;
 using TellaRa.Enums.ComeGo;
@@ -182,7 +181,7 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
                     _allNotificationContainer.SetVisibility(false);
                     // For example, a count of 2 with three over-schedule entries in the list still
                     // shows only the first two.
-                    var notificationResult = NotificationComeGoViewModel.NotificationComeGoViewModels.Where(x => x.NotificationType == NotificationType.OverScheduleNotification).Take(2).ToList();
+                    var notificationResult = NotificationComeGoViewModel.NotificationComeGoViewModels.Where(x => x.NotificationType == NotificationType.Alert).Take(2).ToList();
                     _topNotificationListAdapter.UpdateData(notificationResult);
                 }
                 else
@@ -340,17 +339,17 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
         }
 
         /// <summary>
-        /// Returns null for any tab type other than Week or Schedule.
+        /// Returns null for any tab type other than DailyOverview or PlanningPage.
         /// </summary>
         private Fragment GenerateFragment(ComeGoTabEnum type)
         {
             Fragment fragment = null;
             switch (type)
             {
-                case ComeGoTabEnum.Week:
+                case ComeGoTabEnum.DailyOverview:
                     fragment = new ComeGoDailyOverviewTabFragment();
                     break;
-                case ComeGoTabEnum.Schedule:
+                case ComeGoTabEnum.PlanningPage:
                     fragment = new PlanningPageFragment();
                     break;
             }
@@ -385,7 +384,7 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
         public async Task OnUpdateAppNotifications(NotificationType notificationType)
         {
             // Ignored unless the user is on a group dashboard and the type is a real notification.
-            if (notificationType == NotificationType.None || !GroupManager.Instance.IsInGroupDashboard) return;
+            if (notificationType == NotificationType.Unknown || !GroupManager.Instance.IsInGroupDashboard) return;
             await UpdateBadge();
             if (!ServiceOperationUtils.CheckIfShouldContinue(this)) return;
             ThreadingUtils.ExecuteOnMainThread(Activity,async () =>
@@ -406,9 +405,9 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
         /// </summary>
         public async void OnDeleteAppNotifications(object sender, NotificationChangeArguments arg)
         {
-            if (!IsVisible || arg.NotificationType == NotificationType.None)
+            if (!IsVisible || arg.NotificationType == NotificationType.Unknown)
                 return;
-            if (arg.NotificationArea == NotificationArea.HomeComeGoOverviewBubble)
+            if (arg.NotificationArea == NotificationArea.Presence)
             {
                 await UpdateBadge();
             }

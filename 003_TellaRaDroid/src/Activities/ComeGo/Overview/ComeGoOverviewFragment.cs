@@ -376,16 +376,16 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
        AndroidX.Fragment.App.Fragment comeGoFragment = null;
        switch (type)
        {
-          case ComeGoTabEnum.Daily:
+          case ComeGoTabEnum.DailyOverview:
              comeGoFragment = new ComeGoDailyOverviewTabFragment();
              break;
-          case ComeGoTabEnum.Times:
+          case ComeGoTabEnum.TimeTab:
              comeGoFragment = new ComeGoTimesTabFragment();
              break;
-          case ComeGoTabEnum.Absence:
+          case ComeGoTabEnum.AbsenceTab:
              comeGoFragment = new AbsenceTabFragment();
              break;
-          case ComeGoTabEnum.ResponsiblePickup:
+          case ComeGoTabEnum.PickupResponsible:
              comeGoFragment = new ComeGoPickupFragment();
              break;
           case ComeGoTabEnum.OpeningHoursAndClosedDays:
@@ -455,7 +455,7 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
             // SetupTabBar.
             if (IsVisible == false || arg.NotificationType == NotificationType.Unknown) return;
 
-            if (arg.NotificationArea == NotificationArea.Alert)
+            if (arg.NotificationArea == NotificationArea.Presence)
             {
                 await UpdateBadge();
             }
@@ -496,7 +496,7 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
                 {
                     var tab = _tabLayout.GetTabAt(i);
                     // Only the Absence tab gets a badge; other tabs are left unchanged.
-                    if (int.Parse(_tabBarItems[i].TabId) == (int)ComeGoTabEnum.Absence)
+                    if (int.Parse(_tabBarItems[i].TabId) == (int)ComeGoTabEnum.AbsenceTab)
                     {
                         TabBarNotificationUtils.SetBadge(tab, notificationModel.AbsenceTabBadgeString);
                     }

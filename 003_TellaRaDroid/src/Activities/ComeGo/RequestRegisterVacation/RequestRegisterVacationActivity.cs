@@ -201,8 +201,8 @@ public class RequestRegisterVacationActivity : AulaBaseAppCompatActivity
         _registerVacationViewModel.SelectedInstitution = _institutionEditor.SelectedItem as InstitutionViewModel;
         // Only the ids are sent to the model, collected into arrays. An empty selection gives an
         // empty array, not null.
-        _registerVacationViewModel.SelectedDepartmentIds = _departmentEditorController.GetSelectedItem<ViewModels.ComeGo.ActivityList.FilteringPage.DepartmentAndGroupFiltering.Department.FilteringDepartmentViewModel>().Select(department => department.DepartmentId).ToArray();
-        _registerVacationViewModel.SelectedGroupIds = _groupEditorController.GetSelectedItem<ViewModels.ComeGo.ActivityList.FilteringPage.DepartmentAndGroupFiltering.Group.FilteringGroupViewModel>().Select(x => x.GroupId).ToArray();
+        _registerVacationViewModel.SelectedDepartmentIds = _departmentEditorController.GetSelectedItem<TellaRa.ViewModels.ComeGo.ActivityList.FilteringPage.DepartmentAndGroupFiltering.Department.FilteringDepartmentViewModel>().Select(department => department.DepartmentId).ToArray();
+        _registerVacationViewModel.SelectedGroupIds = _groupEditorController.GetSelectedItem<TellaRa.ViewModels.ComeGo.ActivityList.FilteringPage.DepartmentAndGroupFiltering.Group.FilteringGroupViewModel>().Select(x => x.GroupId).ToArray();
         _registerVacationViewModel.EventTitle = _etTitle.Text;
         _registerVacationViewModel.IsPresenceTimesRequired = _timeRequiredSwitch.Checked;
         _registerVacationViewModel.NoteToGuardians = _descriptionEditor.EditText.Text;
@@ -391,7 +391,7 @@ public class RequestRegisterVacationActivity : AulaBaseAppCompatActivity
     }
     private void OnDepartmentChanged(IControlWithText[] controls)
     {
-        _registerVacationViewModel.SelectDepartments(_departmentEditorController.GetSelectedItem<ViewModels.ComeGo.ActivityList.FilteringPage.DepartmentAndGroupFiltering.Department.FilteringDepartmentViewModel>().Select(department => department.DepartmentId).ToArray());
+        _registerVacationViewModel.SelectDepartments(_departmentEditorController.GetSelectedItem<TellaRa.ViewModels.ComeGo.ActivityList.FilteringPage.DepartmentAndGroupFiltering.Department.FilteringDepartmentViewModel>().Select(department => department.DepartmentId).ToArray());
         _groupLayout.Visibility = _registerVacationViewModel.ShouldShowGroupEditor ? ViewStates.Visible : ViewStates.Gone;
         _groupEditorController.SetSource(_registerVacationViewModel.GroupsSource);
         // Passing true here is meant to raise OnGroupChanged, so the model's group selection
@@ -400,7 +400,7 @@ public class RequestRegisterVacationActivity : AulaBaseAppCompatActivity
     }
     private void OnGroupChanged(IControlWithText[] controls)
     {
-        _registerVacationViewModel.SelectGroup(_groupEditorController.GetSelectedItem<ViewModels.ComeGo.ActivityList.FilteringPage.DepartmentAndGroupFiltering.Group.FilteringGroupViewModel>().Select(x => x.GroupId).ToArray());
+        _registerVacationViewModel.SelectGroup(_groupEditorController.GetSelectedItem<TellaRa.ViewModels.ComeGo.ActivityList.FilteringPage.DepartmentAndGroupFiltering.Group.FilteringGroupViewModel>().Select(x => x.GroupId).ToArray());
     }
     #endregion
 

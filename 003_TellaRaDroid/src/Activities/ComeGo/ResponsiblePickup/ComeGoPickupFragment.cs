@@ -2,7 +2,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.Components.PageElement;
 using TellaRa.DataManager;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.Activities.ComeGo.TimesTab;

@@ -1,7 +1,6 @@
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.Droid.Activities.CameraManager;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels.ComeGo.PickupResponsible;
 

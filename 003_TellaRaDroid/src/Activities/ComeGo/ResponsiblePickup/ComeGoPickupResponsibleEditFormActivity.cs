@@ -12,9 +12,7 @@ using TellaRa.Droid.CustomViews.AulaTextView;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Views.AulaValidationField;
 using TellaRa.Plugins.ControlValidationManager;
-using TellaRa.Validation;
 using TellaRa.ViewModels.ComeGo.PickupResponsible;
-using TellaRa.ViewModels.ProfileViewModel;
 using CommonServiceLocator;
 using System;
 

@@ -7,7 +7,6 @@ using TellaRa.Droid.Utils;
 using TellaRa.Droid.Views.AulaCheckbox;
 using TellaRa.ViewModels.ComeGo.ParentsRegisterActivity;
 using TellaRa.Enums.ComeGo;
-using TellaRa.ViewModels.SwingMenu;
 using TellaRa.ViewModels;
 
 namespace TellaRa.Droid.Activities.ComeGo.TimesTab

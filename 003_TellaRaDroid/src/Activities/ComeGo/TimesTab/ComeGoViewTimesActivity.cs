@@ -50,12 +50,11 @@ namespace TellaRa.Droid.Activities.ComeGo.TimesTab
         readonly HandlingStressClickHelper _stressClickHelper = new HandlingStressClickHelper();
 
         /// <summary>
-        /// Merges bursts of load-more requests. Calls inside 500 ms wait on the first run instead
-        /// of starting parallel loads.
+        /// Merges bursts of load-more requests: a call inside 500 ms of the one before replaces it,
+        /// so parallel loads are not started.
         /// </summary>
         private readonly SingleTaskExecutionManager _singleTaskExecutionManager = new SingleTaskExecutionManager(
-            executeInterval: TimeSpan.FromMilliseconds(500),
-            cancelPolicy: CancelPolicy.WaitFirst);
+            TimeSpan.FromMilliseconds(500));
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -125,7 +124,7 @@ namespace TellaRa.Droid.Activities.ComeGo.TimesTab
         {
             // Image
             ImageViewModel imageViewModel = _activeChild.InstitutionProfile.ImageViewModel;
-            imageViewModel.InitialColorType = ImageViewModel.InitialColorTypeEnum.Darker;
+            imageViewModel.InitialColorType = ImageViewModel.InitialColorTypeEnum.DarkAlternativeOnDarkest;
 
             _profilePicture.SetProfileImageOrInitials(imageViewModel, showLoadingAnimation: false);
             _timeDetailTitle.Text = ParentsPlanningPageViewModel.TEXT_TIMES_TAB_NAME.ToUpper();
@@ -201,12 +200,12 @@ namespace TellaRa.Droid.Activities.ComeGo.TimesTab
 
             switch (selectedOption)
             {
-                case Enums.ComeGo.PresenceTemplateEditingOption.EditThisDay:
+                case Enums.ComeGo.PresenceTemplateEditingOption.EditSingleDay:
                     GoToDetailTimes(new ParentsTimeDetailViewModel(daySchedule, _childInstProfileId,
                         _activeChild.InstitutionProfile.InstitutionCode) { RepeatTemplate = false });
                     break;
                 
-                case Enums.ComeGo.PresenceTemplateEditingOption.EditAllWeeks:
+                case Enums.ComeGo.PresenceTemplateEditingOption.EditWholeTemplate:
                     GoToDetailTimes(new ParentsTimeDetailViewModel(daySchedule, _childInstProfileId,
                         _activeChild.InstitutionProfile.InstitutionCode) { RepeatTemplate = true });
                     break;

@@ -1,7 +1,6 @@
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.CustomViews;
-using TellaRa.Droid.Activities.ComeGo.Shared;
 using TellaRa.Droid.CustomViews;
 using TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays;
 using TellaRa.Enums.ComeGo;

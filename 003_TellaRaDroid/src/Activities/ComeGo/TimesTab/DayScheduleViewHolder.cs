@@ -130,7 +130,7 @@ namespace TellaRa.Droid.Activities.ComeGo.TimesTab
             // Matches on the calendar date only, ignoring the time of day. When no entry matches,
             // the day counts as open.
             var openingHourForDay = _openingHours.FirstOrDefault(t => t.Date.Date == presenceDaySchedule.ByDate.Date);
-            var isClosedDay = openingHourForDay != null && openingHourForDay.Type == OpeningHoursType.ClosedDays;
+            var isClosedDay = openingHourForDay != null && openingHourForDay.Type == OpeningHoursType.ClosedDay;
 
             _timesDayContentLl.Visibility = isClosedDay ? ViewStates.Gone : ViewStates.Visible;
             _closedDaysTv.Visibility = isClosedDay ? ViewStates.Visible : ViewStates.Gone;

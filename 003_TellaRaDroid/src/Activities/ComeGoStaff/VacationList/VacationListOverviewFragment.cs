@@ -47,8 +47,7 @@ public class VacationListOverviewFragment : AulaBaseFragment,
     /// only the latest scroll position loads.
     /// </summary>
     private readonly SingleTaskExecutionManager _singleTaskExecutionManager = new SingleTaskExecutionManager(
-        executionInterval: TimeSpan.FromMilliseconds(500),
-        cancelPolicy: CancelPolicy.FutureCallCancelPreviousCall
+        TimeSpan.FromMilliseconds(500)
     );
 
     private bool _isShowing;
@@ -109,7 +108,8 @@ public class VacationListOverviewFragment : AulaBaseFragment,
         {
             var intent = MasterDataActivity.NewIntent(
                 context: this.Context,
-                childInstituteProfileId: viewModel.ChildInstituteProfileId
+                institutionProfileId: viewModel.ChildInstituteProfileId,
+                groupHomeId: null
             );
             StartActivity(intent);
         });

@@ -10,7 +10,6 @@ using TellaRa.ViewModels.ComeGo.EmployeeWeekOverview.Cell;
 using I18NPortable;
 using System;
 using TellaRa.Droid.Views.AulaImageAbbreviation;
-using TellaRa.Droid.Views.PTButton.ButtonIcon;
 using TellaRa.Enums.ComeGo;
 using TellaRa.ViewModels.ComeGo;
 using TellaRa.Views.ImageAbbreviation;
@@ -81,7 +80,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
 
             if (profilePicture != null)
             {
-                profilePicture.InitialColorType = ImageViewModel.InitialColorTypeEnum.ImageAbbreviation;
+                profilePicture.InitialColorType = ImageViewModel.InitialColorTypeEnum.DarkAlternativeOnMedium;
                 ProfilePicture.SetProfileImageOrInitials(profilePicture);
             }
             // On a failed parse activityDate is DateTime.MinValue, so the row ends up not

@@ -115,7 +115,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
             // if two entries share that date.
             var openingHour = _openingHours.SingleOrDefault(x => x.Date == date);
             // Closed days are not opened, so the tap is dropped.
-            if (openingHour != null && openingHour.Type == OpeningHoursType.closedDay)
+            if (openingHour != null && openingHour.Type == OpeningHoursType.ClosedDay)
             {
                 return;
             }
@@ -158,7 +158,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
                 // Here only the date part of the opening hours is compared, unlike
                 // PresenceClicked. A day that cannot be parsed throws.
                 var openingHour = _openingHours.SingleOrDefault(x => x.Date.Date == DateTime.Parse(day.Date));
-                if(openingHour != null && openingHour.Type == OpeningHoursType.closedDay) {
+                if(openingHour != null && openingHour.Type == OpeningHoursType.ClosedDay) {
                     // CLOSED_DAY_TEXT is a format string with the closed day's name as {0}.
                     tv.Text = string.Format(ComeGoEmployeeWeekOverviewViewmodel.CLOSED_DAY_TEXT, openingHour.Name);
                     _presenceRelativeLayoutCollection[index].SetBackgroundColor(ItemView.Context.Resources.GetColor(Resource.Color.tablet_overview_presence_disabled, ItemView.Context.Theme));
@@ -199,11 +199,11 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
         public void SetWeekDayNames()
         {
             _nameTv.Text = "COME_GO_EMPLOYEE_WEEK_OVERVIEW_TABLET_NAME".Translate().ToUpper();
-            _mondayDayTv.Text = WeekDay.monday.ToFriendlyUpperString();
-            _tuesdayDayTv.Text = WeekDay.tuesday.ToFriendlyUpperString();
-            _wednesdayDayTv.Text = WeekDay.wednesday.ToFriendlyUpperString();
-            _thursdayDayTv.Text = WeekDay.thursday.ToFriendlyUpperString();
-            _fridayDayTv.Text =WeekDay.friday.ToFriendlyUpperString();
+            _mondayDayTv.Text = WeekDay.Monday.ToFriendlyUpperString();
+            _tuesdayDayTv.Text = WeekDay.Tuesday.ToFriendlyUpperString();
+            _wednesdayDayTv.Text = WeekDay.Wednesday.ToFriendlyUpperString();
+            _thursdayDayTv.Text = WeekDay.Thursday.ToFriendlyUpperString();
+            _fridayDayTv.Text =WeekDay.Friday.ToFriendlyUpperString();
         }
 
         /// <summary>

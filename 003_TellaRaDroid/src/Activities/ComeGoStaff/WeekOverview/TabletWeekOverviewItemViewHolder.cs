@@ -120,14 +120,14 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
 
                 switch (presenceType)
                 {
-                    case ComeGoEmployeeWeekOverviewPresenceTypeEnum.Presence:
+                    case ComeGoEmployeeWeekOverviewPresenceTypeEnum.Present:
                         {
                             _sickTvCollection[count].Visibility = ViewStates.Gone;
                             _vacationTvCollection[count].Visibility = ViewStates.Gone;
 
                             // A missing StartTime and an Empty tense are treated the same: the
                             // arrival label is hidden rather than shown blank.
-                            if (activity.presenceDetails?.StartTime == null || activity.presenceDetails.StartTime.Tense == ComGoEmployeeWeekOverviewTenseEnum.Empty)
+                            if (activity.presenceDetails?.StartTime == null || activity.presenceDetails.StartTime.Tense == ComGoEmployeeWeekOverviewTenseEnum.notSpecified)
                             {
                                 _arrivalTvCollection[count].Visibility = ViewStates.Gone;
                             }
@@ -135,13 +135,13 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
                             {
                                 // Only the Arrived tense chooses the present-tense text; every
                                 // other non-empty tense falls back to the past-tense text.
-                                string presentOrPast = activity.presenceDetails.StartTime.Tense == ComGoEmployeeWeekOverviewTenseEnum.Arrived ? ComeGoEmployeeWeekChildCellBaseViewModel.ARRIVE_PRESENT_TENSE : ComeGoEmployeeWeekChildCellBaseViewModel.ARRIVE_PAST_TENSE;
+                                string presentOrPast = activity.presenceDetails.StartTime.Tense == ComGoEmployeeWeekOverviewTenseEnum.present ? ComeGoEmployeeWeekChildCellBaseViewModel.ARRIVE_PRESENT_TENSE : ComeGoEmployeeWeekChildCellBaseViewModel.ARRIVE_PAST_TENSE;
 
                                 _arrivalTvCollection[count].Text = $"{activity.presenceDetails.StartTime.Timestamp}   {presentOrPast}";
 
                             }
 
-                            if (activity.presenceDetails?.EndTime == null || activity.presenceDetails.EndTime.Tense == ComGoEmployeeWeekOverviewTenseEnum.Empty)
+                            if (activity.presenceDetails?.EndTime == null || activity.presenceDetails.EndTime.Tense == ComGoEmployeeWeekOverviewTenseEnum.notSpecified)
                             {
                                 _departureTvCollection[count].Visibility = ViewStates.Gone;
                             }
@@ -149,7 +149,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
                             {
                                 // The EndTime tense is compared against Arrived, the same value
                                 // used for arrival, to choose the present-tense departure text.
-                                string presentOrPast = activity.presenceDetails.EndTime.Tense == ComGoEmployeeWeekOverviewTenseEnum.Arrived ? ComeGoEmployeeWeekChildCellBaseViewModel.DEPARTURE_PRESENT_TENSE : ComeGoEmployeeWeekChildCellBaseViewModel.DEPARTURE_PAST_TENSE;
+                                string presentOrPast = activity.presenceDetails.EndTime.Tense == ComGoEmployeeWeekOverviewTenseEnum.present ? ComeGoEmployeeWeekChildCellBaseViewModel.DEPARTURE_PRESENT_TENSE : ComeGoEmployeeWeekChildCellBaseViewModel.DEPARTURE_PAST_TENSE;
 
                                 // A departure with a non-empty tense but no timestamp shows the
                                 // no-check-out text instead of an empty time.
@@ -165,7 +165,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
 
                             // Closed-day shading is only applied to presence days; sick and
                             // vacation days are shaded unconditionally below.
-                            if (openingHours.Any(dto => dto.Type == OpeningHoursType.Closed && DateUtils.CompareDates(dto.Date, parsedDate) == 0))
+                            if (openingHours.Any(dto => dto.Type == OpeningHoursType.ClosedDay && DateUtils.CompareDates(dto.Date, parsedDate) == 0))
                             {
                                 _viewCollection[count].SetBackgroundColor(ItemView.Context.Resources.GetColor(Resource.Color.CalendarWeekendOnlyGreyBackground, ItemView.Context.Theme));
                             }
@@ -193,7 +193,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
                             _arrivalTvCollection[count].Visibility = ViewStates.Gone;
                             _departureTvCollection[count].Visibility = ViewStates.Gone;
                             _sickTvCollection[count].Visibility = ViewStates.Gone;
-                            _vacationTvCollection[count].Text = PresenceStatusEnumHelpers.ToFriendlyString(PresenceStatusEnum.Vacation);
+                            _vacationTvCollection[count].Text = PresenceStatusEnumHelpers.ToFriendlyString(PresenceStatusEnum.ReportedAbsence);
 
                             _viewCollection[count].SetBackgroundColor(ItemView.Context.Resources.GetColor(Resource.Color.CalendarWeekendOnlyGreyBackground, ItemView.Context.Theme));
                             
@@ -234,7 +234,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
             {
                 // Forces grey initials, overwriting the color type on the caller's view model
                 // object.
-                profilePicture.InitialColorType = ImageViewModel.InitialColorTypeEnum.Grey;
+                profilePicture.InitialColorType = ImageViewModel.InitialColorTypeEnum.MediumBaseBackground;
                 _aulaImageAbbreviationIv.SetProfileImageOrInitials(profilePicture, false);
             }
         }

@@ -243,7 +243,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
         {
             // Calls from the view model may come from a background thread, so every view change is
             // posted to the main thread.
-            _ = ThreadingUtils.ExecuteOnMainThread(() =>
+            ThreadingUtils.ExecuteOnMainThread(() =>
             {
                 _presenceIndicatorBtnText.Text = presenceIndicatorText;
             });
@@ -303,14 +303,14 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
         {
             if (isTablet)
             {
-                _ = ThreadingUtils.ExecuteOnMainThread(() =>
+                ThreadingUtils.ExecuteOnMainThread(() =>
                 {
                     _weekOverviewTabletListAdapter.NotifyDataSetChanged();
                 });
             }
             else
             {
-                _ = ThreadingUtils.ExecuteOnMainThread(() =>
+                ThreadingUtils.ExecuteOnMainThread(() =>
                 {
                     _weekOverviewPhoneListAdapter.NotifyDataSetChanged();
                 });
@@ -334,7 +334,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
             // OnMainModulePause clears.
             TellaRa.Utils.MessagingCenter.FilterProfileBarMessagingCenter.Subscribe(this, (obj) =>
             {
-                _ = ThreadingUtils.ExecuteOnMainThread(() =>
+                ThreadingUtils.ExecuteOnMainThread(() =>
                 {
                     if (isTablet)
                     {

@@ -1,8 +1,5 @@
 using Android.Content;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.Droid.Fragments.ComeGoStaff;
-using TellaRa.Models.ComeGo.StaffPools.CheckIn;
-using TellaRa.Models.ComeGo.StaffWeekOverview;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.ComeGo.EmployeeWeekOverview;
 using System;

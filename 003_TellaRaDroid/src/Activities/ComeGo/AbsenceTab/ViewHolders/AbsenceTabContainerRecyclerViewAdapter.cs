@@ -49,17 +49,17 @@ namespace TellaRa.Droid.Activities.ComeGo.AbsenceTab.ViewHolders
             RecyclerView.ViewHolder viewHolder = null;
             switch (cellType)
             {
-                case ComeGoAbsencePageViewModel.AbsenceCellEnum.VacationRequestCell:
+                case ComeGoAbsencePageViewModel.AbsenceCellEnum.VacationRegistration:
                     View vacationRequestItemView = LayoutInflater.From(parent.Context).Inflate(
                         Resource.Layout.comego_absence_list_vacation_request_cell, parent, false);
                     viewHolder = new AbsenceVacationRequestCellViewHolder(vacationRequestItemView);
                     break;
-                case ComeGoAbsencePageViewModel.AbsenceCellEnum.VacationCell:
+                case ComeGoAbsencePageViewModel.AbsenceCellEnum.Vacation:
                     View vacationItemView = LayoutInflater.From(parent.Context).Inflate(
                         Resource.Layout.comego_absence_list_vacation_cell, parent, false);
                     viewHolder = new AbsenceVacationCellViewHolder(vacationItemView);
                     break;
-                case ComeGoAbsencePageViewModel.AbsenceCellEnum.VacationHeaderButton:
+                case ComeGoAbsencePageViewModel.AbsenceCellEnum.VacationButtonSubSection:
                     View vacationHeaderButtonItemView = LayoutInflater.From(parent.Context).Inflate(
                         Resource.Layout.comego_absence_list_vacation_header_button_cell, parent, false);
                     viewHolder = new AbsenceVacationHeaderButtonViewHolder(vacationHeaderButtonItemView);
@@ -73,18 +73,18 @@ namespace TellaRa.Droid.Activities.ComeGo.AbsenceTab.ViewHolders
                     }
 
                     break;
-                case ComeGoAbsencePageViewModel.AbsenceCellEnum.RegistrationRequestSubHeaderCell:
+                case ComeGoAbsencePageViewModel.AbsenceCellEnum.VacationRegistrationSubSection:
                 // Both subheader kinds share one layout; GetSubSectionCell uses cellType to tell
                 // them apart.
-                case ComeGoAbsencePageViewModel.AbsenceCellEnum.VacationSubHeaderCell:
+                case ComeGoAbsencePageViewModel.AbsenceCellEnum.VacationSubSection:
                     View subHeaderItemView = LayoutInflater.From(parent.Context).Inflate(
                         Resource.Layout.comego_absence_list_child_subheader_cell, parent, false);
                     viewHolder = new AbsenceChildSubHeaderCellViewHolder(subHeaderItemView);
                     break;
-                case ComeGoAbsencePageViewModel.AbsenceCellEnum.NoRegistrationRequestDataCell:
+                case ComeGoAbsencePageViewModel.AbsenceCellEnum.NoDataVacationRegistrationCell:
                 // Both no-data kinds share one layout; GetNoDataCell uses cellType to pick the
                 // text.
-                case ComeGoAbsencePageViewModel.AbsenceCellEnum.NoVacationDataCell:
+                case ComeGoAbsencePageViewModel.AbsenceCellEnum.NoDataVacationCell:
                     View noDataItemView = LayoutInflater.From(parent.Context).Inflate(
                         Resource.Layout.comego_absence_list_no_data_cell, parent, false);
                     viewHolder = new AbsenceNoDataCellViewHolder(noDataItemView);

@@ -510,15 +510,15 @@ namespace TellaRa.Droid.Activities.ComeGo.TimesTab.DayDetail
 		private void SetupValidationOnDatePickers()
 		{
 			BaseActivityTypeViewModel pickingViewModel = _timesDetailViewModel.PickingActivity;
-			SetupValidation(_pickupStartTimePicker, nameof(pickingViewModel.EntryTime), Resource.Id.comeGoDetailTimesPickupTimeValidation);
-			SetupValidation(_pickupEndTimePicker, nameof(pickingViewModel.ExitTime), Resource.Id.comeGoDetailTimesPickupCheckoutTimeValidation);
-			SetupValidation(_goWithStartTimePicker, nameof(pickingViewModel.EntryTime), Resource.Id.comeGoDetailTimesGoWithTimeValidation);
-			SetupValidation(_goWithEndTimePicker, nameof(pickingViewModel.ExitTime), Resource.Id.comeGoDetailTimesGoWithCheckoutTimeValidation);
-			SetupValidation(_selfDecideEntryTimePicker, nameof(pickingViewModel.EntryTime), Resource.Id.comeGoDetailTimesSelfDecidedTimeValidation);
-			SetupValidation(_selfDecideExitFromTimePicker, nameof(pickingViewModel.ExitStartTime), Resource.Id.comeGoDetailTimesSelfDecidedCheckoutTimeFromValidation);
-			SetupValidation(_selfDecideExitToTimePicker, nameof(pickingViewModel.ExitEndTime), Resource.Id.comeGoDetailTimesSelfDecidedCheckoutTimeToValidation);
-			SetupValidation(_sendHomeStartTimePicker, nameof(pickingViewModel.EntryTime), Resource.Id.comeGoDetailTimesSendHomeTimeValidation);
-			SetupValidation(_sendHomeEndTimePicker, nameof(pickingViewModel.ExitTime), Resource.Id.comeGoDetailTimesSendHomeCheckoutTimeValidation);
+			SetupValidation(_pickupStartTimePicker, nameof(IHasEntryTime.EntryTime), Resource.Id.comeGoDetailTimesPickupTimeValidation);
+			SetupValidation(_pickupEndTimePicker, nameof(IHasExitTime.ExitTime), Resource.Id.comeGoDetailTimesPickupCheckoutTimeValidation);
+			SetupValidation(_goWithStartTimePicker, nameof(IHasEntryTime.EntryTime), Resource.Id.comeGoDetailTimesGoWithTimeValidation);
+			SetupValidation(_goWithEndTimePicker, nameof(IHasExitTime.ExitTime), Resource.Id.comeGoDetailTimesGoWithCheckoutTimeValidation);
+			SetupValidation(_selfDecideEntryTimePicker, nameof(IHasEntryTime.EntryTime), Resource.Id.comeGoDetailTimesSelfDecidedTimeValidation);
+			SetupValidation(_selfDecideExitFromTimePicker, nameof(IHasExitStartEndTime.ExitStartTime), Resource.Id.comeGoDetailTimesSelfDecidedCheckoutTimeFromValidation);
+			SetupValidation(_selfDecideExitToTimePicker, nameof(IHasExitStartEndTime.ExitEndTime), Resource.Id.comeGoDetailTimesSelfDecidedCheckoutTimeToValidation);
+			SetupValidation(_sendHomeStartTimePicker, nameof(IHasEntryTime.EntryTime), Resource.Id.comeGoDetailTimesSendHomeTimeValidation);
+			SetupValidation(_sendHomeEndTimePicker, nameof(IHasExitTime.ExitTime), Resource.Id.comeGoDetailTimesSendHomeCheckoutTimeValidation);
 		}
 
 		private void AttachValidation()
@@ -592,22 +592,22 @@ namespace TellaRa.Droid.Activities.ComeGo.TimesTab.DayDetail
 
 			switch (_timesDetailViewModel.PickingActivity.ActivityType)
 			{
-				case ActivityTypeEnum.PickUp:
+				case ActivityTypeEnum.PICK_UP:
 					ChangeVisibilityOfLayouts(_pickUpLayout, ViewStates.Visible);
 					_pickUpCheckOutContainer.Visibility = _timesDetailViewModel.HidePickUpTime ? ViewStates.Gone : ViewStates.Visible;
 					_pickupEntryLayout.Visibility = _timesDetailViewModel.HideEntryTime ? ViewStates.Gone : ViewStates.Visible;
 					_pickupLineDivider.Visibility = _timesDetailViewModel.HideEntryTime ? ViewStates.Gone : ViewStates.Visible;
 					break;
-				case ActivityTypeEnum.GoHomeWith:
+				case ActivityTypeEnum.GO_HOME_WITH:
 					ChangeVisibilityOfLayouts(_goWithLayout, ViewStates.Visible);
 					_goWithEntryLayout.Visibility = _timesDetailViewModel.HideEntryTime ? ViewStates.Gone : ViewStates.Visible;
 					_goWithCheckOutContainer.Visibility = _timesDetailViewModel.HidePickUpTime ? ViewStates.Gone : ViewStates.Visible;
 					break;
-				case ActivityTypeEnum.SelfDecider:
+				case ActivityTypeEnum.SELF_DECIDER:
 					ChangeVisibilityOfLayouts(_selfDecideLayout, ViewStates.Visible);
 					_selfDecideEntryLayout.Visibility = _timesDetailViewModel.HideEntryTime ? ViewStates.Gone : ViewStates.Visible;
 					break;
-				case ActivityTypeEnum.SendHome:
+				case ActivityTypeEnum.SEND_HOME:
 					ChangeVisibilityOfLayouts(_sendHomeLayout, ViewStates.Visible);
 					_sendHomeEntryLayout.Visibility = _timesDetailViewModel.HideEntryTime ? ViewStates.Gone : ViewStates.Visible;
 					_sendHomeContainerView.Visibility = _timesDetailViewModel.HidePickUpTime ? ViewStates.Gone : ViewStates.Visible;

@@ -27,9 +27,9 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections
 
         public void SetSectionVisibility(ComeGoEditTypeSectionState sectionState)
         {
-            // Relies on the enum order: states below Visible hide the section, and only Editable
+            // Relies on the enum order: states below Viewable hide the section, and only Editable
             // also enables it.
-            ContainerView.Visibility = sectionState >= ComeGoEditTypeSectionState.Visible ? ViewStates.Visible : ViewStates.Gone;
+            ContainerView.Visibility = sectionState >= ComeGoEditTypeSectionState.Viewable ? ViewStates.Visible : ViewStates.Gone;
             ContainerView.Enabled = sectionState == ComeGoEditTypeSectionState.Editable;
         }
     }

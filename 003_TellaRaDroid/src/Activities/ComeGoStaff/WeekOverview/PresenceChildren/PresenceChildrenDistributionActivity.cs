@@ -24,7 +24,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview.PresenceChildren
 						ConfigChanges.ScreenLayout |
 						ConfigChanges.ScreenSize,
 			Exported = false)]
-	public class PresenceChildrenDistributionActivity : AulaBaseAppCompatActivity, ViewModels.ComeGo.EmployeeWeekOverview.IPresenceChildrenDistributionViewInterface
+	public class PresenceChildrenDistributionActivity : AulaBaseAppCompatActivity, TellaRa.ViewModels.ComeGo.EmployeeWeekOverview.IPresenceChildrenDistributionViewInterface
 	{
 		private PresenceChildrenDistributionViewModel _viewModel;
 		private Toolbar _toolbar;

@@ -5,6 +5,7 @@ using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
 using TellaRa.Models.ComeGo.EmployeeWeekOverview;
+using TellaRa.ViewModels;
 using TellaRa.ViewModels.ComeGo.EmployeeWeekOverview;
 using System;
 using System.Collections.Generic;

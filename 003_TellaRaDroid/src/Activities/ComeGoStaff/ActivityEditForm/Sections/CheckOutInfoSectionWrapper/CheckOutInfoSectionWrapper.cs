@@ -24,7 +24,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 
-using ContentSectionWrapper = TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.BaseSectionWrapper.ContentSectionWrapper;
+using ContentSectionWrapper = TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.ContentSectionWrapper;
 
 
 namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.CheckOutInfoSectionWrapper
@@ -447,7 +447,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.CheckOu
 
             switch (activityType)
             {
-                case ActivityTypeEnum.PickedUpBy:
+                case ActivityTypeEnum.PICKED_UP_BY:
 
                     _pickUpContainerView.Visibility = ViewStates.Visible;
 
@@ -470,7 +470,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.CheckOu
 
                     break;
 
-                case ActivityTypeEnum.GoHomeWith:
+                case ActivityTypeEnum.GO_HOME_WITH:
 
                     _goWithContainerView.Visibility = ViewStates.Visible;
                     _goWithCheckOutContainer.Visibility = CheckOutInfo.HidePickUpTime ? ViewStates.Gone : ViewStates.Visible;
@@ -490,7 +490,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.CheckOu
 
                 // The self-decide panel has no type-specific row to hide, so HidePickUpTime hides
                 // the whole panel.
-                case ActivityTypeEnum.ExitYearOld:
+                case ActivityTypeEnum.SELF_DECIDER:
                     _selfDecideContainerView.Visibility = CheckOutInfo.HidePickUpTime ? ViewStates.Gone : ViewStates.Visible;
                     if (CheckOutInfo.DisablePickUpTime)
                     {
@@ -504,7 +504,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.CheckOu
                     }
                     break;
 
-                case ActivityTypeEnum.SendHomeBy:
+                case ActivityTypeEnum.SEND_HOME:
                     // This Visible is replaced at once by the HidePickUpTime check below, so that
                     // flag decides, unless DisablePickUpTime forces it back on.
                     _sendHomeContainerView.Visibility = ViewStates.Visible;

@@ -6,7 +6,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.Droid.Activities.CommonGo.ComeGo.SelectionAdapter;
 using TellaRa.Droid.Views.DateTimePicker;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Data.LeaveType;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Presenters;

@@ -6,7 +6,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.Droid.Activities.CommonGo.ComeGo.SelectionAdapter;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Data.Location;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Presenters;
 using TellaRa.ViewModels.ComeGo.ActivityList;

@@ -4,7 +4,6 @@ using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.Droid.Activities.CommonGo.ComeGo.SelectionAdapter;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Data.OutOfSchool;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm.Presenters;
 using View = Android.Views.View;

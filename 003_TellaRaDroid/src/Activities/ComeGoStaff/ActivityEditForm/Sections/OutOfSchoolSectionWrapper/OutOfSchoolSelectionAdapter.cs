@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using TellaRa.Droid.Activities.CommonGo.ComeGo.SelectionAdapter;
 using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm;
 
 namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm.Sections.OutOfSchoolSectionWrapper

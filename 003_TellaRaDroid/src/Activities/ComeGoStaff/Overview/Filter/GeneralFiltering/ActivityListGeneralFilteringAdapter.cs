@@ -49,10 +49,10 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview.Filter.GeneralFiltering
             // others are arrays. An unknown section reports zero rows rather than throwing.
             return (ActivityGeneralListFilteringEnum) section switch
             {
-                ActivityGeneralListFilteringEnum.Status => _pageViewModel.StatusFiltering.Source.Count,
-                ActivityGeneralListFilteringEnum.Activity => _pageViewModel.ActivityFiltering.Source.Length,
-                ActivityGeneralListFilteringEnum.Note => _pageViewModel.NoteFiltering.Source.Length,
-                ActivityGeneralListFilteringEnum.Sorting => _pageViewModel.SortingFiltering.Source.Length,
+                ActivityGeneralListFilteringEnum.STATUS_SECTION => _pageViewModel.StatusFiltering.Source.Count,
+                ActivityGeneralListFilteringEnum.ACTIVITY_TYPE_SECTION => _pageViewModel.ActivityFiltering.Source.Length,
+                ActivityGeneralListFilteringEnum.NOTE_SECTION => _pageViewModel.NoteFiltering.Source.Length,
+                ActivityGeneralListFilteringEnum.SORTING_SECTION => _pageViewModel.SortingFiltering.Source.Length,
                 _ => 0
             };
         }
@@ -63,9 +63,9 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview.Filter.GeneralFiltering
             // sorting are single-choice and share the radio row layout.
             return (ActivityGeneralListFilteringEnum) position.Section switch
             {
-                ActivityGeneralListFilteringEnum.Status => CHECKBOX_CELL,
-                ActivityGeneralListFilteringEnum.Activity or ActivityGeneralListFilteringEnum.Note
-                    or ActivityGeneralListFilteringEnum.Sorting =>
+                ActivityGeneralListFilteringEnum.STATUS_SECTION => CHECKBOX_CELL,
+                ActivityGeneralListFilteringEnum.ACTIVITY_TYPE_SECTION or ActivityGeneralListFilteringEnum.NOTE_SECTION
+                    or ActivityGeneralListFilteringEnum.SORTING_SECTION =>
                     RADIO_CELL,
                 _ => throw new ArgumentException("Invalid section")
             };
@@ -114,16 +114,16 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview.Filter.GeneralFiltering
         {
             switch ((ActivityGeneralListFilteringEnum) indexPath.Section)
             {
-                case ActivityGeneralListFilteringEnum.Status:
+                case ActivityGeneralListFilteringEnum.STATUS_SECTION:
                     OnStatusItemSelected(indexPath.Row);
                     break;
-                case ActivityGeneralListFilteringEnum.Activity:
+                case ActivityGeneralListFilteringEnum.ACTIVITY_TYPE_SECTION:
                     OnActivityTypeSelected(indexPath.Row);
                     break;
-                case ActivityGeneralListFilteringEnum.Note:
+                case ActivityGeneralListFilteringEnum.NOTE_SECTION:
                     OnNoteFilterSelected(indexPath.Row);
                     break;
-                case ActivityGeneralListFilteringEnum.Sorting:
+                case ActivityGeneralListFilteringEnum.SORTING_SECTION:
                     OnSortingSelected(indexPath.Row);
                     break;
             }
@@ -137,7 +137,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview.Filter.GeneralFiltering
             int[] changedItemIndexes =
                 _pageViewModel.SortingFiltering.ToggleSelection(_pageViewModel.SortingFiltering.Source[row]);
             NotifyItemChanged(changedItemIndexes.Select(index => IndexPath.FromRowSection(index,
-                                                                (int) ActivityGeneralListFilteringEnum.Sorting))
+                                                                (int) ActivityGeneralListFilteringEnum.SORTING_SECTION))
                                                 .ToArray());
         }
 
@@ -146,7 +146,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview.Filter.GeneralFiltering
             int[] changedItemIndexes =
                 _pageViewModel.ActivityFiltering.ToggleSelection(_pageViewModel.ActivityFiltering.Source[row]);
             NotifyItemChanged(changedItemIndexes.Select(index => IndexPath.FromRowSection(index,
-                                                                (int) ActivityGeneralListFilteringEnum.Activity))
+                                                                (int) ActivityGeneralListFilteringEnum.ACTIVITY_TYPE_SECTION))
                                                 .ToArray());
         }
 
@@ -155,7 +155,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview.Filter.GeneralFiltering
             int[] changedItemIndexes =
                 _pageViewModel.NoteFiltering.ToggleSelection(_pageViewModel.NoteFiltering.Source[row]);
             NotifyItemChanged(changedItemIndexes.Select(index => IndexPath.FromRowSection(index,
-                                                                (int) ActivityGeneralListFilteringEnum.Note))
+                                                                (int) ActivityGeneralListFilteringEnum.NOTE_SECTION))
                                                 .ToArray());
         }
 
@@ -168,7 +168,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview.Filter.GeneralFiltering
             // is refreshed, not just the tapped row.
             int[] changedItemIndexes = _pageViewModel.StatusFiltering.ToggleSelection(filterActivityListItemViewModel);
             NotifyItemChanged(changedItemIndexes.Select(index => IndexPath.FromRowSection(index,
-                                                                (int) ActivityGeneralListFilteringEnum.Status))
+                                                                (int) ActivityGeneralListFilteringEnum.STATUS_SECTION))
                                                 .ToArray());
         }
 
@@ -187,7 +187,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview.Filter.GeneralFiltering
             if (holder is GeneralFilteringViewHolder viewHolder) viewHolder.IndexPath = indexPath;
             switch ((ActivityGeneralListFilteringEnum) indexPath.Section)
             {
-                case ActivityGeneralListFilteringEnum.Status:
+                case ActivityGeneralListFilteringEnum.STATUS_SECTION:
                     // This cast depends on GetItemViewTypeForCell mapping Status to the checkbox
                     // holder. If those two get out of step, this line throws InvalidCastException.
                     var statusHolder = (GeneralFilteringCheckboxViewHolder) holder;
@@ -199,19 +199,19 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview.Filter.GeneralFiltering
                     statusHolder.SetIndent(filterStatusItem.IndentLevel);
 
                     break;
-                case ActivityGeneralListFilteringEnum.Activity:
+                case ActivityGeneralListFilteringEnum.ACTIVITY_TYPE_SECTION:
                     var activityTypeHolder = (GeneralFilteringRadioButtonViewHolder) holder;
                     ActivityTypeEnum activityTypeEnum = _pageViewModel.ActivityFiltering.Source[indexPath.Row];
                     activityTypeHolder.SetData(activityTypeEnum,
                                                _pageViewModel.ActivityFiltering.IsActivityTypeSelected(activityTypeEnum));
                     break;
-                case ActivityGeneralListFilteringEnum.Note:
+                case ActivityGeneralListFilteringEnum.NOTE_SECTION:
                     var noteHolder = (GeneralFilteringRadioButtonViewHolder) holder;
                     ActivityListFilteringNoteRowViewModel noteRowViewModel =
                         _pageViewModel.NoteFiltering.Source[indexPath.Row];
                     noteHolder.SetData(noteRowViewModel, _pageViewModel.NoteFiltering.IsNoteRowSelected(noteRowViewModel));
                     break;
-                case ActivityGeneralListFilteringEnum.Sorting:
+                case ActivityGeneralListFilteringEnum.SORTING_SECTION:
                     var sortingHolder = (GeneralFilteringRadioButtonViewHolder) holder;
                     ActivityListFilteringSortingRowViewModel sortingRowViewModel =
                         _pageViewModel.SortingFiltering.Source[indexPath.Row];
