@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using TellaRa.CustomViews.Dropdown;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.CustomViews.OptionListBottomSheet;
-using TellaRa.Droid.Utils.ViewExtension;
+using static TellaRa.Droid.Utils.ViewExtension;
 using TellaRa.Configuration;
 using TellaRa.CustomViews.OptionListBottomSheet;
 using TellaRa.Droid.CustomViews.RecipientsGroupTextView;
@@ -499,11 +499,11 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         {
             if (!_eventDetail.IsRepeatingEvent)
             {
-                await RespondToEventHandler(ResponseType.Decline);
+                await RespondToEventHandler(ResponseType.Declined);
             }
             else
             {
-                var bottomSheetItems = _eventDetail.GetUpdateResponseRepeatingEventOptions(ResponseType.Decline);
+                var bottomSheetItems = _eventDetail.GetUpdateResponseRepeatingEventOptions(ResponseType.Declined);
 
                 CrossPlatformOptionListBottomSheetService.ShowStaticOptions(
                     sender,
@@ -523,7 +523,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         private async void OnUpdateResponseDeclineButtonOptionSelected(object payload, RepeatingEventDropdownEnum repeatingEventDropdownEnum)
         {
             (_eventDetail.RepeatTypeData as RepeatTypeOccurence).IsOneOccurrenceOfSeries = (repeatingEventDropdownEnum == RepeatingEventDropdownEnum.OccurrenceOnly);
-            await RespondToEventHandler(ResponseType.Decline);
+            await RespondToEventHandler(ResponseType.Declined);
         }
 
         private async void OnUpdateResponseTentativeButtonClick(object sender, EventArgs e)
@@ -571,11 +571,11 @@ namespace TellaRa.Droid.Activities.Calendar.Event
 
             if (!_eventDetail.IsRepeatingEvent)
             {
-                await RespondToEventHandler(ResponseType.Accept);
+                await RespondToEventHandler(ResponseType.Accepted);
             }
             else
             {
-                var bottomSheetItems = _eventDetail.GetUpdateResponseRepeatingEventOptions(ResponseType.Accept);
+                var bottomSheetItems = _eventDetail.GetUpdateResponseRepeatingEventOptions(ResponseType.Accepted);
 
                 CrossPlatformOptionListBottomSheetService.ShowStaticOptions(
                     sender,
@@ -589,7 +589,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         private async void OnUpdateResponseAcceptButtonOptionSelected(object payload, RepeatingEventDropdownEnum repeatingEventDropdownEnum)
         {
             (_eventDetail.RepeatTypeData as RepeatTypeOccurence).IsOneOccurrenceOfSeries = (repeatingEventDropdownEnum == RepeatingEventDropdownEnum.OccurrenceOnly);
-            await RespondToEventHandler(ResponseType.Accept);
+            await RespondToEventHandler(ResponseType.Accepted);
         }
 
         /// <summary>

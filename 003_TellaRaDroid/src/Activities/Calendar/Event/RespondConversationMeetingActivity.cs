@@ -34,7 +34,7 @@ using TellaRa.Droid.CustomViews.RecipientTextViewCell;
 using TellaRa.Droid.CustomViews.TooltipButton;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Utils.BackButtonPressedHandler;
-using TellaRa.Droid.Utils.ViewExtension;
+using static TellaRa.Droid.Utils.ViewExtension;
 using TellaRa.Droid.ViewModels.Calendar;
 using TellaRa.Droid.Views.AulaImageAbbreviation;
 using TellaRa.Enums;

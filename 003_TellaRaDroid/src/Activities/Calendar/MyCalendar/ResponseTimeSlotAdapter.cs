@@ -9,7 +9,7 @@ using Android.Content;
 using TellaRa.ViewModels;
 using TellaRa.Models.Calendar.Event;
 using TellaRa.Enums.Calendar;
-using TellaRa.Models.Calendar.Event.EventProfile;
+using static TellaRa.Models.Calendar.Event.EventProfile;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Activities.Calendar.Event;
 using TellaRa.ViewModels.Calendar.ConversationMeeting;

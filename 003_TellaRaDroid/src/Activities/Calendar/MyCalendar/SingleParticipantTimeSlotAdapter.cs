@@ -11,7 +11,7 @@ namespace TellaRa.Droid.Activities.Calendar.MyCalendar
     using TellaRa.Droid.CustomViews;
     using TellaRa.Droid.Utils;
     using TellaRa.Enums.Calendar;
-    using TellaRa.Models.Calendar.Event.EventProfile;
+    using static TellaRa.Models.Calendar.Event.EventProfile;
     using TellaRa.ViewModels;
     using TellaRa.ViewModels.Calendar.ConversationMeeting;
 

@@ -52,15 +52,15 @@ namespace TellaRa.Droid.Activities.Calendar.Event.Landspace
     {
       if (position < CurrentVisiblePosition)
       {
-        return WeekStep.StepBack;
+        return WeekStep.Previous;
       }
       else if (position > CurrentVisiblePosition)
       {
-        return WeekStep.StepForward;
+        return WeekStep.Next;
       }
       else
       {
-        return WeekStep.Present;
+        return WeekStep.Now;
       }
     }
 

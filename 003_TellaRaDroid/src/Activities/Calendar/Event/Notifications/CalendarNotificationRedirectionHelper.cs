@@ -1,6 +1,5 @@
 using Android.Content;
 using TellaRa.Droid.Activities.Calendar;
-using TellaRa.Droid.Activities.Calendar.EventRespond;
 using TellaRa.Droid.Activities.UserProfile.MasterData;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.ViewModels.Calendar;
@@ -63,11 +62,11 @@ public static class CalendarNotificationRedirectionHelper
             {
                 switch (item.NotificationEventType)
                 {
-                    case NotificationEventType.EventJustCreatedWithGuardiansResponsesForTheFirstTime:
-                    case NotificationEventType.EventApplicationCanBeAnsweredNowWithNewPickupsOrLinks:
+                    case NotificationEventType.SubstituteAdded:
+                    case NotificationEventType.LessonNoteChanged:
                         GoToViewLessonActivity(context, item);
                         break;
-                    case NotificationEventType.EventNoteUpdated:
+                    case NotificationEventType.ResourceReservationDeclined:
                         GoToEventEditForm(context, item, notificationDeletionHandler);
                         break;
                     default:
@@ -216,33 +215,33 @@ public static class CalendarNotificationRedirectionHelper
 
         switch (item.NotificationEventType)
         {
-            case NotificationEventType.FileScanFailedPostAdmin:
+            case NotificationEventType.FileScanFailedPost:
                 GoToPostDetailActivity(context, item);
                 break;
 
-            case NotificationEventType.FileScanFailedEventAdmin:
+            case NotificationEventType.FileScanFailedEvent:
                 // Event scan failures reuse the event-type lookup, so they need EventId just like
                 // the "someone else responded" path.
                 await GoToEventBasedOnType(context, item);
                 break;
-            case NotificationEventType.FileScanFailedMessageThreadAdmin:
-            case NotificationEventType.FileScanFailedMessageThreadAdminUpdate:
+            case NotificationEventType.FileScanFailedPrivateInboxMessage:
+            case NotificationEventType.FileScanFailedCommonInboxMessage:
                 await GoToMessageThreadDetailActivity(context, item);
                 break;
 
-            case NotificationEventType.FileScanFailedSecureDocumentAdmin:
-                // The admin variant opens a confidential document. The employee variant below
-                // opens pedagogical documentation with the same DocumentId.
-                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.ConfidentialDocument);
+            case NotificationEventType.FileScanFailedInternalSecureDocument:
+                // The internal variant opens an internal secure document. The external variant
+                // below opens an external secure file with the same DocumentId.
+                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.Internal);
                 break;
 
-            case NotificationEventType.FileScanFailedSecureDocumentEmployee:
-                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.PedagogicalDocumentation);
+            case NotificationEventType.FileScanFailedExternalSecureFile:
+                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.External);
                 break;
-            case NotificationEventType.FileScanFailedAlbumAdmin:
+            case NotificationEventType.FileScanFailedAlbum:
                 await GoToAlbumDetailActivity(context, item);
                 break;
-            case NotificationEventType.FileScanFailedContactDataAdmin:
+            case NotificationEventType.FileScanFailedProfilePicture:
                 await GoToContactInformationDetailActivity(context, item);
                 break;
         }

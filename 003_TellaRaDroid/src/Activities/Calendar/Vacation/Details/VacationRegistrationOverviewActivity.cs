@@ -16,7 +16,7 @@ using TellaRa.Droid.Activities.ComeGoStaff.Overview.Filter.DepartmentAndGroupsFi
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.CustomViews.TooltipButton;
 using TellaRa.Droid.Utils;
-using TellaRa.Droid.Utils.ViewExtension;
+using static TellaRa.Droid.Utils.ViewExtension;
 using TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays;
 using TellaRa.Utils;
 using TellaRa.ViewModels.Calendar;
