@@ -36,5 +36,13 @@ namespace TellaRa.Utils
             var key = System.Text.RegularExpressions.Regex.Replace(type.ToString(), "(?<=[a-z])(?=[A-Z])", "_").ToUpperInvariant();
             return ("SEARCH_RESULT_TYPE_" + key).Translate();
         }
+
+        /// <summary>
+        /// The creator line of an event hit, worded as the secure documents' "by" line.
+        /// </summary>
+        public static string GenerateEventCreatorText(string creatorName)
+        {
+            return "SEARCH_CREATOR_BY_LABEL".Translate() + " " + creatorName;
+        }
     }
 }

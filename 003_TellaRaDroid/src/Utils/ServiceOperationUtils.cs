@@ -9,7 +9,7 @@ namespace TellaRa.Droid.Utils
         /// <summary>
         /// An Activity must exist and not be finishing; any other non-null context is enough.
         /// </summary>
-        public static bool CheckIfShouldContinue(Context context)
+        public static bool CheckIfShouldContinue(this Context context)
         {
             if (context is Activity activity)
             {
@@ -23,7 +23,7 @@ namespace TellaRa.Droid.Utils
         /// <summary>
         /// A fragment that is null or detached from its activity returns false.
         /// </summary>
-        public static bool CheckIfShouldContinue(Fragment fragment)
+        public static bool CheckIfShouldContinue(this Fragment fragment)
         {
             var activity = fragment?.Activity;
             return activity != null

@@ -38,6 +38,7 @@ namespace TellaRa.ViewModels.Message
         public static string Descending => "SORT_DESCENDING".Translate();
         public static string AccessFilterChosen => "ACCESS_FILTER_CHOSEN".Translate();
         public static string AccessNotification => " " + "ACCESS_NOTIFICATIONS".Translate();
+        public static string AccessFolderListText => "ACCESS_FOLDER_LIST".Translate();
         public static string ReadBtnLabel => "MESSAGE_MARK_AS_READ".Translate();
         public static string UnReadBtnLabel => "MESSAGE_MARK_AS_UNREAD".Translate();
         public static string MarkBtnText => "MESSAGE_MARK".Translate();
@@ -81,7 +82,7 @@ namespace TellaRa.ViewModels.Message
         public bool SearchActive { get; set; }
         public int Page { get; set; }
         public bool ShouldLoadMoreMessages { get; private set; }
-        public MessageOverviewCellData FocusingCell { get; private set; }
+        public MessageOverviewCellData FocusingCell { get; set; }
 
         public long? CommonInboxId => FolderViewModel.CurrentCommonInboxId;
         public string CurrentFolderName => FolderViewModel.CurrentFolder?.Name;
@@ -225,6 +226,53 @@ namespace TellaRa.ViewModels.Message
         public void SetSelectedMessageCell(IEnumerable<MessageOverviewCellData> data, long? threadId)
         {
             FocusingCell = threadId.HasValue ? data?.FirstOrDefault(x => x.ThreadId == threadId.Value) : null;
+        }
+
+        /// <summary>
+        /// A row is shown selected when it is the thread open beside the list: the same thread in
+        /// the same bundle.
+        /// </summary>
+        public bool CheckIfCellSelected(MessageOverviewCellData cellData)
+        {
+            return FocusingCell != null && cellData != null
+                && cellData.ThreadId == FocusingCell.ThreadId
+                && cellData.BundleId == FocusingCell.BundleId;
+        }
+
+        /// <summary>
+        /// The saved drafts of new threads written from the folder or inbox being viewed.
+        /// </summary>
+        public List<MessageThreadDraft> GetThreadDrafts()
+        {
+            return DbThreadManager.GetNewMessageDrafts()
+                .Where(draft => draft.ContentModel?.FolderId == FolderViewModel.FolderIdForSavingDraft)
+                .ToList();
+        }
+
+        /// <summary>
+        /// The rows of bundles that hold a reply draft of the inbox being viewed: each bundle is
+        /// read again and its threads with a draft are given back as bundle rows, with their
+        /// drafts bound by bindDraftMessages.
+        /// </summary>
+        public async Task<List<MessageOverviewCellData>> GetBundleHeadersContainingDrafts(
+            Action<ISQLiteMessageDraftManager, List<MessageOverviewCellData>> bindDraftMessages)
+        {
+            var drafts = DbMessageManager.GetMessageDrafts()
+                .Where(draft => draft.BundleId != null && draft.CommonInboxId == CommonInboxId)
+                .ToList();
+            var result = new List<MessageOverviewCellData>();
+            foreach (var bundleId in drafts.Select(draft => draft.BundleId.Value).Distinct())
+            {
+                var response = await _messageServiceManager.GetThreadsInBundleList(new GetThreadsInBundleArguments(bundleId), CancellationToken.None);
+                var cells = (response?.Data?.Threads ?? new List<MessageThreadSubscription>())
+                    .Where(thread => drafts.Any(draft => draft.BundleId == bundleId && draft.ThreadId == thread.Id))
+                    .Select(thread => new MessageOverviewCellData(thread, BundledMessageType.MiddleMessage, bundleId))
+                    .ToList();
+                bindDraftMessages?.Invoke(DbMessageManager, cells);
+                result.AddRange(cells);
+            }
+
+            return result;
         }
 
         public void BindDraftMessage(MessageOverviewCellData cellData)

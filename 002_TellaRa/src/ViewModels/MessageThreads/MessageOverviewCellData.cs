@@ -62,7 +62,7 @@ public class MessageOverviewCellData
     }
 
     public MessageOverviewCellData(MessageThreadSubscription threadSubscription,
-        BundledMessageType bundledMessageType,
+        BundledMessageType bundledMessageType = BundledMessageType.IsRegularMessage,
         long? bundleId = null)
     {
         ExtraRecipientsCount = threadSubscription?.ExtraRecipientsCount ?? 0;

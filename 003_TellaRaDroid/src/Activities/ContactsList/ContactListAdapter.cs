@@ -14,7 +14,7 @@ namespace TellaRa.Droid.Activities.ContactsList
         ContactListPageViewModel _contactListViewModel;
 
         public Action<Models.ProfileModels.InstitutionProfile, Int64?> OnContactClicked;
-        public List<ViewModels.ContactList.ContactListSimpleItemViewModel> ContactListData;
+        public List<ContactListSimpleItemViewModel> ContactListData;
 
         private HandlingStressClickHelper _stressHelper = new HandlingStressClickHelper();
 

@@ -13,11 +13,9 @@ using TellaRa.Droid.Activities.UserProfile;
 using TellaRa.Droid.Activities.UserProfile.MasterData;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.CustomViews.AlphabetFastScrollView;
-using TellaRa.Droid.Presenters;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Views;
 using TellaRa.Enums.Profile;
-using TellaRa.Models.Overview;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Plugins.TaskManagers;
 using TellaRa.Services.Singleton;
@@ -53,9 +51,9 @@ namespace TellaRa.Droid.Activities.ContactsList
         /// The contact list reload and the group search each get their own manager, so a burst of
         /// requests of one kind leaves one run to finish without cancelling the other kind.
         /// </summary>
-        private readonly SingleTaskExecutionManager _singleTaskExecutionManager = new SingleTaskExecutionManager(TimeSpan.FromMilliseconds(500), CancelPolicy.CancelAfterTimeout);
+        private readonly SingleTaskExecutionManager _singleTaskExecutionManager = new SingleTaskExecutionManager(TimeSpan.FromMilliseconds(500), CancelPolicy.Silent);
         private readonly HandlingStressClickHelper _stressClickHelper = new HandlingStressClickHelper();
-        private readonly SingleTaskExecutionManager _groupSearchSingleTaskExecutionManager = new SingleTaskExecutionManager(TimeSpan.FromMilliseconds(250), CancelPolicy.CancelAfterTimeout);
+        private readonly SingleTaskExecutionManager _groupSearchSingleTaskExecutionManager = new SingleTaskExecutionManager(TimeSpan.FromMilliseconds(250), CancelPolicy.Silent);
         private AulaSearchBar _searchBar;
         private ContactListOverviewSortingAndFilteringFragment _sortAndFilterFragment;
         /// <summary>

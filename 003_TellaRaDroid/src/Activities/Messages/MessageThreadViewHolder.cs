@@ -188,7 +188,7 @@ namespace TellaRa.Droid.Activities.Messages
                 case MessageThreadCellMoreMenuActionEnum.MoveToFolder:
                     OnBtnMoveClick();
                     break;
-                case MessageThreadCellMoreMenuActionEnum.MarkThread:
+                case MessageThreadCellMoreMenuActionEnum.MarkAsImportant:
                     OnBtnMarkClick();
                     break;
             }
@@ -402,7 +402,7 @@ namespace TellaRa.Droid.Activities.Messages
         private void SetMinimumHeightForCell(MessageOverviewCellData cellData)
         {
             _llLayoutItem.SetMinimumHeight(MeasureUnitUtils.ConvertDpToPixels(72));
-            if (cellData.IsBundledMessageHeader || cellData.BundledMessageType == BundledMessageType.HeaderWhenSent || cellData.BundledMessageType == BundledMessageType.NoBundling)
+            if (cellData.IsBundledMessageHeader || cellData.BundledMessageType == BundledMessageType.PrimaryMessage || cellData.BundledMessageType == BundledMessageType.IsRegularMessage)
             {
                 _llLayoutItem.SetMinimumHeight(MeasureUnitUtils.ConvertDpToPixels(88));
             }
@@ -462,7 +462,7 @@ namespace TellaRa.Droid.Activities.Messages
 
             MultiCheckIcon.Visibility = isEditing ? ViewStates.Visible : ViewStates.Gone;
 
-            CellSensitiveIcon.Visibility = _cellData.SensitivityLevel == SensitivityLevel.Private ? ViewStates.Visible : ViewStates.Gone;
+            CellSensitiveIcon.Visibility = _cellData.SensitivityLevel == SensitivityLevel.Level3 ? ViewStates.Visible : ViewStates.Gone;
 
             IvMute.Visibility = _cellData.IsMuted ? ViewStates.Visible : ViewStates.Invisible;
 
@@ -520,16 +520,16 @@ namespace TellaRa.Droid.Activities.Messages
                 // every other type uses the first recipient other than the user.
                 CellSubject.Text = _cellData.IsDraft ? _cellData.Title : _cellData.BundledMessageType switch
                 {
-                    BundledMessageType.HeaderWhenSent => _cellData.Title,
-                    BundledMessageType.HeaderFromSender => _cellData.RecipientsText,
-                    BundledMessageType.Root => _cellData.RecipientsText,
+                    BundledMessageType.PrimaryMessage => _cellData.Title,
+                    BundledMessageType.RegularMessageReply => _cellData.RecipientsText,
+                    BundledMessageType.SystemMessageRepliedToAll => _cellData.RecipientsText,
                     _ => _cellData.FirstNotSelfRecipientString
                 };
                 MultiProfileImageLayout.MinWidth = MeasureUnitUtils.ConvertDpToPixels(42);
                 MultiProfileImage.ApplySmallSize(_cellData);
                 
                 // Only sent-header rows keep the recipients line here.
-                ShowHideRecipients(_cellData.BundledMessageType == BundledMessageType.HeaderWhenSent);
+                ShowHideRecipients(_cellData.BundledMessageType == BundledMessageType.PrimaryMessage);
             }
 
             SetMultiProfileImageForeground(_cellData);
@@ -681,7 +681,7 @@ namespace TellaRa.Droid.Activities.Messages
         void SetImagesVms(MessageOverviewCellData data)
         {
             List<ImageViewModel> imageVms = _cellData.ImageVms.ToList();
-            imageVms.ForEach(item => item.InitialColorType = ImageViewModel.InitialColorTypeEnum.Messages);
+            imageVms.ForEach(item => item.InitialColorType = ImageViewModel.InitialColorTypeEnum.DarkOnWhite);
             RelationListView.SetData(imageVms, maxVms: 3, fillAllSlotsWithData: true, ignorePastTimeSlot: true, useSmallerSize: true);
             // The relations view is populated even when hidden, so its accessibility string is
             // available to CreateContentDescription.

@@ -20,7 +20,7 @@ namespace TellaRa.Droid.Activities.Messages {
         /// the base behaviour of leaving it as it is.
         /// </summary>
         protected override void SetSubjectFieldText(MessageOverviewCellData cellData, string searchString) {
-            if (cellData.BundledMessageType != BundledMessageType.OnlyReplyToCreator) {
+            if (cellData.BundledMessageType != BundledMessageType.RegularMessageReply) {
                 Utils.Utils.SetVisibility(CellSubject, false);
             }
         }
@@ -37,7 +37,7 @@ namespace TellaRa.Droid.Activities.Messages {
 
             // Invisible rather than gone, so the curved line keeps its space and the layout does
             // not shift between rows of the same bundle.
-            ReplyToCreatorBundleCurvedLine.Visibility = isReplyToCreatorBundle && cellData.BundledMessageType != BundledMessageType.OnlyReplyToCreator
+            ReplyToCreatorBundleCurvedLine.Visibility = isReplyToCreatorBundle && cellData.BundledMessageType != BundledMessageType.RegularMessageReply
                 ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Invisible;
             ReplyToCreatorBundleCurvedLine.SetBackgroundResource(cellData.IsReadOrDraft
                 ? Resource.Drawable.customborder_reply_to_creator_bundle_body_bottom
@@ -51,22 +51,22 @@ namespace TellaRa.Droid.Activities.Messages {
 
             // Types not listed here leave all segment lines hidden.
             switch (cellData.BundledMessageType) {
-                case BundledMessageType.Start:
+                case BundledMessageType.FirstMessage:
                     Utils.Utils.SetVisibility(FoldOutLineTop, true);
                     break;
-                case BundledMessageType.Stop:
+                case BundledMessageType.MiddleMessage:
                     Utils.Utils.SetVisibility(FoldOutLineMiddle, true);
                     break;
-                case BundledMessageType.Single:
+                case BundledMessageType.LastMessage:
                     Utils.Utils.SetVisibility(FoldOutLineBottom, true);
                     break;
-                case BundledMessageType.OnlyReplyToCreator:
+                case BundledMessageType.RegularMessageReply:
                     Utils.Utils.SetVisibility(ReplyToCreatorBundleTopLine, true);
                     break;
-                case BundledMessageType.CreatorResponse:
+                case BundledMessageType.RegularReplyToAll:
                     Utils.Utils.SetVisibility(ReplyToCreatorBundleMiddleLine, true);
                     break;
-                case BundledMessageType.LastReplyFromCreator:
+                case BundledMessageType.SystemMessageRepliedToAll:
                     Utils.Utils.SetVisibility(ReplyToCreatorBundleBottomLine, true);
                     break;
             }

@@ -146,9 +146,9 @@ namespace TellaRa.Droid.Activities.Messages
         private int? GetImageResourceForMoreOptions(SimpleDropdownPickerModel<MessageMoreOption> option) =>
             option.Data switch
             {
-                MessageMoreOption.EditMessage => Resource.Drawable.icon_pen,
-                MessageMoreOption.DeleteMessage => Resource.Drawable.icon_trash_24x24,
-                MessageMoreOption.ForwardMessage => Resource.Drawable.ic_forward,
+                MessageMoreOption.Edit => Resource.Drawable.icon_pen,
+                MessageMoreOption.Delete => Resource.Drawable.icon_trash_24x24,
+                MessageMoreOption.Forward => Resource.Drawable.ic_forward,
                 _ => null,
             };
 
@@ -160,15 +160,15 @@ namespace TellaRa.Droid.Activities.Messages
         {
             switch (action)
             {
-                case MessageMoreOption.EditMessage:
+                case MessageMoreOption.Edit:
                     OnEditMessageSelect();
                     break;
 
-                case MessageMoreOption.DeleteMessage:
+                case MessageMoreOption.Delete:
                     await messageViewModel.DeleteMessage();
                     break;
 
-                case MessageMoreOption.ForwardMessage:
+                case MessageMoreOption.Forward:
                     OnForwardMessageSelect(messageViewModel);
                     break;
 
@@ -388,15 +388,15 @@ namespace TellaRa.Droid.Activities.Messages
         {
             // An added or removed notice with no names is left unbound, so the row keeps whatever
             // ResetViewsVisibility set. Null and empty lists are treated alike.
-            if (message.MessageType == Enums.MessageType.SystemNewRecipientAdded && !(message.NewRecipients?.Any() ?? false)) return;
-            if (message.MessageType == Enums.MessageType.SystemLeaverRemoved && !(message.LeaverNames?.Any() ?? false)) return;
+            if (message.MessageType == Enums.MessageType.RecipientsAdded && !(message.NewRecipients?.Any() ?? false)) return;
+            if (message.MessageType == Enums.MessageType.RecipientsRemoved && !(message.LeaverNames?.Any() ?? false)) return;
             // Any other message type ends here, so the switch below only ever sees the added or
             // removed type, and its default arm always means removed.
-            if (message.MessageType != Enums.MessageType.SystemNewRecipientAdded && message.MessageType != Enums.MessageType.SystemLeaverRemoved) return;
+            if (message.MessageType != Enums.MessageType.RecipientsAdded && message.MessageType != Enums.MessageType.RecipientsRemoved) return;
 
             RecipientLabelViewModel recipientLabel = message.MessageType switch
             {
-                Enums.MessageType.SystemNewRecipientAdded => RecipientLabelViewModel.GenerateAddedRecipientsLabelViewModel(message),
+                Enums.MessageType.RecipientsAdded => RecipientLabelViewModel.GenerateAddedRecipientsLabelViewModel(message),
                 _ => RecipientLabelViewModel.GenerateRemovedRecipientsLabelViewModel(message),
             };
 
@@ -410,7 +410,7 @@ namespace TellaRa.Droid.Activities.Messages
             // remove icon is drawn on the text view instead.
             TvRecipientsSystemMessage.ImageView.Visibility = ViewStates.Gone;
 
-            var imageRes = message.MessageType == Enums.MessageType.SystemNewRecipientAdded ? Resource.Drawable.icon_add_to_user_88x24 : Resource.Drawable.icon_remove_user_88x24;
+            var imageRes = message.MessageType == Enums.MessageType.RecipientsAdded ? Resource.Drawable.icon_add_to_user_88x24 : Resource.Drawable.icon_remove_user_88x24;
             var imageArrow = Resource.Drawable.arrow_right_filled_24x24;
 
             // 4 dp gap between the text and its side icons, converted to pixels for the current
@@ -451,12 +451,12 @@ namespace TellaRa.Droid.Activities.Messages
 
             Android.Graphics.Drawables.Drawable? icon;
 
-            if (messageViewModel.MessageType == Enums.MessageType.ForwardedSystemSender
-                || messageViewModel.MessageType == Enums.MessageType.SystemForwardedMessageIconRepresentation)
+            if (messageViewModel.MessageType == Enums.MessageType.SystemForward
+                || messageViewModel.MessageType == Enums.MessageType.SystemForwardSingleMessage)
             {
                 icon = ContextCompat.GetDrawable(ItemView.Context, Resource.Drawable.ic_forward);
             }
-            else if (messageViewModel.MessageType == Enums.MessageType.SystemReplySenderIconRepresentation)
+            else if (messageViewModel.MessageType == Enums.MessageType.SystemReply)
             {
                 icon = ContextCompat.GetDrawable(ItemView.Context, Resource.Drawable.repyicon);
                 // The reply icon is resized to 28 by 14 before it is attached. Types that match
@@ -491,11 +491,11 @@ namespace TellaRa.Droid.Activities.Messages
         {
             switch (action)
             {
-                case MessageMoreOption.EditMessage:
+                case MessageMoreOption.Edit:
                     BindingAdapter.NotifyItemChanged(BindingAdapterPosition);
                     break;
 
-                case MessageMoreOption.DeleteMessage:
+                case MessageMoreOption.Delete:
                     StyleAsDeletedMessage();
                     break;
 

@@ -187,7 +187,7 @@ namespace TellaRa.Droid.Activities.Messages
         /// and a non-cancelling policy. GetMessageThreads and LoadBundledData both go through it,
         /// as does the bundle branch of OnThreadChanged.
         /// </summary>
-        private SingleTaskExecutionManager _singleTaskExecutionManager = new(TimeSpan.FromSeconds(1), CancelPolicy.NonCancelling);
+        private SingleTaskExecutionManager _singleTaskExecutionManager = new(TimeSpan.FromSeconds(1), CancelPolicy.Silent);
 
         // MARK: Attributes
         public bool EditBarIsOpen => _longPressActionBarIsOpen;
@@ -313,8 +313,8 @@ namespace TellaRa.Droid.Activities.Messages
 
                     if (apiThread == null) return;
 
-                    // A thread outside any bundle is rebuilt with BundledMessageType.Unknown.
-                    cellData = new MessageOverviewCellData(apiThread, BundledMessageType.Unknown);
+                    // A thread outside any bundle is rebuilt with BundledMessageType.IsRegularMessage.
+                    cellData = new MessageOverviewCellData(apiThread, BundledMessageType.IsRegularMessage);
                     _adapter.Data[index] = cellData;
                 }
             }
@@ -348,7 +348,7 @@ namespace TellaRa.Droid.Activities.Messages
             header.Muted = updatedBundle.IsMuted;
 
             var headerData =
-                new MessageOverviewCellData(header, BundledMessageType.Unknown)
+                new MessageOverviewCellData(header, BundledMessageType.IsRegularMessage)
                 {
                     isFoldOutHeaderExpanded = true
                 };
@@ -366,7 +366,7 @@ namespace TellaRa.Droid.Activities.Messages
             {
                 // The thread id is stored so that SelectLatestCellIfNeeded can focus the replied
                 // thread once ShouldReload has loaded the list.
-                case MessageFormViewModel { FormType: MessageFormType.Reply }:
+                case MessageFormViewModel { FormType: MessageFormType.ReplyInThread }:
 
                     _latestThreadId = threadId;
                     break;
@@ -603,7 +603,7 @@ namespace TellaRa.Droid.Activities.Messages
         /// </summary>
         private void ShouldBindDraftMessage()
         {
-            if ((_viewModel.Filter & FilterAndSortType.Draft) == FilterAndSortType.Draft)
+            if ((_viewModel.Filter & FilterAndSortType.FilterDraft) == FilterAndSortType.FilterDraft)
             {
                 _adapter.BindDraftMessages(_viewModel.DbMessageManager);
             }
@@ -837,7 +837,7 @@ namespace TellaRa.Droid.Activities.Messages
 
                     // Thread drafts are merged only outside search and with the Draft filter.
                     if (!_viewModel.SearchActive &&
-                        (_viewModel.Filter & FilterAndSortType.Draft) == FilterAndSortType.Draft)
+                        (_viewModel.Filter & FilterAndSortType.FilterDraft) == FilterAndSortType.FilterDraft)
                     {
                         await _adapter.BindThreadDraftsMessage(_viewModel.DbThreadManager);
                     }
@@ -868,8 +868,8 @@ namespace TellaRa.Droid.Activities.Messages
         {
             NotifyNotificationListChanged(
                 this,
-                new NotificationChangeArguments(NotificationChangeType.Updated,
-                    NotificationType.Messages));
+                new NotificationChangeArguments(null, NotificationChangeType.Update,
+                    NotificationType.Irrelevant, NotificationArea.Messages));
         }
 
         private void InitSearchBar(View view)
@@ -1044,7 +1044,7 @@ namespace TellaRa.Droid.Activities.Messages
                 // Mark/Unmark is relabeled only when the button is in Mark mode. New-thread drafts
                 // leave it unchanged.
                 if (!MessageOverviewPageViewModel.CanAccessFoldersAndInboxesOptions &&
-                    _adapter.Data[position].CellDataType != MessageOverviewCellData.MessageCellDataType.NewThread)
+                    _adapter.Data[position].CellDataType != MessageOverviewCellData.MessageCellDataType.FromDraft)
                 {
                     var unmark = ThreadsActionIsUnmark(ItemsChosenWithMultiSelect.ToList());
                     _multiedit_more_or_mark_text.Text =
@@ -1135,7 +1135,7 @@ namespace TellaRa.Droid.Activities.Messages
                 threadIds = new[] { _adapter.Data[position].ThreadId };
             }
 
-            var isPrimaryThread = _adapter.Data[position].BundledMessageType == BundledMessageType.ChildMessage;
+            var isPrimaryThread = _adapter.Data[position].BundledMessageType == BundledMessageType.PrimaryMessage;
             var af = _viewModel.SearchActive
                 ? new List<long?> { _adapter.Data[position].FolderId }
                 : null;
@@ -1318,7 +1318,7 @@ namespace TellaRa.Droid.Activities.Messages
         {
             var list = ItemsChosenWithMultiSelect.ToList();
 
-            if (list.Any(item => item.CellDataType != MessageOverviewCellData.MessageCellDataType.NewThread))
+            if (list.Any(item => item.CellDataType != MessageOverviewCellData.MessageCellDataType.FromDraft))
             {
                 if (await _viewModel.ShouldContinueDeleteThreads(list))
                 {
@@ -1327,7 +1327,7 @@ namespace TellaRa.Droid.Activities.Messages
 
                 // This runs even when the user declined, so a child in the selection always
                 // triggers a reload.
-                if (list.Any(item => item.BundledMessageType == BundledMessageType.ChildMessage))
+                if (list.Any(item => item.BundledMessageType == BundledMessageType.PrimaryMessage))
                 {
                     await RefreshTableViewData();
                 }
@@ -1352,7 +1352,7 @@ namespace TellaRa.Droid.Activities.Messages
             _itemToDelete = position;
             CloseSwipeMenu();
 
-            if (_adapter.Data[position].CellDataType != MessageOverviewCellData.MessageCellDataType.NewThread)
+            if (_adapter.Data[position].CellDataType != MessageOverviewCellData.MessageCellDataType.FromDraft)
             {
                 var shouldDelete =
                     await _viewModel.ShouldContinueDeleteThreads(_adapter.Data[position].ToSingleElementList());
@@ -1362,7 +1362,7 @@ namespace TellaRa.Droid.Activities.Messages
 
                 // This reads the row at the same position after deletion. Drafts never reach this
                 // branch, so no row is removed locally first.
-                if (_adapter.Data[position].BundledMessageType == BundledMessageType.ChildMessage)
+                if (_adapter.Data[position].BundledMessageType == BundledMessageType.PrimaryMessage)
                 {
                     await RefreshTableViewData();
                 }
@@ -1407,7 +1407,7 @@ namespace TellaRa.Droid.Activities.Messages
         {
             // Only server threads count for the check. The whole list is then passed on, drafts
             // included.
-            var listThreadAndSubscription = list.Where(x => x.CellDataType != MessageOverviewCellData.MessageCellDataType.NewThread);
+            var listThreadAndSubscription = list.Where(x => x.CellDataType != MessageOverviewCellData.MessageCellDataType.FromDraft);
             if (listThreadAndSubscription == null || !listThreadAndSubscription.Any()) return;
 
             await _viewModel.DeleteThreads(list);
@@ -1421,7 +1421,7 @@ namespace TellaRa.Droid.Activities.Messages
         /// </summary>
         private void DeleteListDraft(List<MessageOverviewCellData> list)
         {
-            var listDraft = list.Where(x => x.CellDataType == MessageOverviewCellData.MessageCellDataType.NewThread);
+            var listDraft = list.Where(x => x.CellDataType == MessageOverviewCellData.MessageCellDataType.FromDraft);
 
             var messageDraftToDelete = new List<int>();
 
@@ -1506,7 +1506,7 @@ namespace TellaRa.Droid.Activities.Messages
         {
             switch (action)
             {
-                case MessageThreadCellMoreMenuActionEnum.Move:
+                case MessageThreadCellMoreMenuActionEnum.MoveToFolder:
                     // Headers move by subscription id, other rows by thread id. The flag is set if
                     // any child is selected. Folder ids are passed only in search.
                     ShowDialogChooseFolder(
@@ -1516,13 +1516,13 @@ namespace TellaRa.Droid.Activities.Messages
                         ItemsChosenWithMultiSelect.Where(thread => thread.IsBundledMessageHeader)
                             .Select(x => x.SubscriptionId),
                         ItemsChosenWithMultiSelect.Any(thread =>
-                            thread.BundledMessageType == BundledMessageType.ChildMessage),
+                            thread.BundledMessageType == BundledMessageType.PrimaryMessage),
                         _viewModel.SearchActive
                             ? ItemsChosenWithMultiSelect.Select(thread => thread.FolderId).ToList()
                             : null);
                     break;
 
-                case MessageThreadCellMoreMenuActionEnum.Mark:
+                case MessageThreadCellMoreMenuActionEnum.MarkAsImportant:
                     MarkMultiple();
                     break;
             }
@@ -1538,7 +1538,7 @@ namespace TellaRa.Droid.Activities.Messages
             CloseSwipeMenu();
 
             var cellData = _adapter.Data[itemPosition];
-            if (cellData.CellDataType == MessageOverviewCellData.MessageCellDataType.NewThread)
+            if (cellData.CellDataType == MessageOverviewCellData.MessageCellDataType.FromDraft)
             {
                 var draft = ServiceLocator.Current.GetInstance<SQLiteMessageThreadDraftManager>()
                     .GetById(((MessageThreadDraft)cellData.ParentObject).ID);
@@ -1600,7 +1600,7 @@ namespace TellaRa.Droid.Activities.Messages
                 // Notifications for the thread are cleared once it is open.
                 _viewModel.DeleteNotification(cellData.ThreadId);
 
-                messageThreadFragment.IsPrimaryThread = cellData.BundledMessageType == BundledMessageType.ChildMessage;
+                messageThreadFragment.IsPrimaryThread = cellData.BundledMessageType == BundledMessageType.PrimaryMessage;
             }
             else
             {
@@ -1626,7 +1626,7 @@ namespace TellaRa.Droid.Activities.Messages
 
                 // A child of a bundle is marked as primary. A move from the thread screen returns
                 // Ok and reloads the list.
-                intent.PutExtra(PRIMARY_THREAD_INTENT_KEY, cellData.BundledMessageType == BundledMessageType.ChildMessage);
+                intent.PutExtra(PRIMARY_THREAD_INTENT_KEY, cellData.BundledMessageType == BundledMessageType.PrimaryMessage);
                 StartActivityForResult(intent, PRIMARY_THREAD_MOVE_REQUEST_CODE);
                 _viewModel.DeleteNotification(cellData.ThreadId);
             }
@@ -1736,30 +1736,30 @@ namespace TellaRa.Droid.Activities.Messages
             _btMapper.Text = _viewModel.FolderName;
             _btMapper.ContentDescription = _viewModel.FolderName;
 
-            _tvFilterAll.Text = FilterAndSortType.NoFilter.ToUiString();
-            _tvFilterUnread.Text = FilterAndSortType.Unread.ToUiString();
-            _tvFilterAnnotated.Text = FilterAndSortType.Annotate.ToUiString();
-            _tvFilterDraft.Text = FilterAndSortType.Draft.ToUiString();
-            _tvSortDate.Text = FilterAndSortType.Date.ToUiString();
-            _tvSortSubject.Text = FilterAndSortType.Subject.ToUiString();
+            _tvFilterAll.Text = FilterAndSortType.FilterAll.ToUiString();
+            _tvFilterUnread.Text = FilterAndSortType.FilterUnread.ToUiString();
+            _tvFilterAnnotated.Text = FilterAndSortType.FilterMarked.ToUiString();
+            _tvFilterDraft.Text = FilterAndSortType.FilterDraft.ToUiString();
+            _tvSortDate.Text = FilterAndSortType.SortDate.ToUiString();
+            _tvSortSubject.Text = FilterAndSortType.SortSubject.ToUiString();
             _filterButtonText.Text = _viewModel.CurrentFilterText;
             _sortButtonText.Text = _viewModel.CurrentSortTypeText;
 
             // Only the active sort option carries the direction in its spoken text.
-            if (_viewModel.SortType == FilterAndSortType.Date)
+            if (_viewModel.SortType == FilterAndSortType.SortDate)
             {
-                _tvSortDate.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Decrease
+                _tvSortDate.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Descending
                     ? _tvSortDate.Text + ", " + MessageOverviewPageViewModel.Descending
                     : _tvSortDate.Text + ", " + MessageOverviewPageViewModel.Ascending;
             }
             else
             {
-                _tvSortSubject.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Decrease
+                _tvSortSubject.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Descending
                     ? _tvSortSubject.Text + ", " + MessageOverviewPageViewModel.Descending
                     : _tvSortSubject.Text + ", " + MessageOverviewPageViewModel.Ascending;
             }
 
-            _btSort.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Decrease
+            _btSort.ContentDescription = _viewModel.SortOrder == SortOrderEnum.Descending
                 ? _sortButtonText.Text + ", " + MessageOverviewPageViewModel.Descending
                 : _sortButtonText.Text + ", " + MessageOverviewPageViewModel.Ascending;
 
@@ -1962,15 +1962,15 @@ namespace TellaRa.Droid.Activities.Messages
 
             _tvFilterAll.Click +=
                 (object o, EventArgs e) =>
-                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.NoFilter); });
+                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.FilterAll); });
 
             _tvFilterUnread.Click +=
                 (object o, EventArgs e) =>
-                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.Unread); });
+                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.FilterUnread); });
 
             _tvFilterAnnotated.Click +=
                 (object o, EventArgs e) =>
-                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.Annotate); });
+                    _stressClickHelper.Run(() => { ClickFilter(FilterAndSortType.FilterMarked); });
 
             _tvFilterDraft.Click +=
                 (object o, EventArgs e) =>
@@ -1979,18 +1979,18 @@ namespace TellaRa.Droid.Activities.Messages
                         if (_viewModel.SearchActive)
                             return;
 
-                        ClickFilter(FilterAndSortType.Draft);
+                        ClickFilter(FilterAndSortType.FilterDraft);
                     });
 
             _tvSortDate.Click +=
                 (object o, EventArgs e) =>
-                    _stressClickHelper.Run(() => { ClickSort(FilterAndSortType.Date); });
+                    _stressClickHelper.Run(() => { ClickSort(FilterAndSortType.SortDate); });
 
             _tvSortSubject.Click +=
                 (object o, EventArgs e) =>
                     _stressClickHelper.Run(() =>
                     {
-                        ClickSort(FilterAndSortType.Subject);
+                        ClickSort(FilterAndSortType.SortSubject);
                     });
         }
 
@@ -2002,51 +2002,51 @@ namespace TellaRa.Droid.Activities.Messages
         {
             switch (_viewModel.Filter)
             {
-                case FilterAndSortType.NoFilter:
+                case FilterAndSortType.FilterAll:
                 {
                     SetVisibility(_ivFilterAll, true);
                     _tvFilterAll.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAll.Text;
                     break;
                 }
-                case FilterAndSortType.Unread:
+                case FilterAndSortType.FilterUnread:
                 {
                     SetVisibility(_ivFilterUnread, true);
                     _tvFilterUnread.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterUnread.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Unread.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterUnread.ToFilterTypeString();
                     break;
                 }
-                case FilterAndSortType.Annotate:
+                case FilterAndSortType.FilterMarked:
                 {
                     SetVisibility(_ivFilterAnnotated, true);
                     _tvFilterAnnotated.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAnnotated.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Annotate.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterMarked.ToFilterTypeString();
                     break;
                 }
-                case FilterAndSortType.Draft:
+                case FilterAndSortType.FilterDraft:
                 {
                     SetVisibility(_ivFilterDraft, true);
                     _tvFilterDraft.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterDraft.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Draft.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterDraft.ToFilterTypeString();
                     break;
                 }
             }
 
-            var sortIcon = _viewModel.SortOrder == SortOrderEnum.Decrease
+            var sortIcon = _viewModel.SortOrder == SortOrderEnum.Descending
                 ? Resource.Drawable.icon_arrow_down
                 : Resource.Drawable.icon_arrow_up;
             switch (_viewModel.SortType)
             {
-                case FilterAndSortType.Date:
+                case FilterAndSortType.SortDate:
                 {
                     SetVisibility(_ivSortDate, true);
                     _ivSortDate.SetBackgroundResource(sortIcon);
                     break;
                 }
-                case FilterAndSortType.Subject:
+                case FilterAndSortType.SortSubject:
                 {
                     SetVisibility(_ivSortSubject, true);
                     _ivSortSubject.SetBackgroundResource(sortIcon);
@@ -2100,36 +2100,36 @@ namespace TellaRa.Droid.Activities.Messages
 
             switch (filter)
             {
-                case FilterAndSortType.NoFilter:
+                case FilterAndSortType.FilterAll:
                 {
                     SetVisibility(_ivFilterAll, true);
                     _tvFilterAll.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAll.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.NoFilter.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterAll.ToFilterTypeString();
                     break;
                 }
-                case FilterAndSortType.Unread:
+                case FilterAndSortType.FilterUnread:
                 {
                     SetVisibility(_ivFilterUnread, true);
                     _tvFilterUnread.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterUnread.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Unread.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterUnread.ToFilterTypeString();
                     break;
                 }
-                case FilterAndSortType.Annotate:
+                case FilterAndSortType.FilterMarked:
                 {
                     SetVisibility(_ivFilterAnnotated, true);
                     _tvFilterAnnotated.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAnnotated.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Annotate.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterMarked.ToFilterTypeString();
                     break;
                 }
-                case FilterAndSortType.Draft:
+                case FilterAndSortType.FilterDraft:
                 {
                     SetVisibility(_ivFilterDraft, true);
                     _tvFilterDraft.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterDraft.Text;
-                    _btFilter.ContentDescription = FilterAndSortType.Draft.ToFilterTypeString();
+                    _btFilter.ContentDescription = FilterAndSortType.FilterDraft.ToFilterTypeString();
                     break;
                 }
             }
@@ -2151,7 +2151,7 @@ namespace TellaRa.Droid.Activities.Messages
         /// </summary>
         public void OnSortChanged(FilterAndSortType filter, SortOrderEnum sortOrder)
         {
-            var sortIcon = sortOrder == SortOrderEnum.Decrease
+            var sortIcon = sortOrder == SortOrderEnum.Descending
                 ? Resource.Drawable.icon_arrow_down
                 : Resource.Drawable.icon_arrow_up;
 
@@ -2160,22 +2160,22 @@ namespace TellaRa.Droid.Activities.Messages
 
             switch (_viewModel.SortType)
             {
-                case FilterAndSortType.Date:
+                case FilterAndSortType.SortDate:
                 {
                     SetVisibility(_ivSortDate, true);
                     MakeViewInvisible(_ivSortSubject, true);
-                    _tvSortDate.ContentDescription = sortOrder == SortOrderEnum.Decrease
+                    _tvSortDate.ContentDescription = sortOrder == SortOrderEnum.Descending
                         ? _tvSortDate.Text + ", " + MessageOverviewPageViewModel.Descending
                         : _tvSortDate.Text + ", " + MessageOverviewPageViewModel.Ascending;
                     _btSort.ContentDescription = _tvSortDate.ContentDescription;
                     _ivSortDate.SetBackgroundResource(sortIcon);
                     break;
                 }
-                case FilterAndSortType.Subject:
+                case FilterAndSortType.SortSubject:
                 {
                     MakeViewInvisible(_ivSortDate, true);
                     SetVisibility(_ivSortSubject, true);
-                    _tvSortSubject.ContentDescription = sortOrder == SortOrderEnum.Decrease
+                    _tvSortSubject.ContentDescription = sortOrder == SortOrderEnum.Descending
                         ? _tvSortSubject.Text + ", " + MessageOverviewPageViewModel.Descending
                         : _tvSortSubject.Text + ", " + MessageOverviewPageViewModel.Ascending;
                     _btSort.ContentDescription = _tvSortSubject.ContentDescription;

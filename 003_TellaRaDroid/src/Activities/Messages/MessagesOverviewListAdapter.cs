@@ -14,7 +14,6 @@ using TellaRa.SQLiteData.Interfaces;
 using TellaRa.Models.MessageThreads;
 using Android.Widget;
 using TellaRa.Droid.Utils;
-using TellaRa.Droid.Utils.Extensions;
 
 namespace TellaRa.Droid.Activities.Messages
 {
@@ -79,7 +78,7 @@ namespace TellaRa.Droid.Activities.Messages
                 case { IsBundledMessageHeader: true }:
                     thread = new MessageThreadViewHolderFoldOutHeaderCell(this, _stressClickHelper);
                     break;
-                case { BundledMessageType: not BundledMessageType.NoBundledMessage }:
+                case { BundledMessageType: not BundledMessageType.IsRegularMessage }:
                     thread = new MessageThreadViewHolderFoldOutCell(this, _stressClickHelper);
                     break;
                 default:
@@ -98,8 +97,8 @@ namespace TellaRa.Droid.Activities.Messages
             // Middle and bottom reply-to-creator rows get the deep indent, 120 on tablets and 140
             // on phones. The left-most row gets 10, and every other row gets 0, so a recycled view
             // never keeps an old margin.
-            bool isBundledMessageAndMiddleOrBottom = cellData.BundledMessageType is BundledMessageType.BundledMessageMiddleReplyToCreator or BundledMessageType.BundledMessageBottomReplyToCreator;
-            bool isReplyToCreatorBundleLeftMost = cellData.BundledMessageType == BundledMessageType.BundledMessageReplyToCreatorLeftMost;
+            bool isBundledMessageAndMiddleOrBottom = cellData.BundledMessageType is BundledMessageType.RegularReplyToAll or BundledMessageType.SystemMessageRepliedToAll;
+            bool isReplyToCreatorBundleLeftMost = cellData.BundledMessageType == BundledMessageType.RegularMessageReply;
 
             SetLeftMarginForReplyToCreatorBundleItems(thread.MultiselectView,
                                                       isBundledMessageAndMiddleOrBottom,
@@ -149,7 +148,7 @@ namespace TellaRa.Droid.Activities.Messages
 
         public override int GetSwipeLayoutResourceId(int position)
         {
-            return Resource.Id.swipeLayout;
+            return Resource.Id.swipe;
         }
 
         public async Task BindThreadDraftsMessage(ISQLiteMessageThreadDraftManager dbThreadManager)
@@ -319,15 +318,15 @@ namespace TellaRa.Droid.Activities.Messages
                         // chosen from the deleted cell.
                         if (remaining.First().Equals(bundledMessage))
                         {
-                            bundledMessage.BundledMessageType = cell.IsBundledMessageOfReplyToCreator ? BundledMessageType.BundledMessageReplyToCreatorLeftMost : BundledMessageType.BundledMessageTop;
+                            bundledMessage.BundledMessageType = cell.IsBundledMessageOfReplyToCreator ? BundledMessageType.RegularMessageReply : BundledMessageType.FirstMessage;
                         }
                         else if (remaining.Last().Equals(bundledMessage))
                         {
-                            bundledMessage.BundledMessageType = cell.IsBundledMessageOfReplyToCreator ? BundledMessageType.BundledMessageBottomReplyToCreator : BundledMessageType.BundledMessageBottom;
+                            bundledMessage.BundledMessageType = cell.IsBundledMessageOfReplyToCreator ? BundledMessageType.SystemMessageRepliedToAll : BundledMessageType.LastMessage;
                         }
                         else
                         {
-                            bundledMessage.BundledMessageType = cell.IsBundledMessageOfReplyToCreator ? BundledMessageType.BundledMessageMiddleReplyToCreator : BundledMessageType.BundledMessageMiddle;
+                            bundledMessage.BundledMessageType = cell.IsBundledMessageOfReplyToCreator ? BundledMessageType.RegularReplyToAll : BundledMessageType.MiddleMessage;
                         }
                     }
 
@@ -369,7 +368,7 @@ namespace TellaRa.Droid.Activities.Messages
                     // child with no date makes Value throw.
                     newParentObject.LatestMessage.SendDateTime = bundleHeaderItems.Max(x => x.LatestMessageDate).Value;
                     newParentObject.NumberOfBundleItems = bundleHeaderItems.Count;
-                    BundledMessageType bundledMessageType = BundledMessageType.NoBundledMessage;
+                    BundledMessageType bundledMessageType = BundledMessageType.IsRegularMessage;
                     long? bundleId2 = null;
                     // The header is built with no bundle type and no bundle id, so it draws as a
                     // plain header row and not as a child.

@@ -45,7 +45,7 @@ namespace TellaRa.Droid.Activities.Search
             {
                 SetDataOrHideLabel(_title, data.Title, searchedText);
                 SetDataOrHideLabel(_author, data.AuthorAndDateString, searchedText);
-                SetDataOrHideLabel(_description, ((SearchResultMediaItem)data).Description, searchedText);
+                SetDataOrHideLabel(_description, data.Description, searchedText);
                 SetDataOrHideLabel(_tags, data.TagsString, searchedText);
                 SetDataOrHideLabel(_albumTitle, data.AlbumTitleString, searchedText);
                 SetDataOrHideLabel(_albumDescription, data.AlbumDescription, searchedText);

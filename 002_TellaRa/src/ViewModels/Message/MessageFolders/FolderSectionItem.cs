@@ -1,3 +1,4 @@
+using I18NPortable;
 using TellaRa.Models.MessageThreads.Folders;
 using TellaRa.Plugins.ControlValidationManager;
 
@@ -45,5 +46,11 @@ namespace TellaRa.ViewModels.Message.MessageFolders
         /// Set only through the constructor; the parameterless constructor leaves it false.
         /// </summary>
         public readonly bool IsCommonInboxSectionHeader;
+
+        /// <summary>
+        /// Read aloud for the header row: the common inboxes' header is announced as a heading.
+        /// </summary>
+        public string CommonInboxSectionAccessibilityLabel =>
+            IsCommonInboxSectionHeader ? Name + " " + "ACCESS_HEADING".Translate() : Name;
     }
 }

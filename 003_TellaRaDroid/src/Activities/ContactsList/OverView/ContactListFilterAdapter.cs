@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.Utils;
-using TellaRa.Services.Utils;
 using TellaRa.ViewModels.ContactList;
 
 namespace TellaRa.Droid.Activities.ContactsList.OverView
@@ -31,7 +30,7 @@ namespace TellaRa.Droid.Activities.ContactsList.OverView
             viewHolder.FilterItemLayout.Click += (o, e) => OnFilterItemClicked?.Invoke(UserTypes[position]);
             // Child-and-guardian and relation entries are shown one level deeper, at 40dp instead
             // of 20dp.
-            if(UserTypes[position].FilteringProfile == TellaRa.Enums.Profile.ContactListFilteringProfileTypeEnum.ChildAndGuardian || UserTypes[position].FilteringProfile == TellaRa.Enums.Profile.ContactListFilteringProfileTypeEnum.Relation)
+            if(UserTypes[position].FilteringProfile == TellaRa.Enums.Profile.ContactListFilteringProfileTypeEnum.Boy || UserTypes[position].FilteringProfile == TellaRa.Enums.Profile.ContactListFilteringProfileTypeEnum.Girl)
             {
                 viewHolder.SetIndent(2);
             }

@@ -3,6 +3,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.Utils;
+using TellaRa.ViewModels;
 using TellaRa.ViewModels.ContactList;
 
 namespace TellaRa.Droid.Activities.ContactsList.OverView

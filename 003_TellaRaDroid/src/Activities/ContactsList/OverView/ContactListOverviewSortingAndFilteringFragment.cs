@@ -9,6 +9,7 @@ using TellaRa.Droid.Activities.Common;
 using TellaRa.Droid.CustomViews.OrderingView;
 using TellaRa.Interfaces;
 using TellaRa.ViewModels.ContactList;
+using I18NPortable;
 using Fragment = AndroidX.Fragment.App.Fragment;
 
 namespace TellaRa.Droid.Activities.ContactsList.OverView

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using I18NPortable;
 using TellaRa.Droid.Activities.Common.BaseActivities;
-using TellaRa.Droid.Activities.Common.MenuEvent;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Views.DateTimePicker;
 using TellaRa.ServiceManagers;

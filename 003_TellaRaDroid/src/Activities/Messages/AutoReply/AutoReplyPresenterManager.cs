@@ -1,5 +1,4 @@
 using Android.Content;
-using TellaRa.Droid.Activities.Common.MenuEvent;
 using TellaRa.Droid.Activities.Messages.AutoReply.AutoReplyActivityPresenters;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels.Message;

@@ -11,10 +11,7 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.Lifecycle;
 using TellaRa.Droid.Activities.Common.BaseActivities;
-using TellaRa.Droid.Utils.ClearHistory;
 using TellaRa.ViewModels.Message;
-using TellaRa.ViewModels.Shared;
-using TellaRa.ViewModels.Common.Interfaces;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels.Message.MessageFolders;
 using I18NPortable;
@@ -141,7 +138,7 @@ namespace TellaRa.Droid.Activities.Messages.MessageFolder
             // the keyboard is hidden first so a pending edit is not left with the keyboard open.
             _btEditToolbar.Click += (s, e) => _stressClickHelper.Run(() =>
             {
-                this.HideKeyboard();
+                AndroidKeyboardUtils.HideKeyboard(this);
                 ClickCreateAndEdit(s, e);
             });
         }

@@ -44,9 +44,9 @@ namespace TellaRa.Droid.Activities.Messages.MessageFolder
             FolderNameEditor.FocusChange += OnNameEdited;
             SaveButton.Click += OnSaveFolderBtnClicked;
             SaveButton.Text = "BUTTON_SAVE".Translate();
-            Utils.SetVisibility(SaveButton, false);
-            Utils.SetVisibility(EditImageView, false);
-            Utils.SetVisibility(FolderNameEditor, false);
+            Utils.Utils.SetVisibility(SaveButton, false);
+            Utils.Utils.SetVisibility(EditImageView, false);
+            Utils.Utils.SetVisibility(FolderNameEditor, false);
         }
 
         private void OnNameEdited(object sender, View.FocusChangeEventArgs e)
@@ -62,19 +62,19 @@ namespace TellaRa.Droid.Activities.Messages.MessageFolder
         {
             if (editing)
             {
-                Utils.SetVisibility(FolderNameTextView, false);
-                Utils.SetVisibility(FolderNameEditor, true);
-                Utils.SetVisibility(EditImageView, false);
-                Utils.SetVisibility(DeleteImageView, false);
-                Utils.SetVisibility(SaveButton, true);
+                Utils.Utils.SetVisibility(FolderNameTextView, false);
+                Utils.Utils.SetVisibility(FolderNameEditor, true);
+                Utils.Utils.SetVisibility(EditImageView, false);
+                Utils.Utils.SetVisibility(DeleteImageView, false);
+                Utils.Utils.SetVisibility(SaveButton, true);
             }
             else
             {
-                Utils.SetVisibility(FolderNameTextView, true);
-                Utils.SetVisibility(FolderNameEditor, false);
-                Utils.SetVisibility(EditImageView, true);
-                Utils.SetVisibility(DeleteImageView, true);
-                Utils.SetVisibility(SaveButton, false);
+                Utils.Utils.SetVisibility(FolderNameTextView, true);
+                Utils.Utils.SetVisibility(FolderNameEditor, false);
+                Utils.Utils.SetVisibility(EditImageView, true);
+                Utils.Utils.SetVisibility(DeleteImageView, true);
+                Utils.Utils.SetVisibility(SaveButton, false);
             }
         }
 
@@ -90,8 +90,8 @@ namespace TellaRa.Droid.Activities.Messages.MessageFolder
                 imm.ToggleSoftInput(Android.Views.InputMethods.ShowFlags.Forced,
                     Android.Views.InputMethods.HideSoftInputFlags.ImplicitOnly);
             });
-            Utils.SetVisibility(FolderNameTextView, false);
-            Utils.SetVisibility(FolderNameEditor, true);
+            Utils.Utils.SetVisibility(FolderNameTextView, false);
+            Utils.Utils.SetVisibility(FolderNameEditor, true);
         }
 
         private void OnSaveFolderBtnClicked(object sender, EventArgs e)
@@ -134,9 +134,9 @@ namespace TellaRa.Droid.Activities.Messages.MessageFolder
                 SetStylingsInEditMode(isEditing);
             else
             {
-                Utils.SetVisibility(EditImageView, false);
-                Utils.SetVisibility(DeleteImageView, false);
-                Utils.SetVisibility(_ivArrow, true);
+                Utils.Utils.SetVisibility(EditImageView, false);
+                Utils.Utils.SetVisibility(DeleteImageView, false);
+                Utils.Utils.SetVisibility(_ivArrow, true);
             }
             SetNotificationBadgeVisibility(folder, isEditing);
             SetStylingsForSubFolderCellType(folder);
@@ -145,21 +145,21 @@ namespace TellaRa.Droid.Activities.Messages.MessageFolder
         private void SetStylingsInDialogView()
         {
             ItemView.SetPadding(20, 0, 0, 0);
-            Utils.SetVisibility(DeleteImageView, false);
-            Utils.SetVisibility(_ivArrow, false);
-            Utils.SetVisibility(EditImageView, false);
-            Utils.SetVisibility(FolderNameEditor, false);
-            Utils.SetVisibility(NotificationBadgeTextView, false);
+            Utils.Utils.SetVisibility(DeleteImageView, false);
+            Utils.Utils.SetVisibility(_ivArrow, false);
+            Utils.Utils.SetVisibility(EditImageView, false);
+            Utils.Utils.SetVisibility(FolderNameEditor, false);
+            Utils.Utils.SetVisibility(NotificationBadgeTextView, false);
         }
 
         private void SetStylingsInEditMode(bool isEditing)
         {
-            Utils.SetVisibility(EditImageView, true);
-            Utils.SetVisibility(FolderNameEditor, false);
-            Utils.SetVisibility(FolderNameTextView, true);
-            Utils.SetVisibility(DeleteImageView, true);
+            Utils.Utils.SetVisibility(EditImageView, true);
+            Utils.Utils.SetVisibility(FolderNameEditor, false);
+            Utils.Utils.SetVisibility(FolderNameTextView, true);
+            Utils.Utils.SetVisibility(DeleteImageView, true);
             AccessibilityUtils.SetImportantForAccessibility(DeleteImageView, isEditing);
-            Utils.SetVisibility(_ivArrow, false);
+            Utils.Utils.SetVisibility(_ivArrow, false);
         }
 
         private void SetNotificationBadgeVisibility(IMessageFolderListItem folder, bool isEditing)
@@ -170,14 +170,14 @@ namespace TellaRa.Droid.Activities.Messages.MessageFolder
                 {
                     var notificationBadgeValue = folder.NotificationBadges;
                     NotificationBadgeTextView.Text = notificationBadgeValue;
-                    Utils.SetVisibility(NotificationBadgeTextView, notificationBadgeValue != "0");
-                    NotificationBadgeTextView.ContentDescription = notificationBadgeValue + ViewModels.Message.MessageOverviewPageViewModel.AccessNotification;
+                    Utils.Utils.SetVisibility(NotificationBadgeTextView, notificationBadgeValue != "0");
+                    NotificationBadgeTextView.ContentDescription = notificationBadgeValue + TellaRa.ViewModels.Message.MessageOverviewPageViewModel.AccessNotification;
                 }
                 else
-                    Utils.SetVisibility(NotificationBadgeTextView, false);
+                    Utils.Utils.SetVisibility(NotificationBadgeTextView, false);
             }
             else
-                Utils.SetVisibility(NotificationBadgeTextView, false);
+                Utils.Utils.SetVisibility(NotificationBadgeTextView, false);
         }
 
         private void SetStylingsForSubFolderCellType(IMessageFolderListItem folder)
@@ -199,19 +199,19 @@ namespace TellaRa.Droid.Activities.Messages.MessageFolder
         private void StyleAsDeletedFolderItem()
         {
             _ivFolderIcon.SetImageResource(Resource.Drawable.Messages_icon_folder_trashed_dark);
-            Utils.SetVisibility(EditImageView, false);
-            Utils.SetVisibility(DeleteImageView, false);
-            Utils.SetVisibility(FolderNameEditor, false);
-            Utils.SetVisibility(FolderNameTextView, true);
+            Utils.Utils.SetVisibility(EditImageView, false);
+            Utils.Utils.SetVisibility(DeleteImageView, false);
+            Utils.Utils.SetVisibility(FolderNameEditor, false);
+            Utils.Utils.SetVisibility(FolderNameTextView, true);
         }
 
         private void StyleAsCreateNewFolderItem()
         {
             _ivFolderIcon.SetImageResource(Resource.Drawable.Messages_icon_createNewSubfolder);
-            Utils.SetVisibility(EditImageView, false);
-            Utils.SetVisibility(DeleteImageView, false);
-            Utils.SetVisibility(FolderNameEditor, false);
-            Utils.SetVisibility(_ivArrow, false);
+            Utils.Utils.SetVisibility(EditImageView, false);
+            Utils.Utils.SetVisibility(DeleteImageView, false);
+            Utils.Utils.SetVisibility(FolderNameEditor, false);
+            Utils.Utils.SetVisibility(_ivArrow, false);
         }
 
         private void OnDeleteFolderBtnClicked(object sender, EventArgs e)

@@ -153,14 +153,14 @@ namespace TellaRa.Droid.Activities.Messages.MessageThread
 					mHolder.SetSelectStatusOfExportingDocument(message, _threadSubscription, _parentFragment.MessageListViewModel.ExportMessageToDocViewModel.IsSelectingForMessageId(message.Id));
 				}
 
-				if (message.MessageType == MessageType.MessageIsDeleted)
+				if (message.MessageType == MessageType.MessageDeleted)
 				{
 					mHolder.StyleAsDeletedMessage();
 				}
 				
 				message.CellCreated(mHolder, _threadSubscription.ThreadId, _threadSubscription.BundleId);
 			}
-			else if (message.MessageType == MessageType.DateSeparator || message.MessageType == MessageType.DateSeparatorIsForwarded || message.MessageType == MessageType.DateSeparatorIsReplied)
+			else if (message.MessageType == MessageType.SystemForward || message.MessageType == MessageType.SystemForwardSingleMessage || message.MessageType == MessageType.SystemReply)
 			{
 				mHolder.SetSystemForwardOrSystemReply(message);
 				// Separators and recipient notices return early, so they never reach the first-row

@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Widget;
 using I18NPortable;
-using TellaRa.Droid.Activities.Common.MenuEvent;
 using TellaRa.Droid.Activities.Partials;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels.Message;

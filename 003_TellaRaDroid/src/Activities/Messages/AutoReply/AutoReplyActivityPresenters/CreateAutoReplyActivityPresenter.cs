@@ -1,7 +1,6 @@
 using Android.Views;
 using Android.Widget;
 using I18NPortable;
-using TellaRa.Droid.Activities.Common.MenuEvent;
 using TellaRa.ViewModels.Message;
 
 namespace TellaRa.Droid.Activities.Messages.AutoReply.AutoReplyActivityPresenters

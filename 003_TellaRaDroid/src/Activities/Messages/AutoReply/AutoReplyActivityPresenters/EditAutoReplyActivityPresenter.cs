@@ -2,7 +2,6 @@ using System;
 using Android.Views;
 using Android.Widget;
 using I18NPortable;
-using TellaRa.Droid.Activities.Common.MenuEvent;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels.Message;
 using TellaRa.ViewModels.Message.AutoReply;
