@@ -7,5 +7,9 @@ public enum AssociationModeEnum
     /// </summary>
     None,
     Select,
-    Confirm
+    Confirm,
+    /// <summary>
+    /// A removal of associations is being saved; the list is kept as it is until it ends.
+    /// </summary>
+    PersistingChange
 }

@@ -99,10 +99,10 @@ public static class NavigationDetailViewHelper
 			await NavigateToEventDetailsFromPushNotification(navigatorActivity, remoteNotification);
 		else if (remoteNotification.IsFileScanFailedInternalSecureDocumentNotification)
 			await NavigateToSecureDocumentDetailsFromPushNotification(navigatorActivity, remoteNotification,
-				DocumentTypeEnum.InternalSecureDocument);
+				DocumentTypeEnum.Internal);
 		else if (remoteNotification.IsFileScanFailedExternalSecureDocumentNotification)
 			await NavigateToSecureDocumentDetailsFromPushNotification(navigatorActivity, remoteNotification,
-				DocumentTypeEnum.ExternalSecureDocument);
+				DocumentTypeEnum.External);
 		else if (remoteNotification.IsEventInvitationItem)
 			GoToInvitations(navigatorActivity);
 		else if (remoteNotification.IsVacationRequestItem)

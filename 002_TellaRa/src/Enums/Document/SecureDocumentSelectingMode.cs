@@ -9,5 +9,9 @@ public enum SecureDocumentSelectingMode
     SecureDocumentExport,
     Normal,
     RemoveAssociation,
-    SecureDocumentOverview
+    SecureDocumentOverview,
+    /// <summary>
+    /// Not selecting: the overview is only browsed.
+    /// </summary>
+    Disabled
 }

@@ -1,7 +1,7 @@
 namespace TellaRa.Enums.Gallery;
 
 /// <summary>
-/// The members take the implicit values 0 to 3.
+/// The members take the implicit values 0 to 4.
 /// </summary>
 [Flags]
 public enum MediaCellType
@@ -9,5 +9,9 @@ public enum MediaCellType
     TagCell,
     TaggedCell,
     NonTagCell,
-    EmptyCell
+    EmptyCell,
+    /// <summary>
+    /// A chosen media being edited one by one: it can be removed and rotated.
+    /// </summary>
+    EditCell
 }

@@ -9,5 +9,8 @@ public enum MediaSelectManyAction
     Download,
     Delete,
     EditInfo,
-    RotateRight
+    RotateRight,
+    Share,
+    Publish,
+    AddToAlbum
 }

@@ -142,7 +142,7 @@ namespace TellaRa.Droid.Activities.Album
         {
             switch (option)
             {
-                case MediaSelectManyAction.NotifyStaff:
+                case MediaSelectManyAction.AddTags:
                     AddTagsHandler(_importMediaViewModel.SelectedList, ActionFinishedHandler);
                     break;
                 case MediaSelectManyAction.EditInfo:
@@ -343,7 +343,7 @@ namespace TellaRa.Droid.Activities.Album
             if (_importMediasAdapter != null)
             {
                 _importMediasAdapter.CellType =
-                    _importMediaViewModel.IsSelectManyMode ? MediaCellType.SelectMany : MediaCellType.YourMedia;
+                    _importMediaViewModel.IsSelectManyMode ? MediaCellType.TagCell : MediaCellType.NonTagCell;
                 // The cell type changes for all items, so the whole list is rebound instead of
                 // single cells.
                 _importMediasAdapter.NotifyDataSetChanged();
@@ -650,7 +650,7 @@ namespace TellaRa.Droid.Activities.Album
             _importMediasAdapter = new MediaSelectionAdapter(dataSource)
             {
                 CellType =
-                    _importMediaViewModel.IsSelectManyMode ? MediaCellType.SelectMany : MediaCellType.YourMedia
+                    _importMediaViewModel.IsSelectManyMode ? MediaCellType.TagCell : MediaCellType.NonTagCell
             };
             _importMediasRv.SetAdapter(_importMediasAdapter);
         }

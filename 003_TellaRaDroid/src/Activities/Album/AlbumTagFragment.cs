@@ -19,13 +19,11 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using Color = Android.Graphics.Color;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
-using TellaRa.Droid.ViewModels.Gallery;
 using View = Android.Views.View;
 using AndroidX.Lifecycle;
 using TellaRa.Interfaces;
 using TellaRa.Utils.ValidationPattern.Helpers;
 using TellaRa.Utils.ValidationPattern.Models;
-using TellaRa.ViewModels.Common.BaseViewModels;
 
 namespace TellaRa.Droid.Activities.Album
 {

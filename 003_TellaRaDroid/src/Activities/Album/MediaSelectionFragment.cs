@@ -17,13 +17,10 @@ using DroidAlbumTagAdapter = TellaRa.Droid.Activities.Album.Adapters.AlbumTagAda
 using DroidMediaSelectionAdapter = TellaRa.Droid.Activities.Album.Adapters.MediaSelectionAdapter;
 using TellaRa.Droid.Utils.RecycleViewExtensions;
 using TellaRa.Enums.Gallery;
-using TellaRa.Models.GraphQl.Gallery;
-using TellaRa.Helpers;
 using TellaRa.ViewModels;
 using TellaRa.Droid.Activities.Common;
 using TellaRa.ViewModels.Files;
 using Android.App;
-using TellaRa.Controller;
 using TellaRa.Plugins.ProccessingDelegate;
 using TellaRa.Droid.Plugins.ProcessingDelegate;
 
@@ -268,7 +265,7 @@ namespace TellaRa.Droid.Activities.Album
             // The adapter wraps OwnedMediaList, so the select-all loops change the same objects
             // the view model reads for SelectedList.
             _selectionAdapter = new DroidMediaSelectionAdapter(_formViewModel.OwnedMediaList);
-            _selectionAdapter.CellType = MediaCellType.CHOOSE_MEDIAS;
+            _selectionAdapter.CellType = MediaCellType.TagCell;
             _selectionAdapter.OnSelectMediaAction += SelectionAdapter_OnSelectMediaAction;
             _recyclerViewSelectionMedias.SetAdapter(_selectionAdapter);
             if (_selectionAdapter.AulaMediaFileViewModels.Count == 0)

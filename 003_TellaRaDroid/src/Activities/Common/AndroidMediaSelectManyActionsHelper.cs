@@ -14,11 +14,11 @@ namespace TellaRa.Droid.Activities.Common
         {
             return option switch
             {
-                MediaSelectManyAction.Edit => Resource.Drawable.edit_large_thin_icon,
+                MediaSelectManyAction.EditInfo => Resource.Drawable.edit_large_thin_icon,
                 MediaSelectManyAction.Share =>  Resource.Drawable.share_large_thin_icon,
                 MediaSelectManyAction.Publish =>  Resource.Drawable.publish_large_thin,
                 MediaSelectManyAction.AddToAlbum =>  Resource.Drawable.plus_large_thin,
-                MediaSelectManyAction.Tag =>  Resource.Drawable.tag_large_thin_icon
+                MediaSelectManyAction.AddTags =>  Resource.Drawable.tag_large_thin_icon
             };
         }
     }

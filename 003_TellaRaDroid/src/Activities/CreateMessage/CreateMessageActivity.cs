@@ -308,7 +308,7 @@ public class CreateMessageActivity : AulaBaseAppCompatActivity, IMustSelectInsti
             {
                 IsMultiple = true,
                 IsOnlyForInternalDocument = false,
-                SelectingMode = Enums.Document.SecureDocumentSelectingMode.SingleSelect,
+                SelectingMode = Enums.Document.SecureDocumentSelectingMode.Attachment,
                 IsFromMessageModule = true
             };
             _documentPickerPlugin.DocumentAttachmentSharingDelegate = _messageFormViewModel;

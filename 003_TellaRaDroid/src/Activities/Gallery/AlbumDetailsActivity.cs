@@ -33,7 +33,6 @@ using TellaRa.Utils;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Files;
 using TellaRa.ViewModels.Files.AulaFileResult;
-using TellaRa.ViewModels.Files.AulaRemoteFiles;
 using TellaRa.ViewModels.Gallery;
 using TellaRa.ViewModels.Gallery.MediaFilesPlayerOverviewPage;
 using TellaRa.ViewModels.Gallery.Tagging;
@@ -400,13 +399,13 @@ namespace TellaRa.Droid.Activities.Gallery
             // relies on that call returning the same order that built the adapter rows.
             switch (_albumDetailPageViewModel.GetMoreActions().ElementAt(indexSelected).Data)
             {
-                case AlbumDropDownTypeEnum.AddMediasToAlbum:
+                case AlbumDropDownTypeEnum.AddMedias:
                     OnAddMediasSelected(null, EventArgs.Empty);
                     break;
                 case AlbumDropDownTypeEnum.Edit:
                     EditAlbum();
                     break;
-                case AlbumDropDownTypeEnum.DownloadAllMedias:
+                case AlbumDropDownTypeEnum.Download:
                     await DownloadAlbum();
                     break;
                 case AlbumDropDownTypeEnum.Delete:

@@ -8,7 +8,6 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.CustomViews;
-using TellaRa.Droid.Popups.BottomMenuSheet;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums;
 using TellaRa.ViewModels;

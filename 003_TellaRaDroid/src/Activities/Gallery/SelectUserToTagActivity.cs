@@ -12,7 +12,6 @@ using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Gallery;
-using TellaRa.Webservices.Responses.Users;
 using System;
 using System.Collections.Generic;
 using System.Linq;

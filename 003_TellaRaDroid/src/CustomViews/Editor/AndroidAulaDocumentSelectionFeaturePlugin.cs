@@ -56,7 +56,7 @@ namespace TellaRa.Droid.CustomViews.Editor
             {
                 IsMultiple = true,
                 IsOnlyForInternalDocument = false,
-                SelectingMode = SecureDocumentSelectingMode.ImportFile
+                SelectingMode = SecureDocumentSelectingMode.Attachment
             };
 
             // Sharing is only limited when a sharing delegate is set; without one,

@@ -17,7 +17,7 @@ namespace TellaRa.Droid.ViewModels.Files
     public class AndroidUploadProfilePictureModel : IMediaFileViewModel
     {
         private readonly Bitmap _imageBitmap;
-        public MediaTypeEnum MediaTypeEnum { get; set; } = MediaTypeEnum.Photo;
+        public MediaTypeEnum MediaTypeEnum { get; set; } = MediaTypeEnum.Image;
         public ImageRotationModel ImageRotationModel { get; } = new ImageRotationModel();
         public bool ValidDimension { get; } = true;
 

@@ -13,7 +13,6 @@ using Java.Lang;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TellaRa.Models.GraphQl.Gallery;
 
 namespace TellaRa.Droid.Activities.Album.Adapters
 {

@@ -18,7 +18,7 @@ namespace TellaRa.Droid.Activities.Album.Adapters
         public Action<int> OnSelectMediaAction;
         public Action<AulaEditionMediaFileViewModel> OnDeleteMediaAction;
         public List<AulaEditionMediaFileViewModel> AulaMediaFileViewModels;
-        public MediaCellType CellType { get; set; } = MediaCellType.Grid;
+        public MediaCellType CellType { get; set; } = MediaCellType.EmptyCell;
 
         public MediaSelectionAdapter(List<AulaEditionMediaFileViewModel> aulaMediaFileViewModels)
         {

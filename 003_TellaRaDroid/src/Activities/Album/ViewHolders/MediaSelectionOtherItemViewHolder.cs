@@ -64,7 +64,7 @@ namespace TellaRa.Droid.Activities.Album.ViewHolders
         {
             return (sender, e) =>
             {
-                if (_cellType == MediaCellType.CHOOSE_MEDIAS)
+                if (_cellType == MediaCellType.TagCell)
                 {
                     ToggleSelectionCheckbox();
                     // This runs after the toggle, so the text is picked from the new state.
@@ -136,26 +136,26 @@ namespace TellaRa.Droid.Activities.Album.ViewHolders
         {
             switch (cellType)
             {
-                case MediaCellType.CHOOSE_MEDIAS:
+                case MediaCellType.TagCell:
                     Utils.Utils.SetVisibility(_deleteLayout, false);
                     Utils.Utils.SetVisibility(_rotateLeftBtn, false);
                     Utils.Utils.SetVisibility(_rotateRightBtn, false);
                     Utils.Utils.SetVisibility(CheckboxSelected, true);
                     break;
-                case MediaCellType.TAGGED_MEDIAS:
+                case MediaCellType.TaggedCell:
                     Utils.Utils.SetVisibility(_deleteLayout, false);
                     Utils.Utils.SetVisibility(CheckboxSelected, false);
                     // Rotate buttons appear only for items that report CanRotate.
                     Utils.Utils.SetVisibility(_rotateLeftBtn, _aulaMediaFileViewModel.CanRotate);
                     Utils.Utils.SetVisibility(_rotateRightBtn, _aulaMediaFileViewModel.CanRotate);
                     break;
-                case MediaCellType.EDIT_SELECTED_MEDIAS:
+                case MediaCellType.EditCell:
                     Utils.Utils.SetVisibility(CheckboxSelected, false);
                     Utils.Utils.SetVisibility(_deleteLayout, true);
                     Utils.Utils.SetVisibility(_rotateLeftBtn, _aulaMediaFileViewModel.CanRotate);
                     Utils.Utils.SetVisibility(_rotateRightBtn, _aulaMediaFileViewModel.CanRotate);
                     break;
-                case MediaCellType.MY_MEDIAS:
+                case MediaCellType.NonTagCell:
                     Utils.Utils.SetVisibility(CheckboxSelected, false);
                     Utils.Utils.SetVisibility(_deleteLayout, false);
                     Utils.Utils.SetVisibility(_rotateLeftBtn, false);

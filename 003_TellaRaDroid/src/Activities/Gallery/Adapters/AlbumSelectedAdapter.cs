@@ -13,7 +13,6 @@ using TellaRa.ViewModels.Files.AulaFileResult;
 using TellaRa.ViewModels.Gallery;
 using System.Collections.Generic;
 using System.Linq;
-using TellaRa.Constants;
 using TellaRa.Enums.Gallery;
 using TellaRa.Models.Common;
 using TellaRa.Utils;

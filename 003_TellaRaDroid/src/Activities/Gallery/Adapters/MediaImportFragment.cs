@@ -309,8 +309,8 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
 			if (_newImportsAdapter != null)
 			{
 				_newImportsAdapter.CellType = _importMediaViewModel.IsSelectManyMode
-					? MediaCellType.SelectMany
-					: MediaCellType.SelectOne;
+					? MediaCellType.TagCell
+					: MediaCellType.EditCell;
 				_newImportsAdapter.NotifyDataSetChanged();
 			}
 			_selectManyActionsContainer.SetVisibility(_importMediaViewModel.IsSelectManyMode);
@@ -367,8 +367,8 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
 			_newImportsAdapter = new MediaSelectionAdapter(_importMediaViewModel.UploadList)
 			{
 				CellType = _importMediaViewModel.IsSelectManyMode
-					? MediaCellType.SelectMany
-					: MediaCellType.SelectOne
+					? MediaCellType.TagCell
+					: MediaCellType.EditCell
 			};
 			
 			_rvNewImports.SetAdapter(_newImportsAdapter);

@@ -233,11 +233,11 @@ public static class CalendarNotificationRedirectionHelper
             case NotificationEventType.FileScanFailedSecureDocumentAdmin:
                 // The admin variant opens a confidential document. The employee variant below
                 // opens pedagogical documentation with the same DocumentId.
-                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.ConfidentialDocument);
+                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.Internal);
                 break;
 
             case NotificationEventType.FileScanFailedSecureDocumentEmployee:
-                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.PedagogicalDocumentation);
+                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.Internal);
                 break;
             case NotificationEventType.FileScanFailedAlbumAdmin:
                 await GoToAlbumDetailActivity(context, item);

@@ -14,8 +14,6 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.CustomViews.AulaActionSheet;
-using TellaRa.CustomViews.Document.ExportIndicator;
-using TellaRa.Customviews.Gallery;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.Activities.Document.SecureDocuments.Form;
 using TellaRa.Droid.Activities.Document.SecureDocuments.Overview;
@@ -25,7 +23,6 @@ using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.CustomViews.AndroidActionSheet;
 using TellaRa.Droid.CustomViews.Attachment;
 using TellaRa.Droid.CustomViews.AulaTextWebView;
-using TellaRa.Droid.CustomViews.Document.ExportIndicator;
 using TellaRa.Droid.CustomViews.Gallery;
 using TellaRa.Droid.CustomViews.LinkRenderingView;
 using TellaRa.Droid.Plugins.SpecialTextHandler;
@@ -33,6 +30,7 @@ using TellaRa.Droid.Utils;
 using TellaRa.Droid.Utils.BackButtonPressedHandler;
 using TellaRa.Enums;
 using TellaRa.Enums.Document;
+using TellaRa.Enums.Gallery;
 using TellaRa.Models.Document;
 using TellaRa.Plugins.SpecialTextHandler;
 using TellaRa.Plugins.TaskManagers;
@@ -198,7 +196,7 @@ public class SecureDocumentDetailsActivity : AulaBaseAppCompatActivity, IViewAtt
     /// </summary>
     private async void StartPDFGeneration()
     {
-        bool isFromSchoolSessionPlan = _documentDetailsVm.DetailsDto.DocumentTypeEnum == DocumentTypeEnum.SchoolSessionPlan;
+        bool isFromSchoolSessionPlan = _documentDetailsVm.DetailsDto.DocumentTypeEnum == DocumentTypeEnum.Richdocument;
 
         if (isFromSchoolSessionPlan)
         {
@@ -261,7 +259,7 @@ public class SecureDocumentDetailsActivity : AulaBaseAppCompatActivity, IViewAtt
         _stressClickHelper.Run(async () =>
         {
             StartLoading();
-            var editVm = new InternalDocumentEditionViewModel(_documentDetailsVm.DetailsDto);
+            var editVm = new InternalDocumentEditionViewModel((InternalSecureDocumentDetailsDto)_documentDetailsVm.DetailsDto);
 
             // If the document cannot be edited, the spinner is hidden and nothing opens.
             if (!await editVm.CheckIfEditable())
@@ -347,7 +345,7 @@ public class SecureDocumentDetailsActivity : AulaBaseAppCompatActivity, IViewAtt
 
         _documentTempleateText.ContentDescription = _documentDetailsVm.AccessibilityPDFTemplate + " " + _documentTempleateText.Text;
 
-        var isFromSchoolSessionPlan = _documentDetailsVm.DetailsDto.DocumentTypeEnum == DocumentTypeEnum.SchoolSessionPlan;
+        var isFromSchoolSessionPlan = _documentDetailsVm.DetailsDto.DocumentTypeEnum == DocumentTypeEnum.Richdocument;
 
         // Session plans show the template row instead of the description. The bold label takes the
         // category, and the normal label takes the template title.
@@ -381,10 +379,10 @@ public class SecureDocumentDetailsActivity : AulaBaseAppCompatActivity, IViewAtt
         var actions = _documentDetailsVm.GetShownActions();
         _shareActionBtn.Visibility = actions.Contains(OverviewSecureDocumentActionEnum.Share) ? ViewStates.Visible : ViewStates.Gone;
         _viewRevisionActionBtn.Visibility = actions.Contains(OverviewSecureDocumentActionEnum.ViewRevision) ? ViewStates.Visible : ViewStates.Gone;
-        _lockDocActionBtn.Visibility = actions.Contains(OverviewSecureDocumentActionEnum.LockDoc) ? ViewStates.Visible : ViewStates.Gone;
+        _lockDocActionBtn.Visibility = actions.Contains(OverviewSecureDocumentActionEnum.UpdateLockStatus) ? ViewStates.Visible : ViewStates.Gone;
         _exportPdfActionBtn.Visibility = actions.Contains(OverviewSecureDocumentActionEnum.ExportPdf) ? ViewStates.Visible : ViewStates.Gone;
         _deleteActionBtn.Visibility = actions.Contains(OverviewSecureDocumentActionEnum.Delete) ? ViewStates.Visible : ViewStates.Gone;
-        _moreMenuActionBtn.Visibility = actions.Contains(OverviewSecureDocumentActionEnum.MoreMenu) ? ViewStates.Visible : ViewStates.Gone;
+        _moreMenuActionBtn.Visibility = actions.Contains(OverviewSecureDocumentActionEnum.More) ? ViewStates.Visible : ViewStates.Gone;
 
         // With no actions at all, the whole button row collapses, not just each button.
         _actionButtonsContainer.Visibility = actions.Length > 0 ? ViewStates.Visible : ViewStates.Gone;
@@ -447,7 +445,7 @@ public class SecureDocumentDetailsActivity : AulaBaseAppCompatActivity, IViewAtt
     {
         switch (@enum)
         {
-            case OverviewSecureDocumentActionEnum.LockDoc:
+            case OverviewSecureDocumentActionEnum.UpdateLockStatus:
                 OnLockDocBtnClick(sender, EventArgs.Empty);
                 break;
             case OverviewSecureDocumentActionEnum.Share:
@@ -462,7 +460,7 @@ public class SecureDocumentDetailsActivity : AulaBaseAppCompatActivity, IViewAtt
             case OverviewSecureDocumentActionEnum.Delete:
                 OnDeleteActionClicked(sender, EventArgs.Empty);
                 break;
-            case OverviewSecureDocumentActionEnum.MoreMenu:
+            case OverviewSecureDocumentActionEnum.More:
                 OnMoreMenuBtnClick(sender, EventArgs.Empty);
                 break;
             case OverviewSecureDocumentActionEnum.RemoveAssociation:
@@ -590,7 +588,7 @@ public class SecureDocumentDetailsActivity : AulaBaseAppCompatActivity, IViewAtt
             var arguments = new SecureDocumentSelectingArguments
                             {
                                               OnlyCanEdit        = true,
-                                              SelectingMode = SecureDocumentSelectingMode.RemoveFromAssociation,
+                                              SelectingMode = SecureDocumentSelectingMode.RemoveAssociation,
                                               SelectedDocuments  = [document],
                             };
 

@@ -11,7 +11,7 @@ namespace TellaRa.Droid.Activities.Document.SecureDocuments.Form;
 
 /// <summary>
 /// Row for a recipient who has implicit access. Removing the row does not delete the recipient; it
-/// marks them with a Restrict override.
+/// marks them with a NoAccess override.
 /// </summary>
 public class SecureDocumentImplicitSharingViewHolder : RecyclerView.ViewHolder
 {
@@ -42,13 +42,13 @@ public class SecureDocumentImplicitSharingViewHolder : RecyclerView.ViewHolder
 
     void OnRemovedBtnClick(object sender, EventArgs e)
     {
-        // The edited flag and the Restrict override are set before the callback fires, so the
+        // The edited flag and the NoAccess override are set before the callback fires, so the
         // listener sees the recipient already updated.
         if (_implicitSharingInstitutionProfile is IHasBeenEdited hasBeenEdited)
             hasBeenEdited.HasBeenEdited = true;
 
         if (_implicitSharingInstitutionProfile is ProfileRecipientViewModel profileRecipientViewModel)
-            profileRecipientViewModel.PermissionOverride = ImplicitSharingPermissionOverride.Restrict;
+            profileRecipientViewModel.PermissionOverride = ImplicitSharingPermissionOverride.NoAccess;
 
         OnImplicitSharingRemoved?.Invoke(this);
     }

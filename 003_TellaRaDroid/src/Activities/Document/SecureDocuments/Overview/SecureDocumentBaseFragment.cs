@@ -252,19 +252,19 @@ public abstract class SecureDocumentBaseFragment : AulaBaseFragment, IAulaNotifi
             case OverviewSecureDocumentActionEnum.Edit:
                 OnSecureDocumentEditClicked(document);
                 break;
-            case OverviewSecureDocumentActionEnum.Lock:
+            case OverviewSecureDocumentActionEnum.UpdateLockStatus:
                 OnLockDocumentClicked(document);
                 break;
             case OverviewSecureDocumentActionEnum.Share:
                 OnSecureDocumentShareClicked(document);
                 break;
-            case OverviewSecureDocumentActionEnum.Revision:
+            case OverviewSecureDocumentActionEnum.ViewRevision:
                 OnSecureDocumentRevisionClicked(document);
                 break;
-            case OverviewSecureDocumentActionEnum.ExportFile:
+            case OverviewSecureDocumentActionEnum.ExportPdf:
                 OnSecureDocumentExportPdfClicked(document);
                 break;
-            case OverviewSecureDocumentActionEnum.MoreAction:
+            case OverviewSecureDocumentActionEnum.More:
                 OnMoreActionClicked(sender, document);
                 break;
             case OverviewSecureDocumentActionEnum.RemoveAssociation:

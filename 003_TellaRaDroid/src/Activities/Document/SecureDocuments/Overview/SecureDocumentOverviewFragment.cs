@@ -3,25 +3,18 @@ using Android.Runtime;
 using Android.Views;
 using TellaRa.Enums.Document;
 using TellaRa.ViewModels.Document.SecureDocument.Overview;
-using TellaRa.ViewModels.Document.SecureDocument.Overview.Filtering;
 using TellaRa.ViewModels.Document.SecureDocument.Selecting;
 using System;
 using Android.Widget;
 using TellaRa.Droid.Activities.Document.SecureDocuments.Form;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels.Document.Edition;
-using TellaRa.Droid.Activities.Entities.DocumentItemViews;
 using System.Threading.Tasks;
 using TellaRa.ViewModels.Document.SecureDocument.Sharing;
 using System.Linq;
-using TellaRa.Views.DocumentItemViews;
 using TellaRa.Utils;
 using System.Collections.Generic;
 using Android.Graphics;
-using TellaRa.Localizations;
-using TellaRa.Droid.Activities.Document.SecureDocuments.Overview.Shared;
-using TellaRa.Droid.Utils.Mvvm.Subscriber;
-using TellaRa.Views.DocumentItemViews.Overview.Viewers;
 using TellaRa.Droid.Activities.Document.SecureDocuments.Overview.DocumentChooseMode;
 using TellaRa.Droid.Views.AulaCheckbox;
 using Android.Content;
@@ -150,9 +143,9 @@ namespace TellaRa.Droid.Activities.Document.SecureDocuments.Overview
             _selectAllContainer = view.FindViewById<LinearLayout>(Resource.Id.secureDocumentSelectAllContainer);
             _selectAllCheckbox = view.FindViewById<AulaCheckbox>(Resource.Id.secureDocumentSelectAllCheckbox);
             _selectAllTextView = view.FindViewById<TextView>(Resource.Id.secureDocumentSelectAllTextView);
-            // The select-all row appears only in a selecting mode other than None. A plain
+            // The select-all row appears only in a selecting mode other than Disabled. A plain
             // overview never shows it.
-            _selectAllContainer.SetVisibility(_selectingDocumentArguments is { SelectingMode: not SecureDocumentSelectingMode.None });
+            _selectAllContainer.SetVisibility(_selectingDocumentArguments is { SelectingMode: not SecureDocumentSelectingMode.Disabled });
             _selectAllCheckbox.OnSelectedChanged += OnSelectAllCheckBoxToggled;
             UpdateSelectAllTextAndCheckBoxAccessibility();
             // The text view is hidden from accessibility services because its lowercased text is
@@ -205,7 +198,7 @@ namespace TellaRa.Droid.Activities.Document.SecureDocuments.Overview
         protected override async Task ShouldLoadMore()
         {
             await base.ShouldLoadMore();
-            if (_selectingDocumentArguments is { SelectingMode: not SecureDocumentSelectingMode.None }
+            if (_selectingDocumentArguments is { SelectingMode: not SecureDocumentSelectingMode.Disabled }
                 && SecureDocumentsRecycleViewAdapter is SecureDocumentOverviewChooseModeAdapter
                 && PageViewModel.IsSelectAllObservable.Value)
                 UpdateSelectAllTextAndCheckBoxAccessibility();
@@ -253,7 +246,7 @@ namespace TellaRa.Droid.Activities.Document.SecureDocuments.Overview
             {
                 IsOnlyForInternalDocument = false,
                 OnlyCanEdit = false,
-                SelectingMode = SecureDocumentSelectingMode.Multiple
+                SelectingMode = SecureDocumentSelectingMode.SecureDocumentExport
             }, SecureDocumentOverviewPageViewModel.MultipleExportBtnText);
         }
 
@@ -270,12 +263,12 @@ namespace TellaRa.Droid.Activities.Document.SecureDocuments.Overview
             // then not toggled, because it was never opened.
             if (documents == null)
                 ShowHideMoreLayout();
-            // Remove-association uses View mode limited to editable documents. Any passed-in
+            // Remove-association uses RemoveAssociation mode limited to editable documents. Any passed-in
             // documents are preselected.
             OpenDocumentsSelectionMode(new SecureDocumentSelectingArguments()
             {
                 OnlyCanEdit = true,
-                SelectingMode = SecureDocumentSelectingMode.View,
+                SelectingMode = SecureDocumentSelectingMode.RemoveAssociation,
                 SelectedDocuments = documents
             }, SecureDocumentSelectingArguments.RemoveAssociationTitle);
         }
@@ -299,7 +292,7 @@ namespace TellaRa.Droid.Activities.Document.SecureDocuments.Overview
             // Only a result for the selection request code with an OK result goes on. An empty
             // selection stops here. A null Result passes this check, and the export and remove
             // branches then fall back to an empty id list.
-            if (!(requestCode == SecureDocumentsOverviewSelectModeActivityRequestCode && resultCode == (int)Result.Ok) || _shareDocumentsResult.Result?.Documents.Count == 0) return;
+            if (!(requestCode == SecureDocumentsOverviewSelectModeActivityRequestCode && resultCode == (int)Android.App.Result.Ok) || _shareDocumentsResult.Result?.Documents.Count == 0) return;
             // The branch is picked by the menu row stored in _selectedMoreItemLinearLayout before
             // the selection screen opened. Each entry point must set that field first, or the
             // final else throws.

@@ -5,6 +5,7 @@ using Android.Runtime;
 using Android.Views;
 using AndroidX.Fragment.App;
 using TellaRa.Droid.CustomViews.OrderingView;
+using I18NPortable;
 using TellaRa.Interfaces;
 using TellaRa.ViewModels.Document.SecureDocument.Overview;
 

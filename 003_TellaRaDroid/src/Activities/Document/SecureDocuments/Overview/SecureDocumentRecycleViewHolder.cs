@@ -88,7 +88,7 @@ public class SecureDocumentRecycleViewHolder : BaseSecureDocumentRecycleViewHold
             EditActionBtn.Visibility = ViewStates.Gone;
         }
 
-        if (swipeActions.Contains(OverviewSecureDocumentActionEnum.ViewRevisions))
+        if (swipeActions.Contains(OverviewSecureDocumentActionEnum.ViewRevision))
         {
             VisibilityAndColorSelector(ViewRevisionTextBtn, colorIterator++, swipeActions.Length);
         }
@@ -97,7 +97,7 @@ public class SecureDocumentRecycleViewHolder : BaseSecureDocumentRecycleViewHold
             ViewRevisionTextBtn.Visibility = ViewStates.Gone;
         }
 
-        if (swipeActions.Contains(OverviewSecureDocumentActionEnum.Lock))
+        if (swipeActions.Contains(OverviewSecureDocumentActionEnum.UpdateLockStatus))
         {
             VisibilityAndColorSelector(LockDocumentBtn, colorIterator++, swipeActions.Length);
         }
@@ -124,7 +124,7 @@ public class SecureDocumentRecycleViewHolder : BaseSecureDocumentRecycleViewHold
             DownloadDocumentBtn.Visibility = ViewStates.Gone;
         }
 
-        if (swipeActions.Contains(OverviewSecureDocumentActionEnum.Remove))
+        if (swipeActions.Contains(OverviewSecureDocumentActionEnum.Delete))
         {
             VisibilityAndColorSelector(DeleteDocumentBtn, colorIterator++, swipeActions.Length);
         }

@@ -72,8 +72,8 @@ public class SecureDocumentRemoveAssociationFragment : SecureDocumentBaseFragmen
         adapter.OnItemRemoved += OnItemRemoved;
 
         // Mode is set before subscribing so the observer starts from the filter-header state. It
-        // may be switched to DocumentsSelecting below.
-        SecureDocumentSimpleViewModel.AssociationMode.Value = AssociationModeEnum.FilterHeader;
+        // may be switched to Confirm below.
+        SecureDocumentSimpleViewModel.AssociationMode.Value = AssociationModeEnum.Select;
         _associationModeSubscription = SecureDocumentSimpleViewModel.AssociationMode.Subscribe(_associationModeObserver);
         // The handler is attached after Subscribe, so any value delivered during subscription is
         // not handled by it.
@@ -103,7 +103,7 @@ public class SecureDocumentRemoveAssociationFragment : SecureDocumentBaseFragmen
         {
             // With preselected documents, the list shows exactly those documents, all marked
             // selected, instead of the paged source.
-            SecureDocumentSimpleViewModel.AssociationMode.Value = AssociationModeEnum.DocumentsSelecting;
+            SecureDocumentSimpleViewModel.AssociationMode.Value = AssociationModeEnum.Confirm;
             adapter.DocumentSource = new RangeObservableCollection<SecureDocumentSimpleViewModel>(_selectingDocumentArguments.SelectedDocuments ?? new List<SecureDocumentSimpleViewModel>());
             adapter.IsSelectingList = _selectingDocumentArguments.SelectedDocuments?.Select(document => document.Id).ToList() ?? new List<long>();
             
@@ -147,14 +147,14 @@ public class SecureDocumentRemoveAssociationFragment : SecureDocumentBaseFragmen
                 if (_questionLabel != null)
                     Utils.Utils.SetVisibility(_questionLabel, false);
                 break;
-            case AssociationModeEnum.FilterHeader:
+            case AssociationModeEnum.Select:
                 UpdateSelectAllCheckboxVisibility();
                 UpdateFilterAndSortLayoutVisibility(true);
                 UpdateSelectAllTextAndCheckBoxAccessibility();
                 if (_questionLabel != null)
                     Utils.Utils.SetVisibility(_questionLabel, false);
                 break;
-            case AssociationModeEnum.DocumentsSelecting:
+            case AssociationModeEnum.Confirm:
                 UpdateSelectAllCheckboxVisibility();
                 UpdateFilterAndSortLayoutVisibility(false);
                 UpdateSelectAllTextAndCheckBoxAccessibility();
@@ -177,7 +177,7 @@ public class SecureDocumentRemoveAssociationFragment : SecureDocumentBaseFragmen
         if (Activity is { IsFinishing: false })
         {
             // The select-all checkbox is hidden while preselected documents are being shown.
-            Utils.Utils.SetVisibility(_selectAllCheckbox, SecureDocumentSimpleViewModel.AssociationMode.Value != AssociationModeEnum.DocumentsSelecting);
+            Utils.Utils.SetVisibility(_selectAllCheckbox, SecureDocumentSimpleViewModel.AssociationMode.Value != AssociationModeEnum.Confirm);
         }
     }
 
@@ -243,13 +243,13 @@ public class SecureDocumentRemoveAssociationFragment : SecureDocumentBaseFragmen
     }
 
     /// <summary>
-    /// No paging in DocumentsSelecting mode, because the list holds only the preselected documents.
+    /// No paging in Confirm mode, because the list holds only the preselected documents.
     /// </summary>
     protected override async Task ShouldLoadMore()
     {
         SecureDocumentOverviewChooseModeAdapter? adapter = SecureDocumentsRecycleViewAdapter as SecureDocumentOverviewChooseModeAdapter;
 
-        if (SecureDocumentSimpleViewModel.AssociationMode.Value is AssociationModeEnum.DocumentsSelecting)
+        if (SecureDocumentSimpleViewModel.AssociationMode.Value is AssociationModeEnum.Confirm)
             return;
         
         await base.ShouldLoadMore();
@@ -266,14 +266,14 @@ public class SecureDocumentRemoveAssociationFragment : SecureDocumentBaseFragmen
     }
 
     /// <summary>
-    /// In DocumentsSelecting mode, reaching either end of the list calls ShouldLoadMore, which
+    /// In Confirm mode, reaching either end of the list calls ShouldLoadMore, which
     /// returns at once in that mode. isAtFirstItem requires dy &gt; 0, meaning a downward scroll
     /// while item 0 is still visible. An empty list counts as being at the last item because its
     /// count - 1 is -1.
     /// </summary>
     protected override async void OnLoadMoreScrollCheck(int dx, int dy)
     {
-        if (SecureDocumentSimpleViewModel.AssociationMode.Value is AssociationModeEnum.DocumentsSelecting)
+        if (SecureDocumentSimpleViewModel.AssociationMode.Value is AssociationModeEnum.Confirm)
         {
             int firstVisibleItemPosition = _secureDocumentsLayoutManager!.FindFirstVisibleItemPosition();
             int lastVisibleItemPosition = _secureDocumentsLayoutManager.FindLastVisibleItemPosition();

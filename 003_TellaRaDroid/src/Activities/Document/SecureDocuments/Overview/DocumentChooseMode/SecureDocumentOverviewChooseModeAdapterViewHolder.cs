@@ -33,9 +33,9 @@ namespace TellaRa.Droid.Activities.Document.SecureDocuments.Overview.DocumentCho
 
         private void OnRemoveFromListClick(object sender, EventArgs e)
         {
-            // Removal is reported only while the association mode is Add; in any other mode the
+            // Removal is reported only while the association mode is Confirm; in any other mode the
             // tap is ignored.
-            if (SecureDocumentSimpleViewModel.AssociationMode.Value != TellaRa.Enums.AssociationModeEnum.Add)
+            if (SecureDocumentSimpleViewModel.AssociationMode.Value != TellaRa.Enums.AssociationModeEnum.Confirm)
             {
                 return;
             }
