@@ -57,11 +57,11 @@ public class PolicyViewModel : IViewModelValidation
         "PROFILE_PRIVATE_POLICY".Translate();
 
     // Online privacy and data ethics view
-    public static string OPEN_NEW_PAGE_URL_DATA_ETHICS_DETAILS
-        => "PrivacyDetails";
+    public const string OPEN_NEW_PAGE_URL_DATA_ETHICS_DETAILS
+        = "PrivacyDetails";
     
-    public static string OPEN_NEW_PAGE_URL_PRIVACY_DETAILS 
-        => "DataEthicsDetails";
+    public const string OPEN_NEW_PAGE_URL_PRIVACY_DETAILS 
+        = "DataEthicsDetails";
     
     public static string TEXT_TITLE_DATA_ETHICS =>
         "STEP_TITLE_POLICY".Translate();

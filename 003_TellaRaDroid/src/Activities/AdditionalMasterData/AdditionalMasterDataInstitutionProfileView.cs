@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using TellaRa.Droid.Utils;
-using TellaRa.Helpers;
 using TellaRa.ViewModels.AdditionalMasterData;
 using System.Collections.Generic;
 using System.Linq;

@@ -16,7 +16,6 @@ using TellaRa.Droid.Utils;
 using TellaRa.Droid.Utils.BackButtonPressedHandler;
 using TellaRa.Droid.Views.AulaImageAbbreviation;
 using TellaRa.Models.Common;
-using TellaRa.Shared.Presentation.Dtos.Common.Profiles.AdditionalMasterData;
 using TellaRa.ViewModels.AdditionalMasterData;
 using TellaRa.ViewModels.MasterDataRevision;
 using System;

@@ -250,7 +250,7 @@ namespace TellaRa.Droid.Activities.Calendar
 
         void UpdateTabBarNotificationsInApp()
         {
-            NotificationMessagingCenter.NotifyNotificationListChanged(this, new NotificationMessagingCenter.NotificationChangeArguments(NotificationMessagingCenter.NotificationChangeType.Delete, NotificationType.AppNotification));
+            NotificationMessagingCenter.NotifyNotificationListChanged(this, new NotificationMessagingCenter.NotificationChangeArguments(NotificationMessagingCenter.NotificationChangeType.Delete, NotificationType.Alert));
         }
 
         static async Task FetchCalendarViewModel()
@@ -350,9 +350,9 @@ namespace TellaRa.Droid.Activities.Calendar
             {
                 // These categories carry nothing to open, so the delete action only removes them.
                 // Every other category is handled like a normal tap.
-                if (notification.NotificationEventTypeCategories == NotificationEventTypeCategories.JudgingEvent ||
-                    notification.NotificationEventTypeCategories == NotificationEventTypeCategories.CancelEvent ||
-                    notification.NotificationEventTypeCategories == NotificationEventTypeCategories.MessageFromGuardians ||
+                if (notification.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertResourceReservationDeclined ||
+                    notification.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertInvite ||
+                    notification.NotificationEventTypeCategories == NotificationEventTypeCategories.Messages ||
                     notification.IsSurvey)
                 {
                     await NotificationCalendarViewModel.DeleteNotificationsFromNotificationList(notification);
@@ -655,7 +655,7 @@ namespace TellaRa.Droid.Activities.Calendar
             }
             // Badges are refreshed only while the fragment is visible, the tab bar layout is in
             // use, and the notification type is known.
-            if (!(IsVisible && type != NotificationType.UnknownNotification && _isLoadTabBarUI))
+            if (!(IsVisible && type != NotificationType.Unknown && _isLoadTabBarUI))
             {
                 return Task.CompletedTask;
             }
@@ -667,7 +667,7 @@ namespace TellaRa.Droid.Activities.Calendar
 
         public void OnDeleteAppNotifications(object sender, NotificationMessagingCenter.NotificationChangeArguments arg)
         {
-            if (!(IsVisible && arg.NotificationType != NotificationType.UnknownNotification && _isLoadTabBarUI))
+            if (!(IsVisible && arg.NotificationType != NotificationType.Unknown && _isLoadTabBarUI))
             {
                 return;
             }

@@ -9,7 +9,6 @@ using TellaRa.Droid.Views.AulaImageAbbreviation;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums;
 using TellaRa.Enums.Comments;
-using TellaRa.Enums.Presence;
 using TellaRa.Locales;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Comments;
@@ -245,7 +244,7 @@ namespace TellaRa.Droid.Activities.Comments
             // list reload.
             var newIntent = ReportActivity.NewIntent(ItemView.Context,
                 new ReportActivityParameters(
-                    new ReportContentPageViewModel { Id = _commentViewModel.Id, ReportEnum = ReportEnum.SpecificComment },
+                    new ReportContentPageViewModel { Id = _commentViewModel.Id, ReportEnum = ReportEnum.Comments },
                     ActionOnReportSuccess));
             ItemView.Context.StartActivity(newIntent);
             

@@ -30,7 +30,6 @@ using TellaRa.Enums;
 using TellaRa.Models.ProfileModels.StubbedUsers;
 using AndroidX.Activity;
 using TellaRa.Droid.Utils.BackButtonPressedHandler;
-using TellaRa.Settings;
 
 namespace TellaRa.Droid.Activities.Comments
 {

@@ -868,8 +868,8 @@ namespace TellaRa.Droid.Activities.Messages
         {
             NotifyNotificationListChanged(
                 this,
-                new NotificationChangeArguments(NotificationChangeType.Updated,
-                    NotificationType.Messages));
+                new NotificationChangeArguments(NotificationChangeType.Update,
+                    NotificationType.Badge));
         }
 
         private void InitSearchBar(View view)

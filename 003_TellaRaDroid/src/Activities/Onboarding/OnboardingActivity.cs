@@ -17,7 +17,6 @@ using TellaRa.Models.Common;
 using TellaRa.Utils;
 using TellaRa.ViewModels.Login;
 using TellaRa.ViewModels.Onboarding;
-using TellaRa.ViewModels.Onboarding.AppOnboarding;
 using TellaRa.Services.Singleton;
 using TellaRa.Droid.Utils.BackButtonPressedHandler;
 using Android.App;
@@ -207,7 +206,7 @@ namespace TellaRa.Droid.Activities.Onboarding
             // save.
             switch (_onboardingViewModel.OnboardingSteps.Steps[_progressIndex])
             {
-                case OnboardingStep.Account:
+                case OnboardingStep.AppOnboarding:
                     confirmBoxTexts = await _onboardingViewModel.AppOnboardingViewModel.ValidateData();
 
                     // Validation passed. The fingerprint prompt has to be handled before the PIN
@@ -238,7 +237,7 @@ namespace TellaRa.Droid.Activities.Onboarding
                     }
 
                     break;
-                case OnboardingStep.Consent:
+                case OnboardingStep.Consents:
                     confirmBoxTexts = await _onboardingViewModel.ConsentVM.ValidateData();
 
                     var consentViewModel = _onboardingViewModel.ConsentVM;
@@ -260,7 +259,7 @@ namespace TellaRa.Droid.Activities.Onboarding
 
                     break;
 
-                case OnboardingStep.Policy:
+                case OnboardingStep.PolicyAcceptance:
 
                     // Policy validation returns a plain bool, so it is wrapped in ConfirmBoxTexts
                     // to reach the shared prompt handling below, where a prompt without a

@@ -1,7 +1,5 @@
 using AndroidX.Fragment.App;
 using TellaRa.Enums.Onboarding;
-using TellaRa.Models.Login;
-using TellaRa.CustomViews.ValidationPinCodeView;
 using TellaRa.Droid.CustomViews.CustomViewPager;
 using Android.Content;
 using Android.Views;
@@ -10,7 +8,6 @@ using Android.App;
 using Android.Text.Method;
 using TellaRa.Exceptions;
 using TellaRa.ViewModels.Onboarding;
-using TellaRa.ViewModels.Onboarding.AppOnboarding;
 using TellaRa.Droid.Activities.Onboarding.AppOnboarding;
 using TellaRa.Droid.Activities.Onboarding.Consent;
 using TellaRa.Droid.Activities.Onboarding.AdditionalMasterData;
@@ -55,16 +52,16 @@ namespace TellaRa.Droid.Activities.Onboarding
         {
             switch (_onboardingViewModel.OnboardingSteps.Steps[position])
             {
-                case OnboardingStep.Account:
+                case OnboardingStep.AppOnboarding:
                     CurrentFragment = new AppOnboardingFragment(_onboardingViewModel);
                     return CurrentFragment;
-                case OnboardingStep.Policy:
+                case OnboardingStep.PolicyAcceptance:
                     CurrentFragment = new PolicyFragment(_onboardingViewModel, false);
                     return CurrentFragment;
                 case OnboardingStep.MasterData:
                     CurrentFragment = new MasterDataFragment(_onboardingViewModel, true);
                     return CurrentFragment;
-                case OnboardingStep.Consent:
+                case OnboardingStep.Consents:
                     CurrentFragment = new OnboardingConsentFragment(_onboardingViewModel, _parent);
                     return CurrentFragment;
                 case OnboardingStep.AdditionalMasterData:

@@ -255,8 +255,8 @@ namespace TellaRa.Droid.Activities.Overview
         {
             if (item is NotificationCalendarViewModel notification)
             {
-                if (notification.NotificationEventTypeCategories == NotificationEventTypeCategories.ShoutOut 
-                    || notification.NotificationEventTypeCategories == NotificationEventTypeCategories.MyGroups || notification.NotificationEventTypeCategories == NotificationEventTypeCategories.ShoutOutGroup || notification.NotificationEventTypeCategories == NotificationEventTypeCategories.MyGroupsGroup || notification.IsGeneralInformation || notification.IsOSOutdated || notification.IsSurvey||notification.IsFailedFileScan)
+                if (notification.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertInvite 
+                    || notification.NotificationEventTypeCategories == NotificationEventTypeCategories.Messages || notification.NotificationEventTypeCategories == NotificationEventTypeCategories.Posts || notification.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertInviteAssignedAsSubstituteTeacher || notification.IsGeneralInformation || notification.IsOSOutdated || notification.IsSurvey||notification.IsFailedFileScan)
                 {
                     await DeleteNotificationsFromNotificationList(notification);
                     if (!this.CheckIfShouldContinue())

@@ -25,31 +25,19 @@ using TellaRa.Droid.Activities.UserProfile.GeneralTerms;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums;
-using TellaRa.Enums.BackgroundServices;
-using TellaRa.Enums.MessagingKeys;
 using TellaRa.Enums.Notifications;
 using TellaRa.Exceptions;
-using TellaRa.Factories.ViewFactories;
 using TellaRa.Models.Common;
-using TellaRa.Models.Common.V16;
-using TellaRa.Models.GroupFilter.UI;
-using TellaRa.Models.Web.Common.V16;
-using TellaRa.Translations;
 using TellaRa.Utils;
 using TellaRa.Utils.MessagingCenter;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Calendar;
-using TellaRa.ViewModels.Common.From;
 using TellaRa.ViewModels.Notification;
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
 using TellaRa.ViewModels.Overview;
-using TellaRa.ViewModels.UserInfo;
 using CommonServiceLocator;
 using Java.Lang;
-using TellaRa.Services.Common;
 using TellaRa.Services.CrossPlatform;
-using TellaRa.Utils.Helpers;
-using TellaRa.Enums.UpdateArea;
 
 namespace TellaRa.Droid.Activities.Overview
 {
@@ -143,9 +131,9 @@ namespace TellaRa.Droid.Activities.Overview
                 // deletes them and reloads the list. Every other notification is opened, just as a
                 // tap on the row would do.
                 if (
-                    calendarViewModel.NotificationEventTypeCategories is NotificationEventTypeCategories.CancelledEvent or 
-                        NotificationEventTypeCategories.RemovedParticipant
-                        or NotificationEventTypeCategories.NewAppVersion or NotificationEventTypeCategories.SurveyNotification 
+                    calendarViewModel.NotificationEventTypeCategories is NotificationEventTypeCategories.AlertInvite or 
+                        NotificationEventTypeCategories.Messages
+                        or NotificationEventTypeCategories.AlertOSOutdated or NotificationEventTypeCategories.AlertSurveyInvite 
                         || calendarViewModel.IsGeneralInformation || calendarViewModel.IsOSOutdated || calendarViewModel.IsSurvey || 
                         calendarViewModel.IsFailedFileScan)
                 {

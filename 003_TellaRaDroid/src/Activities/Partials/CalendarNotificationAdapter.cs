@@ -203,7 +203,7 @@ namespace TellaRa.Droid.Activities.Partials
         /// <summary>
         /// Titles of these notification kinds are never wired to forward taps to the details link.
         /// </summary>
-        private readonly List<NotificationEventType> _notClickableTextNotifications = new List<NotificationEventType>() { NotificationEventType.SubstituteTeacher};
+        private readonly List<NotificationEventType> _notClickableTextNotifications = new List<NotificationEventType>() { NotificationEventType.SubstituteAdded};
 
         public CalendarNotificationViewHolder(View view) : base(view)
         {
@@ -289,8 +289,8 @@ namespace TellaRa.Droid.Activities.Partials
 
             // Schedule notifications get the schedule icon on the yellow background. The check
             // returns early, so later icon rules do not apply to them.
-            if (scheduleUpdateType == NotificationEventTypeCategories.NewScheduleInfo ||
-                scheduleUpdateType == NotificationEventTypeCategories.UpdateScheduleInfo)
+            if (scheduleUpdateType == NotificationEventTypeCategories.Schedule ||
+                scheduleUpdateType == NotificationEventTypeCategories.Schedule)
             {
                 _bellIv.SetImageResource(Resource.Drawable.schedule_icon);
                 _bellIv.SetColorFilter(new Color(ContextCompat.GetColor(ItemView.Context, Resource.Color.introPurple)));
@@ -316,18 +316,18 @@ namespace TellaRa.Droid.Activities.Partials
         {
             switch (notificationViewModel.NotificationEventType)
             {
-                case NotificationEventType.FingerprintActivation:
+                case NotificationEventType.LessonNoteChanged:
                     // For fingerprint activation, the marked text is coloured without a leading
                     // space. Substitute teacher below prefixes a space, so the match includes the
                     // separating space.
                     TvTitle.TextFormatted = AndroidHtmlUtils.PartialColorText(notificationViewModel.NotificationMessage, NotificationCalendarViewModel.NOTIFICATION_SUBSTITUTE_TEACHER_LINK_TO_LESSON_TEXT, new Color(ContextCompat.GetColor(_itemView.Context, Resource.Color.primaryColor)));
                     return;
-                case NotificationEventType.SubstituteTeacher:
+                case NotificationEventType.SubstituteAdded:
                     TvTitle.TextFormatted = AndroidHtmlUtils.PartialColorText(notificationViewModel.NotificationMessage, " " + NotificationCalendarViewModel.NOTIFICATION_SUBSTITUTE_TEACHER_LINK_TO_LESSON_TEXT, new Color(ContextCompat.GetColor(_itemView.Context, Resource.Color.primaryColor)));
                     return;
-                case NotificationEventType.NewWallMessage:
-                case NotificationEventType.General:
-                case NotificationEventType.NotifyParentsAndEmployeeOfMessageFromEmployee:
+                case NotificationEventType.WidgetNotification:
+                case NotificationEventType.EventChangedBySomeoneElse:
+                case NotificationEventType.EventCancelledBySomeoneElse:
                     TvTitle.TextFormatted = AndroidHtmlUtils.FormatHtmlText(notificationViewModel.Title, null);
                     return;
                 default:
@@ -351,13 +351,13 @@ namespace TellaRa.Droid.Activities.Partials
                                 fontScale);
                         return;
                     }
-                    else if (notificationViewModel is NotificationPostViewModel { IsDeletionRulesInfo: true } || notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument)
+                    else if (notificationViewModel is NotificationPostViewModel { IsDeletionRulesInfo: true } || notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined)
                     {
-                        var displayText = notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument
+                        var displayText = notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined
                             ? NotificationCalendarViewModel.GO_TO_EVENT_TEXT
                             : "READ_MORE_HERE".Translate();
 
-                        var markedTextColor = notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument
+                        var markedTextColor = notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined
                             ? ColorUtils.GetColor(ItemView.Context, Resource.Color.primaryColor)
                             : Android.Graphics.Color.Transparent;
 
@@ -379,7 +379,7 @@ namespace TellaRa.Droid.Activities.Partials
         {
             // The accessibility text always starts with the translated notification prefix,
             // followed by the title in the form that matches what SetNotificationTexts showed.
-            if (notificationViewModel.NotificationEventType == NotificationEventType.NewWallMessage || notificationViewModel.NotificationEventType == NotificationEventType.General || notificationViewModel.NotificationEventType == NotificationEventType.NotifyParentsAndEmployeeOfMessageFromEmployee)
+            if (notificationViewModel.NotificationEventType == NotificationEventType.WidgetNotification || notificationViewModel.NotificationEventType == NotificationEventType.EventChangedBySomeoneElse || notificationViewModel.NotificationEventType == NotificationEventType.EventCancelledBySomeoneElse)
             {
                 TvTitle.ContentDescriptionFormatted = AndroidHtmlUtils.FormatHtmlText("ACCESS_NOTIFICATION".Translate() + " " + notificationViewModel.Title);
                 return;
@@ -411,11 +411,11 @@ namespace TellaRa.Droid.Activities.Partials
             }
             else if (notificationViewModel is NotificationPostViewModel vm && vm.IsDeletionRulesInfo)
             {
-                var displayText = notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument
+                var displayText = notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined
                     ? NotificationCalendarViewModel.GO_TO_EVENT_TEXT
                     : "READ_MORE_HERE".Translate();
 
-                var markedTextColor = notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument
+                var markedTextColor = notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined
                     ? ColorUtils.GetColor(ItemView.Context, Resource.Color.primaryColor)
                     : Android.Graphics.Color.Transparent;
 
@@ -435,7 +435,7 @@ namespace TellaRa.Droid.Activities.Partials
         {
             // Go-to-event notifications show the delete icon with no details text. Substitute
             // teacher is excluded and falls through to the rules below.
-            if (notificationViewModel.IsGoToEventAndDeleteNotification && notificationViewModel.NotificationEventType != NotificationEventType.SubstituteTeacher)
+            if (notificationViewModel.IsGoToEventAndDeleteNotification && notificationViewModel.NotificationEventType != NotificationEventType.SubstituteAdded)
             {
                 TvViewDetail.Text = string.Empty;
                 OpenOrDeleteIv.SetImageResource(Resource.Drawable.delete_icon);
@@ -445,7 +445,7 @@ namespace TellaRa.Droid.Activities.Partials
             if (notificationViewModel.IsSurvey || notificationViewModel.IsGeneralInformation ||
                 notificationViewModel.IsOSOutdated
                 || (notificationViewModel is NotificationPostViewModel { IsDeletionRulesInfo: true }
-                    || notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument))
+                    || notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined))
             {
                 TvViewDetail.Text = string.Empty;
                 TvViewDetail.ContentDescription = null;

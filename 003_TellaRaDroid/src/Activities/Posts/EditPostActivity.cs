@@ -26,8 +26,6 @@ using TellaRa.Droid.Views.DateTimePicker;
 using TellaRa.Droid.Views.LoadingOverlay;
 using TellaRa.DomainService.Posts;
 using TellaRa.Enums;
-using TellaRa.Enums.RichEditor;
-using TellaRa.ExternalServices.AulaApiService.AulaService.Interfaces.PostService;
 using TellaRa.Interfaces;
 using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.Plugins.ProccessingDelegate;
@@ -208,7 +206,7 @@ namespace TellaRa.Droid.Activities.Posts
         {
             var selectedTimePeriod = selected as CommonTimePeriodViewModel;
             EditPostViewModel.SelectedTimePeriod = selectedTimePeriod;
-            if (EditPostViewModel.SelectedTimePeriod.Period is not TimePeriod.UntilIFixItMyself)
+            if (EditPostViewModel.SelectedTimePeriod.Period is not TimePeriod.None)
             {
                 var expireDateTime = EditPostViewModel.GetEndDateTimeFromTimePeriod();
                 _expireTimeDatePicker.DateTime = expireDateTime;
@@ -612,7 +610,7 @@ namespace TellaRa.Droid.Activities.Posts
             EditPostViewModel.PublishAt = _publishTimeDatePicker.DateTime.Value;
             _expireTimeDatePicker.MinimumDate = EditPostViewModel.ExpireAtMinimumDate;
 
-            if (EditPostViewModel.SelectedTimePeriod.Period is not TimePeriod.UntilIFixItMyself)
+            if (EditPostViewModel.SelectedTimePeriod.Period is not TimePeriod.None)
             {
                 var expireDateTime = EditPostViewModel.GetEndDateTimeFromTimePeriod();
                 _expireTimeDatePicker.DateTime = expireDateTime;

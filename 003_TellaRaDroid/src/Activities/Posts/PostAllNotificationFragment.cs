@@ -64,8 +64,8 @@ namespace TellaRa.Droid.Activities.Posts
                 {
                         new DeleteNotificationParameter(item.NotificationId, item.InstitutionProfileId)
                 },
-                NotificationArea.Area_Top,
-                NotificationType.Unread);
+                NotificationArea.Posts,
+                NotificationType.Badge);
                  // The page area is only cleared once the top-area delete reports success, so a
                  // failure there leaves both areas and the list untouched.
                  if(result.Success)
@@ -74,8 +74,8 @@ namespace TellaRa.Droid.Activities.Posts
                         {
                             new DeleteNotificationParameter(item.NotificationId, item.InstitutionProfileId)
                         },
-                        NotificationArea.Page_Notification,
-                        NotificationType.Unread);
+                        NotificationArea.Posts,
+                        NotificationType.Badge);
                         if (result.Success && ServiceOperationUtils.CheckIfShouldContinue(this))
                         {
                            // The entry is removed by the position captured at tap time, and only

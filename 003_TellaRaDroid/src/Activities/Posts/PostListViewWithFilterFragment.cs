@@ -547,8 +547,8 @@ using Environment = System.Environment;
         {
             // Only comment creation or read state on posts changes counts and labels; other
             // comment events leave the list alone.
-            bool isParentTypeTheSame = commentChangeArguments.ParentType == global::TellaRa.Enums.Comments.CommentType.Posts;
-            bool isCommentChangeType = commentChangeArguments.Type is CommentMessagingCenter.CommentChangeType.Create or CommentMessagingCenter.CommentChangeType.Unread or CommentMessagingCenter.CommentChangeType.Read;
+            bool isParentTypeTheSame = commentChangeArguments.ParentType == global::TellaRa.Enums.Comments.CommentType.Post;
+            bool isCommentChangeType = commentChangeArguments.Type is CommentMessagingCenter.CommentChangeType.Create or CommentMessagingCenter.CommentChangeType.UnreadCount;
 
             bool isPostWithNewComment = isParentTypeTheSame && isCommentChangeType;
 
@@ -575,7 +575,7 @@ using Environment = System.Environment;
             ReportActivityParameters param = new ReportActivityParameters(new ReportContentPageViewModel
             {
                 Id = obj.Id,
-                ReportEnum = ReportEnum.Posts
+                ReportEnum = ReportEnum.Post
             });
 
             Activity.StartActivity(ReportActivity.NewIntent(Activity, param));
@@ -802,22 +802,22 @@ using Environment = System.Environment;
                 case PostFilterTypeEnum.Unread:
                     _filterBtn.SetText(PostListViewModel.POSTS_FILTER_UNREAD);
                     break;
-                case PostFilterTypeEnum.Marked:
+                case PostFilterTypeEnum.IsImportant:
                     _filterBtn.SetText(PostListViewModel.POSTS_FILTER_MARKED);
                     break;
-                case PostFilterTypeEnum.Staff:
+                case PostFilterTypeEnum.FromStaff:
                     var staffText = Conf.IsStaffApp
                             ? PostListViewModel.POSTS_FILTER_STAFFS_FOR_EMPLOYEES
                             : PostListViewModel.POSTS_FILTER_STAFFS_FOR_GUARDIANS_AND_CHILDREN;
                     _filterBtn.SetText(staffText);
                     break;
-                case PostFilterTypeEnum.Parents:
+                case PostFilterTypeEnum.FromParents:
                     _filterBtn.SetText(PostListViewModel.POSTS_FILTER_PARENTS);
                     break;
-                case PostFilterTypeEnum.Children:
+                case PostFilterTypeEnum.FromStudents:
                     _filterBtn.SetText(PostListViewModel.POSTS_FILTER_STUDENTS);
                     break;
-                case PostFilterTypeEnum.Own:
+                case PostFilterTypeEnum.OwnPost:
                     _filterBtn.SetText(PostListViewModel.POSTS_FILTER_OWN);
                     break;
             }

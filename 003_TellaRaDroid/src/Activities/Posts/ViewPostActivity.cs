@@ -26,7 +26,6 @@ using TellaRa.Enums;
 using TellaRa.Extensions;
 using TellaRa.Models.Calendar;
 using TellaRa.ServiceManagers;
-using TellaRa.Services.ApplicationInsights;
 using TellaRa.Utils;
 using TellaRa.ViewModels.Calendar;
 using TellaRa.ViewModels.MoreOptionsDropdown;
@@ -38,7 +37,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using static TellaRa.ViewModels.Post.PostViewModel;
-using static TellaRa.ViewModels.Tracking.TrackingConstants;
 
 namespace TellaRa.Droid.Activities.Posts
 {
@@ -257,7 +255,7 @@ namespace TellaRa.Droid.Activities.Posts
                                     new ReportContentPageViewModel()
                                     {
                                         Id = _postViewModel.Id,
-                                        ReportEnum = ReportEnum.Report_Post
+                                        ReportEnum = ReportEnum.Post
                                     },
                                     new Action<ReportContentPageViewModel>((obj) =>
                                     {

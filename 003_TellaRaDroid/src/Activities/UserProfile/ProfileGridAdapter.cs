@@ -58,7 +58,7 @@ namespace TellaRa.Droid.Activities.UserProfile
                 vh.SetAccessibility(childEntity.FullName.AddSelectedAccessibilityLabel(childEntity.Selected));
                 // Only the first entry of Children supplies the picture, so an empty Children
                 // collection throws here.
-                var img = new ImageViewModel(childEntity.Children.First()) { InitialColorType = ImageViewModel.InitialColorTypeEnum.Neutral };
+                var img = new ImageViewModel(childEntity.Children.First()) { InitialColorType = ImageViewModel.InitialColorTypeEnum.MediumBaseBackground };
                 vh.EntityImage.SetProfileImageOrInitials(img, false);
                 SetCheckMark(vh, childEntity);
             }
@@ -68,7 +68,7 @@ namespace TellaRa.Droid.Activities.UserProfile
                 vh.Id = institutionEntity.InstitutionProfileId;
                 vh.Text.Text = institutionEntity.Name;
                 vh.SetAccessibility(institutionEntity.Name.AddSelectedAccessibilityLabel(institutionEntity.Selected));
-                var img = new ImageViewModel(institutionEntity) { InitialColorType = ImageViewModel.InitialColorTypeEnum.Neutral };
+                var img = new ImageViewModel(institutionEntity) { InitialColorType = ImageViewModel.InitialColorTypeEnum.MediumBaseBackground };
                 vh.EntityImage.SetProfileImageOrInitials(img, false);
                 SetCheckMark(vh, institutionEntity);
             }

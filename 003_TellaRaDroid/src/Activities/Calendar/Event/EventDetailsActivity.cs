@@ -1041,10 +1041,10 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             var itemData = _eventDetail.GetMoreOptions()[index].Data;
             switch (itemData)
             {
-                case SimpleDropdownOption.edit:
+                case SimpleDropdownOption.Edit:
                     EditOptionClickHandler();
                     break;
-                case SimpleDropdownOption.delete:
+                case SimpleDropdownOption.Delete:
                     DeleteOptionClickHandler();
                     break;
             }
@@ -1057,8 +1057,8 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         {
             var resourceId = option.Data switch
             {
-                SimpleDropdownOption.edit => Resource.Drawable.icon_calendar_action_edit,
-                SimpleDropdownOption.delete => Resource.Drawable.icon_calendar_action_delete,
+                SimpleDropdownOption.Edit => Resource.Drawable.icon_calendar_action_edit,
+                SimpleDropdownOption.Delete => Resource.Drawable.icon_calendar_action_delete,
                 _ => 0
             };
 

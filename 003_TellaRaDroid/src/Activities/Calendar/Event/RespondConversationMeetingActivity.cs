@@ -437,8 +437,8 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             // the next lines then gives that item no icon.
             var imageResourceId = option.Data switch
             {
-                SimpleDropdownOption.Edt => Resource.Drawable.ic_create,
-                SimpleDropdownOption.Del => Resource.Drawable.widgetcalender_trash,
+                SimpleDropdownOption.Edit => Resource.Drawable.ic_create,
+                SimpleDropdownOption.Delete => Resource.Drawable.widgetcalender_trash,
                 _ => 0
             };
 
@@ -457,10 +457,10 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             // list has the same order as the one the adapter was built from.
             switch (_respondConversationMeetingViewModel.GetMoreOptions()[index].Data)
             {
-                case SimpleDropdownOption.Edt:
+                case SimpleDropdownOption.Edit:
                     EditOptionSelectedHandler();
                     break;
-                case SimpleDropdownOption.Del:
+                case SimpleDropdownOption.Delete:
                     DeleteOptionSelectedHandler();
                     break;
             }

@@ -182,7 +182,7 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
                     _allNotificationContainer.SetVisibility(false);
                     // For example, a count of 2 with three over-schedule entries in the list still
                     // shows only the first two.
-                    var notificationResult = NotificationComeGoViewModel.NotificationComeGoViewModels.Where(x => x.NotificationType == NotificationType.OverScheduleNotification).Take(2).ToList();
+                    var notificationResult = NotificationComeGoViewModel.NotificationComeGoViewModels.Where(x => x.NotificationType == NotificationType.Alert).Take(2).ToList();
                     _topNotificationListAdapter.UpdateData(notificationResult);
                 }
                 else
@@ -385,7 +385,7 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
         public async Task OnUpdateAppNotifications(NotificationType notificationType)
         {
             // Ignored unless the user is on a group dashboard and the type is a real notification.
-            if (notificationType == NotificationType.None || !GroupManager.Instance.IsInGroupDashboard) return;
+            if (notificationType == NotificationType.Unknown || !GroupManager.Instance.IsInGroupDashboard) return;
             await UpdateBadge();
             if (!ServiceOperationUtils.CheckIfShouldContinue(this)) return;
             ThreadingUtils.ExecuteOnMainThread(Activity,async () =>
@@ -406,9 +406,9 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
         /// </summary>
         public async void OnDeleteAppNotifications(object sender, NotificationChangeArguments arg)
         {
-            if (!IsVisible || arg.NotificationType == NotificationType.None)
+            if (!IsVisible || arg.NotificationType == NotificationType.Unknown)
                 return;
-            if (arg.NotificationArea == NotificationArea.HomeComeGoOverviewBubble)
+            if (arg.NotificationArea == NotificationArea.Presence)
             {
                 await UpdateBadge();
             }

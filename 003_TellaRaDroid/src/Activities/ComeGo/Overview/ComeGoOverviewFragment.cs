@@ -455,7 +455,7 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
             // SetupTabBar.
             if (IsVisible == false || arg.NotificationType == NotificationType.Unknown) return;
 
-            if (arg.NotificationArea == NotificationArea.Alert)
+            if (arg.NotificationArea == NotificationArea.Presence)
             {
                 await UpdateBadge();
             }

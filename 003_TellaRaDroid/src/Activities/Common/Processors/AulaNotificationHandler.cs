@@ -96,7 +96,7 @@ namespace TellaRa.Droid.Activities.Common.Processors
 		{
 			Controller.LoadAppNotificationsOnStart();
             NotificationMessagingCenter.SubscribeNotificationChange(Controller, UpdateAppNotifications);
-            FilterProfileBarForNotificationHandlerMessagingCenter.Subscribe(Controller, async _ => { await Controller.OnUpdateAppNotifications(NotificationType.Message); });
+            FilterProfileBarForNotificationHandlerMessagingCenter.Subscribe(Controller, async _ => { await Controller.OnUpdateAppNotifications(NotificationType.Badge); });
 		}
 
 		/// <summary>

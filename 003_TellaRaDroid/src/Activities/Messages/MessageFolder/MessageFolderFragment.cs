@@ -188,14 +188,14 @@ namespace TellaRa.Droid.Activities.Messages.MessageFolder
         /// </summary>
         public void LoadAppNotificationsOnStart()
         {
-            ThreadingUtils.ExecuteOnMainThread(async () => await OnUpdateAppNotifications(NotificationType.NotLoad));
+            ThreadingUtils.ExecuteOnMainThread(async () => await OnUpdateAppNotifications(NotificationType.Irrelevant));
         }
 
         public void OnDeleteAppNotifications(
             object sender,
             NotificationMessagingCenter.NotificationChangeArguments arg)
         {
-            ThreadingUtils.ExecuteOnMainThread(async () => await OnUpdateAppNotifications(NotificationType.NotLoad));
+            ThreadingUtils.ExecuteOnMainThread(async () => await OnUpdateAppNotifications(NotificationType.Irrelevant));
         }
 
         /// <summary>

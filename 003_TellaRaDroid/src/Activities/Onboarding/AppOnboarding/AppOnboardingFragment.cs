@@ -13,8 +13,6 @@ using TellaRa.Droid.General.Threads;
 using TellaRa.Droid.Views.AulaCheckbox;
 using TellaRa.Droid.Views.AulaTextField;
 using TellaRa.Droid.Views.AulaValidationField;
-using TellaRa.Helpers.FontAwesomeResource;
-using TellaRa.Helpers.FontAwesomeResource.FontAwesome;
 using TellaRa.ViewModels.Onboarding;
 
 namespace TellaRa.Droid.Activities.Onboarding.AppOnboarding

@@ -13,7 +13,6 @@ using TellaRa.Enums;
 using Java.Lang;
 using TellaRa.Droid.Interfaces;
 using TellaRa.Plugins.ControlValidationManager;
-using TellaRa.Plugins.ParsingHtml;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.MasterData;
 using Microsoft.Maui.ApplicationModel;
@@ -493,15 +492,15 @@ namespace TellaRa.Droid.Activities.Onboarding.MasterData
                 var contactInfoType = ContactInfoTypeEnum.Other;
                 if (field == MobilePhoneValidationField)
                 {
-                    contactInfoType = ContactInfoTypeEnum.Mobile;
+                    contactInfoType = ContactInfoTypeEnum.MobileNumber;
                 }
                 else if (field == EmailValidationField)
                 {
-                    contactInfoType = ContactInfoTypeEnum.Mail;
+                    contactInfoType = ContactInfoTypeEnum.Email;
                 }
                 else
                 {
-                    contactInfoType = ContactInfoTypeEnum.Landline;
+                    contactInfoType = ContactInfoTypeEnum.HomeNumber;
                 }
 
                 OnContactInfoClicked?.Invoke(field.Text, field, contactInfoType);

@@ -134,8 +134,8 @@ namespace TellaRa.Droid.Activities.Onboarding.Policy
                     // through to null and is shown in the portal web view.
                     profileGeneralTermsEnumEnum = url switch
                     {
-                        PolicyViewModel.OPEN_NEW_PAGE_URL_DATA_ETHICS_DETAILS => GeneralTermsEnum.DataEthicsTitle,
-                        PolicyViewModel.OPEN_NEW_PAGE_URL_PRIVACY_DETAILS => GeneralTermsEnum.PrivacyPolicyTitle,
+                        PolicyViewModel.OPEN_NEW_PAGE_URL_DATA_ETHICS_DETAILS => GeneralTermsEnum.DataEthicsDetails,
+                        PolicyViewModel.OPEN_NEW_PAGE_URL_PRIVACY_DETAILS => GeneralTermsEnum.PrivatePolicyDetails,
                         _ => null
                     };
                 }

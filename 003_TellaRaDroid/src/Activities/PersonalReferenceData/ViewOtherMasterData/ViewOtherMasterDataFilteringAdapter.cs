@@ -42,8 +42,8 @@ namespace TellaRa.Droid.Activities.PersonalReferenceData.ViewOtherMasterData
             // Rows for other students and other guardians get double the indent, 40 dp against 20
             // dp. Every other row is reset to level 1 because recycled holders keep whatever width
             // they were last given.
-            if (item.FilteringProfile == ContactListFilteringProfileTypeEnum.OtherStudent
-                || item.FilteringProfile == ContactListFilteringProfileTypeEnum.OtherGuardian)
+            if (item.FilteringProfile == ContactListFilteringProfileTypeEnum.Boy
+                || item.FilteringProfile == ContactListFilteringProfileTypeEnum.Girl)
             {
                 viewHolder.SetIndent(2);
             }

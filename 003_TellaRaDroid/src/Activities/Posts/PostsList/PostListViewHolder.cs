@@ -413,9 +413,9 @@ namespace TellaRa.Droid.Activities.Posts.PostsList
                     default:
                         ChildMoreImageView.SetProfileImageOrInitials(new ImageViewModel
                         {
-                            Type = ImageViewModel.ImageTypeEnum.Initials,
-                            InitialColorType = ImageViewModel.InitialColorTypeEnum.Grayscale,
-                            BorderStyle = TellaRa.Views.ImageAbbreviation.BorderStyle.Rounded,
+                            Type = ImageViewModel.ImageTypeEnum.Initial,
+                            InitialColorType = ImageViewModel.InitialColorTypeEnum.MediumBaseBackground,
+                            BorderStyle = TellaRa.Views.ImageAbbreviation.BorderStyle.None,
                             Initials = $"+{count-2}",
                         }, false);
                         break;

@@ -239,8 +239,8 @@ namespace TellaRa.Droid.Activities.UserProfile.Consents
                 .InstitutionProfileConsents[InstProfPosition]
                 .ConsentResponsesViewModel[((SingleConsentEditHolder)((View)sender).Tag).Position]
                 .NewConsentResponseAnswer = state == true
-                    ? Enums.Consents.ConsentAnswerEnum.AcceptYes
-                    : Enums.Consents.ConsentAnswerEnum.AcceptNo;
+                    ? Enums.Consents.ConsentAnswerEnum.Accepted
+                    : Enums.Consents.ConsentAnswerEnum.Declined;
             // A change to consent 2, 27 or 36 can change which other consents are shown. The shown
             // set is recomputed and the whole list is redrawn.
             if (((SingleConsentEditHolder)((View)sender).Tag).SingleConsentResponseViewModel.ConsentId == 2

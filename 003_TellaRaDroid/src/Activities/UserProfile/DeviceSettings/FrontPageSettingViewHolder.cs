@@ -5,7 +5,6 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums.App;
-using TellaRa.LanguageResource;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Device;
 

@@ -14,20 +14,15 @@ namespace TellaRa.Droid.Activities.UserProfile.MasterData
     using System;
     using Android.Views.InputMethods;
     using TellaRa.Utils.MessagingCenter;
-    using TellaRa.Events;
     using TellaRa.Droid.Activities.Partials;
     using System.Linq;
-    using TellaRa.Responses;
     using TellaRa.Droid.Activities.Onboarding.MasterData;
     using TellaRa.ViewModels;
-    using TellaRa.Shared.Extensions;
     using TellaRa.Droid.Utils;
     using TellaRa.Droid.Utils.BackButtonPressedHandler;
     using TellaRa.Droid.ViewModels.Files;
-    using TellaRa.Models.MasterData;
     using TellaRa.Utils;
     using TellaRa.Configuration;
-    using TellaRa.CustomViews.Tooltip;
     using TellaRa.Droid.CustomViews.TooltipButton;
     using TellaRa.Models.Common;
     using TellaRa.ServiceManagers;
@@ -263,10 +258,10 @@ namespace TellaRa.Droid.Activities.UserProfile.MasterData
         {
             switch (contactInfoTypeEnum)
             {
-                case ContactInfoTypeEnum.MobilePhone:
+                case ContactInfoTypeEnum.MobileNumber:
                     await _mobileNumberSpecialTextController.Handle(text, sender);
                     break;
-                case ContactInfoTypeEnum.HomePhone:
+                case ContactInfoTypeEnum.HomeNumber:
                     await _homeNumberSpecialTextController.Handle(text, sender);
                     break;
                 case ContactInfoTypeEnum.Email:

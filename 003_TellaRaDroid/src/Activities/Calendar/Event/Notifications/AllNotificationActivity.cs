@@ -151,9 +151,9 @@ namespace TellaRa.Droid.Activities.Calendar.Event.Notifications
             {
                 // These categories and surveys need no follow-up action, so the close icon only
                 // deletes the alert; all others run the same handling as a tap on the row.
-                if (itemNotificationCalendar.NotificationEventTypeCategories == NotificationEventTypeCategories.SURVEY_OR_MAIL_FROM_OTHER_INSTITUTION ||
-                        itemNotificationCalendar.NotificationEventTypeCategories == NotificationEventTypeCategories.PROFILE_CONTENT_TO_APPROVE ||
-                        itemNotificationCalendar.NotificationEventTypeCategories == NotificationEventTypeCategories.JOB_SEARCH_MESSAGE ||
+                if (itemNotificationCalendar.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertSurveyInvite ||
+                        itemNotificationCalendar.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertDeletionRulesInfo ||
+                        itemNotificationCalendar.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertGeneralInfo ||
                         itemNotificationCalendar.IsSurvey)
                 {
                     //se di required non sono previste azioni onClick dopo un click sull'icona 'X' rappresentativa la cancellazione.

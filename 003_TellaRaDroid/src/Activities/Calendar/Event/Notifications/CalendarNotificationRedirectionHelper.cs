@@ -63,11 +63,11 @@ public static class CalendarNotificationRedirectionHelper
             {
                 switch (item.NotificationEventType)
                 {
-                    case NotificationEventType.EventJustCreatedWithGuardiansResponsesForTheFirstTime:
-                    case NotificationEventType.EventApplicationCanBeAnsweredNowWithNewPickupsOrLinks:
+                    case NotificationEventType.SubstituteAdded:
+                    case NotificationEventType.LessonNoteChanged:
                         GoToViewLessonActivity(context, item);
                         break;
-                    case NotificationEventType.EventNoteUpdated:
+                    case NotificationEventType.ResourceReservationDeclined:
                         GoToEventEditForm(context, item, notificationDeletionHandler);
                         break;
                     default:
@@ -216,33 +216,33 @@ public static class CalendarNotificationRedirectionHelper
 
         switch (item.NotificationEventType)
         {
-            case NotificationEventType.FileScanFailedPostAdmin:
+            case NotificationEventType.FileScanFailedPost:
                 GoToPostDetailActivity(context, item);
                 break;
 
-            case NotificationEventType.FileScanFailedEventAdmin:
+            case NotificationEventType.FileScanFailedEvent:
                 // Event scan failures reuse the event-type lookup, so they need EventId just like
                 // the "someone else responded" path.
                 await GoToEventBasedOnType(context, item);
                 break;
-            case NotificationEventType.FileScanFailedMessageThreadAdmin:
-            case NotificationEventType.FileScanFailedMessageThreadAdminUpdate:
+            case NotificationEventType.FileScanFailedPrivateInboxMessage:
+            case NotificationEventType.FileScanFailedCommonInboxMessage:
                 await GoToMessageThreadDetailActivity(context, item);
                 break;
 
-            case NotificationEventType.FileScanFailedSecureDocumentAdmin:
+            case NotificationEventType.FileScanFailedInternalSecureDocument:
                 // The admin variant opens a confidential document. The employee variant below
                 // opens pedagogical documentation with the same DocumentId.
                 await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.ConfidentialDocument);
                 break;
 
-            case NotificationEventType.FileScanFailedSecureDocumentEmployee:
+            case NotificationEventType.FileScanFailedExternalSecureFile:
                 await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.PedagogicalDocumentation);
                 break;
-            case NotificationEventType.FileScanFailedAlbumAdmin:
+            case NotificationEventType.FileScanFailedAlbum:
                 await GoToAlbumDetailActivity(context, item);
                 break;
-            case NotificationEventType.FileScanFailedContactDataAdmin:
+            case NotificationEventType.FileScanFailedProfilePicture:
                 await GoToContactInformationDetailActivity(context, item);
                 break;
         }
