@@ -13,6 +13,9 @@ namespace TellaRa.ViewModels.Comments
     {
         public static string TITLE_COMMENT_TITLE => "COMMENTS_TITLE".Translate();
         public static string ACCESS_ANSWER => "COMMENTS_ACCESSIBILITY_ANSWER".Translate() + " ";
+        public static string COMMENTS_ANSWER => "COMMENTS_ANSWER".Translate();
+        public static string ACCESS_MORE => "ACCESS_MORE_BTN".Translate();
+        public static string UNREAD_LABEL => "COMMENTS_UNREAD".Translate();
 
         public CommentViewModel(CommentResultModel model, CommentViewModel parent = null)
         {

@@ -1,3 +1,12 @@
+using CommonServiceLocator;
+using TellaRa.CustomViews.AutoComplete.Models;
+using TellaRa.Exceptions.API;
+using TellaRa.Interfaces;
+using TellaRa.Models.Search.RequestModels;
+using TellaRa.Models.Web;
+using TellaRa.Plugins.ProccessingDelegate;
+using TellaRa.SQLiteData.Managers;
+using TellaRa.ViewModels.Files.AulaFileResult;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.DomainService.Posts;
 using TellaRa.DTOs.Group.RequestModel;
@@ -68,7 +77,7 @@ namespace TellaRa.ViewModels.Post
             PublishAt = post.PublishAt;
             ExpireAt = post.ExpireAt;
             SelectedTimePeriod = CommonTimePeriodViewModel.GetTimePeriodFromStartAndEndTime(post.PublishAt, post.ExpireAt);
-            Attachments = post.Attachments;
+            Attachments = post.Attachments.Select(AulaFileResultViewModel.Create).ToList();
             SharedGroupIds = post.SharedWithGroups?.Select(x => x.Id).ToList() ?? new List<long>();
             Institution = InstitutionProfilesThatCanCreatePosts.FirstOrDefault(x => x.InstitutionCode == post.InstitutionCode)
                           ?? new InstitutionViewModel { InstitutionCode = post.InstitutionCode };
@@ -79,7 +88,10 @@ namespace TellaRa.ViewModels.Post
 
         public EditPostActionTypeEnum EditPostActionType { get; set; } = EditPostActionTypeEnum.Create;
 
-        public long PostId { get; set; }
+        /// <summary>
+        /// Null for a post not created yet.
+        /// </summary>
+        public long? PostId { get; set; }
 
         [Required(ErrorMessageKey = "POSTS_VALIDATION_SUBJECT_REQUIRED")]
         public string Subject { get; set; }
@@ -104,7 +116,17 @@ namespace TellaRa.ViewModels.Post
 
         public string InstitutionCode => Institution?.InstitutionCode;
 
-        public List<AulaFileResultDto> Attachments { get; set; } = new();
+        /// <summary>
+        /// The files already on the server, and the new ones that are uploaded when the post is
+        /// sent.
+        /// </summary>
+        public List<AulaFileResultViewModel> Attachments { get; set; } = new();
+
+        [JsonIgnore]
+        public List<IMetaDataFileViewModel> UploadFiles { get; set; } = new();
+
+        [JsonIgnore]
+        public ViewModelUtils Utils => ViewModelUtils.Instance;
 
         [JsonIgnore]
         public List<ISearchRecipientCellData> Recipients { get; set; } = new();
@@ -207,7 +229,7 @@ namespace TellaRa.ViewModels.Post
 
             return new CreatePostApiParameter
             {
-                Id = PostId,
+                Id = PostId ?? 0,
                 Title = Subject,
                 Content = Content,
                 InstitutionCode = InstitutionCode,
@@ -223,18 +245,63 @@ namespace TellaRa.ViewModels.Post
             };
         }
 
-        public async Task<bool> SendRequest()
+        /// <summary>
+        /// Validates, uploads the new files, then creates or saves the post; a sent post's draft
+        /// is deleted. A failed validation or upload gives an unsuccessful response and sends
+        /// nothing.
+        /// </summary>
+        public async Task<AulaServiceResponse<CreatePostResult>> SendRequest(string draftKey, IUploadingFileProcessingDelegate processingDelegate = null)
         {
             var validation = await ValidatorManager.Validate(this);
             if (!validation.Success)
-                return false;
+                return NotSent();
 
             var parameter = ToApiParameter();
+            if (UploadFiles?.Any() == true)
+            {
+                try
+                {
+                    parameter.AttachmentIds = (await Utils.UploadFilesV2(UploadFiles, Attachments,
+                        Institution?.InstitutionProfileId ?? 0, InstitutionCode, processingDelegate: processingDelegate)).ToArray();
+                }
+                catch (PushAttachmentException)
+                {
+                    return NotSent();
+                }
+            }
+
             var serviceManager = new PostServiceManager();
             var response = IsModifyingPost
                 ? await serviceManager.EditPost(parameter)
                 : await serviceManager.CreatePost(parameter);
-            return response?.Success ?? false;
+            if (response?.Success == true && !string.IsNullOrEmpty(draftKey))
+                ServiceLocator.Current.GetInstance<SQLitePostDraftManager>().Delete(draftKey);
+            return response ?? NotSent();
         }
+
+        private static AulaServiceResponse<CreatePostResult> NotSent()
+        {
+            var response = new AulaServiceResponse<CreatePostResult>();
+            response.SetManualErrorMessage("POSTS_NOT_SENT");
+            return response;
+        }
+
+        /// <summary>
+        /// The recipient search of the form: groups of the chosen institution, as the post module
+        /// shares posts with groups only.
+        /// </summary>
+        public SearchRecipientsAutoCompleteControlSelectionPageViewModel GetSearchRecipientSelectionPageViewModel() =>
+            SearchRecipientsAutoCompleteControlSelectionPageViewModel.Create(GetRecipientTask, SearchRecipientTypeEnum.Group,
+                isSingleSelection: false, allowCallOnInitialFocus: ProfileManager.Instance.IsEmployee());
+
+        private async Task<IEnumerable<IAutoCompleteGroupData<IControlWithText>>> GetRecipientTask(string text,
+            CancellationToken ctoken, SearchRecipientParameters.SearchRecipientDocTypeEnum? docType = null) =>
+            await RecipientViewModel.GetAutoCompleteGroupDatas(new SearchRecipientParameters(text)
+            {
+                GroupSearchScope = SearchRecipientParameters.GroupSearchScopeEnum.Institutional,
+                DocTypes = SearchRecipientParameters.SearchRecipientDocTypeEnum.Group,
+                InstCode = InstitutionCode,
+                FromModule = SearchRecipientParameters.SearchRecipientModuleEnum.Overview,
+            }, ctoken);
     }
 }

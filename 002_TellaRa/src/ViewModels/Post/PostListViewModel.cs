@@ -38,6 +38,11 @@ namespace TellaRa.ViewModels.Post
 
         public bool HasMorePosts { get; private set; }
 
+        /// <summary>
+        /// The text of the row shown in place of an empty list.
+        /// </summary>
+        public string ListStatusText => "POSTS_NO_POSTS".Translate();
+
         public static string GetFilterText(PostFilterTypeEnum type) => type switch
         {
             PostFilterTypeEnum.Unread => POSTS_FILTER_UNREAD,

@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.CustomViews.Dropdown;
 using TellaRa.Enums.Comments;
 using TellaRa.Enums.Notifications;
@@ -9,7 +11,9 @@ using TellaRa.Models.Posts.Api;
 using TellaRa.ServiceManagers;
 using TellaRa.Services.Singleton;
 using TellaRa.Utils;
+using TellaRa.Utils.Files;
 using TellaRa.ViewModels.Comments;
+using TellaRa.ViewModels.Files.AulaFileResult;
 using TellaRa.ViewModels.Notification;
 using I18NPortable;
 
@@ -34,6 +38,13 @@ namespace TellaRa.ViewModels.Post
 
         public static string GetDeleteTexts() => "POSTS_DELETE_WARNING".Translate();
 
+        /// <summary>
+        /// An empty post, for a page that holds one before its post is loaded.
+        /// </summary>
+        public PostViewModel() : this(new PostApiDto())
+        {
+        }
+
         public PostViewModel(PostApiDto dto)
         {
             Id = dto.Id;
@@ -49,6 +60,7 @@ namespace TellaRa.ViewModels.Post
             ImportantTo = dto.ImportantTo;
             SharedWithGroups = dto.SharedWithGroups?.ToList() ?? new List<ShareWithGroupDto>();
             Attachments = dto.Attachments ?? new List<AulaFileResultDto>();
+            RelatedProfiles = dto.RelatedProfiles?.ToList() ?? new List<ProfileApiDto>();
             CanCurrentUserReport = dto.CanCurrentUserReport;
             CanCurrentUserDelete = dto.CanCurrentUserDelete;
             CanCurrentUserComment = dto.CanCurrentUserComment;
@@ -70,6 +82,7 @@ namespace TellaRa.ViewModels.Post
         public DateTime? ImportantTo { get; }
         public List<ShareWithGroupDto> SharedWithGroups { get; }
         public List<AulaFileResultDto> Attachments { get; }
+        public List<ProfileApiDto> RelatedProfiles { get; }
         public bool CanCurrentUserReport { get; }
         public bool CanCurrentUserDelete { get; }
         public bool CanCurrentUserComment { get; }
@@ -105,6 +118,29 @@ namespace TellaRa.ViewModels.Post
             SharedWithGroups.Count > 1 ? $"+{SharedWithGroups.Count - 1}" : string.Empty);
 
         public string AuthorDisplayName => OwnerProfile?.FullName ?? string.Empty;
+
+        public ImageViewModel CreatorEntity => OwnerProfile != null ? new ImageViewModel(OwnerProfile) : null;
+
+        /// <summary>
+        /// The pictures of the profiles the post concerns, in the order the server gives them.
+        /// </summary>
+        public List<ImageViewModel> RelatedEntities => RelatedProfiles.Select(profile => new ImageViewModel(profile)).ToList();
+
+        /// <summary>
+        /// Files are shown in two places: media in the thumbnail grid, everything else in the file
+        /// list. Both are rebuilt on every read.
+        /// </summary>
+        public List<AulaFileResultViewModel> AttachmentsWithoutMediaFiles =>
+            FileUtils.StripMediaFiles(Attachments.Select(AulaFileResultViewModel.Create)).ToList();
+
+        public ObservableCollection<AulaMediaResultViewModel> AttachmentsWithOnlyMediaFiles =>
+            new(FileUtils.GetMediaFiles(Attachments.Select(AulaFileResultViewModel.Create)).ToList());
+
+        /// <summary>
+        /// The groups the post is shared with, as a recipient label.
+        /// </summary>
+        public RecipientLabelViewModel GetRecipientLabelViewModel =>
+            new RecipientLabelViewModel(ISearchRecipientCellDataHelper.ConvertLinkedGroupIntoViewModel(SharedWithGroups), 1);
 
         /// <summary>
         /// The post is written by one of the signed-in user's institution profiles.

@@ -86,7 +86,7 @@ namespace TellaRa.Droid.Activities.Onboarding.MasterData
 
             // The picker is anchored to whichever change button the current mode shows: the
             // onboarding button or the profile one.
-            _androidMediaPickerPlugin = new AndroidMediaPickerPlugin(profilePictureMediaPicker, View.Context, false, title: "");
+            _androidMediaPickerPlugin = new AndroidMediaPickerPlugin(profilePictureMediaPicker, View.Context, false);
             _androidMediaPickerPlugin.OnFinishedPickingFiles += OnFinishedPickingFiles;
             _androidMediaPickerPlugin.SetCallerView(_isOnboarding ? OnboardingChangePictureButton : ChangeProfilePictureButton);
             ChangeProfilePictureButton.Click += OnChangeProfilePictureButtonClicked;
@@ -516,7 +516,7 @@ namespace TellaRa.Droid.Activities.Onboarding.MasterData
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 var imageViewModel = viewModel.GetImageViewModel();
-                var onboardingImageViewModel = viewModel.GetImageViewModel(nullWhenUrlIsAvatar: true);
+                var onboardingImageViewModel = viewModel.GetImageViewModel(isForOnboarding: true);
 
                 ProfilePicImageView.SetProfileImageOrInitials(imageViewModel, useNullThumbnailPicture: !_isOnboarding);
                 OnboardingProfilePicture?.SetProfileImageOrInitials(onboardingImageViewModel, useNullThumbnailPicture: false);

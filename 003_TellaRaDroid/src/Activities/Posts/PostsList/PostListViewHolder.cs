@@ -245,7 +245,7 @@ namespace TellaRa.Droid.Activities.Posts.PostsList
             // Reset first so a reused cell does not keep the second label from a previous planned
             // post.
             RightSpecialTextView.SetVisibility(false);
-            if (Post is { IsInImportantPeriod: true })
+            if (Post is { IsImportantNow: true })
             {
                 if (Post.IsPlanned)
                 {

@@ -208,9 +208,9 @@ namespace TellaRa.Droid.Activities.UserProfile.MasterData
                             institutionProfile,
                             _content,
                             institutionProfile.IsChild,
-                            showStaffPortalText: true,
+                            isProfile: true,
                             _masterDataVM.IsEditMode,
-                            isMale: false,
+                            isOnboarding: false,
                             _masterDataVM.AvailablePickerOptions,
                             contactList.FirstOrDefault());
 
@@ -524,7 +524,7 @@ namespace TellaRa.Droid.Activities.UserProfile.MasterData
         private async void OnConfirmOverLimitPressed(object sender = null, bool? a = default)
         {
             StartSavingProgress();
-            var dataSuccessfullyUpdated = await _masterDataVM.UpdateMasterData(false, needFetchAfter: true);
+            var dataSuccessfullyUpdated = await _masterDataVM.UpdateMasterData(false);
             if (!Droid.Utils.ServiceOperationUtils.CheckIfShouldContinue(this)) return;
 
             // On success the reload takes over the progress overlay and ends it; on failure the
