@@ -250,7 +250,7 @@ namespace TellaRa.Droid.Activities.Calendar
 
         void UpdateTabBarNotificationsInApp()
         {
-            NotificationMessagingCenter.NotifyNotificationListChanged(this, new NotificationMessagingCenter.NotificationChangeArguments(NotificationMessagingCenter.NotificationChangeType.Delete, NotificationType.Alert));
+            NotificationMessagingCenter.NotifyNotificationListChanged(this, new NotificationMessagingCenter.NotificationChangeArguments(NotificationMessagingCenter.NotificationChangeType.Delete, NotificationType.Badge));
         }
 
         static async Task FetchCalendarViewModel()
@@ -350,9 +350,9 @@ namespace TellaRa.Droid.Activities.Calendar
             {
                 // These categories carry nothing to open, so the delete action only removes them.
                 // Every other category is handled like a normal tap.
-                if (notification.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertResourceReservationDeclined ||
-                    notification.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertInvite ||
-                    notification.NotificationEventTypeCategories == NotificationEventTypeCategories.Messages ||
+                if (notification.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertInvite ||
+                    notification.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertInviteAssignedAsSubstituteTeacher ||
+                    notification.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertInviteGoToAfterClickAndShowCross ||
                     notification.IsSurvey)
                 {
                     await NotificationCalendarViewModel.DeleteNotificationsFromNotificationList(notification);

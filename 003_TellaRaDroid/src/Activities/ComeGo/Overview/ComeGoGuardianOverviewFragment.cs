@@ -13,7 +13,6 @@ using TellaRa.Droid.Activities.Partials;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.CustomViews.CustomViewPager;
 using TellaRa.Droid.CustomViews.TooltipButton;
-using TellaRa.Droid.Services;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.ViewModels.Common;
 using TellaRa.Enums.ComeGo;
@@ -340,17 +339,17 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
         }
 
         /// <summary>
-        /// Returns null for any tab type other than Week or Schedule.
+        /// Returns null for any tab type other than DailyOverview or PlanningPage.
         /// </summary>
         private Fragment GenerateFragment(ComeGoTabEnum type)
         {
             Fragment fragment = null;
             switch (type)
             {
-                case ComeGoTabEnum.Week:
+                case ComeGoTabEnum.DailyOverview:
                     fragment = new ComeGoDailyOverviewTabFragment();
                     break;
-                case ComeGoTabEnum.Schedule:
+                case ComeGoTabEnum.PlanningPage:
                     fragment = new PlanningPageFragment();
                     break;
             }

@@ -1,6 +1,5 @@
 using Android.Content;
 using TellaRa.Droid.Activities.Calendar;
-using TellaRa.Droid.Activities.Calendar.EventRespond;
 using TellaRa.Droid.Activities.UserProfile.MasterData;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.ViewModels.Calendar;
@@ -231,13 +230,13 @@ public static class CalendarNotificationRedirectionHelper
                 break;
 
             case NotificationEventType.FileScanFailedInternalSecureDocument:
-                // The admin variant opens a confidential document. The employee variant below
-                // opens pedagogical documentation with the same DocumentId.
-                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.ConfidentialDocument);
+                // The internal variant opens an internal secure document. The external variant
+                // below opens an external secure file with the same DocumentId.
+                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.Internal);
                 break;
 
             case NotificationEventType.FileScanFailedExternalSecureFile:
-                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.PedagogicalDocumentation);
+                await GoToSecureDocumentsDetailActivity(context, item, DocumentTypeEnum.External);
                 break;
             case NotificationEventType.FileScanFailedAlbum:
                 await GoToAlbumDetailActivity(context, item);
