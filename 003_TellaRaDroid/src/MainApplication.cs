@@ -1,8 +1,6 @@
 using Android.App;
 using Android.Runtime;
 using TellaRa.Droid.CrossPlatformServices;
-using TellaRa.Droid.Interfaces;
-using TellaRa.Droid.Receivers;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums;
 using TellaRa.ServiceManagers.Keystore;

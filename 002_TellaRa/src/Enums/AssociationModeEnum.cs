@@ -8,6 +8,8 @@ public enum AssociationModeEnum
     None,
     Select,
     Confirm,
-    FilterHeader,
-    Add
+    /// <summary>
+    /// A removal of associations is being saved; the list is kept as it is until it ends.
+    /// </summary>
+    PersistingChange
 }

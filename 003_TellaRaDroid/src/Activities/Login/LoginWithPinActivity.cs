@@ -10,7 +10,6 @@ using Android.Widget;
 using Microsoft.Maui.ApplicationModel;
 using AndroidX.Activity;
 using CommonServiceLocator;
-using TellaRa.Droid.Activities.Articles;
 using TellaRa.Droid.Activities.Onboarding;
 using TellaRa.Droid.FireBase;
 using TellaRa.Droid.Utils;
@@ -34,7 +33,6 @@ using TellaRa.ViewModels.Login;
 using TellaRa.Utils.MessagingCenter;
 using TellaRa.ViewModels.Onboarding;
 using TellaRa.Droid.Activities.Partials;
-using TellaRa.UtilsService.UserData;
 using Android.Graphics.Drawables;
 
 namespace TellaRa.Droid.Activities.Login
@@ -124,7 +122,7 @@ namespace TellaRa.Droid.Activities.Login
 
 
             _pin.Hint = PinCodeViewModel.AccessInsertPinHint;
-            _pin.SetHintTextColor(Platform.AppContext.Resources.GetColor(Resource.Color.et_pin_hint));
+            _pin.SetHintTextColor(Microsoft.Maui.ApplicationModel.Platform.AppContext.Resources.GetColor(Resource.Color.et_pin_hint));
             description.Text = PinCodeViewModel.DescriptionTxt;
             hintdescriptionfour.Text = PinCodeViewModel.Hint6NumberTxt;
             startFingerprint.Text = PinCodeViewModel.StartFingerprint;

@@ -245,7 +245,7 @@ namespace TellaRa.Droid.Activities.Posts.PostsList
             // Reset first so a reused cell does not keep the second label from a previous planned
             // post.
             RightSpecialTextView.SetVisibility(false);
-            if (Post is { IsInImportantPeriod: true })
+            if (Post is { IsImportantNow: true })
             {
                 if (Post.IsPlanned)
                 {
@@ -413,9 +413,9 @@ namespace TellaRa.Droid.Activities.Posts.PostsList
                     default:
                         ChildMoreImageView.SetProfileImageOrInitials(new ImageViewModel
                         {
-                            Type = ImageViewModel.ImageTypeEnum.Initials,
-                            InitialColorType = ImageViewModel.InitialColorTypeEnum.Grayscale,
-                            BorderStyle = TellaRa.Views.ImageAbbreviation.BorderStyle.Rounded,
+                            Type = ImageViewModel.ImageTypeEnum.Initial,
+                            InitialColorType = ImageViewModel.InitialColorTypeEnum.MediumBaseBackground,
+                            BorderStyle = TellaRa.Views.ImageAbbreviation.BorderStyle.None,
                             Initials = $"+{count-2}",
                         }, false);
                         break;
