@@ -430,6 +430,7 @@ namespace Android.Views
     {
         public const int NoId = -1;
         public static int GenerateViewId() => Interlocked.Increment(ref _nextGeneratedId);
+        public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root, root != null);
         private static int _nextGeneratedId = 0x00100000;
 
         private ViewStates _visibility = ViewStates.Visible;
