@@ -13,8 +13,6 @@ using TellaRa.Enums;
 using TellaRa.Configuration;
 using TellaRa.Droid.Utils;
 using TellaRa.Services.Singleton;
-using TellaRa.ViewModels.Album;
-using TellaRa.ViewModels.Album.GalleryAndAlbumDetails.GalleryAndAlbumDetailsPageViewModels;
 using TellaRa.ViewModels.Gallery;
 using TellaRa.Droid;
 using TellaRa.Interfaces;
@@ -24,14 +22,12 @@ using TellaRa.Droid.Activities.Gallery.NewFolder;
 using TellaRa.Enums.Gallery;
 using TellaRa.Droid.Utils.RecycleViewExtensions;
 using TellaRa.CustomViews.AulaFilterAndSort;
-using TellaRa.ViewModels.Shared;
 using TellaRa.Droid.CustomViews.AulaFilterAndSortView;
 using TellaRa.Droid.CustomViews;
 using Action = System.Action;
 using Android.Content;
 using Android.Content.Res;
 using TellaRa.Droid.Interface;
-using TellaRa.Droid.Utils.GsonDeserialize;
 using TellaRa.Enums.Notifications;
 using TellaRa.Plugins.LifeCycleInterceptor;
 using TellaRa.Utils;
@@ -367,9 +363,9 @@ public class GalleryFragment : AulaBaseFragment, IAulaNotificationHandler, ICame
             }
 
             // The defaults are date sort, newest first, filtered by calendar event.
-            _galleryOverviewViewModel.SortType = FilterAndSortType.GalleryDate;
+            _galleryOverviewViewModel.SortType = FilterAndSortType.SortMediaCreatedAt;
             _galleryOverviewViewModel.SortOrder = SortOrderEnum.Descending;
-            _galleryOverviewViewModel.FilterType = FilterAndSortType.CalendarEvent;
+            _galleryOverviewViewModel.FilterType = FilterAndSortType.FilterAll;
             _sortButton?.SetupTextAndImage(_galleryOverviewViewModel.SortType, _galleryOverviewViewModel.SortOrder, _galleryOverviewViewModel.CurrentSortTypeText);
             _filterButton?.SetupTextAndImage(_galleryOverviewViewModel.FilterType, SortOrderEnum.None, _galleryOverviewViewModel.CurrentFilterTypeText);
 
