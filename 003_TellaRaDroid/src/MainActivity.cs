@@ -88,8 +88,8 @@ namespace TellaRa.Droid
         private List<BottomNavigationItemDTO> _bottomNavigationItemDTOs;
         private bool _isTabBarLoaded = false;
         public NotificationBadgeListViewModel NotificationOverviewViewModel { get; set; } = new NotificationBadgeListViewModel();
-        public FilterAndSortType Filter = FilterAndSortType.CommentedPost;
-        public FilterAndSortType Sort = FilterAndSortType.PublishedAt;
+        public FilterAndSortType Filter = FilterAndSortType.FilterAll;
+        public FilterAndSortType Sort = FilterAndSortType.SortDate;
         public SortOrderEnum SortType = SortOrderEnum.Descending;
         private BackButtonPressedHandler _backHandler;
 
@@ -240,7 +240,7 @@ namespace TellaRa.Droid
             
             // Stops if the activity should no longer be updated once the await returns, so badges
             // are not applied to a dead screen.
-            if (!this.CheckIfShouldContinue())
+            if (!ServiceOperationUtils.CheckIfShouldContinue(this))
             {
                 return;
             }

@@ -155,7 +155,7 @@ namespace Android.Widget
         public int MaxHeight { get; set; }
         public int LineCount => Text.Split('\n').Length;
         public int LineHeight => (int)(TextSize * 1.2f);
-        public TextUtils.TruncateAt Ellipsize { get; set; }
+        public TextUtils.TruncateAt? Ellipsize { get; set; }
         public InputTypes InputType { get; set; } = InputTypes.ClassText;
         public Views.InputMethods.ImeAction ImeOptions { get; set; }
         public Text.Method.IMovementMethod MovementMethod { get; set; }

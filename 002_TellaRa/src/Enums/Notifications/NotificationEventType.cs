@@ -76,5 +76,10 @@ public enum NotificationEventType
     AlbumDeleted,
     AlbumReassigned,
     GalleryImagesDeleted,
-    GalleryImagesToNewAlbum
+    GalleryImagesToNewAlbum,
+    FingerprintActivation,
+    FingerprintVerifiedDocument,
+    NewWallMessage,
+    General,
+    NotifyParentsAndEmployeeOfMessageFromEmployee
 }

@@ -8,7 +8,6 @@ using TellaRa.Droid.Activities.UserProfile.DeviceSettings;
 using TellaRa.Droid.Activities.UserProfile.Drawer;
 using TellaRa.Droid.Activities.UserProfile.NotificationSettings;
 using TellaRa.Droid.Utils;
-using TellaRa.Mobile.Droid;
 using TellaRa.ViewModels.Settings;
 using System;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;

@@ -203,7 +203,7 @@ namespace TellaRa.Droid.Activities.Partials
         /// <summary>
         /// Titles of these notification kinds are never wired to forward taps to the details link.
         /// </summary>
-        private readonly List<NotificationEventType> _notClickableTextNotifications = new List<NotificationEventType>() { NotificationEventType.SubstituteTeacher};
+        private readonly List<NotificationEventType> _notClickableTextNotifications = new List<NotificationEventType>() { NotificationEventType.SubstituteAdded};
 
         public CalendarNotificationViewHolder(View view) : base(view)
         {
@@ -289,8 +289,7 @@ namespace TellaRa.Droid.Activities.Partials
 
             // Schedule notifications get the schedule icon on the yellow background. The check
             // returns early, so later icon rules do not apply to them.
-            if (scheduleUpdateType == NotificationEventTypeCategories.NewScheduleInfo ||
-                scheduleUpdateType == NotificationEventTypeCategories.UpdateScheduleInfo)
+            if (scheduleUpdateType == NotificationEventTypeCategories.Schedule)
             {
                 _bellIv.SetImageResource(Resource.Drawable.schedule_icon);
                 _bellIv.SetColorFilter(new Color(ContextCompat.GetColor(ItemView.Context, Resource.Color.introPurple)));
@@ -322,7 +321,7 @@ namespace TellaRa.Droid.Activities.Partials
                     // separating space.
                     TvTitle.TextFormatted = AndroidHtmlUtils.PartialColorText(notificationViewModel.NotificationMessage, NotificationCalendarViewModel.NOTIFICATION_SUBSTITUTE_TEACHER_LINK_TO_LESSON_TEXT, new Color(ContextCompat.GetColor(_itemView.Context, Resource.Color.primaryColor)));
                     return;
-                case NotificationEventType.SubstituteTeacher:
+                case NotificationEventType.SubstituteAdded:
                     TvTitle.TextFormatted = AndroidHtmlUtils.PartialColorText(notificationViewModel.NotificationMessage, " " + NotificationCalendarViewModel.NOTIFICATION_SUBSTITUTE_TEACHER_LINK_TO_LESSON_TEXT, new Color(ContextCompat.GetColor(_itemView.Context, Resource.Color.primaryColor)));
                     return;
                 case NotificationEventType.NewWallMessage:
@@ -435,7 +434,7 @@ namespace TellaRa.Droid.Activities.Partials
         {
             // Go-to-event notifications show the delete icon with no details text. Substitute
             // teacher is excluded and falls through to the rules below.
-            if (notificationViewModel.IsGoToEventAndDeleteNotification && notificationViewModel.NotificationEventType != NotificationEventType.SubstituteTeacher)
+            if (notificationViewModel.IsGoToEventAndDeleteNotification && notificationViewModel.NotificationEventType != NotificationEventType.SubstituteAdded)
             {
                 TvViewDetail.Text = string.Empty;
                 OpenOrDeleteIv.SetImageResource(Resource.Drawable.delete_icon);

@@ -1,5 +1,4 @@
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
-using TellaRa.ViewModels.Topics;
 using I18NPortable;
 using System;
 using System.Collections.Generic;
