@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using TellaRa.CustomViews.Dropdown;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.CustomViews.OptionListBottomSheet;
-using TellaRa.Droid.Utils.ViewExtension;
+using static TellaRa.Droid.Utils.ViewExtension;
 using TellaRa.Configuration;
 using TellaRa.CustomViews.OptionListBottomSheet;
-using TellaRa.Droid.CustomViews.RecipientsGroupTextView;
 using TellaRa.Droid.Services;
 using TellaRa.Enums.MetricsEnums;
 using TellaRa.Services.CrossPlatform;
@@ -499,11 +498,11 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         {
             if (!_eventDetail.IsRepeatingEvent)
             {
-                await RespondToEventHandler(ResponseType.Decline);
+                await RespondToEventHandler(ResponseType.Declined);
             }
             else
             {
-                var bottomSheetItems = _eventDetail.GetUpdateResponseRepeatingEventOptions(ResponseType.Decline);
+                var bottomSheetItems = _eventDetail.GetUpdateResponseRepeatingEventOptions(ResponseType.Declined);
 
                 CrossPlatformOptionListBottomSheetService.ShowStaticOptions(
                     sender,
@@ -523,7 +522,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         private async void OnUpdateResponseDeclineButtonOptionSelected(object payload, RepeatingEventDropdownEnum repeatingEventDropdownEnum)
         {
             (_eventDetail.RepeatTypeData as RepeatTypeOccurence).IsOneOccurrenceOfSeries = (repeatingEventDropdownEnum == RepeatingEventDropdownEnum.OccurrenceOnly);
-            await RespondToEventHandler(ResponseType.Decline);
+            await RespondToEventHandler(ResponseType.Declined);
         }
 
         private async void OnUpdateResponseTentativeButtonClick(object sender, EventArgs e)
@@ -571,11 +570,11 @@ namespace TellaRa.Droid.Activities.Calendar.Event
 
             if (!_eventDetail.IsRepeatingEvent)
             {
-                await RespondToEventHandler(ResponseType.Accept);
+                await RespondToEventHandler(ResponseType.Accepted);
             }
             else
             {
-                var bottomSheetItems = _eventDetail.GetUpdateResponseRepeatingEventOptions(ResponseType.Accept);
+                var bottomSheetItems = _eventDetail.GetUpdateResponseRepeatingEventOptions(ResponseType.Accepted);
 
                 CrossPlatformOptionListBottomSheetService.ShowStaticOptions(
                     sender,
@@ -589,7 +588,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         private async void OnUpdateResponseAcceptButtonOptionSelected(object payload, RepeatingEventDropdownEnum repeatingEventDropdownEnum)
         {
             (_eventDetail.RepeatTypeData as RepeatTypeOccurence).IsOneOccurrenceOfSeries = (repeatingEventDropdownEnum == RepeatingEventDropdownEnum.OccurrenceOnly);
-            await RespondToEventHandler(ResponseType.Accept);
+            await RespondToEventHandler(ResponseType.Accepted);
         }
 
         /// <summary>
@@ -1041,10 +1040,10 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             var itemData = _eventDetail.GetMoreOptions()[index].Data;
             switch (itemData)
             {
-                case SimpleDropdownOption.edit:
+                case SimpleDropdownOption.Edit:
                     EditOptionClickHandler();
                     break;
-                case SimpleDropdownOption.delete:
+                case SimpleDropdownOption.Delete:
                     DeleteOptionClickHandler();
                     break;
             }
@@ -1057,8 +1056,8 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         {
             var resourceId = option.Data switch
             {
-                SimpleDropdownOption.edit => Resource.Drawable.icon_calendar_action_edit,
-                SimpleDropdownOption.delete => Resource.Drawable.icon_calendar_action_delete,
+                SimpleDropdownOption.Edit => Resource.Drawable.icon_calendar_action_edit,
+                SimpleDropdownOption.Delete => Resource.Drawable.icon_calendar_action_delete,
                 _ => 0
             };
 
