@@ -76,10 +76,5 @@ public enum NotificationEventType
     AlbumDeleted,
     AlbumReassigned,
     GalleryImagesDeleted,
-    GalleryImagesToNewAlbum,
-    FingerprintActivation,
-    FingerprintVerifiedDocument,
-    NewWallMessage,
-    General,
-    NotifyParentsAndEmployeeOfMessageFromEmployee
+    GalleryImagesToNewAlbum
 }

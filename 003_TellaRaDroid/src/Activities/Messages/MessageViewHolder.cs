@@ -146,9 +146,9 @@ namespace TellaRa.Droid.Activities.Messages
         private int? GetImageResourceForMoreOptions(SimpleDropdownPickerModel<MessageMoreOption> option) =>
             option.Data switch
             {
-                MessageMoreOption.EditMessage => Resource.Drawable.icon_pen,
-                MessageMoreOption.DeleteMessage => Resource.Drawable.icon_trash_24x24,
-                MessageMoreOption.ForwardMessage => Resource.Drawable.ic_forward,
+                MessageMoreOption.Edit => Resource.Drawable.icon_pen,
+                MessageMoreOption.Delete => Resource.Drawable.icon_trash_24x24,
+                MessageMoreOption.Forward => Resource.Drawable.ic_forward,
                 _ => null,
             };
 
@@ -160,15 +160,15 @@ namespace TellaRa.Droid.Activities.Messages
         {
             switch (action)
             {
-                case MessageMoreOption.EditMessage:
+                case MessageMoreOption.Edit:
                     OnEditMessageSelect();
                     break;
 
-                case MessageMoreOption.DeleteMessage:
+                case MessageMoreOption.Delete:
                     await messageViewModel.DeleteMessage();
                     break;
 
-                case MessageMoreOption.ForwardMessage:
+                case MessageMoreOption.Forward:
                     OnForwardMessageSelect(messageViewModel);
                     break;
 
@@ -388,15 +388,15 @@ namespace TellaRa.Droid.Activities.Messages
         {
             // An added or removed notice with no names is left unbound, so the row keeps whatever
             // ResetViewsVisibility set. Null and empty lists are treated alike.
-            if (message.MessageType == Enums.MessageType.RecipientAdded && !(message.NewRecipients?.Any() ?? false)) return;
-            if (message.MessageType == Enums.MessageType.RecipientRemoved && !(message.LeaverNames?.Any() ?? false)) return;
+            if (message.MessageType == Enums.MessageType.RecipientsAdded && !(message.NewRecipients?.Any() ?? false)) return;
+            if (message.MessageType == Enums.MessageType.RecipientsRemoved && !(message.LeaverNames?.Any() ?? false)) return;
             // Any other message type ends here, so the switch below only ever sees the added or
             // removed type, and its default arm always means removed.
-            if (message.MessageType != Enums.MessageType.RecipientAdded && message.MessageType != Enums.MessageType.RecipientRemoved) return;
+            if (message.MessageType != Enums.MessageType.RecipientsAdded && message.MessageType != Enums.MessageType.RecipientsRemoved) return;
 
             RecipientLabelViewModel recipientLabel = message.MessageType switch
             {
-                Enums.MessageType.RecipientAdded => RecipientLabelViewModel.GenerateAddedRecipientsLabelViewModel(message),
+                Enums.MessageType.RecipientsAdded => RecipientLabelViewModel.GenerateAddedRecipientsLabelViewModel(message),
                 _ => RecipientLabelViewModel.GenerateRemovedRecipientsLabelViewModel(message),
             };
 
@@ -410,7 +410,7 @@ namespace TellaRa.Droid.Activities.Messages
             // remove icon is drawn on the text view instead.
             TvRecipientsSystemMessage.ImageView.Visibility = ViewStates.Gone;
 
-            var imageRes = message.MessageType == Enums.MessageType.RecipientAdded ? Resource.Drawable.icon_add_to_user_88x24 : Resource.Drawable.icon_remove_user_88x24;
+            var imageRes = message.MessageType == Enums.MessageType.RecipientsAdded ? Resource.Drawable.icon_add_to_user_88x24 : Resource.Drawable.icon_remove_user_88x24;
             var imageArrow = Resource.Drawable.arrow_right_filled_24x24;
 
             // 4 dp gap between the text and its side icons, converted to pixels for the current
@@ -491,11 +491,11 @@ namespace TellaRa.Droid.Activities.Messages
         {
             switch (action)
             {
-                case MessageMoreOption.EditMessage:
+                case MessageMoreOption.Edit:
                     BindingAdapter.NotifyItemChanged(BindingAdapterPosition);
                     break;
 
-                case MessageMoreOption.DeleteMessage:
+                case MessageMoreOption.Delete:
                     StyleAsDeletedMessage();
                     break;
 

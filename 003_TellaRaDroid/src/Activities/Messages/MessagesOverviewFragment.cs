@@ -187,7 +187,7 @@ namespace TellaRa.Droid.Activities.Messages
         /// and a non-cancelling policy. GetMessageThreads and LoadBundledData both go through it,
         /// as does the bundle branch of OnThreadChanged.
         /// </summary>
-        private SingleTaskExecutionManager _singleTaskExecutionManager = new(TimeSpan.FromSeconds(1), CancelPolicy.NonCancelling);
+        private SingleTaskExecutionManager _singleTaskExecutionManager = new(TimeSpan.FromSeconds(1), CancelPolicy.Silent);
 
         // MARK: Attributes
         public bool EditBarIsOpen => _longPressActionBarIsOpen;
@@ -313,8 +313,8 @@ namespace TellaRa.Droid.Activities.Messages
 
                     if (apiThread == null) return;
 
-                    // A thread outside any bundle is rebuilt with BundledMessageType.Unknown.
-                    cellData = new MessageOverviewCellData(apiThread, BundledMessageType.Unknown);
+                    // A thread outside any bundle is rebuilt with BundledMessageType.IsRegularMessage.
+                    cellData = new MessageOverviewCellData(apiThread, BundledMessageType.IsRegularMessage);
                     _adapter.Data[index] = cellData;
                 }
             }
@@ -348,7 +348,7 @@ namespace TellaRa.Droid.Activities.Messages
             header.Muted = updatedBundle.IsMuted;
 
             var headerData =
-                new MessageOverviewCellData(header, BundledMessageType.Unknown)
+                new MessageOverviewCellData(header, BundledMessageType.IsRegularMessage)
                 {
                     isFoldOutHeaderExpanded = true
                 };
@@ -366,7 +366,7 @@ namespace TellaRa.Droid.Activities.Messages
             {
                 // The thread id is stored so that SelectLatestCellIfNeeded can focus the replied
                 // thread once ShouldReload has loaded the list.
-                case MessageFormViewModel { FormType: MessageFormType.Reply }:
+                case MessageFormViewModel { FormType: MessageFormType.ReplyInThread }:
 
                     _latestThreadId = threadId;
                     break;
@@ -868,8 +868,8 @@ namespace TellaRa.Droid.Activities.Messages
         {
             NotifyNotificationListChanged(
                 this,
-                new NotificationChangeArguments(NotificationChangeType.Updated,
-                    NotificationType.Messages));
+                new NotificationChangeArguments(null, NotificationChangeType.Update,
+                    NotificationType.Irrelevant, NotificationArea.Messages));
         }
 
         private void InitSearchBar(View view)
@@ -1044,7 +1044,7 @@ namespace TellaRa.Droid.Activities.Messages
                 // Mark/Unmark is relabeled only when the button is in Mark mode. New-thread drafts
                 // leave it unchanged.
                 if (!MessageOverviewPageViewModel.CanAccessFoldersAndInboxesOptions &&
-                    _adapter.Data[position].CellDataType != MessageOverviewCellData.MessageCellDataType.NewThread)
+                    _adapter.Data[position].CellDataType != MessageOverviewCellData.MessageCellDataType.FromDraft)
                 {
                     var unmark = ThreadsActionIsUnmark(ItemsChosenWithMultiSelect.ToList());
                     _multiedit_more_or_mark_text.Text =
@@ -1135,7 +1135,7 @@ namespace TellaRa.Droid.Activities.Messages
                 threadIds = new[] { _adapter.Data[position].ThreadId };
             }
 
-            var isPrimaryThread = _adapter.Data[position].BundledMessageType == BundledMessageType.ChildMessage;
+            var isPrimaryThread = _adapter.Data[position].BundledMessageType == BundledMessageType.PrimaryMessage;
             var af = _viewModel.SearchActive
                 ? new List<long?> { _adapter.Data[position].FolderId }
                 : null;
@@ -1318,7 +1318,7 @@ namespace TellaRa.Droid.Activities.Messages
         {
             var list = ItemsChosenWithMultiSelect.ToList();
 
-            if (list.Any(item => item.CellDataType != MessageOverviewCellData.MessageCellDataType.NewThread))
+            if (list.Any(item => item.CellDataType != MessageOverviewCellData.MessageCellDataType.FromDraft))
             {
                 if (await _viewModel.ShouldContinueDeleteThreads(list))
                 {
@@ -1327,7 +1327,7 @@ namespace TellaRa.Droid.Activities.Messages
 
                 // This runs even when the user declined, so a child in the selection always
                 // triggers a reload.
-                if (list.Any(item => item.BundledMessageType == BundledMessageType.ChildMessage))
+                if (list.Any(item => item.BundledMessageType == BundledMessageType.PrimaryMessage))
                 {
                     await RefreshTableViewData();
                 }
@@ -1352,7 +1352,7 @@ namespace TellaRa.Droid.Activities.Messages
             _itemToDelete = position;
             CloseSwipeMenu();
 
-            if (_adapter.Data[position].CellDataType != MessageOverviewCellData.MessageCellDataType.NewThread)
+            if (_adapter.Data[position].CellDataType != MessageOverviewCellData.MessageCellDataType.FromDraft)
             {
                 var shouldDelete =
                     await _viewModel.ShouldContinueDeleteThreads(_adapter.Data[position].ToSingleElementList());
@@ -1362,7 +1362,7 @@ namespace TellaRa.Droid.Activities.Messages
 
                 // This reads the row at the same position after deletion. Drafts never reach this
                 // branch, so no row is removed locally first.
-                if (_adapter.Data[position].BundledMessageType == BundledMessageType.ChildMessage)
+                if (_adapter.Data[position].BundledMessageType == BundledMessageType.PrimaryMessage)
                 {
                     await RefreshTableViewData();
                 }
@@ -1407,7 +1407,7 @@ namespace TellaRa.Droid.Activities.Messages
         {
             // Only server threads count for the check. The whole list is then passed on, drafts
             // included.
-            var listThreadAndSubscription = list.Where(x => x.CellDataType != MessageOverviewCellData.MessageCellDataType.NewThread);
+            var listThreadAndSubscription = list.Where(x => x.CellDataType != MessageOverviewCellData.MessageCellDataType.FromDraft);
             if (listThreadAndSubscription == null || !listThreadAndSubscription.Any()) return;
 
             await _viewModel.DeleteThreads(list);
@@ -1421,7 +1421,7 @@ namespace TellaRa.Droid.Activities.Messages
         /// </summary>
         private void DeleteListDraft(List<MessageOverviewCellData> list)
         {
-            var listDraft = list.Where(x => x.CellDataType == MessageOverviewCellData.MessageCellDataType.NewThread);
+            var listDraft = list.Where(x => x.CellDataType == MessageOverviewCellData.MessageCellDataType.FromDraft);
 
             var messageDraftToDelete = new List<int>();
 
@@ -1506,7 +1506,7 @@ namespace TellaRa.Droid.Activities.Messages
         {
             switch (action)
             {
-                case MessageThreadCellMoreMenuActionEnum.Move:
+                case MessageThreadCellMoreMenuActionEnum.MoveToFolder:
                     // Headers move by subscription id, other rows by thread id. The flag is set if
                     // any child is selected. Folder ids are passed only in search.
                     ShowDialogChooseFolder(
@@ -1516,13 +1516,13 @@ namespace TellaRa.Droid.Activities.Messages
                         ItemsChosenWithMultiSelect.Where(thread => thread.IsBundledMessageHeader)
                             .Select(x => x.SubscriptionId),
                         ItemsChosenWithMultiSelect.Any(thread =>
-                            thread.BundledMessageType == BundledMessageType.ChildMessage),
+                            thread.BundledMessageType == BundledMessageType.PrimaryMessage),
                         _viewModel.SearchActive
                             ? ItemsChosenWithMultiSelect.Select(thread => thread.FolderId).ToList()
                             : null);
                     break;
 
-                case MessageThreadCellMoreMenuActionEnum.Mark:
+                case MessageThreadCellMoreMenuActionEnum.MarkAsImportant:
                     MarkMultiple();
                     break;
             }
@@ -1538,7 +1538,7 @@ namespace TellaRa.Droid.Activities.Messages
             CloseSwipeMenu();
 
             var cellData = _adapter.Data[itemPosition];
-            if (cellData.CellDataType == MessageOverviewCellData.MessageCellDataType.NewThread)
+            if (cellData.CellDataType == MessageOverviewCellData.MessageCellDataType.FromDraft)
             {
                 var draft = ServiceLocator.Current.GetInstance<SQLiteMessageThreadDraftManager>()
                     .GetById(((MessageThreadDraft)cellData.ParentObject).ID);
@@ -1600,7 +1600,7 @@ namespace TellaRa.Droid.Activities.Messages
                 // Notifications for the thread are cleared once it is open.
                 _viewModel.DeleteNotification(cellData.ThreadId);
 
-                messageThreadFragment.IsPrimaryThread = cellData.BundledMessageType == BundledMessageType.ChildMessage;
+                messageThreadFragment.IsPrimaryThread = cellData.BundledMessageType == BundledMessageType.PrimaryMessage;
             }
             else
             {
@@ -1626,7 +1626,7 @@ namespace TellaRa.Droid.Activities.Messages
 
                 // A child of a bundle is marked as primary. A move from the thread screen returns
                 // Ok and reloads the list.
-                intent.PutExtra(PRIMARY_THREAD_INTENT_KEY, cellData.BundledMessageType == BundledMessageType.ChildMessage);
+                intent.PutExtra(PRIMARY_THREAD_INTENT_KEY, cellData.BundledMessageType == BundledMessageType.PrimaryMessage);
                 StartActivityForResult(intent, PRIMARY_THREAD_MOVE_REQUEST_CODE);
                 _viewModel.DeleteNotification(cellData.ThreadId);
             }

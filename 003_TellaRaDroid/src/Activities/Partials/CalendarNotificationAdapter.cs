@@ -315,7 +315,7 @@ namespace TellaRa.Droid.Activities.Partials
         {
             switch (notificationViewModel.NotificationEventType)
             {
-                case NotificationEventType.FingerprintActivation:
+                case NotificationEventType.LessonNoteChanged:
                     // For fingerprint activation, the marked text is coloured without a leading
                     // space. Substitute teacher below prefixes a space, so the match includes the
                     // separating space.
@@ -324,9 +324,9 @@ namespace TellaRa.Droid.Activities.Partials
                 case NotificationEventType.SubstituteAdded:
                     TvTitle.TextFormatted = AndroidHtmlUtils.PartialColorText(notificationViewModel.NotificationMessage, " " + NotificationCalendarViewModel.NOTIFICATION_SUBSTITUTE_TEACHER_LINK_TO_LESSON_TEXT, new Color(ContextCompat.GetColor(_itemView.Context, Resource.Color.primaryColor)));
                     return;
-                case NotificationEventType.NewWallMessage:
-                case NotificationEventType.General:
-                case NotificationEventType.NotifyParentsAndEmployeeOfMessageFromEmployee:
+                case NotificationEventType.WidgetNotification:
+                case NotificationEventType.EventChangedBySomeoneElse:
+                case NotificationEventType.EventCancelledBySomeoneElse:
                     TvTitle.TextFormatted = AndroidHtmlUtils.FormatHtmlText(notificationViewModel.Title, null);
                     return;
                 default:
@@ -350,13 +350,13 @@ namespace TellaRa.Droid.Activities.Partials
                                 fontScale);
                         return;
                     }
-                    else if (notificationViewModel is NotificationPostViewModel { IsDeletionRulesInfo: true } || notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument)
+                    else if (notificationViewModel is NotificationPostViewModel { IsDeletionRulesInfo: true } || notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined)
                     {
-                        var displayText = notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument
+                        var displayText = notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined
                             ? NotificationCalendarViewModel.GO_TO_EVENT_TEXT
                             : "READ_MORE_HERE".Translate();
 
-                        var markedTextColor = notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument
+                        var markedTextColor = notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined
                             ? ColorUtils.GetColor(ItemView.Context, Resource.Color.primaryColor)
                             : Android.Graphics.Color.Transparent;
 
@@ -378,7 +378,7 @@ namespace TellaRa.Droid.Activities.Partials
         {
             // The accessibility text always starts with the translated notification prefix,
             // followed by the title in the form that matches what SetNotificationTexts showed.
-            if (notificationViewModel.NotificationEventType == NotificationEventType.NewWallMessage || notificationViewModel.NotificationEventType == NotificationEventType.General || notificationViewModel.NotificationEventType == NotificationEventType.NotifyParentsAndEmployeeOfMessageFromEmployee)
+            if (notificationViewModel.NotificationEventType == NotificationEventType.WidgetNotification || notificationViewModel.NotificationEventType == NotificationEventType.EventChangedBySomeoneElse || notificationViewModel.NotificationEventType == NotificationEventType.EventCancelledBySomeoneElse)
             {
                 TvTitle.ContentDescriptionFormatted = AndroidHtmlUtils.FormatHtmlText("ACCESS_NOTIFICATION".Translate() + " " + notificationViewModel.Title);
                 return;
@@ -410,11 +410,11 @@ namespace TellaRa.Droid.Activities.Partials
             }
             else if (notificationViewModel is NotificationPostViewModel vm && vm.IsDeletionRulesInfo)
             {
-                var displayText = notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument
+                var displayText = notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined
                     ? NotificationCalendarViewModel.GO_TO_EVENT_TEXT
                     : "READ_MORE_HERE".Translate();
 
-                var markedTextColor = notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument
+                var markedTextColor = notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined
                     ? ColorUtils.GetColor(ItemView.Context, Resource.Color.primaryColor)
                     : Android.Graphics.Color.Transparent;
 
@@ -444,7 +444,7 @@ namespace TellaRa.Droid.Activities.Partials
             if (notificationViewModel.IsSurvey || notificationViewModel.IsGeneralInformation ||
                 notificationViewModel.IsOSOutdated
                 || (notificationViewModel is NotificationPostViewModel { IsDeletionRulesInfo: true }
-                    || notificationViewModel.NotificationEventType == NotificationEventType.FingerprintVerifiedDocument))
+                    || notificationViewModel.NotificationEventType == NotificationEventType.ResourceReservationDeclined))
             {
                 TvViewDetail.Text = string.Empty;
                 TvViewDetail.ContentDescription = null;

@@ -216,7 +216,7 @@ public abstract class SecureDocumentBaseFragment : AulaBaseFragment, IAulaNotifi
     /// </summary>
     private void OnAssociationModeChange(AssociationModeEnum mode)
     {
-        if (mode == AssociationModeEnum.Confirm)
+        if (mode == AssociationModeEnum.PersistingChange)
         {
             _refresher.Enabled = false;
         }
@@ -252,19 +252,19 @@ public abstract class SecureDocumentBaseFragment : AulaBaseFragment, IAulaNotifi
             case OverviewSecureDocumentActionEnum.Edit:
                 OnSecureDocumentEditClicked(document);
                 break;
-            case OverviewSecureDocumentActionEnum.Lock:
+            case OverviewSecureDocumentActionEnum.UpdateLockStatus:
                 OnLockDocumentClicked(document);
                 break;
             case OverviewSecureDocumentActionEnum.Share:
                 OnSecureDocumentShareClicked(document);
                 break;
-            case OverviewSecureDocumentActionEnum.Revision:
+            case OverviewSecureDocumentActionEnum.ViewRevision:
                 OnSecureDocumentRevisionClicked(document);
                 break;
-            case OverviewSecureDocumentActionEnum.ExportFile:
+            case OverviewSecureDocumentActionEnum.ExportPdf:
                 OnSecureDocumentExportPdfClicked(document);
                 break;
-            case OverviewSecureDocumentActionEnum.MoreAction:
+            case OverviewSecureDocumentActionEnum.More:
                 OnMoreActionClicked(sender, document);
                 break;
             case OverviewSecureDocumentActionEnum.RemoveAssociation:
@@ -673,7 +673,7 @@ public abstract class SecureDocumentBaseFragment : AulaBaseFragment, IAulaNotifi
                     // across the refresh. Otherwise it is cleared. Either way the owner is sent
                     // the new selection.
                     if (SecureDocumentSimpleViewModel.AssociationMode.Value !=
-                        AssociationModeEnum.Confirm)
+                        AssociationModeEnum.PersistingChange)
                     {
                         ResetSelectionState();
                     }
