@@ -16,6 +16,7 @@ using TellaRa.Droid.Views.AulaSelectionEditor;
 using TellaRa.Droid.Views.AulaValidationField;
 using TellaRa.Droid.Views.DateTimePicker;
 using TellaRa.ViewModels;
+using TellaRa.Interfaces;
 using TellaRa.ViewModels.ComeGo.RequestRegisterVacation;
 using TellaRa.Views.MultipleAulaSelectionEditor;
 using System;

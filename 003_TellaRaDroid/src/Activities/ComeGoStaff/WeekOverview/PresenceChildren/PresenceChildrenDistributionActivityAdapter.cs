@@ -128,7 +128,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview.PresenceChildren
             {
                 // The interval header is 50 dp high across the full width; the size is set again
                 // here because a recycled holder may carry the zero size from the overall section.
-                var p = new RecyclerView.LayoutParams(RecyclerView.LayoutParams.MatchParent, (int)headerHolder.ItemView.Context.GetPxFromDp(50));
+                var p = new RecyclerView.LayoutParams(RecyclerView.LayoutParams.MatchParent, (int)50f.GetPxFromDp(headerHolder.ItemView.Context));
                 headerHolder.ItemView.Visibility = Android.Views.ViewStates.Visible;
                 headerHolder.ItemView.LayoutParameters = p;
             }
