@@ -103,8 +103,8 @@ namespace TellaRa.Droid.Activities.Calendar.CalendarSynchronisation
 
     private void FindToolbarViews()
     {
-      _toolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(TellaRa.Resource.Id.toolbar);
-      _tvTitleToolbar = _toolbar.FindViewById<TextView>(TellaRa.Resource.Id.toolbartitle);
+      _toolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar);
+      _tvTitleToolbar = _toolbar.FindViewById<TextView>(Resource.Id.toolbartitle);
     }
 
     private void SetToolbarViews()

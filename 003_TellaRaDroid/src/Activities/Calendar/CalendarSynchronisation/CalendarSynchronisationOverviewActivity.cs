@@ -10,7 +10,6 @@ using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.Activities.Calendar.CalendarSynchronization;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
-using TellaRa.Localization.Resources;
 using TellaRa.Models.Calendar.CalendarSynchronisation;
 using TellaRa.ViewModels.Calendar.CalendarSynchronisation;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;

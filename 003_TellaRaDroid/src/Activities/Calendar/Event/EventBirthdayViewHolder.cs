@@ -5,10 +5,8 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.Droid.Calendar;
 using TellaRa.Droid.CustomViews.RelationsView;
 using TellaRa.Droid.Utils;
-using TellaRa.Droid.Utils.CachedValues;
 using TellaRa.Enums.Calendar;
 using TellaRa.ViewModels.Calendar;
 

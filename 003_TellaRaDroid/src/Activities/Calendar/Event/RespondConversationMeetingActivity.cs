@@ -389,7 +389,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             if (_responseTimeSlotAdapter == null)
             {
                 _responseTimeSlotAdapter = _respondConversationMeetingViewModel.ShouldShowMultipleParticipantsPerTimeSlotItem
-                    ? new MultiParticipantTimeSlotAdapter(this, _respondConversationMeetingViewModel)
+                    ? new ResponseTimeSlotAsEmployeeWithMultipleParticipantsAdapter(this, _respondConversationMeetingViewModel)
                     : new SingleParticipantTimeSlotAdapter(this);
 
                 _rcvTimeSlot.SetAdapter(_responseTimeSlotAdapter);

@@ -18,8 +18,6 @@ using TellaRa.Utils;
 using TellaRa.ViewModels.Calendar;
 using TellaRa.ViewModels.Calendar.ConversationMeeting;
 using static TellaRa.Droid.Utils.DeviceUtils;
-using CommonTexts = TellaRa.CommonTexts;
-using Color = TellaRa.Droid.Utils.Color;
 
 namespace TellaRa.Droid.Activities.Calendar.Event
 {

@@ -14,7 +14,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event;
 /// Admin variant for meetings with several participants per slot. Each slot index gets a sub-header
 /// row followed by one row per participant seat.
 /// </summary>
-public sealed class ResponseTimeSlotAsEmployeeWithMultipleParticipantsAdapter : ResponseTimeSlotAdapter
+public sealed class ResponseTimeSlotAsEmployeeWithMultipleParticipantsAdapter : SingleParticipantTimeSlotAdapter
 {
     private enum TimeSlot
     {
@@ -75,7 +75,7 @@ public sealed class ResponseTimeSlotAsEmployeeWithMultipleParticipantsAdapter : 
         var cellView = inflater.Inflate(Resource.Layout.row_cell_response_timeslot, parent, false);
         // Unlike the base adapter, no OK or response handlers are attached here, so seat rows only
         // support row clicks and deletion.
-        var vh = new TimeSlotCellContentViewHolder(cellView, _context, RespondConversationMeetingViewModel.AllowToUpdate);
+        var vh = new TimeSlotCellContentViewHolder(cellView, _context);
 
         vh.RowClickAction -= OnRowClickAction;
         vh.RowClickAction += OnRowClickAction;
@@ -106,7 +106,6 @@ public sealed class ResponseTimeSlotAsEmployeeWithMultipleParticipantsAdapter : 
                         RespondConversationMeetingViewModel.ConversationMeetingViewModel.Timeslots[indexPath.Section],
                         holdingItem,
                         RespondConversationMeetingViewModel,
-                        RespondConversationMeetingViewModel.PickTimeslotAsAdmin,
                         currentItem.TimeSlotAnswer,
                         indexPath);
                 }

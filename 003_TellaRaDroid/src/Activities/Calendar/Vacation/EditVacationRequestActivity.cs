@@ -20,7 +20,6 @@ using TellaRa.ViewModels;
 using System.Collections.Generic;
 using Android.Webkit;
 using TellaRa.Droid.Interface;
-using TellaRa.Models.Media;
 
 namespace TellaRa.Droid.Activities.Calendar.Vacation
 {

@@ -32,7 +32,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event.Landspace
         {
           _fillAndStrokePaint = new Paint
           {
-            Color = Context.Resources.GetColor(TellaRa.Resource.Color.blaugrau),
+            Color = Context.Resources.GetColor(Resource.Color.blaugrau),
             StrokeWidth = MeasureUnitUtils.ConvertDpToPixels(1.0f),
           };
           _fillAndStrokePaint.SetStyle(Paint.Style.Stroke);
@@ -49,7 +49,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event.Landspace
         {
           _dashedLinePaint = new Paint
           {
-            Color = Context.Resources.GetColor(TellaRa.Resource.Color.blaugrau),
+            Color = Context.Resources.GetColor(Resource.Color.blaugrau),
             StrokeWidth = MeasureUnitUtils.ConvertDpToPixels(1),
           };
           _dashedLinePaint.SetStyle(Paint.Style.Stroke);
