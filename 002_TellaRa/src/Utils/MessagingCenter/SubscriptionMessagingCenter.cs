@@ -12,6 +12,7 @@ namespace TellaRa.Utils.MessagingCenter
         private const string DeletionKey = "ThreadDeletionKey";
         private const string MoveThreadFolderKey = "MoveThreadFolderKey";
         private const string ThreadChangeKey = "ThreadChangeKey";
+        private const string ThreadListChangeKey = "ThreadListChangeKey";
 
         public static void SendDeletion(object sender, DeleteThreadArguments arguments)
         {
@@ -41,6 +42,35 @@ namespace TellaRa.Utils.MessagingCenter
         public static void SubscribeThreadChange(object subscriber, Action<object, ThreadChangeMessagingCenterArguments> action)
         {
             MessagingCenter.Subscribe<object, ThreadChangeMessagingCenterArguments>(subscriber, ThreadChangeKey, action);
+        }
+
+        /// <summary>
+        /// The thread list changed as a whole; the thread id, when given, names the thread that
+        /// caused it.
+        /// </summary>
+        public static void SubscribeThreadListChange(object subscriber, Action<object, int?> action)
+        {
+            MessagingCenter.Subscribe<object, int?>(subscriber, ThreadListChangeKey, action);
+        }
+
+        public static void UnsubscribeDeletion(object subscriber)
+        {
+            MessagingCenter.Unsubscribe<object, DeleteThreadArguments>(subscriber, DeletionKey);
+        }
+
+        public static void UnsubscribeMoveThreadFolderEvent(object subscriber)
+        {
+            MessagingCenter.Unsubscribe<object, DeleteThreadArguments>(subscriber, MoveThreadFolderKey);
+        }
+
+        public static void UnsubscribeThreadChange(object subscriber)
+        {
+            MessagingCenter.Unsubscribe<object, ThreadChangeMessagingCenterArguments>(subscriber, ThreadChangeKey);
+        }
+
+        public static void UnsubscribeThreadListChange(object subscriber)
+        {
+            MessagingCenter.Unsubscribe<object, int?>(subscriber, ThreadListChangeKey);
         }
 
         public static void Unsubscribe(object subscriber)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using TellaRa.CustomViews.Dropdown;
 using TellaRa.Enums;
 using TellaRa.Enums.Messages;
 using TellaRa.Models.MessageThreads;
@@ -39,6 +40,13 @@ namespace TellaRa.ViewModels.Message
         public static string AccessFilterChosen => "ACCESS_FILTER_CHOSEN".Translate();
         public static string AccessNotification => " " + "ACCESS_NOTIFICATIONS".Translate();
         public static string AccessFolderListText => "ACCESS_FOLDER_LIST".Translate();
+        public static string AccessDeleteBtnText => "ACCESS_DELETE_BUTTON".Translate();
+        public static string AccessCloseBtnText => "ACCESS_CLOSE".Translate();
+        public static string AccessMoveBtnText => "ACCESS_MOVE_BUTTON".Translate();
+        public static string AccessMarkBtnText => "ACCESS_MARK_BUTTON".Translate();
+        public static string AccessCreateAutoReplyText => "ACCESS_CREATE_AUTOREPLY".Translate();
+        public static string AccessCreateMessageText => "ACCESS_CREATE_MESSAGE".Translate();
+        public static string AccessChooseFolderText => "ACCESS_CHOOSE_FOLDER".Translate();
         public static string ReadBtnLabel => "MESSAGE_MARK_AS_READ".Translate();
         public static string UnReadBtnLabel => "MESSAGE_MARK_AS_UNREAD".Translate();
         public static string MarkBtnText => "MESSAGE_MARK".Translate();
@@ -88,6 +96,27 @@ namespace TellaRa.ViewModels.Message
         public string CurrentFolderName => FolderViewModel.CurrentFolder?.Name;
         public string FolderName => CurrentFolderName;
         public string CommonInboxName => FolderViewModel.IsInCommonInBox ? CurrentFolderName : null;
+
+        public string CurrentFilterText => Filter.ToUiString();
+        public string CurrentSortTypeText => SortType.ToUiString();
+        public string SearchBarPlaceholderText => "MESSAGE_SEARCH_PLACEHOLDER".Translate();
+        public string EmptyListMessage => SearchActive ? "MESSAGE_SEARCH_NO_THREADS".Translate() : "MESSAGE_NO_THREADS".Translate();
+
+        /// <summary>
+        /// An auto reply answers for the user's own mailbox, so it is offered outside common inboxes
+        /// only.
+        /// </summary>
+        public bool ShouldShowAutoReplyBtn => !FolderViewModel.IsInCommonInBox;
+
+        /// <summary>
+        /// The unread threads of the folder being viewed, as its badge counted them; 0 without a
+        /// count.
+        /// </summary>
+        public int BadgeNumberOfCurrentFolder =>
+            int.TryParse(FolderViewModel.CurrentFolder?.NotificationBadges, out var count) ? count : 0;
+
+        public string BadgeNumberOfCurrentFolderFormattedString => BadgeNumberOfCurrentFolder.ToString();
+        public string AccessFolderWithNotification => BadgeNumberOfCurrentFolder + AccessNotification;
 
         public ISQLiteMessageThreadDraftManager DbThreadManager => ServiceLocator.Current.GetInstance<ISQLiteMessageThreadDraftManager>();
         public ISQLiteMessageDraftManager DbMessageManager => ServiceLocator.Current.GetInstance<ISQLiteMessageDraftManager>();
@@ -285,12 +314,31 @@ namespace TellaRa.ViewModels.Message
                 .FirstOrDefault(x => x.ThreadId == subscription.ThreadIdForDraft && x.CommonInboxId == CommonInboxId);
         }
 
+        /// <summary>
+        /// The more menu of several chosen rows: the actions that every row allows, without
+        /// forwarding, which takes one thread at a time.
+        /// </summary>
+        public List<SimpleDropdownPickerModel<MessageThreadCellMoreMenuActionEnum>> GetLongPressMoreActionModels(List<MessageOverviewCellData> threads)
+        {
+            if (threads == null || threads.Count == 0)
+            {
+                return new List<SimpleDropdownPickerModel<MessageThreadCellMoreMenuActionEnum>>();
+            }
+
+            return threads
+                .Select(thread => (IEnumerable<MessageThreadCellMoreMenuActionEnum>)thread.GetMoreActionModels())
+                .Aggregate((all, next) => all.Intersect(next))
+                .Where(action => action != MessageThreadCellMoreMenuActionEnum.Forward)
+                .Select(action => new SimpleDropdownPickerModel<MessageThreadCellMoreMenuActionEnum>(action, threads[0].GetTextForAction(action)))
+                .ToList();
+        }
+
         #region Thread actions
 
         /// <summary>
         /// Marks all when any of them is unmarked, else unmarks all.
         /// </summary>
-        public async Task MarkThreads(List<MessageOverviewCellData> threads)
+        public async Task MarkThreads(IList<MessageOverviewCellData> threads)
         {
             var mark = threads.Any(t => !t.Marked);
             var ok = await _messageServiceManager.SetThreadMarked(new MarkThreadsRequest(mark, threads.Select(t => t.ThreadId).ToArray())
@@ -300,28 +348,28 @@ namespace TellaRa.ViewModels.Message
             });
             if (ok)
             {
-                threads.ForEach(t => t.Marked = mark);
+                foreach (var t in threads) t.Marked = mark;
             }
         }
 
-        public Task UnmarkThreads(List<MessageOverviewCellData> threads) => SetMarked(threads, false);
+        public Task UnmarkThreads(IList<MessageOverviewCellData> threads) => SetMarked(threads, false);
 
-        private async Task SetMarked(List<MessageOverviewCellData> threads, bool mark)
+        private async Task SetMarked(IList<MessageOverviewCellData> threads, bool mark)
         {
             if (await _messageServiceManager.SetThreadMarked(new MarkThreadsRequest(mark, threads.Select(t => t.ThreadId).ToArray()) { CommonInboxId = CommonInboxId }))
             {
-                threads.ForEach(t => t.Marked = mark);
+                foreach (var t in threads) t.Marked = mark;
             }
         }
 
         /// <summary>
         /// Mutes all when any of them is not muted, else unmutes all.
         /// </summary>
-        public Task MuteThreads(List<MessageOverviewCellData> threads) => SetMuted(threads, threads.Any(t => !t.IsMuted));
+        public Task MuteThreads(IList<MessageOverviewCellData> threads) => SetMuted(threads, threads.Any(t => !t.IsMuted));
 
-        public Task UnmuteThreads(List<MessageOverviewCellData> threads) => SetMuted(threads, false);
+        public Task UnmuteThreads(IList<MessageOverviewCellData> threads) => SetMuted(threads, false);
 
-        private async Task SetMuted(List<MessageOverviewCellData> threads, bool mute)
+        private async Task SetMuted(IList<MessageOverviewCellData> threads, bool mute)
         {
             var arguments = new MuteThreadRequestArguments(mute, threads.Select(t => t.ThreadId).ToArray())
             {
@@ -330,11 +378,11 @@ namespace TellaRa.ViewModels.Message
             };
             if (await _messageServiceManager.SetThreadMuted(arguments))
             {
-                threads.ForEach(t => t.IsMuted = mute);
+                foreach (var t in threads) t.IsMuted = mute;
             }
         }
 
-        public async Task SetMessageThreadsReadStatus(List<MessageOverviewCellData> threads, bool isRead)
+        public async Task SetMessageThreadsReadStatus(IList<MessageOverviewCellData> threads, bool isRead)
         {
             await _messageServiceManager.SetMessageThreadsSubscriptionStatus(
                 new UpdateMessageThreadsSubscriptionStatusRequest(threads.Select(t => t.SubscriptionId).ToList(), isRead));

@@ -111,26 +111,26 @@ namespace TellaRa.ViewModels.MessageThreads
     ThreadType = threadSubscription.ThreadEntityLinkDto.ThreadType;
     }
 
-    public ThreadSubscriptionInfoViewModel(SearchResultMessageMessageModuleItem searchResultMessageItem)
+    public ThreadSubscriptionInfoViewModel(SearchResultMessageMessageModuleItem threadSubscription)
     {
-        Subject = searchResultMessageItem.Thread.Subject;
-        IsMuted = searchResultMessageItem.Muted;
-        IsMarked = searchResultMessageItem.Marked;
-        IsForwarded = searchResultMessageItem.Thread.IsForwarded;
-        SearchedMessageId = searchResultMessageItem.SearchMessage?.Id;
-        SensitivityLevel = searchResultMessageItem.Thread.SensitivityLevel;
-        ThreadId = searchResultMessageItem.Thread.Id;
-        SubscriptionId = searchResultMessageItem.SubscriptionId;
-        HasLeftThread = searchResultMessageItem.LeaveTime != null;
-        LeaveTime = searchResultMessageItem.LeaveTime;
+        Subject = threadSubscription.Thread.Subject;
+        IsMuted = threadSubscription.Muted;
+        IsMarked = threadSubscription.Marked;
+        IsForwarded = threadSubscription.Thread.IsForwarded;
+        SearchedMessageId = threadSubscription.SearchMessage?.Id;
+        SensitivityLevel = threadSubscription.Thread.SensitivityLevel;
+        ThreadId = threadSubscription.Thread.Id;
+        SubscriptionId = threadSubscription.SubscriptionId;
+        HasLeftThread = threadSubscription.LeaveTime != null;
+        LeaveTime = threadSubscription.LeaveTime;
         ComingFromGlobalSearchOrPushNotification = false;
-        InstitutionCode = searchResultMessageItem.InstitutionCode;
-        MailBoxOwner = searchResultMessageItem.MailBoxOwner;
-        FolderViewModel = new MessageFolderViewModel(searchResultMessageItem);
-        IsRead = searchResultMessageItem.Read;
-        ThreadType = searchResultMessageItem.Thread.ThreadType;
+        InstitutionCode = threadSubscription.InstitutionCode;
+        MailBoxOwner = threadSubscription.MailBoxOwner;
+        FolderViewModel = new MessageFolderViewModel(threadSubscription);
+        IsRead = threadSubscription.Read;
+        ThreadType = threadSubscription.Thread.ThreadType;
         IsComingFromThreadSearch = true;
-        FolderId = searchResultMessageItem.FolderId;
+        FolderId = threadSubscription.FolderId;
     }
 
 

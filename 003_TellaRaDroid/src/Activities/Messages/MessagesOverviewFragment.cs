@@ -26,8 +26,6 @@ using TellaRa.Droid.Activities.Messages.AutoReply;
 using TellaRa.Droid.Activities.Messages.MessageFolder;
 using TellaRa.Droid.Activities.Messages.MessageThread;
 using TellaRa.Droid.Activities.Search;
-using TellaRa.Droid.Activities.Search.Adapter;
-using TellaRa.Droid.Activities.Search.Adapter.Messages;
 
 
 
@@ -40,9 +38,7 @@ using TellaRa.Droid.CustomViews.AulaBadge;
 
 using TellaRa.Droid.CustomViews.TooltipButton;
 using TellaRa.Droid.Interface;
-using TellaRa.Droid.Resources.ResourceFilesAndValue;
 using TellaRa.Droid.Utils;
-using TellaRa.Droid.Utils.Obsolete;
 using TellaRa.Droid.Utils.Messages;
 using TellaRa.Droid.Views;
 using TellaRa.Enums;
@@ -62,26 +58,21 @@ using TellaRa.SQLiteData;
 using TellaRa.SQLiteData.SQLiteHelper;
 using TellaRa.Utils;
 using TellaRa.Utils.MessagingCenter;
-using TellaRa.Utils.MessagingCenter.Arguments;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Message;
 using TellaRa.ViewModels.Message.AutoReply;
 using TellaRa.ViewModels.Message.MessageFolders;
+using TellaRa.ViewModels.Message.MessageFolders.ListItems;
 using TellaRa.ViewModels.MessageThreads;
-using TellaRa.ViewModels.MessageThreads.ThreadSubscriptions.TaskExecutions;
-using TellaRa.ViewModels.MessageThreads.ThreadSubscriptions.TaskExecutions.StateManagers;
 using CommonServiceLocator;
 using Com.Norderel.Swipe;
-using CustomViews.AulaActionSheet;
 using I18NPortable;
 using static TellaRa.Droid.Utils.AccessibilityUtils;
 using static TellaRa.Droid.Utils.Utils;
 using static TellaRa.Utils.CollectionUtils;
-using static TellaRa.Utils.LoggerUtils;
 using static TellaRa.Utils.MessageThreadUtils;
 using static TellaRa.Utils.MessagingCenter.NotificationMessagingCenter;
 using static TellaRa.Utils.MessagingCenter.SubscriptionMessagingCenter;
-using SearchView = Android.Widget.SearchView;
 
 namespace TellaRa.Droid.Activities.Messages
 {
@@ -560,7 +551,7 @@ namespace TellaRa.Droid.Activities.Messages
 
             if (view == null) return;
 
-            SetVisibility(view, MessageOverviewPageViewModel.IsAllowedToSendMessage);
+            Utils.Utils.SetVisibility(view, MessageOverviewPageViewModel.IsAllowedToSendMessage);
         }
 
         /// <summary>
@@ -643,7 +634,7 @@ namespace TellaRa.Droid.Activities.Messages
             _multiedit_more_or_mark_btn.Click += (object o, EventArgs e) => _stressClickHelper.Run(() => OpenMoreMenu(o, e));
             _multiedit_read_btn.Click += (s, e) => _stressClickHelper.Run(async () => await ReadUnreadMultiple(s, e));
 
-            SetVisibility(_tvNotificationBadge, false);
+            Utils.Utils.SetVisibility(_tvNotificationBadge, false);
         }
 
         /// <summary>
@@ -754,7 +745,7 @@ namespace TellaRa.Droid.Activities.Messages
                     }
                     else
                     {
-                        _adapter?.SetFocusingCell(index:index.Value);
+                        _adapter?.SetFocusingCell(position:index.Value);
                     }
                 }
             }
@@ -1057,9 +1048,9 @@ namespace TellaRa.Droid.Activities.Messages
 
                 // Drafts cannot be moved, marked or read, so any draft in the selection hides both
                 // buttons.
-                SetVisibility(_multiedit_more_or_mark_btn,
+                Utils.Utils.SetVisibility(_multiedit_more_or_mark_btn,
                     !ItemsChosenWithMultiSelect.Any(item => item.IsDraft));
-                SetVisibility(_multiedit_read_btn,
+                Utils.Utils.SetVisibility(_multiedit_read_btn,
                     !ItemsChosenWithMultiSelect.Any(item => item.IsDraft));
 
                 // Selecting counts as activity, so the scheduled refresh does not reload the list
@@ -1088,9 +1079,9 @@ namespace TellaRa.Droid.Activities.Messages
         private void ShowEditActionbar(bool show)
         {
             _longPressActionBarIsOpen = show;
-            SetVisibility(_searchBar, !show);
-            SetVisibility(_actionbar, !show);
-            SetVisibility(_longpress_actionbar, show);
+            Utils.Utils.SetVisibility(_searchBar, !show);
+            Utils.Utils.SetVisibility(_actionbar, !show);
+            Utils.Utils.SetVisibility(_longpress_actionbar, show);
 
             if (!show)
             {
@@ -1104,7 +1095,7 @@ namespace TellaRa.Droid.Activities.Messages
 
             if (!IsTablet && ProfileToolbar != null)
             {
-                SetVisibility(ProfileToolbar, !show);
+                Utils.Utils.SetVisibility(ProfileToolbar, !show);
             }
 
             ReloadListView();
@@ -1646,7 +1637,7 @@ namespace TellaRa.Droid.Activities.Messages
             {
                 _emptyListInfoText.Text = _viewModel.EmptyListMessage;
             }
-            SetVisibility(_emptyListInfoText, show);
+            Utils.Utils.SetVisibility(_emptyListInfoText, show);
         }
 
         /// <summary>
@@ -1715,7 +1706,7 @@ namespace TellaRa.Droid.Activities.Messages
             _ivSortDate = view.FindViewById<ImageView>(Resource.Id.ivSortDate);
             _ivSortSubject = view.FindViewById<ImageView>(Resource.Id.ivSortSubject);
 
-            SetVisibility(_btMapper, MessageOverviewPageViewModel.CanAccessToFolderAndCommonInbox);
+            Utils.Utils.SetVisibility(_btMapper, MessageOverviewPageViewModel.CanAccessToFolderAndCommonInbox);
             UpdateFolderIcon(_viewModel.FolderViewModel.CurrentFolder);
 
             SetAutoReplyVisibility();
@@ -1727,8 +1718,8 @@ namespace TellaRa.Droid.Activities.Messages
             _tvFilterAll.FocusableInTouchMode = true;
             _tvSortDate.Focusable = true;
             _tvSortDate.FocusableInTouchMode = true;
-            SetImportantForAccessibility(_tvFilterAll, true);
-            SetImportantForAccessibility(_tvSortDate, true);
+            AccessibilityUtils.SetImportantForAccessibility(_tvFilterAll, true);
+            AccessibilityUtils.SetImportantForAccessibility(_tvSortDate, true);
         }
 
         private void LoadTextResource()
@@ -1799,14 +1790,14 @@ namespace TellaRa.Droid.Activities.Messages
 
         private OpenMenu GetOpenMenu()
         {
-            if (IsVisible(_llFilter)) return OpenMenu.Filter;
-            if (IsVisible(_llSort)) return OpenMenu.Sort;
+            if (Utils.Utils.IsVisible(_llFilter)) return OpenMenu.Filter;
+            if (Utils.Utils.IsVisible(_llSort)) return OpenMenu.Sort;
             return OpenMenu.None;
         }
 
         private async void GoToAutoLayoutActivity(object sender, EventArgs e)
         {
-            var communicationBlock = await MessageOverviewPageViewModel.IsCommunicationBlock();
+            var communicationBlock = MessageOverviewPageViewModel.IsCommunicationBlock;
             if (communicationBlock) return;
             if (await CheckIfEditingMessage()) return;
             
@@ -1846,7 +1837,7 @@ namespace TellaRa.Droid.Activities.Messages
 
         private void SetAutoReplyVisibility()
         {
-            SetVisibility(_btSettings, _viewModel.ShouldShowAutoReplyBtn);
+            Utils.Utils.SetVisibility(_btSettings, _viewModel.ShouldShowAutoReplyBtn);
         }
 
         private OpenMenu _lastOpenMenu = OpenMenu.None;
@@ -1855,10 +1846,10 @@ namespace TellaRa.Droid.Activities.Messages
         private void ShowFilterLayout(object sender, EventArgs e)
         {
             _lastOpenMenu = OpenMenu.Filter;
-            var isClosed = IsGone(_llFilter);
+            var isClosed = Utils.Utils.IsGone(_llFilter);
             ShowHideLayoutFilter(isClosed, true);
             ShowHideLayoutSort(false);
-            ShowHideOverlay(IsVisible(_llSort) || IsVisible(_llFilter));
+            ShowHideOverlay(Utils.Utils.IsVisible(_llSort) || Utils.Utils.IsVisible(_llFilter));
 
             if (isClosed)
             {
@@ -1880,10 +1871,10 @@ namespace TellaRa.Droid.Activities.Messages
         private void ShowSortLayout(object sender, EventArgs e)
         {
             _lastOpenMenu = OpenMenu.Sort;
-            var isClosed = IsGone(_llSort);
+            var isClosed = Utils.Utils.IsGone(_llSort);
             ShowHideLayoutSort(isClosed, true);
             ShowHideLayoutFilter(false);
-            ShowHideOverlay(IsVisible(_llSort) || IsVisible(_llFilter));
+            ShowHideOverlay(Utils.Utils.IsVisible(_llSort) || Utils.Utils.IsVisible(_llFilter));
             if (isClosed)
             {
                 _llSort.Post(() =>
@@ -1911,19 +1902,19 @@ namespace TellaRa.Droid.Activities.Messages
             _searchBar?.SetImportantForAccessibility(!isShow);
             _emptyListInfoText?.SetImportantForAccessibility(!isShow);
 
-            SetVisibility(_filerSortLayout, isShow);
+            Utils.Utils.SetVisibility(_filerSortLayout, isShow);
 
             _filerSortOverlay.ContentDescription = "ACCESS_FILTER_LIST".Translate();
         }
 
         private void ShowHideLayoutSort(bool isShow, bool changeScreenReaderFocus = false)
         {
-            SetVisibility(_llSort, isShow);
+            Utils.Utils.SetVisibility(_llSort, isShow);
             var color = new Color(ContextCompat.GetColor(Activity, Resource.Color.grayDark));
             _sortArrowImage.SetImageDrawable(Resources.GetDrawable(Resource.Drawable.icon_arrow_down));
             _sortButtonText.SetTextColor(color);
             _sortDirectionImage.SetColorFilter(color);
-            if (IsVisible(_llSort))
+            if (Utils.Utils.IsVisible(_llSort))
             {
                 _btSort?.SetImportantForAccessibility(false);
                 _llFirstItemSort?.Post(() => _llFirstItemSort?.MoveAccessibilityFocusHere());
@@ -1937,11 +1928,11 @@ namespace TellaRa.Droid.Activities.Messages
 
         private void ShowHideLayoutFilter(bool isShow, bool changeScreenReaderFocus = false)
         {
-            SetVisibility(_llFilter, isShow);
+            Utils.Utils.SetVisibility(_llFilter, isShow);
             var color = new Color(ContextCompat.GetColor(Activity, Resource.Color.grayDark));
             _filterArrowImage.SetImageDrawable(Resources.GetDrawable(Resource.Drawable.icon_arrow_down));
             _filterButtonText.SetTextColor(color);
-            if (IsVisible(_llFilter))
+            if (Utils.Utils.IsVisible(_llFilter))
             {
                 _btFilter?.SetImportantForAccessibility(false);
                 _llFirstItemFilter?.Post(() => _llFirstItemFilter?.MoveAccessibilityFocusHere());
@@ -2004,14 +1995,14 @@ namespace TellaRa.Droid.Activities.Messages
             {
                 case FilterAndSortType.FilterAll:
                 {
-                    SetVisibility(_ivFilterAll, true);
+                    Utils.Utils.SetVisibility(_ivFilterAll, true);
                     _tvFilterAll.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAll.Text;
                     break;
                 }
                 case FilterAndSortType.FilterUnread:
                 {
-                    SetVisibility(_ivFilterUnread, true);
+                    Utils.Utils.SetVisibility(_ivFilterUnread, true);
                     _tvFilterUnread.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterUnread.Text;
                     _btFilter.ContentDescription = FilterAndSortType.FilterUnread.ToFilterTypeString();
@@ -2019,7 +2010,7 @@ namespace TellaRa.Droid.Activities.Messages
                 }
                 case FilterAndSortType.FilterMarked:
                 {
-                    SetVisibility(_ivFilterAnnotated, true);
+                    Utils.Utils.SetVisibility(_ivFilterAnnotated, true);
                     _tvFilterAnnotated.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAnnotated.Text;
                     _btFilter.ContentDescription = FilterAndSortType.FilterMarked.ToFilterTypeString();
@@ -2027,7 +2018,7 @@ namespace TellaRa.Droid.Activities.Messages
                 }
                 case FilterAndSortType.FilterDraft:
                 {
-                    SetVisibility(_ivFilterDraft, true);
+                    Utils.Utils.SetVisibility(_ivFilterDraft, true);
                     _tvFilterDraft.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterDraft.Text;
                     _btFilter.ContentDescription = FilterAndSortType.FilterDraft.ToFilterTypeString();
@@ -2042,13 +2033,13 @@ namespace TellaRa.Droid.Activities.Messages
             {
                 case FilterAndSortType.SortDate:
                 {
-                    SetVisibility(_ivSortDate, true);
+                    Utils.Utils.SetVisibility(_ivSortDate, true);
                     _ivSortDate.SetBackgroundResource(sortIcon);
                     break;
                 }
                 case FilterAndSortType.SortSubject:
                 {
-                    SetVisibility(_ivSortSubject, true);
+                    Utils.Utils.SetVisibility(_ivSortSubject, true);
                     _ivSortSubject.SetBackgroundResource(sortIcon);
                     break;
                 }
@@ -2092,17 +2083,17 @@ namespace TellaRa.Droid.Activities.Messages
         //Filter and sort clicked
         public void OnFilterChanged(FilterAndSortType filter)
         {
-            MakeViewInvisible(_ivFilterAll, true);
-            MakeViewInvisible(_ivFilterUnread, true);
-            MakeViewInvisible(_ivFilterAnnotated, true);
-            MakeViewInvisible(_ivFilterDraft, true);
+            Utils.Utils.MakeViewInvisible(_ivFilterAll, true);
+            Utils.Utils.MakeViewInvisible(_ivFilterUnread, true);
+            Utils.Utils.MakeViewInvisible(_ivFilterAnnotated, true);
+            Utils.Utils.MakeViewInvisible(_ivFilterDraft, true);
             ResetFilterDescription();
 
             switch (filter)
             {
                 case FilterAndSortType.FilterAll:
                 {
-                    SetVisibility(_ivFilterAll, true);
+                    Utils.Utils.SetVisibility(_ivFilterAll, true);
                     _tvFilterAll.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAll.Text;
                     _btFilter.ContentDescription = FilterAndSortType.FilterAll.ToFilterTypeString();
@@ -2110,7 +2101,7 @@ namespace TellaRa.Droid.Activities.Messages
                 }
                 case FilterAndSortType.FilterUnread:
                 {
-                    SetVisibility(_ivFilterUnread, true);
+                    Utils.Utils.SetVisibility(_ivFilterUnread, true);
                     _tvFilterUnread.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterUnread.Text;
                     _btFilter.ContentDescription = FilterAndSortType.FilterUnread.ToFilterTypeString();
@@ -2118,7 +2109,7 @@ namespace TellaRa.Droid.Activities.Messages
                 }
                 case FilterAndSortType.FilterMarked:
                 {
-                    SetVisibility(_ivFilterAnnotated, true);
+                    Utils.Utils.SetVisibility(_ivFilterAnnotated, true);
                     _tvFilterAnnotated.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterAnnotated.Text;
                     _btFilter.ContentDescription = FilterAndSortType.FilterMarked.ToFilterTypeString();
@@ -2126,7 +2117,7 @@ namespace TellaRa.Droid.Activities.Messages
                 }
                 case FilterAndSortType.FilterDraft:
                 {
-                    SetVisibility(_ivFilterDraft, true);
+                    Utils.Utils.SetVisibility(_ivFilterDraft, true);
                     _tvFilterDraft.ContentDescription =
                         MessageOverviewPageViewModel.AccessFilterChosen + ", " + _tvFilterDraft.Text;
                     _btFilter.ContentDescription = FilterAndSortType.FilterDraft.ToFilterTypeString();
@@ -2162,8 +2153,8 @@ namespace TellaRa.Droid.Activities.Messages
             {
                 case FilterAndSortType.SortDate:
                 {
-                    SetVisibility(_ivSortDate, true);
-                    MakeViewInvisible(_ivSortSubject, true);
+                    Utils.Utils.SetVisibility(_ivSortDate, true);
+                    Utils.Utils.MakeViewInvisible(_ivSortSubject, true);
                     _tvSortDate.ContentDescription = sortOrder == SortOrderEnum.Descending
                         ? _tvSortDate.Text + ", " + MessageOverviewPageViewModel.Descending
                         : _tvSortDate.Text + ", " + MessageOverviewPageViewModel.Ascending;
@@ -2173,8 +2164,8 @@ namespace TellaRa.Droid.Activities.Messages
                 }
                 case FilterAndSortType.SortSubject:
                 {
-                    MakeViewInvisible(_ivSortDate, true);
-                    SetVisibility(_ivSortSubject, true);
+                    Utils.Utils.MakeViewInvisible(_ivSortDate, true);
+                    Utils.Utils.SetVisibility(_ivSortSubject, true);
                     _tvSortSubject.ContentDescription = sortOrder == SortOrderEnum.Descending
                         ? _tvSortSubject.Text + ", " + MessageOverviewPageViewModel.Descending
                         : _tvSortSubject.Text + ", " + MessageOverviewPageViewModel.Ascending;
@@ -2224,8 +2215,8 @@ namespace TellaRa.Droid.Activities.Messages
 
         private void UpdateAccessibility(bool changeScreenReaderFocus)
         {
-            var filterIsOpen = IsVisible(_llFilter);
-            var sortIsOpen = IsVisible(_llSort);
+            var filterIsOpen = Utils.Utils.IsVisible(_llFilter);
+            var sortIsOpen = Utils.Utils.IsVisible(_llSort);
             var menuIsOpen = filterIsOpen || sortIsOpen;
 
             ApplyMenuAccessibilityState(menuIsOpen);
@@ -2332,13 +2323,13 @@ namespace TellaRa.Droid.Activities.Messages
         /// </summary>
         private async Task UpdateNotifications()
         {
-            SetVisibility(_tvNotificationBadge, false);
+            Utils.Utils.SetVisibility(_tvNotificationBadge, false);
             if (MessageOverviewPageViewModel.CanAccessToFolderAndCommonInbox)
             {
                 await _viewModel.LoadNotification();
                 if (_viewModel.BadgeNumberOfCurrentFolder > 0)
                 {
-                    SetVisibility(_tvNotificationBadge, true);
+                    Utils.Utils.SetVisibility(_tvNotificationBadge, true);
                     _tvNotificationBadge.BadgeText = _viewModel.BadgeNumberOfCurrentFolderFormattedString;
                     _btMapper.ContentDescription = _viewModel.FolderViewModel.CurrentFolder.Name + " " +
                                                    _viewModel.AccessFolderWithNotification;
@@ -2397,12 +2388,12 @@ namespace TellaRa.Droid.Activities.Messages
         {
             if (_viewModel.FolderViewModel.CurrentFolder is IMessageCommonInboxListItem commonInbox)
             {
-                SetVisibility(_commonInboxParticipantsContainer, true);
+                Utils.Utils.SetVisibility(_commonInboxParticipantsContainer, true);
                 _commonInboxParticipantsCountTextView.Text = commonInbox.Participants.Count.ToString();
             }
             else
             {
-                SetVisibility(_commonInboxParticipantsContainer, false);
+                Utils.Utils.SetVisibility(_commonInboxParticipantsContainer, false);
             }
         }
 
@@ -2410,7 +2401,7 @@ namespace TellaRa.Droid.Activities.Messages
         {
             // An inbox at indent level 1 gets the child inbox icon. Other inboxes get the inbox
             // icon, and folders get the folder icon.
-            var iconResourceId = folder.FolderType == FolderType.CommonInbox
+            var iconResourceId = folder is IMessageCommonInboxListItem
                 ? (folder.IndentLevel == 1 ? Resource.Drawable.inbox_children : Resource.Drawable.inbox)
                 : Resource.Drawable.folder;
             var icon = ContextCompat

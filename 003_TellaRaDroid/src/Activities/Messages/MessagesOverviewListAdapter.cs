@@ -23,7 +23,7 @@ namespace TellaRa.Droid.Activities.Messages
 
         public readonly MessagesOverviewFragment OwnerFragment;
         private List<MessageOverviewCellData> _data = new();
-        public List<MessageOverviewCellData> Data => _data;
+        public List<MessageOverviewCellData> Data { get => _data; set => _data = value; }
         private ListView _listView;
         private readonly MessageOverviewPageViewModel _viewModel;
         private readonly Context _context;
