@@ -177,7 +177,7 @@ namespace TellaRa.Utils
 		/// <param name="wordToFind"></param>
 		/// <param name="highlightDefinition"></param>
 		/// <returns></returns>
-		public static string HighlightedString(string stringToManipulate, string wordToFind, string highlightDefinition = "strong")
+		public static string HighlightedString(this string stringToManipulate, string wordToFind, string highlightDefinition = "strong")
 		{
 			if (string.IsNullOrEmpty(stringToManipulate))
 			{

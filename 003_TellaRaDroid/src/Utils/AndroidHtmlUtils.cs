@@ -17,7 +17,7 @@ namespace TellaRa.Droid.Utils
         /// The HTML as styled text. With a link handler, each link of the text calls it with its
         /// address instead of opening it.
         /// </summary>
-        public static ISpanned FormatHtmlText(string html, Action<string> onLinkClicked = null)
+        public static ISpanned FormatHtmlText(this string html, Action<string> onLinkClicked = null)
         {
             var spanned = Utils.CreateSpannedText(html ?? string.Empty);
             if (onLinkClicked == null)

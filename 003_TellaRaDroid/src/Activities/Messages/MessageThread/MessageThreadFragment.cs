@@ -1,0 +1,204 @@
+using System;
+using System.Threading.Tasks;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+using TellaRa.Droid.Activities.Common.BaseActivities;
+using TellaRa.Droid.Activities.CreateMessage;
+using TellaRa.Droid.CustomViews;
+using TellaRa.Droid.Utils;
+using TellaRa.Enums.Messages;
+using TellaRa.Models.Common;
+using TellaRa.Services.CrossPlatform;
+using TellaRa.SQLiteData;
+using TellaRa.SQLiteData.Interfaces;
+using TellaRa.ViewModels.Message;
+using TellaRa.ViewModels.MessageThreads;
+using CommonServiceLocator;
+using I18NPortable;
+
+namespace TellaRa.Droid.Activities.Messages.MessageThread
+{
+    /// <summary>
+    /// One open thread: its messages, a reply field that also edits a chosen message of the user,
+    /// and the choice of messages to export to a secure document. Shown in MessageThreadActivity,
+    /// or beside the thread list on tablets.
+    /// </summary>
+    public class MessageThreadFragment : AulaBaseFragment
+    {
+        private ThreadSubscriptionInfoViewModel _threadSubscriptionInfo;
+        private MessageThreadAdapter _adapter;
+        private TextView _subject;
+        private EditText _replyEditor;
+        private Button _sendButton;
+        private ViewGroup _exportBar;
+        private Button _exportButton;
+        private readonly HandlingStressClickHelper _stressClickHelper = new HandlingStressClickHelper();
+
+        public MessageListViewModel MessageListViewModel { get; private set; }
+
+        public RecyclerView ThreadRecycler { get; private set; }
+
+        public bool IsPrimaryThread { get; set; }
+
+        /// <summary>
+        /// True until the first row of the list is bound.
+        /// </summary>
+        public bool FirstCellLoaded { get; set; } = true;
+
+        public static MessageThreadFragment NewInstance(ThreadSubscriptionInfoViewModel threadSubscriptionInfo)
+        {
+            return new MessageThreadFragment
+            {
+                _threadSubscriptionInfo = threadSubscriptionInfo,
+                MessageListViewModel = new MessageListViewModel(threadSubscriptionInfo)
+            };
+        }
+
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            var view = inflater.Inflate(Resource.Layout.FragmentMessageThread, container, false);
+            _subject = view.FindViewById<TextView>(Resource.Id.tvThreadSubject);
+            ThreadRecycler = view.FindViewById<RecyclerView>(Resource.Id.rvThreadMessages);
+            _replyEditor = view.FindViewById<EditText>(Resource.Id.etThreadReply);
+            _sendButton = view.FindViewById<Button>(Resource.Id.btThreadSend);
+            _exportBar = view.FindViewById<ViewGroup>(Resource.Id.llThreadExport);
+            _exportButton = view.FindViewById<Button>(Resource.Id.btThreadExport);
+
+            _subject.Text = _threadSubscriptionInfo?.Subject;
+            _sendButton.Text = "BUTTON_SEND".Translate();
+            _exportButton.Text = ExportMessageToDocumentViewModel.PROCEED_BTN_TEXT;
+
+            _adapter = new MessageThreadAdapter(this, _threadSubscriptionInfo, false);
+            ThreadRecycler.SetLayoutManager(new OutOfBoundCatchingLinearLayoutManager(Context));
+            ThreadRecycler.SetAdapter(_adapter);
+            _adapter.RegisterAdapterDataObserver(new MessageThreadDataAdapterObserver(ThreadRecycler));
+
+            _sendButton.Click += (s, e) => _stressClickHelper.Run(async () => await SendOrSaveEdit());
+            SetVisibilityForExportDocument();
+            LoadMessages();
+            return view;
+        }
+
+        private async void LoadMessages()
+        {
+            var ok = await MessageListViewModel.LoadMessages();
+            if (!ok || !this.CheckIfShouldContinue()) return;
+
+            _subject.Text = _threadSubscriptionInfo.Subject;
+            _adapter.SetSeenByProperties(_threadSubscriptionInfo);
+            _adapter.NotifyDataSetChanged();
+        }
+
+        /// <summary>
+        /// The reply field sends a new reply, or, while a message is edited, saves the new text of
+        /// that message.
+        /// </summary>
+        private async Task SendOrSaveEdit()
+        {
+            var text = _replyEditor.Text;
+            var ok = MessageListViewModel.IsEditingMessage
+                ? await MessageListViewModel.SaveEditedMessage(text)
+                : await MessageListViewModel.SendReply(text);
+            if (!ok || !this.CheckIfShouldContinue()) return;
+
+            _replyEditor.Text = string.Empty;
+            _adapter.NotifyDataSetChanged();
+        }
+
+        public void PopulateTextEditorForMessageEditing(MessageViewModel message)
+        {
+            MessageListViewModel.StartEditingMessage(message);
+            _replyEditor.Text = message.Text;
+            _replyEditor.RequestFocus();
+        }
+
+        public bool HasMessageBeenEdited() => MessageListViewModel.HasMessageBeenEdited(_replyEditor?.Text);
+
+        public void EndEditingMessage()
+        {
+            MessageListViewModel.EndEditingMessage();
+            if (_replyEditor != null)
+            {
+                _replyEditor.Text = string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Leaving with an unsent reply asks whether to keep it as a draft of the thread; true lets
+        /// the user leave, kept or not.
+        /// </summary>
+        public async Task<bool> ShowSavingDraftWarning()
+        {
+            var text = _replyEditor?.Text;
+            if (string.IsNullOrWhiteSpace(text) || MessageListViewModel.IsEditingMessage)
+            {
+                return true;
+            }
+
+            var keep = await ServiceLocator.Current.GetInstance<ICrossPlatformDialogService>().Show(new ConfirmBoxTexts
+            {
+                Description = "MESSAGE_SAVE_DRAFT_WARNING".Translate(),
+                OKBtnTxt = ConfirmBoxTexts.GenericYesBtnTitle,
+                CancelBtnTxt = ConfirmBoxTexts.GenericNoBtnTitle
+            });
+            if (keep)
+            {
+                ServiceLocator.Current.GetInstance<ISQLiteMessageDraftManager>().InsertMessageDraft(new MessageDraft
+                {
+                    ThreadId = _threadSubscriptionInfo.ThreadId,
+                    BundleId = _threadSubscriptionInfo.BundleId,
+                    CommonInboxId = _threadSubscriptionInfo.CommonInboxId,
+                    Message = text
+                });
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// The export bar shows while messages are chosen for a secure document, and can proceed
+        /// once one is chosen.
+        /// </summary>
+        public void SetVisibilityForExportDocument()
+        {
+            var export = MessageListViewModel.ExportMessageToDocViewModel;
+            _exportBar?.SetVisibility(export.EnableExportingMessageToDoc);
+            if (_exportButton != null)
+            {
+                _exportButton.Enabled = export.CanSend;
+            }
+        }
+
+        /// <summary>
+        /// Answers one message of the thread in a new thread to its sender.
+        /// </summary>
+        public void RespondToSingleMessage(MessageViewModel message)
+        {
+            var model = _threadSubscriptionInfo.GetMessageFormViewModel();
+            model.FormType = MessageFormType.ReplyInThread;
+            model.OriginalThreadId = _threadSubscriptionInfo.ThreadId;
+            model.MessageToReplyId = message.Id;
+            model.MessageToReply = message;
+            StartActivity(CreateMessageActivity.NewIntent(Activity, model));
+        }
+
+        /// <summary>
+        /// Forwards the whole thread, or only the given message when there is one.
+        /// </summary>
+        public Task ForwardThreadOrSingleMessageHandler(MessageViewModel message)
+        {
+            var model = MessageFormViewModel.CreateModelForForward(_threadSubscriptionInfo);
+            if (message != null)
+            {
+                model.FormType = MessageFormType.ForwardSingleMessage;
+                model.MessageToReplyId = message.Id;
+                model.MessageToReply = message;
+            }
+
+            StartActivity(CreateMessageActivity.NewIntent(Activity, model));
+            return Task.CompletedTask;
+        }
+    }
+}
