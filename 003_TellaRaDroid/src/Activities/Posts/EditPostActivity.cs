@@ -26,8 +26,6 @@ using TellaRa.Droid.Views.DateTimePicker;
 using TellaRa.Droid.Views.LoadingOverlay;
 using TellaRa.DomainService.Posts;
 using TellaRa.Enums;
-using TellaRa.Enums.RichEditor;
-using TellaRa.ExternalServices.AulaApiService.AulaService.Interfaces.PostService;
 using TellaRa.Interfaces;
 using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.Plugins.ProccessingDelegate;
