@@ -32,7 +32,7 @@ namespace TellaRa.Utils
         /// <summary>
         /// The positions in list of every item of wanted that it holds, in list order.
         /// </summary>
-        public static List<int> FindIndexesOfAll<T>(IList<T> list, IEnumerable<T> wanted)
+        public static List<int> FindIndexesOfAll<T>(this IList<T> list, IEnumerable<T> wanted)
         {
             var set = new HashSet<T>(wanted);
             var indexes = new List<int>();

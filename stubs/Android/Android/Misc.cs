@@ -24,7 +24,7 @@ namespace Android
 
 namespace Android.Net
 {
-    public class Uri : Java.Lang.Object
+    public class Uri : Java.Lang.Object, Android.OS.IParcelable
     {
         private readonly string _text;
         private Uri(string text) { _text = text ?? ""; }

@@ -203,11 +203,11 @@ namespace TellaRa.Droid.Activities.Album
             // The medias list is passed by reference to the tag view model, and the same list is
             // used again in onTagged to find which cells to redraw.
             PushFragment(new AlbumTagFragment(this, tagMediaViewModel, 0,
-                onTagged: () =>
+                onFinishedAction: () =>
                 {
                     actionFinishedHandler.Invoke();
                     NotifyChangeOnSelectedMedias(medias);
-                }, isNotifyStaff: true));
+                }, isNavigatedFromImport: false));
         }
 
         private void RotateRightHandler(List<AulaEditionMediaFileViewModel> medias, Action actionFinishedHandler)
@@ -491,7 +491,8 @@ namespace TellaRa.Droid.Activities.Album
             ShowProgressBar(true);
             // The album is created or updated only if validation passes. The progress bar is
             // hidden afterwards in either case.
-            await _createAlbumViewModel.Album.ValidateViewModel(async () =>
+            if (await _createAlbumViewModel.Album.ValidateViewModel())
+                await new Func<Task>(async () =>
             {
                 var processingDelegate = new AndroidCommonProcessingDelegate(_uploadMediasProgressBar);
                 if (_createAlbumViewModel.IsEditingAlbum)
@@ -541,7 +542,7 @@ namespace TellaRa.Droid.Activities.Album
                         Activity.Finish();
                     }
                 }
-            });
+            })();
             ShowProgressBar(false);
         }
 
@@ -752,7 +753,7 @@ namespace TellaRa.Droid.Activities.Album
             _institutionSelectionEditor.Enabled = _createAlbumViewModel.AllowEdit;
             // The institution picker is hidden when it should not be shown or when the album
             // already exists, that is when it has an Id.
-            if (!_createAlbumViewModel.Album.Utils.ShouldShowInstitutionEditor || _createAlbumViewModel.Album.Id.HasValue)
+            if (!ViewModelUtils.Instance.ShouldShowInstitutionEditor || _createAlbumViewModel.Album.Id.HasValue)
             {
                 _tvInstitution.Visibility = ViewStates.Gone;
                 _institutionSelectionEditor.Visibility = ViewStates.Gone;

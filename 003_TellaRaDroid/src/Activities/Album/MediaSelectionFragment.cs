@@ -247,7 +247,7 @@ namespace TellaRa.Droid.Activities.Album
             _tagMediaViewModel.DataList.AddRange(_formViewModel.SelectedList);
             _tagMediaViewModel.Album = _formViewModel.Album;
             // -1 is passed as the start position, unlike the 0 used by MediaTagFragment.
-            PushFragment(new AlbumTagFragment(RootFragment, _tagMediaViewModel, -1, OnTagFinished, shouldCreateToolbar: true));
+            PushFragment(new AlbumTagFragment(RootFragment, _tagMediaViewModel, -1, OnTagFinished, isNavigatedFromImport: true));
         }
 
         private void SetupRecyclerViewSelection()
@@ -292,7 +292,7 @@ namespace TellaRa.Droid.Activities.Album
         private void TaggedAdapter_OnSelectToTagAction(int position)
         {
             _tagMediaViewModel.DataList.Clear();
-            PushFragment(new AlbumTagFragment(RootFragment, _tagMediaViewModel, position, OnTagFinished, shouldCreateToolbar: true));
+            PushFragment(new AlbumTagFragment(RootFragment, _tagMediaViewModel, position, OnTagFinished, isNavigatedFromImport: true));
         }
 
         /// <summary>

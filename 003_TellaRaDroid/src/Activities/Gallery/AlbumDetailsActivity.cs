@@ -17,6 +17,7 @@ using AndroidX.Core.Content;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.CustomViews.Dropdown;
 using TellaRa.Droid.Activities.Album;
+using TellaRa.Droid.Activities.Common;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.Activities.Gallery.Adapters;
 using TellaRa.Droid.CustomViews;

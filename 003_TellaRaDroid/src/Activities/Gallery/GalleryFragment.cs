@@ -362,10 +362,10 @@ public class GalleryFragment : AulaBaseFragment, IAulaNotificationHandler, ICame
                 return;
             }
 
-            // The defaults are date sort, newest first, filtered by calendar event.
-            _galleryOverviewViewModel.SortType = FilterAndSortType.GalleryDate;
+            // The defaults are date sort, newest first, with no filter.
+            _galleryOverviewViewModel.SortType = FilterAndSortType.SortMediaCreatedAt;
             _galleryOverviewViewModel.SortOrder = SortOrderEnum.Descending;
-            _galleryOverviewViewModel.FilterType = FilterAndSortType.CalendarEvent;
+            _galleryOverviewViewModel.FilterType = FilterAndSortType.FilterAll;
             _sortButton?.SetupTextAndImage(_galleryOverviewViewModel.SortType, _galleryOverviewViewModel.SortOrder, _galleryOverviewViewModel.CurrentSortTypeText);
             _filterButton?.SetupTextAndImage(_galleryOverviewViewModel.FilterType, SortOrderEnum.None, _galleryOverviewViewModel.CurrentFilterTypeText);
 

@@ -1,6 +1,7 @@
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.CustomViews.Gallery;
+using TellaRa.Enums;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Files;
 
@@ -50,7 +51,7 @@ namespace TellaRa.Droid.Activities.Album.Adapters
             }
             else
             {
-                _mediaControl.SetupCachingManager(Enums.CacheType.MEMORY_AND_DISK);
+                _mediaControl.SetupCachingManager(Enums.CacheType.small);
                 _mediaControl.SetData(aulaMediaFileViewModel.RemoteFileViewModel, null, ThumbnailSizeEnum.MIN);
             }
 

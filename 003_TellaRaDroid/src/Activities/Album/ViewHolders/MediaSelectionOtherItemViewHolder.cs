@@ -121,7 +121,7 @@ namespace TellaRa.Droid.Activities.Album.ViewHolders
             }
             else
             {
-                _mediaControl.SetupCachingManager(CacheType.MEMORY_AND_DISK);
+                _mediaControl.SetupCachingManager(CacheType.small);
                 _mediaControl.SetData(aulaMediaFileViewModel.RemoteFileViewModel, null, ThumbnailSizeEnum.MIN);
             }
 

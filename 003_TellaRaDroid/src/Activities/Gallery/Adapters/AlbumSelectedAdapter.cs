@@ -69,7 +69,7 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var view = LayoutInflater.From(parent.Context)?.Inflate(Resource.Layout.view_holder_media, parent, false);
-            return new MediaViewHolder(this, view);
+            return new MediaViewHolder(this, view, null);
         }
 
         /// <summary>

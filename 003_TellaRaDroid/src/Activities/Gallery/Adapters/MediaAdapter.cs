@@ -204,7 +204,7 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
         private RecyclerView _rvFilterOptions;
         private FilterAndSortDropdownAdapter _sortDropdownAdapter;
         private FilterAndSortDropdownAdapter _filterDropdownAdapter;
-        private FilterAndSortType _sortType = FilterAndSortType.DateCreated;
+        private FilterAndSortType _sortType = FilterAndSortType.SortMediaCreatedDate;
         private SortOrderEnum _sortOrder = SortOrderEnum.Descending;
         private Action<bool, View> ShowHideGreyArea;
         private Action<FilterAndSortType, SortOrderEnum> SortChanged;
@@ -331,7 +331,7 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
                 _rvFilterOptions.SetLayoutManager(new OutOfBoundCatchingLinearLayoutManager(ItemView.Context, LinearLayoutManager.Vertical, false));
                 
                 _sortButton.SetupTextAndImage(_viewModel.SortType, _viewModel.SortOrder, _viewModel.CurrentSortTypeText);
-                _filterButton.SetupTextAndImage(_viewModel.FilterType, SortOrderEnum.Undefined, _viewModel.CurrentFilterTypeText);
+                _filterButton.SetupTextAndImage(_viewModel.FilterType, SortOrderEnum.None, _viewModel.CurrentFilterTypeText);
             }
             else
             {
@@ -360,7 +360,7 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
             _stressClickHelper.Run(() =>
             {
             _viewModel.FilterType = filterType;
-            _filterButton.UpdateType(filterType, SortOrderEnum.Undefined, _viewModel.CurrentFilterTypeText);
+            _filterButton.UpdateType(filterType, SortOrderEnum.None, _viewModel.CurrentFilterTypeText);
             _filterDropdownItems = _filterDropdownAdapter.SetSelected(filterType,sortOrder);
             _filterDropdownAdapter.NotifyDataSetChanged();
             HideSortFilterGreyArea();
@@ -532,7 +532,7 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
             if (_aulaCheckbox == null || _checkedOverlay == null) return;
             _viewModel = viewModel;
             _mediaData = mediaData;
-            MediaControl.SetupCachingManager(CacheType.Thumbnail);
+            MediaControl.SetupCachingManager(CacheType.small);
             MediaControl.SetData(mediaData, null, ThumbnailSizeEnum.ExtraLarge);
             // Selection is restored from the view model on every bind because recycled holders may
             // still show a previous tile's checkbox state.

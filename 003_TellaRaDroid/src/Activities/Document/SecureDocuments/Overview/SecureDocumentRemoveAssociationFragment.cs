@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
-using Aula.Droid;
 using TellaRa.Configuration;
 using TellaRa.Droid.Activities.Document.SecureDocuments.Overview.DocumentChooseMode;
 using TellaRa.Droid.CustomViews.TooltipButton;
