@@ -13,7 +13,6 @@ using TellaRa.Enums;
 using Java.Lang;
 using TellaRa.Droid.Interfaces;
 using TellaRa.Plugins.ControlValidationManager;
-using TellaRa.Plugins.ParsingHtml;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.MasterData;
 using Microsoft.Maui.ApplicationModel;
@@ -87,7 +86,7 @@ namespace TellaRa.Droid.Activities.Onboarding.MasterData
 
             // The picker is anchored to whichever change button the current mode shows: the
             // onboarding button or the profile one.
-            _androidMediaPickerPlugin = new AndroidMediaPickerPlugin(profilePictureMediaPicker, View.Context, false, title: "");
+            _androidMediaPickerPlugin = new AndroidMediaPickerPlugin(profilePictureMediaPicker, View.Context, false);
             _androidMediaPickerPlugin.OnFinishedPickingFiles += OnFinishedPickingFiles;
             _androidMediaPickerPlugin.SetCallerView(_isOnboarding ? OnboardingChangePictureButton : ChangeProfilePictureButton);
             ChangeProfilePictureButton.Click += OnChangeProfilePictureButtonClicked;
@@ -493,15 +492,15 @@ namespace TellaRa.Droid.Activities.Onboarding.MasterData
                 var contactInfoType = ContactInfoTypeEnum.Other;
                 if (field == MobilePhoneValidationField)
                 {
-                    contactInfoType = ContactInfoTypeEnum.Mobile;
+                    contactInfoType = ContactInfoTypeEnum.MobileNumber;
                 }
                 else if (field == EmailValidationField)
                 {
-                    contactInfoType = ContactInfoTypeEnum.Mail;
+                    contactInfoType = ContactInfoTypeEnum.Email;
                 }
                 else
                 {
-                    contactInfoType = ContactInfoTypeEnum.Landline;
+                    contactInfoType = ContactInfoTypeEnum.HomeNumber;
                 }
 
                 OnContactInfoClicked?.Invoke(field.Text, field, contactInfoType);
@@ -517,7 +516,7 @@ namespace TellaRa.Droid.Activities.Onboarding.MasterData
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 var imageViewModel = viewModel.GetImageViewModel();
-                var onboardingImageViewModel = viewModel.GetImageViewModel(nullWhenUrlIsAvatar: true);
+                var onboardingImageViewModel = viewModel.GetImageViewModel(isForOnboarding: true);
 
                 ProfilePicImageView.SetProfileImageOrInitials(imageViewModel, useNullThumbnailPicture: !_isOnboarding);
                 OnboardingProfilePicture?.SetProfileImageOrInitials(onboardingImageViewModel, useNullThumbnailPicture: false);
