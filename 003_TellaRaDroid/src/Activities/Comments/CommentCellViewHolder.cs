@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using TellaRa.CustomViews.Dropdown;
 using TellaRa.Droid.Activities.Common;
-using TellaRa.Droid.Listeners;
 using TellaRa.Droid.Views.AulaImageAbbreviation;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums;

@@ -7,6 +7,7 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.Activities.Common.GenericProfileList;
+using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
 using TellaRa.Models.Groups.GetMemberships;
 using TellaRa.ViewModels.Groups;

@@ -24,6 +24,7 @@ using TellaRa.Droid.ViewModels.Common;
 using TellaRa.Enums.Notifications;
 using TellaRa.Plugins.LifeCycleInterceptor;
 using TellaRa.Services.CrossPlatform;
+using TellaRa.Services.Singleton;
 using TellaRa.Utils;
 using TellaRa.Utils.MessagingCenter;
 using TellaRa.ViewModels.Calendar;

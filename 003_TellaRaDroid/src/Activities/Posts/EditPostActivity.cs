@@ -328,7 +328,7 @@ namespace TellaRa.Droid.Activities.Posts
             SubjectEditor.Hint = "CALENDAR_ADD_SUBJECT".Translate();
 
 
-            SubjectEditor.SetHintTextColor(Platform.AppContext.Resources.GetColor(Resource.Color.pink_press));
+            SubjectEditor.SetHintTextColor(Microsoft.Maui.ApplicationModel.Platform.AppContext.Resources.GetColor(Resource.Color.pink_press));
 
             _publishTimeTextView = FindViewById<TextView>(Resource.Id.mark_as_public_textview);
             _publishTimeDatePicker = FindViewById<DateTimePickerLabelEditor>(Resource.Id.public_from_picker);
@@ -385,7 +385,7 @@ namespace TellaRa.Droid.Activities.Posts
             // Both pickers use 15-minute steps. The expire picker must also stay at least 15
             // minutes after the publish picker. For example, publish at 10:00 allows expire from
             // 10:15.
-            _publishTimeDatePicker.PickerType = _expireTimeDatePicker.PickerType = DateTimePickerType.DateTimePicker;
+            _publishTimeDatePicker.PickerType = _expireTimeDatePicker.PickerType = DateTimePickerType.DateTime;
 
             _publishTimeDatePicker.CustomMinuteInterval = _expireTimeDatePicker.CustomMinuteInterval = 15;
 

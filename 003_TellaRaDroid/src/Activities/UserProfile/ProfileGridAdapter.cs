@@ -122,7 +122,7 @@ namespace TellaRa.Droid.Activities.UserProfile
             {
                 // Institutions are looked up in the profile manager's profile, not in
                 // vm.Institutions as during binding.
-                var institutionEntity = Singleton.ProfileManager.Instance.Profile.Institutions.FirstOrDefault(i => i.InstitutionProfileId == vh.Id);
+                var institutionEntity = Services.Singleton.ProfileManager.Instance.Profile.Institutions.FirstOrDefault(i => i.InstitutionProfileId == vh.Id);
                 if (institutionEntity == null || !vm.CheckEntity(institutionEntity)) return;
                 SetCheckMark(vh, institutionEntity);
             }

@@ -8,10 +8,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
-using TellaRa.Droid.Assets.Utils;
-using TellaRa.Droid.General.Threads;
 using TellaRa.Droid.Views.AulaCheckbox;
-using TellaRa.Droid.Views.AulaTextField;
 using TellaRa.Droid.Views.AulaValidationField;
 using TellaRa.ViewModels.Onboarding;
 

@@ -11,7 +11,6 @@ using TellaRa.Droid.ViewModels;
 using TellaRa.Droid.Views.AulaImageAbbreviation;
 using TellaRa.Enums;
 using Java.Lang;
-using TellaRa.Droid.Interfaces;
 using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.MasterData;

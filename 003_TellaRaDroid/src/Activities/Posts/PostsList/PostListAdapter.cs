@@ -7,7 +7,6 @@ using TellaRa.Droid.Utils.RecyclerSwipeLayout.Adapters;
 using TellaRa.ViewModels;
 using System.Collections.Generic;
 using Android.Views;
-using TellaRa.Droid.Extensions;
 using System.Linq;
 using System.Threading.Tasks;
 using Java.Lang;

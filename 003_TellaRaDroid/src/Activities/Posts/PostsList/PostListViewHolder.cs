@@ -13,7 +13,6 @@ using TellaRa.Droid.Utils.RecyclerSwipeLayout.Adapters;
 using TellaRa.Droid.Views.AulaImageAbbreviation;
 using Android.Views;
 using Android.Widget;
-using TellaRa.Droid.Extensions;
 using Com.Norderel.Swipe;
 using Google.Android.Material.Card;
 using TellaRa.Utils;

@@ -4,6 +4,7 @@ using Android.OS;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.Activities.Common.BaseActivities;
+using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels.RemotePushNotifications;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Android.OS;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
+using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
 using TellaRa.Models.ProfileModels.Argument;
 using TellaRa.ServiceManagers;

@@ -79,7 +79,7 @@ namespace TellaRa.Droid.Activities.UserProfile.NotificationSettings
                         if (model.ImageResource != null)
                         {
                             Drawable dr = ContextCompat.GetDrawable(headlineHolder.ItemView.Context, model.ImageResource.Value)
-                                .WithTintColor(Resource.Color.accent);
+                                .WithTintColor(Resource.Color.accent, headlineHolder.ItemView.Context);
                             headlineHolder.ImageView.SetImageDrawable(dr);
                         }
                     }

@@ -1,6 +1,5 @@
 using Android.Views;
 using Android.Widget;
-using TellaRa.Droid.Linkify;
 using TellaRa.Droid.Views.AulaImageAbbreviation;
 using TellaRa.ViewModels.Consent;
 using Java.Lang;
