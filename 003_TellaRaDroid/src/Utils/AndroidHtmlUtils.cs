@@ -72,7 +72,7 @@ namespace TellaRa.Droid.Utils
         /// <summary>
         /// The text with each occurrence of the part in the given colour.
         /// </summary>
-        public static ISpanned PartialColorText(string text, string partToColor, Color color)
+        public static ISpanned PartialColorText(this string text, string partToColor, Color color)
         {
             var spannable = new SpannableString(text ?? string.Empty);
             foreach (var (start, end) in FindOccurrences(text, partToColor))

@@ -16,21 +16,18 @@ using TellaRa.Enums.Calendar;
 using TellaRa.Enums.Document;
 using TellaRa.Enums.Gallery;
 using TellaRa.Enums.Notifications;
-using TellaRa.Enums.UserProfile;
 using TellaRa.Models.Gallery.GalleryParameters;
 using TellaRa.Models.MessageThreads.Argument;
 using TellaRa.ServiceManagers;
 using TellaRa.Services.Singleton;
 using TellaRa.Utils;
 using TellaRa.ViewModels;
-using TellaRa.ViewModels.Calendar.Event.Instance;
 using TellaRa.ViewModels.Document.SecureDocument.Details;
 using TellaRa.ViewModels.Document.SecureDocument.Overview;
 using TellaRa.ViewModels.Gallery;
 using TellaRa.ViewModels.MessageThreads;
 using TellaRa.ViewModels.Notification;
 using TellaRa.ViewModels.Notification.NotificationAreaViewModels;
-using TellaRa.ViewModels.Posts;
 
 namespace TellaRa.Droid.Utils;
 

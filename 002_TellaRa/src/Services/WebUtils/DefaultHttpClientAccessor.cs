@@ -25,7 +25,8 @@ public class DefaultHttpClientAccessor : IHttpClientAccessor
         var cookieJar = new HttpClientHandler
         {
             CookieContainer = Cookies,
-            AllowAutoRedirect = allowAutoRedirect
+            AllowAutoRedirect = allowAutoRedirect,
+            ServerCertificateCustomValidationCallback = CertificatePinningUtils.ValidateServerCertificate
         };
         HttpClient = new HttpClient(cookieJar) {Timeout = Conf.DefaultTimeout};
     }

@@ -171,7 +171,7 @@ namespace TellaRa.Droid.Activities.Common
         {
             ReportViewModel
                 .ControlValidationManager
-                .SubscribeValidation(_reportReasonEdit, nameof(AndroidAulaEditor.Text));
+                .SubscribeValidation(_reportReasonEdit, nameof(ReportContentPageViewModel.Text));
             
             // Errors from validating the reason text are shown in this container.
             _reportReasonEdit.SetupValidation(FindViewById<AulaValidationErrorTextLayout>(Resource.Id.reportReasonContainer));

@@ -50,7 +50,14 @@ namespace TellaRa.Droid.Activities.Common.GenericProfileList
 
         protected override void OnBindViewHolderForCell(RecyclerView.ViewHolder holder, IndexPath indexPath)
         {
-            (holder as GenericProfileListItemViewHolder).SetData(_item[indexPath.Section].Members[indexPath.Row]);
+            var member = _item[indexPath.Section].Members[indexPath.Row];
+            (holder as GenericProfileListItemViewHolder).SetData(new RecipientDisplayEntity
+            {
+                ImageViewModel = member.ImageViewModel,
+                RegularText = member.RegularText,
+                BoldText = member.BoldText,
+                RecipientViewModel = member.RecipientViewModel
+            });
         }
 
         /// <summary>
