@@ -59,7 +59,7 @@ namespace TellaRa.Droid.CustomViews.Gallery
             // Pending images and other non-video, non-message media get the placeholder. The
             // method returns before the last values are recorded, so a later call with the
             // finished file is not skipped.
-            if (aulaFileResult != null && aulaFileResult.Status == FileStatusEnum.PENDING)
+            if (aulaFileResult != null && aulaFileResult.Status == FileStatusEnum.Pending)
             {
                 if (aulaFileResult.MediaType != MediaTypeEnum.Video && aulaFileResult.MediaType != MediaTypeEnum.Message)
                 {
