@@ -13,7 +13,6 @@ using TellaRa.Droid.Utils;
 using TellaRa.ViewModels.Message;
 using Microsoft.Maui.ApplicationModel;
 using TellaRa.CustomViews.AutoCompleteControl;
-using TellaRa.Droid.Services;
 using TellaRa.Utils;
 using AView = Android.Views.View;
 using System.Threading.Tasks;
@@ -36,7 +35,7 @@ namespace TellaRa.Droid.Views
 
         public event OnSearchExecuteDelegate OnSearchExecuteDelegate;
         public event OnClearSearchExecuteDelegate OnClearSearchExecuteDelegate;
-        public Timer inputTimer;
+        public System.Timers.Timer inputTimer;
         /// <summary>
         /// Type-ahead waits this long after the last keystroke before searching.
         /// </summary>
@@ -92,7 +91,7 @@ namespace TellaRa.Droid.Views
             TextView = FindViewById<EditText>(Resource.Id.textSearch);
             _tvFolderNameInSearchBar = FindViewById<TextView>(Resource.Id.tvFolderNameInSearchBar);
 
-            inputTimer = new Timer(INPUT_DELAY_IN_MS);
+            inputTimer = new System.Timers.Timer(INPUT_DELAY_IN_MS);
             inputTimer.Elapsed += InputTimerElapsed;
 
             TextView.FocusableInTouchMode = true;
@@ -114,7 +113,7 @@ namespace TellaRa.Droid.Views
             SetAdvancedSearchColor();
 
             _advancedSearchBtn.ContentDescription = MessageFilterViewModel.TITLE.ToLower();
-            AccessibilityUtils.SetImportantForAccessibility(_advancedSearchBtn, importantForAccessibility: true);
+            AccessibilityUtils.SetImportantForAccessibility(_advancedSearchBtn, true);
             
         }
 

@@ -24,8 +24,6 @@ using TellaRa.Interfaces;
 using TellaRa.Plugins.ControlValidationManager;
 using TellaRa.Utils.ValidationPattern.Models;
 using TellaRa.ViewModels;
-using AulaTheme.Base;
-using Common.Droid.Utils;
 using I18NPortable;
 
 namespace TellaRa.Droid.Views.AulaSelectionEditor

@@ -10,6 +10,7 @@ using Android.Widget;
 using TellaRa.CustomViews.SelectionTableView;
 using TellaRa.Droid.Utils;
 using TellaRa.Plugins.ControlValidationManager;
+using TellaRa.Utils.ValidationPattern.Models;
 using TellaRa.ViewModels;
 
 namespace TellaRa.Droid.Views.AulaSelectionEditor
@@ -57,8 +58,8 @@ namespace TellaRa.Droid.Views.AulaSelectionEditor
             set
             {
                 var layoutParams = _arrowImgButton.LayoutParameters as ViewGroup.MarginLayoutParams;
-                layoutParams.MarginStart = value.ConvertDpToPixels();
-                layoutParams.MarginEnd = value.ConvertDpToPixels();
+                layoutParams.MarginStart = MeasureUnitUtils.ConvertDpToPixels(value);
+                layoutParams.MarginEnd = MeasureUnitUtils.ConvertDpToPixels(value);
                 _arrowImgButton.LayoutParameters = layoutParams;
             }
         }
