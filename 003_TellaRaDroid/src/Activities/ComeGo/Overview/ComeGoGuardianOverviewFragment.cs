@@ -8,7 +8,6 @@ using TellaRa.Droid.Activities.Calendar.Event.Notifications;
 using TellaRa.Droid.Activities.Common;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.Activities.Common.Features;
-using TellaRa.Droid.Activities.Common.Features.AppNotifications;
 using TellaRa.Droid.Activities.Partials;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.CustomViews.CustomViewPager;

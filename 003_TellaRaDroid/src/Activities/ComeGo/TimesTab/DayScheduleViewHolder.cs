@@ -106,12 +106,9 @@ namespace TellaRa.Droid.Activities.ComeGo.TimesTab
             _dayOfMonth.Text = presenceDaySchedule.DayText;
             _childInstProfileId = childInstProfileId;
 
-            _remark.TextFormatted = BuildString(PresenceDayScheduleViewModel.RemarkStaticLabel, presenceDaySchedule.Comment)
-                .FormatHtmlText();
-            _accompany.TextFormatted = BuildString(presenceDaySchedule.ActivityStatusString, presenceDaySchedule.ActivityStatusSubString)
-                .FormatHtmlText();
-            _spareTimeLabel.TextFormatted = BuildString(PresenceDayScheduleViewModel.ActivitySpareTimeStaticLabel, presenceDaySchedule.SpareTimeSubStatusString)
-                .FormatHtmlText();
+            _remark.TextFormatted = AndroidHtmlUtils.FormatHtmlText(BuildString(PresenceDayScheduleViewModel.RemarkStaticLabel, presenceDaySchedule.Comment));
+            _accompany.TextFormatted = AndroidHtmlUtils.FormatHtmlText(BuildString(presenceDaySchedule.ActivityStatusString, presenceDaySchedule.ActivityStatusSubString));
+            _spareTimeLabel.TextFormatted = AndroidHtmlUtils.FormatHtmlText(BuildString(PresenceDayScheduleViewModel.ActivitySpareTimeStaticLabel, presenceDaySchedule.SpareTimeSubStatusString));
             _repeatedTemplateLabel.Text = presenceDaySchedule.ExpiredDateText;
             CloseIv.ContentDescription = PresenceDayScheduleViewModel.ACCESS_DELETE_WEEKLY_BTN;
 

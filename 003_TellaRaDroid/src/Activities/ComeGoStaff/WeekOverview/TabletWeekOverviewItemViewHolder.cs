@@ -58,7 +58,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
 
         private EmployeeWeekOverviewChildActivitiesDto _activitiesCollection;
 
-        private List<DTOs.ComeGo.OpeningHoursAndClosedDays.OpeningHoursDto> _openingHours = new List<DTOs.ComeGo.OpeningHoursAndClosedDays.OpeningHoursDto>();
+        private List<TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays.OpeningHoursDto> _openingHours = new List<TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays.OpeningHoursDto>();
 
         public TabletWeekOverviewItemViewHolder(View itemView) : base(itemView)
         {
@@ -88,7 +88,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
             _cellClicked?.Invoke(date, activity, selectedIndex);
         }
 
-        public void SetCellData(EmployeeWeekOverviewChildActivitiesDto Activities, List<DTOs.ComeGo.OpeningHoursAndClosedDays.OpeningHoursDto> openingHours)
+        public void SetCellData(EmployeeWeekOverviewChildActivitiesDto Activities, List<TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays.OpeningHoursDto> openingHours)
         {
             int count = 0;
 
@@ -331,7 +331,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
             _vacationTvCollection.Add(_fridayVacationTv);
         }
 
-        public void SetPresenceDayMetaData(List<WeekOverviewPresenceDaysDto> PresenceDays, List<DTOs.ComeGo.OpeningHoursAndClosedDays.OpeningHoursDto> openingHours)
+        public void SetPresenceDayMetaData(List<WeekOverviewPresenceDaysDto> PresenceDays, List<TellaRa.DTOs.ComeGo.OpeningHoursAndClosedDays.OpeningHoursDto> openingHours)
         {
         }
 

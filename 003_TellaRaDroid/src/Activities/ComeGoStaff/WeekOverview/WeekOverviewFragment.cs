@@ -567,7 +567,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview
             StartActivity(intent);
         }
 
-        public void OpenTimesPage(DateTime date, DTOs.ComeGo.EmployeeWeekOverview.EmployeeWeekOverviewChildActivitiesDto activity, int selectedIndex)
+        public void OpenTimesPage(DateTime date, TellaRa.DTOs.ComeGo.EmployeeWeekOverview.EmployeeWeekOverviewChildActivitiesDto activity, int selectedIndex)
         {
             // Only date parts are compared, so any time on today's date counts as today. Today's
             // date opens the activity edit form, and a later date opens time editing only with

@@ -3,8 +3,6 @@ using Android.Views;
 using Android.Widget;
 using TellaRa.Droid.CustomViews.AutoCompleteSingleSelectionControl;
 using TellaRa.Droid.CustomViews.Editor;
-using TellaRa.Droid.Extensions;
-using TellaRa.Droid.Plugins.ControlValidationManagerPlugin;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Views;
 using TellaRa.Droid.Views.AulaSelectionEditor;
