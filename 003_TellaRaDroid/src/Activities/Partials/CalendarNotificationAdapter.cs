@@ -289,8 +289,7 @@ namespace TellaRa.Droid.Activities.Partials
 
             // Schedule notifications get the schedule icon on the yellow background. The check
             // returns early, so later icon rules do not apply to them.
-            if (scheduleUpdateType == NotificationEventTypeCategories.Schedule ||
-                scheduleUpdateType == NotificationEventTypeCategories.Schedule)
+            if (scheduleUpdateType == NotificationEventTypeCategories.Schedule)
             {
                 _bellIv.SetImageResource(Resource.Drawable.schedule_icon);
                 _bellIv.SetColorFilter(new Color(ContextCompat.GetColor(ItemView.Context, Resource.Color.introPurple)));
