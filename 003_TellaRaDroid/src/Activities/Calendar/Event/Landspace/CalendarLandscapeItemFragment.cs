@@ -23,8 +23,7 @@ using TellaRa.Plugins.TaskManagers;
 using TellaRa.ViewModels.Calendar.Overlapping;
 using EventTextView = TellaRa.Droid.Views.CalendarView.EventTextView;
 using TellaRa.Extensions;
-using TellaRa.Droid.Controls;
-using TellaRa.Droid.TaskManagers;
+using TellaRa.Services.Singleton;
 using System.Collections.Generic;
 
 namespace TellaRa.Droid.Activities.Calendar.Event.Landspace
@@ -87,13 +86,13 @@ namespace TellaRa.Droid.Activities.Calendar.Event.Landspace
         {
             base.OnAttach(context);
             _context = context;
-            Utils.MessagingCenter.FilterProfileBarMessagingCenter.Subscribe(this, OnProfilePickerChanged);
+            TellaRa.Utils.MessagingCenter.FilterProfileBarMessagingCenter.Subscribe(this, OnProfilePickerChanged);
         }
 
         public override void OnDetach()
         {
             base.OnDetach();
-            Utils.MessagingCenter.FilterProfileBarMessagingCenter.Unsubscribe(this);
+            TellaRa.Utils.MessagingCenter.FilterProfileBarMessagingCenter.Unsubscribe(this);
         }
 
         private void OnProfilePickerChanged(object sender)
@@ -332,7 +331,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event.Landspace
             });
         }
 
-        private RelativeLayout ImageProfile(ViewModels.common.EventBelongToViewModel eventBelongToViewModel)
+        private RelativeLayout ImageProfile(TellaRa.ViewModels.common.EventBelongToViewModel eventBelongToViewModel)
         {
             var eventBelongToParams = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.WrapContent, 1f);
             eventBelongToParams.SetMargins(GetPXFromDP(GRID_PADDING), 0, 0, 0);
@@ -918,7 +917,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event.Landspace
                                 GetTimeForCreateEvent(
                                 GetDPFromPX(y + (textEvent.Height / 2)), startTime), TimeSpan.FromMinutes(15));
 
-                            var data = textEvent.BaseEventViewModel as ViewModels.Calendar.EventViewModel;
+                            var data = textEvent.BaseEventViewModel as TellaRa.ViewModels.Calendar.EventViewModel;
 
                             // The view is put back at the event's original start, not the drop
                             // position; the real move happens only if the edit form is saved.
