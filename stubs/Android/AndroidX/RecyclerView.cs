@@ -247,7 +247,7 @@ namespace AndroidX.RecyclerView.Widget
             internal RecyclerView Owner { get; set; }
             internal int BoundPosition { get; set; } = NoPosition;
             public int Position => BoundPosition;
-            internal Adapter BindingAdapter { get; set; }
+            public Adapter BindingAdapter { get; internal set; }
             public int AdapterPosition => BoundPosition;
             public int LayoutPosition => BoundPosition;
             public int BindingAdapterPosition => BoundPosition;

@@ -15,5 +15,9 @@ public enum MessageFormType
     StartNewThreadWithUser,
     ReplyInThreadFromAnswerOptionsButton,
     ForwardSingleMessage,
-    ReplyAllInThread
+    ReplyAllInThread,
+    /// <summary>
+    /// An answer that rejects the request of the thread; its form is marked with the rejected status.
+    /// </summary>
+    Rejected
 }

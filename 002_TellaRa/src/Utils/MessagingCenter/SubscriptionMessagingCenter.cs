@@ -48,6 +48,11 @@ namespace TellaRa.Utils.MessagingCenter
         /// The thread list changed as a whole; the thread id, when given, names the thread that
         /// caused it.
         /// </summary>
+        public static void SendThreadListChange(object sender, int? threadId)
+        {
+            MessagingCenter.Send<object, int?>(sender, ThreadListChangeKey, threadId);
+        }
+
         public static void SubscribeThreadListChange(object subscriber, Action<object, int?> action)
         {
             MessagingCenter.Subscribe<object, int?>(subscriber, ThreadListChangeKey, action);

@@ -453,7 +453,7 @@ namespace TellaRa.Droid.Activities.Messages
                 Context == null) return;
 
             var recipientsDisplayPageViewModel = commonInbox.GetViewModelForParticipantsPage();
-            var intent = RecipientsViewActivity.NewIntent(Context, recipientsDisplayPageViewModel, isViewOnly: true);
+            var intent = RecipientsViewActivity.NewIntent(Context, recipientsDisplayPageViewModel, itemsAreClickable: false);
 
             StartActivity(intent);
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TellaRa.Models.MessageThreads.Folders;
 
 namespace TellaRa.ViewModels.Message.MessageFolders.ListItems
@@ -11,5 +12,14 @@ namespace TellaRa.ViewModels.Message.MessageFolders.ListItems
         long CommonInboxId { get; }
         string InstitutionCode { get; }
         IList<MessagingParticipantDto> Participants { get; }
+
+        /// <summary>
+        /// The page that lists the inbox's participants, grouped as every recipients page.
+        /// </summary>
+        RecipientsDisplayPageViewModel GetViewModelForParticipantsPage() =>
+            new RecipientsDisplayPageViewModel(Participants.Select(RecipientViewModel.CreateFrom))
+            {
+                PageTitle = MessageOverviewPageViewModel.MembersText
+            };
     }
 }
