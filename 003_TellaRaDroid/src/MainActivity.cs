@@ -240,7 +240,7 @@ namespace TellaRa.Droid
             
             // Stops if the activity should no longer be updated once the await returns, so badges
             // are not applied to a dead screen.
-            if (!this.CheckIfShouldContinue())
+            if (!ServiceOperationUtils.CheckIfShouldContinue(this))
             {
                 return;
             }

@@ -362,7 +362,7 @@ public class GalleryFragment : AulaBaseFragment, IAulaNotificationHandler, ICame
                 return;
             }
 
-            // The defaults are date sort, newest first, filtered by calendar event.
+            // The defaults are date sort, newest first, with no filter.
             _galleryOverviewViewModel.SortType = FilterAndSortType.SortMediaCreatedAt;
             _galleryOverviewViewModel.SortOrder = SortOrderEnum.Descending;
             _galleryOverviewViewModel.FilterType = FilterAndSortType.FilterAll;
