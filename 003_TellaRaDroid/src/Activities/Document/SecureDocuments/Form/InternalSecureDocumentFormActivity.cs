@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -14,6 +16,7 @@ using TellaRa.Droid.Plugins.ProcessingDelegate;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Views.LoadingOverlay;
 using I18NPortable;
+using TellaRa.Interfaces;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Document.Edition;
 using TellaRa.ViewModels.Document.SecureDocument.Sharing;
@@ -23,7 +26,8 @@ namespace TellaRa.Droid.Activities.Document.SecureDocuments.Form;
 
 /// <summary>
 /// Creates or edits an internal secure document (a note): its title, the children it concerns,
-/// whom it is shared with and its text. Saving goes through the edition view model, which
+/// whom it is shared with and its text. Who sees it through the children it concerns is listed
+/// under the recipients and can be taken off there. Saving goes through the edition view model, which
 /// validates and sends; after a save that leaves the user without access to the document, the
 /// caller is asked to go back to the overview.
 /// </summary>
@@ -48,6 +52,7 @@ public class InternalSecureDocumentFormActivity : AulaBaseAppCompatActivity
     private AutoCompleteControlEditor _associatedProfilesEditor;
     private AutoCompleteControlEditor _shareWithEditor;
     private LoadingOverlay _progressOverlay;
+    private ImplicitSharingAdapter _implicitSharingAdapter;
 
     public static Intent NewIntent(Context context, InternalDocumentEditionViewModel model)
     {
@@ -87,6 +92,7 @@ public class InternalSecureDocumentFormActivity : AulaBaseAppCompatActivity
             new SearchRecipientAutoCompleteControlSelectionDelegate(associatedViewModel),
             FindViewById<RecyclerView>(Resource.Id.internal_document_form_associated_results));
         _associatedProfilesEditor.SetSelectedData(_model.AssociatedProfiles);
+        _associatedProfilesEditor.OnSelectionResultChanged = OnAssociatedProfilesChanged;
 
         FindViewById<TextView>(Resource.Id.internal_document_form_share_with_label).Text = SecureDocumentEditionViewModel.ShareWithTitleText;
         var shareWithViewModel = _model.GetShareWithAutoCompletePageViewModel();
@@ -97,12 +103,29 @@ public class InternalSecureDocumentFormActivity : AulaBaseAppCompatActivity
             FindViewById<RecyclerView>(Resource.Id.internal_document_form_share_with_results));
         _shareWithEditor.SetSelectedData(_model.ShareWithRecipients);
 
+        _implicitSharingAdapter = new ImplicitSharingAdapter(_model);
+        var implicitSharingList = FindViewById<RecyclerView>(Resource.Id.internal_document_form_implicit_sharing);
+        implicitSharingList.SetLayoutManager(new LinearLayoutManager(this));
+        implicitSharingList.SetAdapter(_implicitSharingAdapter);
+
         FindViewById<TextView>(Resource.Id.internal_document_form_content_label).Text = SecureDocumentEditionViewModel.DescriptionTitleText;
         _contentEditText = FindViewById<EditText>(Resource.Id.internal_document_form_content);
         _contentEditText.Hint = SecureDocumentEditionViewModel.DescriptionPlaceholderText;
         _contentEditText.Text = _model.Content;
 
         _progressOverlay = FindViewById<LoadingOverlay>(Resource.Id.internal_document_form_progress);
+    }
+
+    /// <summary>
+    /// The children the document concerns decide who sees it implicitly, so that list is loaded
+    /// again.
+    /// </summary>
+    private async Task OnAssociatedProfilesChanged(IEnumerable<IControlWithText> selectedData)
+    {
+        _model.AssociatedProfiles = selectedData.OfType<ProfileRecipientViewModel>().ToList();
+        await _model.LoadImplicitSharing();
+        if (ServiceOperationUtils.CheckIfShouldContinue(this))
+            _implicitSharingAdapter.Refresh();
     }
 
     private async void OnSaveClicked(object sender, EventArgs e)
@@ -121,5 +144,39 @@ public class InternalSecureDocumentFormActivity : AulaBaseAppCompatActivity
         data.PutExtra(GoToDocumentsOverviewExtra, _model.IsEdit && !_model.IsCurrentUserAvailableInSharing);
         SetResult(Result.Ok, data);
         Finish();
+    }
+
+    /// <summary>
+    /// The profiles that see the document through its children, less those already taken off.
+    /// </summary>
+    private class ImplicitSharingAdapter : RecyclerView.Adapter
+    {
+        private readonly InternalDocumentEditionViewModel _model;
+        private List<IDocumentRecipient> _recipients;
+
+        public ImplicitSharingAdapter(InternalDocumentEditionViewModel model)
+        {
+            _model = model;
+            _recipients = model.ImplicitSharingToDisplay;
+        }
+
+        public void Refresh()
+        {
+            _recipients = _model.ImplicitSharingToDisplay;
+            NotifyDataSetChanged();
+        }
+
+        public override int ItemCount => _recipients.Count;
+
+        public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+        {
+            var holder = new SecureDocumentImplicitSharingViewHolder(LayoutInflater.From(parent.Context)
+                .Inflate(Resource.Layout.secure_document_implicit_sharing_item, parent, false));
+            holder.OnImplicitSharingRemoved = _ => Refresh();
+            return holder;
+        }
+
+        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
+            => ((SecureDocumentImplicitSharingViewHolder)holder).SetData(_recipients[position]);
     }
 }
