@@ -61,5 +61,13 @@ public enum RemoteNotificationType
     FileScanFailedInternalSecureDocument,
     FileScanFailedExternalSecureFile,
     FileScanFailedAlbum,
-    FileScanFailedProfilePicture
+    FileScanFailedProfilePicture,
+    /// <summary>
+    /// Meeting and reminder pushes that open the event page themselves (see the app's event
+    /// navigation); they stand for nothing above.
+    /// </summary>
+    CalendarEventParentMeetingPulled,
+    CalendarEventParentMeetingMoved,
+    CalendarEventReminderItemAdded,
+    CalendarEventFollowUpChildMoved
 }

@@ -277,7 +277,11 @@ namespace TellaRa.Models.RemoteNotifications
                     RemoteNotificationType.EventChangedNoResponseRequired,
                     RemoteNotificationType.SomeoneElseRespondedToEvent,
                     RemoteNotificationType.SubstituteAdded,
-                    RemoteNotificationType.LessonNoteChanged
+                    RemoteNotificationType.LessonNoteChanged,
+                    RemoteNotificationType.CalendarEventParentMeetingPulled,
+                    RemoteNotificationType.CalendarEventParentMeetingMoved,
+                    RemoteNotificationType.CalendarEventReminderItemAdded,
+                    RemoteNotificationType.CalendarEventFollowUpChildMoved
                 }.Contains(NotificationType);
             } 
         }
