@@ -13,7 +13,6 @@ using TellaRa.ViewModels.Files.AulaFileResult;
 using TellaRa.ViewModels.Gallery;
 using System.Collections.Generic;
 using System.Linq;
-using TellaRa.Constants;
 using TellaRa.Enums.Gallery;
 using TellaRa.Models.Common;
 using TellaRa.Utils;
@@ -70,7 +69,7 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var view = LayoutInflater.From(parent.Context)?.Inflate(Resource.Layout.view_holder_media, parent, false);
-            return new MediaViewHolder(this, view);
+            return new MediaViewHolder(this, view, null);
         }
 
         /// <summary>

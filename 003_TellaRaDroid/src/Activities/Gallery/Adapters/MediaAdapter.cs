@@ -532,7 +532,7 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
             if (_aulaCheckbox == null || _checkedOverlay == null) return;
             _viewModel = viewModel;
             _mediaData = mediaData;
-            MediaControl.SetupCachingManager(CacheType.Thumbnail);
+            MediaControl.SetupCachingManager(CacheType.small);
             MediaControl.SetData(mediaData, null, ThumbnailSizeEnum.ExtraLarge);
             // Selection is restored from the view model on every bind because recycled holders may
             // still show a previous tile's checkbox state.
