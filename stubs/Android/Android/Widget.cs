@@ -607,6 +607,7 @@ namespace Android.Widget
         public void Start() => IsPlaying = true;
         public void Pause() => IsPlaying = false;
         public void StopPlayback() { IsPlaying = false; CurrentPosition = 0; }
+        public void Suspend() => IsPlaying = false;
         public void SeekTo(int msec) => CurrentPosition = msec;
         public void SetOnPreparedListener(Media.MediaPlayer.IOnPreparedListener listener) => _prepared = listener;
         public void SetOnInfoListener(Media.MediaPlayer.IOnInfoListener listener) { }
