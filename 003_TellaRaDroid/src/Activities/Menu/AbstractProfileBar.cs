@@ -167,7 +167,7 @@ namespace TellaRa.Droid.Activities.Menu
                 // is.
                 var imageViewModel = new ImageViewModel(ProfileManager.Instance.Profile?.InstitutionProfile)
                 {
-                    InitialColorType = IsLightMode ? ImageViewModel.InitialColorTypeEnum.DarkWhite : ImageViewModel.InitialColorTypeEnum.LightDark,
+                    InitialColorType = IsLightMode ? ImageViewModel.InitialColorTypeEnum.DarkOnWhite : ImageViewModel.InitialColorTypeEnum.DarkBaseBackground,
                     EnableScanningStatusOverlay = false
                 };
                 _settingsBtn.SetProfileImageOrInitials(imageViewModel, true);
@@ -195,13 +195,13 @@ namespace TellaRa.Droid.Activities.Menu
                 _entityOneFilteringView.Visibility = ViewStates.Visible;
                 _entityOneFilteringView.Click -= OnEntityOneFilteringViewOnClick;
                 _entityOneFilteringView.Click += OnEntityOneFilteringViewOnClick;
-                _entityOneFiltering.SetProfileImageOrInitials(GetAdjustedColorPalette(entities[0]), setNew: false);
+                _entityOneFiltering.SetProfileImageOrInitials(GetAdjustedColorPalette(entities[0]));
                 _entityOneFilteringView.ContentDescription = entities[0].GetAccessGlobalFilterLabel(true);
 
                 _entityTwoFilteringView.Visibility = ViewStates.Visible;
                 _entityTwoFilteringView.Click -= OnEntityTwoFilteringViewOnClick;
                 _entityTwoFilteringView.Click += OnEntityTwoFilteringViewOnClick;
-                _entityTwoFiltering.SetProfileImageOrInitials(GetAdjustedColorPalette(entities[1]), setNew: false);
+                _entityTwoFiltering.SetProfileImageOrInitials(GetAdjustedColorPalette(entities[1]));
                 _entityTwoFilteringView.ContentDescription = entities[1].GetAccessGlobalFilterLabel(true);
             }
 
@@ -229,11 +229,11 @@ namespace TellaRa.Droid.Activities.Menu
             {
                 Institution institution => new ImageViewModel(institution)
                 {
-                    InitialColorType = IsLightMode ? ImageViewModel.InitialColorTypeEnum.DarkGrey : ImageViewModel.InitialColorTypeEnum.DarkWhite
+                    InitialColorType = IsLightMode ? ImageViewModel.InitialColorTypeEnum.MediumBaseBackground : ImageViewModel.InitialColorTypeEnum.DarkOnWhite
                 },
                 ChildFilteringModel childFilteringModel => new ImageViewModel(childFilteringModel.Children.First())
                 {
-                    InitialColorType = IsLightMode ? ImageViewModel.InitialColorTypeEnum.DarkGrey : ImageViewModel.InitialColorTypeEnum.DarkWhite
+                    InitialColorType = IsLightMode ? ImageViewModel.InitialColorTypeEnum.MediumBaseBackground : ImageViewModel.InitialColorTypeEnum.DarkOnWhite
                 },
                 _ => entity.ImageViewModel
             };
