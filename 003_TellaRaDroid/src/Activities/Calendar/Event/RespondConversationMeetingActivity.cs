@@ -29,8 +29,6 @@ using TellaRa.Droid.CustomViews.Attachment;
 using TellaRa.Droid.CustomViews.Gallery;
 using TellaRa.Droid.CustomViews.LinkRenderingView;
 using TellaRa.Droid.CustomViews.MoreOptions;
-using TellaRa.Droid.CustomViews.RecipientGroupTextViewColumn;
-using TellaRa.Droid.CustomViews.RecipientTextViewCell;
 using TellaRa.Droid.CustomViews.TooltipButton;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Utils.BackButtonPressedHandler;
@@ -272,15 +270,15 @@ namespace TellaRa.Droid.Activities.Calendar.Event
                     Tuple.Create(_tvMeetingInvitees, GetDrawable(Resource.Drawable.widgetcalender_popup_coin)),
                 };
 
-            infoTextViewList.ForEach(x => EventAndLessonStyleUtil.SetStyleOnInfoTextView(x, this, iconWidthDp: 24, iconHeightDp: 24, spacingDp: 8));
+            infoTextViewList.ForEach(x => EventAndLessonStyleUtil.SetStyleOnInfoTextView(x, this, targetWidthInDp: 24, targetHeightInDp: 24, paddingRight: 8));
             // The co-creator row uses a 28dp icon with 6dp spacing. The other info rows use 24dp
             // icons with 8dp spacing.
             EventAndLessonStyleUtil.SetStyleOnInfoTextView(
                 Tuple.Create(_tvMeetingCoCreator, GetDrawable(Resource.Drawable.widgetcalender_popup_edit)),
                 this,
-                iconHeightDp: CoCreatorIconDimensions,
-                iconWidthDp: CoCreatorIconDimensions,
-                spacingDp: CoCreatorIconAndTextSpacing);
+                targetHeightInDp: CoCreatorIconDimensions,
+                targetWidthInDp: CoCreatorIconDimensions,
+                paddingRight: CoCreatorIconAndTextSpacing);
         }
 
         private void CreateIconsForRecipientGroupTextViews()
@@ -444,7 +442,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event
 
             var drawable = ContextCompat.GetDrawable(this, imageResourceId);
 
-            return drawable?.WithTintColor(Resource.Color.Aula_Blue);
+            return drawable?.WithTintColor(Resource.Color.Aula_Blue, this);
         }
 
         private void OnToolbarMoreOptionSelected(int index)
@@ -532,7 +530,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             var deadlineColorId = _respondConversationMeetingViewModel.ViewAsAdministrator ? Resource.Color.Aula_Red : Resource.Color.HexFF993333;
             var redAulaColor = ColorUtils.GetColor(this, deadlineColorId);
             var currentDrawables = _tvMeetingResponseDeadline.GetCompoundDrawables().ToList();
-            currentDrawables = currentDrawables.Select(x => x?.WithTintColor(deadlineColorId)).ToList();
+            currentDrawables = currentDrawables.Select(x => x?.WithTintColor(deadlineColorId, this)).ToList();
             // GetCompoundDrawables returns four entries, start, top, end and bottom, so indexes 0
             // to 3 are always there. Empty slots stay null.
             _tvMeetingResponseDeadline.SetCompoundDrawables(currentDrawables[0], currentDrawables[1], currentDrawables[2], currentDrawables[3]);
