@@ -11,7 +11,6 @@ using Java.IO;
 using System;
 using System.Diagnostics;
 using System.Net;
-using Aula.Shared.Attributes.Attributes;
 using Java.Lang;
 using Uri = Android.Net.Uri;
 
