@@ -429,6 +429,7 @@ namespace Android.Views
     public partial class View : Java.Lang.Object, IViewParent, Graphics.Drawables.Drawable.ICallback, Accessibility.IAccessibilityEventSource
     {
         public const int NoId = -1;
+        public const string AutofillHintEmailAddress = "emailAddress";
         public static int GenerateViewId() => Interlocked.Increment(ref _nextGeneratedId);
         public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root, root != null);
         private static int _nextGeneratedId = 0x00100000;
