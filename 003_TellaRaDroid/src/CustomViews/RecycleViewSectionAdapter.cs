@@ -86,6 +86,17 @@ namespace TellaRa.Droid.CustomViews
             return position + 1 + indexPath.Row;
         }
 
+        /// <summary>
+        /// Redraws the rows at these index paths.
+        /// </summary>
+        public void NotifyItemChanged(IndexPath[] indexPaths)
+        {
+            foreach (var indexPath in indexPaths)
+            {
+                NotifyItemChanged(GetPosition(indexPath));
+            }
+        }
+
         public int GetSectionPosition(int section) => GetPosition(new IndexPath(section, -1));
 
         public bool IsSectionHeader(int position) => GetIndexPath(position)?.Row == -1;

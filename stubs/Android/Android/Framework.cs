@@ -34,6 +34,11 @@ namespace Android
             public const int SimpleSpinnerItem = 0x01090008;
             public const int SimpleSpinnerDropDownItem = 0x01090009;
         }
+
+        public static class Style
+        {
+            public const int ThemeTranslucentNoTitleBarFullscreen = 0x01030011;
+        }
     }
 }
 

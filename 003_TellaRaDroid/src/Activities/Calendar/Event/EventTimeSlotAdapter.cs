@@ -9,7 +9,6 @@ using Android.Views.Accessibility;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.CustomViews.AutoComplete.Models;
-using TellaRa.Droid.Activities.OnBoarding.Common;
 using TellaRa.Droid.CustomViews.AutoCompleteSingleSelectionControl;
 using TellaRa.Droid.Utils;
 using TellaRa.Droid.Views.AulaValidationField;

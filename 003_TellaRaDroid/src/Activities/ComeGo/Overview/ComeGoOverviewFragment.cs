@@ -352,7 +352,7 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
                 var tab = _tabLayout.GetTabAt(i);
                 // Badge layouts are set up on every tab before UpdateBadge writes the absence
                 // count.
-                TabBarNotificationUtils.InitBadgeLayout(Context, tab);
+                TabBarNotificationUtils.SetCustomViewWithBadgeForTopTabItem(Context, tab);
             }
             
             // Keeps the previous selection when it matches a tab id; otherwise falls back to the
