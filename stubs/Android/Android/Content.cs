@@ -15,6 +15,7 @@ namespace Android.Content
     }
 
     public enum FileCreationMode { Private = 0 }
+    public enum ReceiverFlags { VisibleToInstantApps = 1, Exported = 2, NotExported = 4 }
 
     public class ComponentName : Java.Lang.Object
     {
@@ -76,6 +77,7 @@ namespace Android.Content
         public virtual void SendBroadcast(Intent intent) => BroadcastRegistry.Send(this, intent);
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { BroadcastRegistry.Register(receiver, filter); return null; }
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter, ActivityFlags flags) => RegisterReceiver(receiver, filter);
+        public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter, ReceiverFlags flags) => RegisterReceiver(receiver, filter);
         public virtual void UnregisterReceiver(BroadcastReceiver receiver) => BroadcastRegistry.Unregister(receiver);
 
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);

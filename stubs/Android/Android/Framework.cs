@@ -34,6 +34,11 @@ namespace Android
             public const int SimpleSpinnerItem = 0x01090008;
             public const int SimpleSpinnerDropDownItem = 0x01090009;
         }
+
+        public static class Style
+        {
+            public const int ThemeTranslucentNoTitleBarFullscreen = 0x01030011;
+        }
     }
 }
 
@@ -124,5 +129,8 @@ namespace ImageViews.Photo
         public void SetScale(float scale, bool animate) { if (Zoomable) _scale = Math.Clamp(scale, MinimumScale, MaximumScale); }
         public void SetScale(float scale, float focalX, float focalY, bool animate) => SetScale(scale, animate);
         public Android.Graphics.RectF DisplayRect => new(0, 0, Width * _scale, Height * _scale);
+        /// <summary>The image's rotation in degrees within the view, turned further by each call.</summary>
+        public float ImageRotation { get; private set; }
+        public void SetRotationBy(float rotationDegree) => ImageRotation = (ImageRotation + rotationDegree) % 360;
     }
 }

@@ -7,5 +7,6 @@ public enum CloudStorageService
 {
     Unknown,
     GoogleDrive,
-    OneDrive
+    OneDrive,
+    Mediehuset
 }

@@ -252,12 +252,12 @@ namespace TellaRa.Droid.Activities.Album
 
         private void SetupRecyclerViewSelection()
         {
-            _recyclerViewSelectionMedias.AddItemDecoration(new RecycleViewExtensions.DimenDecoration(Context));
+            _recyclerViewSelectionMedias.AddItemDecoration(new DimenDecoration(Context));
             // A layout manager is created only once, so a re-created view keeps its existing grid.
             // MeasuredWidth can still be 0 before layout, and CalculateColumn receives that value.
             if (_recyclerViewSelectionMedias.GetLayoutManager() == null)
             {
-                int count = RecycleViewExtensions.GridviewUtils.CalculateColumn(DefaultWidth, _recyclerViewSelectionMedias.MeasuredWidth, (Android.App.Activity)Context);
+                int count = GridviewUtils.CalculateColumn(DefaultWidth, _recyclerViewSelectionMedias.MeasuredWidth, (Android.App.Activity)Context);
                 _gridLayoutManagerSelection = new GridLayoutManager(Context, count);
                 _recyclerViewSelectionMedias.SetLayoutManager(_gridLayoutManagerSelection);
             }

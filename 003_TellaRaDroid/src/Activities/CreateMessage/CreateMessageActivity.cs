@@ -321,7 +321,7 @@ public class CreateMessageActivity : AulaBaseAppCompatActivity, IMustSelectInsti
             {
                 _androidAulaAttachmentFeature.AddOptionsToFilterOut(new[] { Enums.AulaFilePickerEnum.MediaLibrary, Enums.AulaFilePickerEnum.Mediehuset });
             }
-            if (attachmentTags.All(permission => permission != Enums.CloudStorageIntegration.CloudStorageService.MicrosoftTeams))
+            if (attachmentTags.All(permission => permission != Enums.CloudStorageIntegration.CloudStorageService.OneDrive))
             {
                 _androidAulaAttachmentFeature.AddOptionsToFilterOut(new[] { Enums.AulaFilePickerEnum.OneDrive, Enums.AulaFilePickerEnum.Teams });
             }

@@ -326,7 +326,8 @@ namespace TellaRa.Droid.Activities.Messages
             {
                 MediaThumbnailControl.SetupData(
                     message.AttachmentsWithOnlyMediaFiles,
-                    onReloadThreadOnTagChanged: ReloadThreadOnTagChanged);
+                    false,
+                    reloadThreadOnTagChanged: ReloadThreadOnTagChanged);
             }
             else
             {

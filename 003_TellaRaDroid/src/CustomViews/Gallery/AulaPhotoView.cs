@@ -15,7 +15,6 @@ using System.Threading.Tasks;
 using TellaRa.Droid.Plugins.ImageCachingManager;
 using TellaRa.Enums;
 using TellaRa.Enums.File;
-using TellaRa.Extensions.Exceptions;
 using TellaRa.Models.Common.Api.Files.Enums;
 using TellaRa.Plugins.ImageCachingManager;
 using TellaRa.SQLiteData.Managers;
@@ -23,7 +22,6 @@ using TellaRa.ServiceManagers;
 using TellaRa.Utils;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Files.AulaFileResult;
-using TellaRa.Utils.Exceptions;
 
 namespace TellaRa.Droid.CustomViews.Gallery
 {
@@ -89,6 +87,15 @@ namespace TellaRa.Droid.CustomViews.Gallery
         {
             _gestureClass = new AulaImageZoomGestureRecognizer(_singleTapAction);
             _gestureDetector = new GestureDetector(context, _gestureClass);
+        }
+
+        /// <summary>
+        /// The action run on a single tap on the photo.
+        /// </summary>
+        public void SetAction(Action singleTapAction)
+        {
+            _singleTapAction = singleTapAction;
+            Init(_context ?? Context);
         }
 
         protected override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig)
@@ -183,7 +190,7 @@ namespace TellaRa.Droid.CustomViews.Gallery
                         new AndroidImageCachingObj(ServiceLocator.Current.GetInstance<SQLiteImageCachingManager>(), new FileServiceManager()) { Url = fileUrl }, 
                         true, 
                         isVideo: _aulaFileResult?.MediaType == MediaTypeEnum.Video, 
-                        isSecondTry: _aulaFileResult?.HasVideoThumbnail ?? false
+                        hasVideoThumbnail: _aulaFileResult?.HasVideoThumbnail ?? false
                     );
 
                     MainThread.BeginInvokeOnMainThread(() =>

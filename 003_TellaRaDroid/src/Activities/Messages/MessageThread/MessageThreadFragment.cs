@@ -7,6 +7,7 @@ using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.Activities.CreateMessage;
 using TellaRa.Droid.CustomViews;
+using TellaRa.Droid.CustomViews.Attachment;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums.Messages;
 using TellaRa.Models.Common;
@@ -25,13 +26,14 @@ namespace TellaRa.Droid.Activities.Messages.MessageThread
     /// and the choice of messages to export to a secure document. Shown in MessageThreadActivity,
     /// or beside the thread list on tablets.
     /// </summary>
-    public class MessageThreadFragment : AulaBaseFragment
+    public class MessageThreadFragment : AulaBaseFragment, ViewAttachmentControl.IViewAttachmentDelegate
     {
         private ThreadSubscriptionInfoViewModel _threadSubscriptionInfo;
         private MessageThreadAdapter _adapter;
         private TextView _subject;
         private EditText _replyEditor;
         private Button _sendButton;
+        private ProgressBar _pbLoading;
         private ViewGroup _exportBar;
         private Button _exportButton;
         private readonly HandlingStressClickHelper _stressClickHelper = new HandlingStressClickHelper();
@@ -63,6 +65,7 @@ namespace TellaRa.Droid.Activities.Messages.MessageThread
             ThreadRecycler = view.FindViewById<RecyclerView>(Resource.Id.rvThreadMessages);
             _replyEditor = view.FindViewById<EditText>(Resource.Id.etThreadReply);
             _sendButton = view.FindViewById<Button>(Resource.Id.btThreadSend);
+            _pbLoading = view.FindViewById<ProgressBar>(Resource.Id.pbLoading);
             _exportBar = view.FindViewById<ViewGroup>(Resource.Id.llThreadExport);
             _exportButton = view.FindViewById<Button>(Resource.Id.btThreadExport);
 
@@ -199,6 +202,19 @@ namespace TellaRa.Droid.Activities.Messages.MessageThread
 
             StartActivity(CreateMessageActivity.NewIntent(Activity, model));
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Shown while an attachment of a message is fetched.
+        /// </summary>
+        public void StartLoading()
+        {
+            _pbLoading.Visibility = ViewStates.Visible;
+        }
+
+        public void StopLoading()
+        {
+            _pbLoading.Visibility = ViewStates.Gone;
         }
     }
 }
