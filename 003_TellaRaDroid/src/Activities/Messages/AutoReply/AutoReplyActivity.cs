@@ -28,7 +28,7 @@ namespace TellaRa.Droid.Activities.Messages.AutoReply
         public TextView StartDateLabel { get; set; }
         public DateTimePickerEditor StartDateEditor { get; set; }
         public TextView EndDateLabel { get; set; }
-        public DateTimePickerEditor EndDateEditor { get; set; }
+        public AulaDateTimePickerEditor EndDateEditor { get; set; }
         public TextView MessageLabel { get; set; }
         public EditText MessageEditor { get; set; }
         public ProgressBar ProgressBar { get; private set; }
@@ -60,7 +60,7 @@ namespace TellaRa.Droid.Activities.Messages.AutoReply
             StartDateLabel = FindViewById<TextView>(Resource.Id.tv_reply_startDate);
             EndDateLabel = FindViewById<TextView>(Resource.Id.tv_reply_endDate);
             StartDateEditor = FindViewById<DateTimePickerEditor>(Resource.Id.tv_reply_startDateEditor);
-            EndDateEditor = FindViewById<DateTimePickerEditor>(Resource.Id.tv_reply_endDateEditor);
+            EndDateEditor = FindViewById<AulaDateTimePickerEditor>(Resource.Id.tv_reply_endDateEditor);
             
             StartDateEditor.PickerType = DateTimePickerType.DateTime;
             StartDateEditor.MinimumDate = DateTime.Now;
