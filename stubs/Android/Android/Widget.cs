@@ -313,8 +313,12 @@ namespace Android.Widget
         public AutoCompleteTextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs) { }
         public AutoCompleteTextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes, Resources.Theme popupTheme) : base(context, attrs) { }
         protected AutoCompleteTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public IListAdapter Adapter { get; private set; }
+        public IListAdapter Adapter { get; set; }
         public int Threshold { get; set; } = 2;
+        public int DropDownAnchor { get; set; } = View.NoId;
+        public int DropDownVerticalOffset { get; set; }
+        // True only while a chosen item's text is being written into the field.
+        public bool IsPerformingCompletion { get; private set; }
         public int DropDownHeight { get; set; }
         public int DropDownWidth { get; set; }
         public bool IsPopupShowing { get; private set; }

@@ -5,7 +5,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using TellaRa.Enums;
-using TellaRa.Components;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels.Message;
 

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.OS;
 using Android.Widget;
 using TellaRa.CustomViews.AulaMoreActionView;
-using TellaRa.Droid.Helpers;
 using I18NPortable;
 
 namespace TellaRa.Droid.CustomViews.AulaMoreActionView
@@ -20,7 +19,7 @@ namespace TellaRa.Droid.CustomViews.AulaMoreActionView
         /// </summary>
         public static AulaMoreActionItem MakeCopyAction(string text)
         {
-            return new AulaMoreActionItem(CopyActionText, x => ClipboardHelper.Copy(text));
+            return new AulaMoreActionItem(CopyActionText, x => Microsoft.Maui.ApplicationModel.DataTransfer.Clipboard.SetTextAsync(text));
         }
     }
 }

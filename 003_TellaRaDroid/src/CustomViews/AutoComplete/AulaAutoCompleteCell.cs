@@ -5,7 +5,6 @@ using AndroidX.Core.Content;
 using TellaRa.Droid.CustomViews.AutoComplete.Abstracts;
 using Android.Util;
 using Java.Lang;
-using TellaRa.Droid.Resources;
 using Android.Widget;
 using TellaRa.Droid.Utils;
 using TellaRa.Locales;

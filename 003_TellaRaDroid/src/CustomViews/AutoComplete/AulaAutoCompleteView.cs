@@ -17,7 +17,6 @@ using TellaRa.Utils.ValidationPattern.Models;
 using TellaRa.ViewModels;
 using I18NPortable;
 using Java.Lang;
-using AulaContext = TellaRa.Droid.Utils.AulaContext;
 using View = Android.Views.View;
 
 namespace TellaRa.Droid.CustomViews.AutoComplete

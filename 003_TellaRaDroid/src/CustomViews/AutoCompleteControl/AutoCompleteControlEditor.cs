@@ -16,7 +16,6 @@ namespace TellaRa.Droid.CustomViews.AutoCompleteControl
     using TellaRa.Droid.CustomViews.AutoCompleteSelectionList;
     using TellaRa.Droid.CustomViews.AutoCompleteControl.ResultTable;
     using TellaRa.Droid.CustomViews.AutoCompleteControl.SelectionPage;
-    using TellaRa.Droid.CustomViews.Toast;
     using TellaRa.Droid.Interface;
     using TellaRa.Droid.Utils;
     using TellaRa.Models.Common;

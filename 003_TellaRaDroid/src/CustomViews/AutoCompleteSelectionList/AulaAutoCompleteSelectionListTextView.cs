@@ -142,7 +142,7 @@ namespace TellaRa.Droid.CustomViews.AutoCompleteSelectionList
             CalculateSize<TData>();
         }
 
-        private void OnSearchRowSelected<TData>(ViewModels.IndexPath path, TData obj)
+        private void OnSearchRowSelected<TData>(TellaRa.ViewModels.IndexPath path, TData obj)
         {
             if (InsertDataToResult(obj))
             {

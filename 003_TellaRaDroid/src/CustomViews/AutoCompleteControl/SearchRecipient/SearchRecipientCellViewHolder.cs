@@ -79,7 +79,7 @@ namespace TellaRa.Droid.CustomViews.AutoCompleteControl.SearchRecipient
 
 		public void OnAccessbilityChanged(string text, bool isSelected)
 		{
-			ItemView.ContentDescription = "{0} {1}".FormatWith(text, isSelected ? AccessibilityGenericTexts.AccessSelectedText : AccessibilityGenericTexts.AccessDeSelectedText);
+			ItemView.ContentDescription = string.Format("{0} {1}", text, isSelected ? AccessibilityGenericTexts.AccessSelectedText : AccessibilityGenericTexts.AccessDeSelectedText);
 		}
 
 		public void SetIsAbleToSelect(ISearchRecipientCellData data, SearchRecipientCellDataConfig config)
