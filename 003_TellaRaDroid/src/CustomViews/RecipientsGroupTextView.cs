@@ -47,9 +47,13 @@ namespace TellaRa.Droid.CustomViews
         /// <summary>
         /// Shows the summary of the view model's recipients: its own summary where it has one,
         /// else the common short form. The arrow shows only when there is a full list to open.
+        /// A double-height label wraps the summary over two lines.
         /// </summary>
-        public void Setup(RecipientLabelViewModel recipientLabelViewModel, Action<long> openVacationAction = null, long? vacationRegistrationId = null, object titleIcon = null, bool hasAction = false, bool isShowImage = false)
+        public void Setup(RecipientLabelViewModel recipientLabelViewModel, Action<long> openVacationAction = null, long? vacationRegistrationId = null, object titleIcon = null, bool hasAction = false, bool isShowImage = false, bool doubleHeight = false)
         {
+            if (doubleHeight)
+                RecipientTextView.SetMaxLines(2);
+
             RecipientLabelViewModel = recipientLabelViewModel;
             OpenVacationAction = openVacationAction;
             VacationRegistrationId = vacationRegistrationId;

@@ -221,6 +221,8 @@ namespace Android.Content
     {
         private readonly List<Item> _items = new List<Item>();
         public ClipData(string label, Item item) { Label = label; _items.Add(item); }
+        public ClipData(string label, string[] mimeTypes, Item item) : this(label, item) { MimeTypes = mimeTypes; }
+        public string[] MimeTypes { get; }
         public string Label { get; }
         public int ItemCount => _items.Count;
         public Item GetItemAt(int index) => _items[index];

@@ -742,6 +742,7 @@ namespace Android.Views
         public void GetHitRect(Rect outRect) => outRect.Set(Left, Top, Right, Bottom);
         public void GetDrawingRect(Rect outRect) => outRect.Set(ScrollX, ScrollY, ScrollX + Width, ScrollY + Height);
         public bool StartDragAndDrop(ClipData data, DragShadowBuilder shadowBuilder, Java.Lang.Object myLocalState, int flags) { DragLocalState = myLocalState; DragData = data; return true; }
+        public bool StartDrag(ClipData data, DragShadowBuilder shadowBuilder, Java.Lang.Object myLocalState, int flags) => StartDragAndDrop(data, shadowBuilder, myLocalState, flags);
         internal ClipData DragData { get; private set; }
         internal Java.Lang.Object DragLocalState { get; private set; }
         public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) => Parent?.RequestDisallowInterceptTouchEvent(disallowIntercept);

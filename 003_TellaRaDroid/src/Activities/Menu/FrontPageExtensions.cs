@@ -5,11 +5,8 @@ using AndroidX.RecyclerView.Widget;
 using static Android.Views.ViewTreeObserver;
 using TellaRa.Droid.Views.MainPage;
 using System.Threading.Tasks;
-using TellaRa.Utils.Shortcuts;
-using TellaRa.ViewModels.App;
 using TellaRa.Droid.DTOs;
 using TellaRa.Droid.Activities.Common.BaseActivities;
-using TellaRa.Droid.ViewRenders.MainPage;
 using TellaRa.ViewModels;
 
 namespace TellaRa.Droid.Activities.Menu

@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Widget;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.Activities.UserProfile.DeviceSettings;
-using TellaRa.Droid.Activities.UserProfile.Drawer;
 using TellaRa.Droid.Activities.UserProfile.NotificationSettings;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels.Settings;

@@ -10,6 +10,7 @@ using TellaRa.Droid.ViewModels.Common;
 using TellaRa.Models.ProfileModels;
 using TellaRa.Utils;
 using TellaRa.ViewModels.Calendar;
+using TellaRa.ViewModels.Notification;
 using Google.Android.Material.Tabs;
 using System;
 using System.Collections.Generic;

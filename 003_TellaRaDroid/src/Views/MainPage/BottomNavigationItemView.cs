@@ -10,10 +10,7 @@ using Android.Widget;
 
 using AndroidX.AppCompat.Content.Res;
 
-using TellaRa.Droid.Converter;
 using TellaRa.Droid.DTOs;
-using TellaRa.Droid.Helper;
-using TellaRa.Droid.Interfaces;
 
 
 namespace TellaRa.Droid.Views.MainPage

@@ -1,6 +1,5 @@
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.Droid.Base;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Views.CalendarMonthView;
 

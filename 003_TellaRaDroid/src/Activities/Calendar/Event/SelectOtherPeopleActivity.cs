@@ -8,17 +8,14 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.CustomViews.ActionResponseControl;
 using TellaRa.CustomViews.AutoCompleteControl;
 using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.Droid.Activities.Common.BaseActivities;
-using TellaRa.Droid.CustomViews.ActionResponse;
 using TellaRa.Droid.CustomViews.AutoCompleteControl;
 using TellaRa.Droid.CustomViews.AutoCompleteControl.SearchRecipient;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Calendar;
-using UI = TellaRa.Droid.Activities.Common.BaseActivities.AulaBaseActivity.UI;
 
 
 namespace TellaRa.Droid.Activities.Calendar.Event

@@ -207,7 +207,7 @@ public class ProfileGeneralTermsDetailsActivity : AulaBaseAppCompatActivity
                 return;
             } 
                 
-            StartActivity(AulaPortalWebViewFragment.AulaPortalWebViewActivity.NewIntent(this, url));
+            StartActivity(CustomViews.AulaPortalWebViewFragment.AulaPortalWebViewActivity.NewIntent(this, url));
         });
     }
 }

@@ -716,7 +716,7 @@ namespace TellaRa.Droid.Activities.UserProfile.MasterData
                     }
                 });
 
-                a.ExecuteOnMainThread();
+                ThreadingUtils.ExecuteOnMainThread(a);
             });
         }
 
