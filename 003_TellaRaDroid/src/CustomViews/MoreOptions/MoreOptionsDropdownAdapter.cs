@@ -1,17 +1,14 @@
-using System;
-using System.Collections.Generic;
 using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using TellaRa.Utils;
 using TellaRa.ViewModels.MoreOptionsDropdown;
 
 namespace TellaRa.Droid.CustomViews.MoreOptions
 {
     /// <summary>
-    /// Rows of a more-options dropdown: an optional icon and the title. A tap reports the row's
-    /// position, which callers map back onto the option list they built the rows from.
+    /// The rows of a "more options" drop-down: each an optional icon and a title; a tapped row
+    /// hands its index to the callback.
     /// </summary>
     public class MoreOptionsDropdownAdapter : RecyclerView.Adapter
     {
@@ -36,19 +33,12 @@ namespace TellaRa.Droid.CustomViews.MoreOptions
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            var row = new LinearLayout(parent.Context) { Orientation = Orientation.Horizontal, Clickable = true };
-            var image = new ImageView(parent.Context);
-            var text = new TextView(parent.Context);
-            row.AddView(image);
-            row.AddView(text);
-            var holder = new MoreOptionsCellHolder(row, image, text);
-            // The position is read at tap time, so a recycled row reports the option it shows now.
-            row.Click += (_, _) =>
+            var holder = new MoreOptionViewHolder(new LinearLayout(parent.Context) { Orientation = Orientation.Horizontal });
+            holder.ItemView.Click += (sender, e) =>
             {
-                if (holder.AdapterPosition >= 0)
-                {
-                    _onItemSelected?.Invoke(holder.AdapterPosition);
-                }
+                var position = holder.BindingAdapterPosition;
+                if (position >= 0 && position < _items.Count)
+                    _onItemSelected?.Invoke(position);
             };
             return holder;
         }
@@ -56,25 +46,40 @@ namespace TellaRa.Droid.CustomViews.MoreOptions
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             var item = _items[position];
-            var cell = (MoreOptionsCellHolder)holder;
+            var optionHolder = (MoreOptionViewHolder)holder;
             var title = item.ToString();
-            cell.Text.Text = _isTitleCapitalized ? title.ToUpperFirstCharacter() : title;
-            cell.ItemView.ContentDescription = cell.Text.Text;
-            var drawable = item.ImageResource as Drawable;
-            cell.Image.SetImageDrawable(drawable);
-            cell.Image.Visibility = drawable == null ? ViewStates.Gone : ViewStates.Visible;
+            optionHolder.Title.Text = _isTitleCapitalized && title.Length > 0
+                ? char.ToUpper(title[0]) + title.Substring(1)
+                : title;
+            switch (item.ImageResource)
+            {
+                case Drawable drawable:
+                    optionHolder.Icon.SetImageDrawable(drawable);
+                    optionHolder.Icon.Visibility = ViewStates.Visible;
+                    break;
+                case int resourceId:
+                    optionHolder.Icon.SetImageResource(resourceId);
+                    optionHolder.Icon.Visibility = ViewStates.Visible;
+                    break;
+                default:
+                    optionHolder.Icon.Visibility = ViewStates.Gone;
+                    break;
+            }
         }
 
-        private class MoreOptionsCellHolder : RecyclerView.ViewHolder
+        private class MoreOptionViewHolder : RecyclerView.ViewHolder
         {
-            public MoreOptionsCellHolder(View itemView, ImageView image, TextView text) : base(itemView)
+            public MoreOptionViewHolder(LinearLayout itemView) : base(itemView)
             {
-                Image = image;
-                Text = text;
+                Icon = new ImageView(itemView.Context);
+                Title = new TextView(itemView.Context);
+                itemView.AddView(Icon);
+                itemView.AddView(Title);
             }
 
-            public ImageView Image { get; }
-            public TextView Text { get; }
+            public ImageView Icon { get; }
+
+            public TextView Title { get; }
         }
     }
 }
