@@ -201,7 +201,7 @@ public static class NavigationDetailViewHelper
 		// A thread in a common inbox must be fetched with that inbox id, or the lookup targets the
 		// user's own box.
 		var commonInbox = notification.CommonInboxId is not null
-			? new RecipientApiModel(notification.CommonInboxId)
+			? new RecipientApiModel(notification.CommonInboxId, isCommonInbox: true)
 			: null;
 		// An element id of -1 is skipped here as having no thread.
 		if (threadId != -1)
@@ -226,7 +226,7 @@ public static class NavigationDetailViewHelper
 		var mediaListViewModel = await new GalleryServiceManager().GetMediasInAlbumCachedFor15Minutes(filter);
 		if (mediaListViewModel.Album is null) return;
 
-		var viewModel = new AlbumDetailPageNavigatedFromAlbumViewModel(mediaListViewModel.Album);
+		var viewModel = new AlbumDetailPageNavigatedFromAlbumViewModel(mediaListViewModel.Album, isSelectionMode: false);
 
 		activity.StartActivity(AlbumDetailsActivity.NewIntent(activity, viewModel));
 	}
@@ -239,7 +239,7 @@ public static class NavigationDetailViewHelper
 
 		var intent = isFileScanFailedFromOwnProfile
 			? new Intent(activity, typeof(MasterDataActivity))
-			: MasterDataActivity.NewIntent(activity, (long)notification.ProfilePictureInstitutionProfileId, isFileScanFailedProfilePicture: true);
+			: MasterDataActivity.NewIntent(activity, (long)notification.ProfilePictureInstitutionProfileId, null, isFromFileScanFailedNotification: true);
 
 		activity.StartActivity(intent);
 	}
@@ -317,7 +317,7 @@ public static class NavigationDetailViewHelper
 			eventType,
 			default,
 			activity,
-			selectedDate: selectedDate);
+			selectedDateTime: selectedDate);
 	}
 
 	private static void GoToParentalMeeting(Activity activity, long eventId, long childId)

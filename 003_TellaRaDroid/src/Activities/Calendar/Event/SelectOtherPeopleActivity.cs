@@ -18,7 +18,6 @@ using TellaRa.Droid.CustomViews.AutoCompleteControl.SearchRecipient;
 using TellaRa.Droid.Utils;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Calendar;
-using UI = TellaRa.Droid.Activities.Common.BaseActivities.AulaBaseActivity.UI;
 
 
 namespace TellaRa.Droid.Activities.Calendar.Event

@@ -11,7 +11,6 @@ using TellaRa.Droid.CustomViews.Editor;
 using TellaRa.Enums;
 using TellaRa.Utils;
 using TellaRa.ViewModels.Calendar;
-using UI = TellaRa.Droid.Activities.Common.BaseActivities.AulaBaseActivity.UI;
 using System;
 using TellaRa.Droid.Utils;
 using System.Threading.Tasks;
