@@ -765,7 +765,7 @@ namespace TellaRa.Droid
                     result = new ViewOtherMasterDataFilteringEntryFragment();
                     break;
                 case "contacts":
-                    result = new ContactsListFragment(true);
+                    result = new Activities.ContactsList.ContactListOverviewFragment(true);
                     break;
                 case "groups":
                     result = new GroupsMenuFragment();
