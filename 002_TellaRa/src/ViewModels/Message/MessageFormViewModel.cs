@@ -45,7 +45,7 @@ namespace TellaRa.ViewModels.Message
     /// subject, text and attachments, with validation, the blocked-communication check, sending
     /// and drafts.
     /// </summary>
-    public class MessageFormViewModel : BaseViewModel, IViewModelValidation, ICheckBlockCommuncationViewModel, IEditFormWithFileViewModel<IMetaDataFileViewModel>
+    public class MessageFormViewModel : BaseViewModel, IViewModelValidation, ICheckBlockCommuncationViewModel, IEditFormWithFileViewModel<IMetaDataFileViewModel>, IDocumentAttachmentSharingDelegate
     {
         private readonly IMessageServiceManager _messageServiceManager;
         private List<MessageAuthorViewModel> _commonInboxAuthors = new List<MessageAuthorViewModel>();
@@ -384,6 +384,21 @@ namespace TellaRa.ViewModels.Message
             var result = profiles.Select(p => new RecipientApiModel(p)).ToList();
             result.AddRange(list.OfType<CommonInboxRecipientViewModel>().Select(c => new RecipientApiModel(c)));
             return result.Distinct().ToArray();
+        }
+
+        /// <summary>
+        /// The institution profiles of all three recipient lists, groups expanded; the user's own
+        /// profiles are left out.
+        /// </summary>
+        public async Task<List<long>> GetRecipientInstitutionProfileIds()
+        {
+            var recipients = (Recipients ?? new List<ISearchRecipientCellData>())
+                .Concat(BCCRecipients ?? new List<ISearchRecipientCellData>())
+                .Concat(AdditionalRecipients ?? new List<ISearchRecipientCellData>());
+            var apiRecipients = await ToApiRecipients(recipients);
+            return apiRecipients.Where(x => x.RecipientType == RecipientApiType.InstitutionProfile
+                                            && !ProfileManager.Instance.InstitutionProfileIdList.Contains(x.Id))
+                .Select(x => x.Id).Distinct().ToList();
         }
 
         #endregion
