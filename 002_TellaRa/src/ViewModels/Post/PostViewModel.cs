@@ -4,6 +4,7 @@ using TellaRa.CustomViews.Dropdown;
 using TellaRa.Enums.Comments;
 using TellaRa.Enums.Notifications;
 using TellaRa.Models.Comments.Parameter;
+using TellaRa.Models.Common;
 using TellaRa.Models.Common.Api;
 using TellaRa.Models.Common.Api.Files.Result;
 using TellaRa.Models.Notification.Api;
@@ -36,7 +37,12 @@ namespace TellaRa.ViewModels.Post
         public static string AccessFilterList => "ACCESS_POST_FILTER_LIST".Translate();
         public static string AccessFilterPostInfo => "ACCESS_POST_FILTER_INFO".Translate();
 
-        public static string GetDeleteTexts() => "POSTS_DELETE_WARNING".Translate();
+        public static ConfirmBoxTexts GetDeleteTexts() => new ConfirmBoxTexts("POSTS_DELETE_WARNING".Translate())
+        {
+            Title = DeleteTitleText,
+            OKBtnTxt = ConfirmBoxTexts.GenericOkBtnTitle,
+            CancelBtnTxt = ConfirmBoxTexts.GenericCancelBtnTitle
+        };
 
         /// <summary>
         /// An empty post, for a page that holds one before its post is loaded.

@@ -350,10 +350,10 @@ namespace TellaRa.Droid.Activities.Posts
                             // confirms first. Cancelling simply leaves the screen open.
                             if (HtmlUtils.IsContainingHtml(_postViewModel.Content))
                             {
-                                var customDialog = new CustomDialog(this, postTitle: "WARNING_MODAL".Translate(),
-                                            postMessage: "CONFIRM_MESSAGE_REMOVED_STYLE".Translate() + Environment.NewLine + "CONFIRM_MESSAGE_REMOVED_STYLE_QUESTION".Translate(),
-                                            confirmBtnText: "YES".Translate(),
-                                            cancelBtnText: "CANCEL".Translate());
+                                var customDialog = new CustomDialog(this, title: "WARNING_MODAL".Translate(),
+                                            description: "CONFIRM_MESSAGE_REMOVED_STYLE".Translate() + System.Environment.NewLine + "CONFIRM_MESSAGE_REMOVED_STYLE_QUESTION".Translate(),
+                                            okText: "YES".Translate(),
+                                            cancelText: "CANCEL".Translate());
                                 customDialog.Show();
                                 customDialog.ConfirmBtn.Click += (s, evt) =>
                                 {
@@ -371,7 +371,7 @@ namespace TellaRa.Droid.Activities.Posts
                     case PostDropDownTypeEnum.Delete:
                         _moreMenuOptionStressClickHelper.Run(() =>
                         {
-                            var customDialog = new CustomDialog(this, postText: PostViewModel.GetDeleteTexts(), null, null);
+                            var customDialog = new CustomDialog(this, confirmBoxTexts: PostViewModel.GetDeleteTexts(), null, null);
                             customDialog.Show();
                             customDialog.ConfirmBtn.Click += async (_, _) =>
                             {

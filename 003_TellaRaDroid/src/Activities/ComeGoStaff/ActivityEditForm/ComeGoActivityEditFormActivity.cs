@@ -114,7 +114,7 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm
         private void CreateToolbar()
         {
             _toolbar = FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar);
-            _toolbar.SetBackgroundResource(Theme.ToolbarColor);
+            _toolbar.SetBackgroundResource(Resource.Color.theme_aula_details_nav_color);
 
             SetSupportActionBar(_toolbar);
             SupportActionBar.SetDisplayShowTitleEnabled(false);
