@@ -2,18 +2,15 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.Activities.Document.SecureDocuments.Overview;
-using TellaRa.Droid.CustomViews.RecyclerViews;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums;
 using TellaRa.Enums.Document;
 using TellaRa.ViewModels;
-using TellaRa.ViewModels.Document.Attachment;
 using TellaRa.ViewModels.Document.SecureDocument.Selecting;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using TellaRa.CustomViews.RichEditor.File;
-using TellaRa.Droid.Services.Network.Repository.Document;
 
 namespace TellaRa.Droid.CustomViews.Editor
 {
