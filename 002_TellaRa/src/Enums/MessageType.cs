@@ -22,9 +22,6 @@ namespace TellaRa.Enums
         MessageEdited = 1024,
         SystemForwardSingleMessage = 2048,
         Other = 4096,
-        DateSeparator = 8192,
-        DateSeparatorIsForwarded = 16384,
-        DateSeparatorIsReplied = 32768,
         SystemSender = 65536
     }
 }
