@@ -18,12 +18,7 @@ public enum CancelPolicy
     /// </summary>
     Log,
     /// <summary>
-    /// The names the screens give for how a new run replaces the one before it; every run is
-    /// debounced the same way, and a cancellation under any of them is handled silently.
+    /// A new run cancels the one before it; the cancellation is handled silently.
     /// </summary>
-    CancelImmediate,
-    WaitFirst,
-    FutureCallCancelPreviousCall,
-    NonCancelling,
-    CancelAfterTimeout
+    CancelImmediate
 }
