@@ -10,6 +10,7 @@ using AndroidX.Core.Content;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.Activities.Calendar.Event;
 using TellaRa.Droid.Activities.Partials;
+using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
 using TellaRa.Models.RemoteNotifications;
 using TellaRa.ViewModels;

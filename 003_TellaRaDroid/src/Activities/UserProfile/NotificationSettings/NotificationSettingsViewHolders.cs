@@ -44,16 +44,6 @@ namespace TellaRa.Droid.Activities.UserProfile.NotificationSettings
     }
 
     /// <summary>
-    /// A blank row, for items that show nothing.
-    /// </summary>
-    public class EmptyViewHolder : RecyclerView.ViewHolder
-    {
-        public EmptyViewHolder(View itemView) : base(itemView)
-        {
-        }
-    }
-
-    /// <summary>
     /// One module in the list of modules whose notifications can be cleared: its name and a check
     /// box that toggles whether it is selected.
     /// </summary>
