@@ -115,6 +115,8 @@ namespace TellaRa.Droid.Activities.Menu
                 // attaching a second handler, which would start search twice per tap.
                 _searchBtn.Click -= OnSearchBtnOnClick;
                 _searchBtn.Click += OnSearchBtnOnClick;
+                _settingsBtn.Click -= OnSettingsBtnOnClick;
+                _settingsBtn.Click += OnSettingsBtnOnClick;
 
                 ProfileBarMessagingCenter.SubscribeProfileImageChanged(this, OnProfilePictureChanged);
             });
@@ -130,6 +132,14 @@ namespace TellaRa.Droid.Activities.Menu
             // The helper wraps the start, so rapid taps go through _stressClickHelper instead of
             // calling StartActivity directly.
             _stressClickHelper.Run(() => StartActivity(GlobalSearchActivity.newIntent(this)));
+        }
+
+        /// <summary>
+        /// The profile picture leads to the user's own profile page.
+        /// </summary>
+        private void OnSettingsBtnOnClick(object sender, EventArgs e)
+        {
+            _stressClickHelper.Run(() => StartActivity(ProfilePageActivity.NewIntent(this)));
         }
 
         private void SetColors()
