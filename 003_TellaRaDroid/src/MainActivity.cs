@@ -129,6 +129,8 @@ namespace TellaRa.Droid
             OnBackPressedDispatcher.AddCallback(_backHandler);
 
             _ = Task.Run(() => ProfileUtils.SubscribeToForceUpdate(this));
+            // Signed in: the device and its push token are registered for this profile.
+            _ = Task.Run(() => new TellaRa.ServiceManagers.RemoteNotificationServiceManager().RegisterDevice());
 
             LoginWithPinActivity.MainActivityIsInTheStack = true;
 

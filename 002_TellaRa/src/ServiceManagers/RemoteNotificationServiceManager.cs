@@ -1,6 +1,9 @@
+using CommonServiceLocator;
+using TellaRa.DTOs;
 using TellaRa.Mapper;
 using TellaRa.Models.RemoteNotifications;
 using TellaRa.ServiceManagers.ServiceHandling.ServiceHandler;
+using TellaRa.Services.CrossPlatform;
 using TellaRa.Services.Web;
 using TellaRa.ViewModels.RemotePushNotifications;
 using I18NPortable;
@@ -82,6 +85,18 @@ public class RemoteNotificationServiceManager : GenericServiceManager<RemoteNoti
             DeviceList = _lastSettings.DeviceList,
             WidgetSettings = _lastSettings.WidgetSettings
         };
+    }
+
+    /// <summary>
+    /// Registers this device and its push token for the signed-in profile, so pushes reach it.
+    /// </summary>
+    public async Task<bool> RegisterDevice()
+    {
+        var device = await ServiceLocator.Current.GetInstance<IConfigureDeviceService>().GetDeviceModel();
+        var response = await Service.RegisterDevice(new RegisterDeviceDto(device.Platform, device.DeviceId, device.DeviceDescription,
+            device.DeviceAccessGranted, device.CurrentToken));
+        await HandleResponseIgnoreError(response);
+        return response?.Success ?? false;
     }
 
     public async Task<DevicesModel> GetDevices()

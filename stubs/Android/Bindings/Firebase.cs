@@ -1,6 +1,6 @@
 // Stand-in for the Android platform: Firebase Cloud Messaging and the Google Play services task API.
 // Push delivery is a service that can't be had here: the device's token is made once per install and
-// kept; a message reaches the app's messaging service when the stand-in delivers it.
+// kept; a message reaches the app's messaging service when a run hands it to DeliverPush.
 using Task = Android.Gms.Tasks.Task;
 
 namespace Firebase.Messaging
@@ -29,6 +29,20 @@ namespace Firebase.Messaging
             _token = null;
             Android.App.Application.Context.GetSharedPreferences("firebase_messaging", Android.Content.FileCreationMode.Private).Edit().Remove("token").Apply();
             return Task.FromResult(null);
+        }
+
+        /// <summary>
+        /// A push arrives: it is handed to the app's messaging service (the subclass of
+        /// FirebaseMessagingService that the app declares), as Firebase does on a device.
+        /// </summary>
+        public static void DeliverPush(IDictionary<string, string> data)
+        {
+            var serviceType = AppDomain.CurrentDomain.GetAssemblies()
+                .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException) { return Type.EmptyTypes; } })
+                .First(t => t.IsSubclassOf(typeof(FirebaseMessagingService)) && !t.IsAbstract);
+            var service = (FirebaseMessagingService)Activator.CreateInstance(serviceType);
+            service.OnCreate();
+            service.OnMessageReceived(new RemoteMessage(data));
         }
 
         public Task SubscribeToTopic(string topic) => Task.FromResult(null);
