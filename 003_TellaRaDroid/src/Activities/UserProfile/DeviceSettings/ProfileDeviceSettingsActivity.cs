@@ -12,6 +12,7 @@ using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums.App;
 using TellaRa.ViewModels;
+using TellaRa.ViewModels.Device;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace TellaRa.Droid.Activities.UserProfile.DeviceSettings;
@@ -115,6 +116,31 @@ public class ProfileDeviceSettingsActivity : AulaBaseAppCompatActivity
         _spinner.Visibility = ViewStates.Visible;
         await _devicesViewModel.LoadData();
         _devicesAdapter.NotifyDataSetChanged();
+        ShowFrontPageSettings();
         _spinner.Visibility = ViewStates.Gone;
+    }
+
+    /// <summary>
+    /// The start page choices of the profile's modules; choosing one saves it at once, and it
+    /// applies from the next start of the app.
+    /// </summary>
+    private void ShowFrontPageSettings()
+    {
+        FindViewById<TextView>(Resource.Id.frontPageSettingsTitle).Text = ProfileDevicesEditViewModel.TEXT_PAGE_TITLE;
+        var container = FindViewById<LinearLayout>(Resource.Id.frontPageSettings);
+        container.RemoveAllViews();
+        var holders = new List<FrontPageSettingViewHolder>();
+        foreach (var row in _devicesViewModel.FrontPageSettings)
+        {
+            var holder = new FrontPageSettingViewHolder(LayoutInflater.Inflate(Resource.Layout.front_page_setting_cell, container, false));
+            holder.SetData(row, true, async value =>
+            {
+                _devicesViewModel.SelectedFrontPageSettings = value;
+                holders.ForEach(x => x.UpdateData(true));
+                await new ProfileDevicesEditViewModel(_devicesViewModel).SaveDevicesViewModel();
+            });
+            holders.Add(holder);
+            container.AddView(holder.ItemView);
+        }
     }
 }
