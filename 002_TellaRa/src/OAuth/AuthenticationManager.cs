@@ -160,9 +160,8 @@ namespace TellaRa.OAuth
         }
 
         /// <summary>
-        /// Signs the user in through the browser at the level stored for this login, raises
-        /// OnCompleted or OnError, and returns the outcome (an account with ErrorType None on
-        /// success).
+        /// Signs the user in through the browser at the level stored for this login and returns
+        /// the outcome (an account with ErrorType None on success).
         /// </summary>
         public async Task<LoginData> RequestRefreshTokenAsync(IAuthUIController controller = null, CancellationToken token = default)
         {
@@ -198,14 +197,8 @@ namespace TellaRa.OAuth
                 result = LoginData.FromError(ResponseErrorType.Exception, e.Message, null, e);
             }
 
-            if (result.ErrorType == ResponseErrorType.None)
-            {
-                OnCompleted?.Invoke(this, result);
-            }
-            else
-            {
-                OnError?.Invoke(this, result);
-            }
+            // The caller handles the outcome it gets back; OnCompleted and OnError are not raised
+            // here as well, or the sign-in would be handled twice.
             return result;
         }
 

@@ -143,6 +143,7 @@ namespace Android.App
     {
         public static Activity Launch(Assembly app)
         {
+            Looper.AfterMessage = View.LayOutScreen;
             var applicationType = app.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ApplicationAttribute>() != null);
             var application = applicationType != null ? (Application)Activator.CreateInstance(applicationType) : new Application();
             application.OnCreate();
@@ -359,7 +360,19 @@ namespace Android.App
         public void Recreate() { Stop(); _destroyed = false; _created = false; Create(null); Resume(); }
         public bool RequestWindowFeature(WindowFeatures featureId) => true;
         public bool MoveTaskToBack(bool nonRoot) { Stop(); return true; }
-        public void InvalidateOptionsMenu() { }
+        public void InvalidateOptionsMenu() => _optionsMenu = null;
+
+        private IMenu _optionsMenu;
+        /// <summary>The options menu as the activity (and its fragments) fill it when it is first shown.</summary>
+        public IMenu OptionsMenu => _optionsMenu ??= CreateOptionsMenu();
+        protected virtual IMenu CreateOptionsMenu()
+        {
+            var menu = new Menu();
+            OnCreateOptionsMenu(menu);
+            return menu;
+        }
+        /// <summary>The user picks an item of the options menu.</summary>
+        public virtual bool PerformOptionsItemSelected(IMenuItem item) => OnOptionsItemSelected(item);
         public void RunOnUiThread(Action action) { if (Looper.MainLooper.IsCurrentThread) action(); else new Handler(Looper.MainLooper).Post(action); }
 
         /// <summary>Asks the user; a permission that was granted before is answered at once.</summary>
@@ -397,12 +410,26 @@ namespace Android.App
         {
             if (!_created) { _created = true; OnCreate(null); }
             IsShowing = true;
+            lock (_showing) { _showing.Remove(this); _showing.Add(this); }
             OnStart();
             ShowEvent?.Invoke(this, EventArgs.Empty);
         }
-        public virtual void Dismiss() { if (!IsShowing) return; IsShowing = false; OnStop(); DismissEvent?.Invoke(this, EventArgs.Empty); }
+        public virtual void Dismiss() { if (!IsShowing) return; IsShowing = false; lock (_showing) _showing.Remove(this); OnStop(); DismissEvent?.Invoke(this, EventArgs.Empty); }
         public virtual void Cancel() { CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
-        public void Hide() => IsShowing = false;
+        public void Hide() { IsShowing = false; lock (_showing) _showing.Remove(this); }
+
+        private static readonly List<Dialog> _showing = new List<Dialog>();
+        /// <summary>The dialogs on screen, the newest last.</summary>
+        public static IReadOnlyList<Dialog> Showing { get { lock (_showing) return _showing.ToList(); } }
+        /// <summary>What a person reads on the dialog besides its views: title, message, buttons (by which) and list items.</summary>
+        public virtual string ShownTitle => null;
+        public virtual string ShownMessage => null;
+        public virtual IReadOnlyDictionary<int, string> ShownButtons => new Dictionary<int, string>();
+        public virtual IReadOnlyList<string> ShownItems => Array.Empty<string>();
+        /// <summary>The user taps a button of the dialog (-1 positive, -2 negative, -3 neutral).</summary>
+        public virtual void PerformButtonClick(int which) => Dismiss();
+        /// <summary>The user taps an item of the dialog's list.</summary>
+        public virtual void PerformItemClick(int index) => Dismiss();
     }
 
     public interface IDialogInterface : IJavaObject
@@ -425,6 +452,11 @@ namespace Android.App
             if (Buttons.TryGetValue(which, out var button)) button.Handler?.Invoke(this, new DialogClickEventArgs((int)which));
             Dismiss();
         }
+
+        public override string ShownTitle => Title;
+        public override string ShownMessage => Message;
+        public override IReadOnlyDictionary<int, string> ShownButtons => Buttons.ToDictionary(b => (int)b.Key, b => b.Value.Text);
+        public override void PerformButtonClick(int which) => PerformButtonClick((DialogButtonType)which);
 
         public class Builder : Java.Lang.Object
         {

@@ -25,6 +25,7 @@ namespace Android
         {
             public const int Content = 0x01020002;
             public const int Home = 0x0102002c;
+            public const int List = 0x0102000a;
             public const int Text1 = 0x01020014;
         }
 

@@ -28,8 +28,24 @@ namespace Android.OS
         {
             _thread = new System.Threading.Thread(() =>
             {
+                // As on a device, an await on the main thread comes back to it.
+                SynchronizationContext.SetSynchronizationContext(new LooperSynchronizationContext(this));
                 foreach (var action in _queue.GetConsumingEnumerable())
-                    action();
+                {
+                    _running = true;
+                    try
+                    {
+                        action();
+                        AfterMessage?.Invoke();
+                    }
+                    catch (Exception e)
+                    {
+                        // On a device the app would crash here; the stand-in keeps the crash and goes on.
+                        lock (Crashes) Crashes.Add(e);
+                        Console.Error.WriteLine("CRASH on the main thread: " + e);
+                    }
+                    finally { _running = false; _lastIdle = DateTime.UtcNow; }
+                }
             }) { IsBackground = true, Name = "main" };
             _thread.Start();
         }
@@ -39,7 +55,37 @@ namespace Android.OS
         public bool IsCurrentThread => System.Threading.Thread.CurrentThread == _thread;
         public System.Threading.Thread Thread => _thread;
 
-        internal void Enqueue(Action action) => _queue.Add(action);
+        private DateTime _lastIdle = DateTime.UtcNow;
+        private volatile bool _running;
+
+        /// <summary>Runs after each piece of main-thread work (the layout pass of the windows on screen).</summary>
+        internal static Action AfterMessage;
+
+        /// <summary>Exceptions that escaped work on the main thread (an app crash on a device).</summary>
+        public static List<Exception> Crashes { get; } = new List<Exception>();
+
+        /// <summary>True when nothing waits in the queue and the last work ended at least the given time ago.</summary>
+        public bool IsIdleFor(TimeSpan time) => !_running && _queue.Count == 0 && DateTime.UtcNow - _lastIdle >= time;
+
+        internal void Enqueue(Action action) { _lastIdle = DateTime.UtcNow; _queue.Add(action); }
+
+        private sealed class LooperSynchronizationContext : SynchronizationContext
+        {
+            private readonly Looper _looper;
+            public LooperSynchronizationContext(Looper looper) { _looper = looper; }
+            public override void Post(SendOrPostCallback d, object state) => _looper.Enqueue(() => d(state));
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (_looper.IsCurrentThread) d(state);
+                else
+                {
+                    using var done = new ManualResetEventSlim();
+                    _looper.Enqueue(() => { try { d(state); } finally { done.Set(); } });
+                    done.Wait();
+                }
+            }
+            public override SynchronizationContext CreateCopy() => this;
+        }
     }
 
     public class Handler : Java.Lang.Object

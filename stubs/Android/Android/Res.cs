@@ -115,6 +115,12 @@ namespace Android.Content.Res
             var reference = text.TrimStart('@', '+').Split('/');
             if (reference.Length != 2) return 0;
             var type = reference[0].Contains(':') ? reference[0].Split(':')[1] : reference[0];
+            if (reference[0].StartsWith("android:") && type == "id")
+            {
+                // The platform's own ids ("@android:id/list") are android.R's.
+                var field = typeof(Android.Resource.Id).GetField(reference[1].Replace("_", ""), BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
+                if (field != null) return (int)field.GetValue(null);
+            }
             return IdOf(type, reference[1]);
         }
 

@@ -468,7 +468,7 @@ namespace Android.Views
             if (attrs.Android("background") is string background)
             {
                 if (background.StartsWith("#")) Background = new ColorDrawable(new Color(ResourceTable.ParseColor(background)));
-                else if (ResourceTable.IdOfReference(background) is var bg && bg != 0) BackgroundResourceId = bg;
+                else if (ResourceTable.IdOfReference(background) is var bg && bg != 0) SetBackgroundResource(bg);
             }
         }
 

@@ -551,12 +551,16 @@ namespace Android.Widget
         public event EventHandler DismissEvent;
         public void SetBackgroundDrawable(Drawable background) { }
         public void ShowAsDropDown(View anchor) => ShowAsDropDown(anchor, 0, 0);
-        public void ShowAsDropDown(View anchor, int xoff, int yoff) { Anchor = anchor; IsShowing = true; }
+        public void ShowAsDropDown(View anchor, int xoff, int yoff) { Anchor = anchor; Shown(); }
         public void ShowAsDropDown(View anchor, int xoff, int yoff, GravityFlags gravity) => ShowAsDropDown(anchor, xoff, yoff);
-        public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) { Anchor = parent; IsShowing = true; }
+        public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) { Anchor = parent; Shown(); }
         public void Update() { }
         public void Update(int width, int height) { Width = width; Height = height; }
-        public void Dismiss() { if (!IsShowing) return; IsShowing = false; DismissEvent?.Invoke(this, EventArgs.Empty); }
+        public void Dismiss() { if (!IsShowing) return; IsShowing = false; lock (_showing) _showing.Remove(this); DismissEvent?.Invoke(this, EventArgs.Empty); }
+        private void Shown() { IsShowing = true; lock (_showing) { _showing.Remove(this); _showing.Add(this); } }
+        private static readonly List<PopupWindow> _showing = new List<PopupWindow>();
+        /// <summary>The popups on screen, the newest last.</summary>
+        public static IReadOnlyList<PopupWindow> Showing { get { lock (_showing) return _showing.ToList(); } }
     }
 
     public class ListPopupWindow : Java.Lang.Object
@@ -570,9 +574,12 @@ namespace Android.Widget
         public IListAdapter Adapter { get; private set; }
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
         public void SetAdapter(IListAdapter adapter) => Adapter = adapter;
-        public void Show() => IsShowing = true;
-        public void Dismiss() => IsShowing = false;
+        public void Show() { IsShowing = true; lock (_showing) { _showing.Remove(this); _showing.Add(this); } }
+        public void Dismiss() { IsShowing = false; lock (_showing) _showing.Remove(this); }
         public void PerformItemClick(int position) => ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, position));
+        private static readonly List<ListPopupWindow> _showing = new List<ListPopupWindow>();
+        /// <summary>The list popups on screen, the newest last.</summary>
+        public static IReadOnlyList<ListPopupWindow> Showing { get { lock (_showing) return _showing.ToList(); } }
     }
 
     public class PopupMenu : Java.Lang.Object
@@ -585,8 +592,11 @@ namespace Android.Widget
         public event EventHandler<DismissEventArgs> DismissEvent;
         public bool IsShowing { get; private set; }
         public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, Menu);
-        public void Show() => IsShowing = true;
-        public void Dismiss() { IsShowing = false; DismissEvent?.Invoke(this, new DismissEventArgs()); }
+        public void Show() { IsShowing = true; lock (_showing) { _showing.Remove(this); _showing.Add(this); } }
+        public void Dismiss() { IsShowing = false; lock (_showing) _showing.Remove(this); DismissEvent?.Invoke(this, new DismissEventArgs()); }
+        private static readonly List<PopupMenu> _showing = new List<PopupMenu>();
+        /// <summary>The popup menus on screen, the newest last.</summary>
+        public static IReadOnlyList<PopupMenu> Showing { get { lock (_showing) return _showing.ToList(); } }
         /// <summary>The user picks an item of the menu.</summary>
         public void PerformItemClick(IMenuItem item) { MenuItemClick?.Invoke(this, new MenuItemClickEventArgs(item)); Dismiss(); }
         public class MenuItemClickEventArgs : EventArgs { public MenuItemClickEventArgs(IMenuItem item) { Item = item; } public IMenuItem Item { get; } public bool Handled { get; set; } = true; }

@@ -71,16 +71,27 @@ namespace AndroidX.AppCompat.App
         public Button GetButton(int whichButton) => _buttonViews.TryGetValue(whichButton, out var b) ? b : _buttonViews[whichButton] = new Button(Context) { Text = _buttons.TryGetValue(whichButton, out var d) ? d.Text : null };
 
         /// <summary>The user taps one of the dialog's buttons (-1 positive, -2 negative, -3 neutral).</summary>
-        public void PerformButtonClick(int which)
+        public override void PerformButtonClick(int which)
         {
             if (_buttons.TryGetValue(which, out var button)) button.Handler?.Invoke(this, new DialogClickEventArgs(which));
+            Dismiss();
+        }
+
+        private string[] _items;
+        private EventHandler<DialogClickEventArgs> _itemsHandler;
+        public override string ShownTitle => Title;
+        public override string ShownMessage => Message;
+        public override IReadOnlyDictionary<int, string> ShownButtons => _buttons.ToDictionary(b => b.Key, b => b.Value.Text);
+        public override IReadOnlyList<string> ShownItems => _items ?? Array.Empty<string>();
+        public override void PerformItemClick(int index)
+        {
+            _itemsHandler?.Invoke(this, new DialogClickEventArgs(index));
             Dismiss();
         }
 
         public class Builder : Java.Lang.Object
         {
             private readonly AlertDialog _dialog;
-            private EventHandler<DialogClickEventArgs> _itemsHandler;
             public Builder(Context context) { _dialog = new AlertDialog(context); }
             public Builder(Context context, int themeResId) : this(context) { }
             public Context Context => _dialog.Context;
@@ -96,9 +107,8 @@ namespace AndroidX.AppCompat.App
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { _dialog._buttons[(int)DialogButtonType.Neutral] = (text, handler); return this; }
             public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(_dialog.Context.GetString(textId), handler);
             public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(_dialog.Context.GetString(textId), handler);
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { Items = items; _itemsHandler = handler; return this; }
+            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { _dialog._items = items; _dialog._itemsHandler = handler; return this; }
             public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener listener) { _dialog.DismissEvent += (s, e) => listener.OnDismiss(_dialog); return this; }
-            internal string[] Items { get; private set; }
             public AlertDialog Create() => _dialog;
             public AlertDialog Show() { _dialog.Show(); return _dialog; }
         }
@@ -367,6 +377,9 @@ namespace AndroidX.ViewPager.Widget
             if (_items.TryGetValue(_currentItem, out var current)) _adapter.SetPrimaryItem(this, _currentItem, current);
             _adapter.FinishUpdate(this);
         }
+
+        /// <summary>True for the view of the page on screen; its neighbours are kept but not seen.</summary>
+        public bool IsCurrentPage(View child) => _adapter != null && _items.TryGetValue(_currentItem, out var page) && _adapter.IsViewFromObject(child, page);
 
         public void AddOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Add(listener);
         public void RemoveOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Remove(listener);

@@ -309,12 +309,24 @@ namespace AndroidX.Fragment.App
         public void SetStyle(int style, int theme) { }
     }
 
+    /// <summary>A fragment around a list: the list is the view with the platform's id "list" in its view.</summary>
     public class ListFragment : Fragment
     {
-        public Android.Widget.IListAdapter ListAdapter { get; set; }
-        public Android.Widget.ListView ListView { get; private set; }
+        private Android.Widget.IListAdapter _adapter;
+        private Android.Widget.ListView _list;
+        public Android.Widget.IListAdapter ListAdapter { get => _adapter; set { _adapter = value; if (ListView != null) ListView.Adapter = value; } }
+        public Android.Widget.ListView ListView
+        {
+            get
+            {
+                if (_list != null || View == null) return _list;
+                _list = View as Android.Widget.ListView ?? View.FindViewById<Android.Widget.ListView>(Android.Resource.Id.List);
+                if (_list != null) _list.ItemClick += (s, e) => OnListItemClick(_list, e.View, e.Position, e.Id);
+                return _list;
+            }
+        }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) =>
-            ListView = new Android.Widget.ListView(inflater.Context) { Adapter = ListAdapter };
+            new Android.Widget.ListView(inflater.Context) { Id = Android.Resource.Id.List, Adapter = ListAdapter };
         public virtual void OnListItemClick(Android.Widget.ListView l, View v, int position, long id) { }
     }
 
@@ -332,6 +344,18 @@ namespace AndroidX.Fragment.App
         protected override void OnPause() { _fragmentManager?.DispatchPause(); base.OnPause(); }
         protected override void OnStop() { _fragmentManager?.DispatchStop(); base.OnStop(); }
         protected override void OnDestroy() { _fragmentManager?.DispatchDestroy(); base.OnDestroy(); }
+
+        protected override IMenu CreateOptionsMenu()
+        {
+            var menu = base.CreateOptionsMenu();
+            foreach (var fragment in _fragmentManager?.Fragments ?? new List<Fragment>())
+                if (fragment.HasOptionsMenu && fragment.IsVisible) fragment.OnCreateOptionsMenu(menu, new MenuInflater());
+            return menu;
+        }
+
+        public override bool PerformOptionsItemSelected(IMenuItem item) =>
+            base.PerformOptionsItemSelected(item) ||
+            (_fragmentManager?.Fragments ?? new List<Fragment>()).Any(f => f.HasOptionsMenu && f.IsVisible && f.OnOptionsItemSelected(item));
 
         protected override void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
         {

@@ -168,7 +168,7 @@ namespace TellaRa.Droid.Utils.RecyclerSwipeLayout.Implements
 
             // The adapter must implement the swipe interface, because GetSwipeLayoutId casts to it
             // to find the layout id.
-            if (!(adapter is ISwipeItemMangerInterface))
+            if (!(adapter is ISwipeAdapterInterface))
             {
                 throw new IllegalArgumentException("adapter should implement the SwipeAdapterInterface");
             }
@@ -183,7 +183,7 @@ namespace TellaRa.Droid.Utils.RecyclerSwipeLayout.Implements
                 throw new IllegalArgumentException("Adapter can not be null");
             }
 
-            if (!(adapter is ISwipeItemMangerInterface))
+            if (!(adapter is ISwipeAdapterInterface))
             {
                 throw new IllegalArgumentException("adapter should implement the SwipeAdapterInterface");
             }

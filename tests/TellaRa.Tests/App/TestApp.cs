@@ -1,0 +1,80 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Looper = Android.OS.Looper;
+using Launcher;
+using TellaRa.Backend;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TellaRa.Tests.App;
+
+/// <summary>
+/// The app on the stand-in phone, signed in against the stand-in backend, driven with the launcher's
+/// commands. One backend and one phone serve the whole test run (the app's settings are read once
+/// per process); each Start gives the backend its data file and the phone empty storage.
+/// </summary>
+public sealed class TestApp : IDisposable
+{
+    public static BackendServer Backend { get; private set; }
+    private static string _device;
+
+    public Phone Phone { get; } = new Phone();
+
+    /// <summary>Before any test touches the app: the phone's storage and the app's settings point at this run's own folder and backend.</summary>
+    [ModuleInitializer]
+    internal static void PointTheAppAtTheStandIn()
+    {
+        _device = Path.Combine(Path.GetTempPath(), "tellara-tests-" + Environment.ProcessId);
+        Environment.SetEnvironmentVariable("HOME", _device);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_device, ".local", "share"));
+        Backend = new BackendServer();
+        Backend.Start();
+        Environment.SetEnvironmentVariable("TELLARA_HOST", Backend.Host);
+        Environment.SetEnvironmentVariable("TELLARA_SCHEME", "http");
+    }
+
+    /// <summary>A data file under the tests' Data folder, e.g. "Start/guardian.json".</summary>
+    public static string Data(string name) => Path.Combine(AppContext.BaseDirectory, "Data", name);
+
+    /// <summary>Starts the app on an empty phone against the data file; it ends on the login screen.</summary>
+    public static TestApp Start(string dataFile)
+    {
+        var app = new TestApp();
+        app.Phone.Close();
+        // What the app stored on the phone before is gone: the secure store, the database and the web cache.
+        if (Directory.Exists(_device)) Directory.Delete(_device, true);
+        Directory.CreateDirectory(_device);
+        MonkeyCache.SQLite.Barrel.Current.EmptyAll();
+        lock (Looper.Crashes) Looper.Crashes.Clear();
+        Backend.Load(Data(dataFile));
+        app.Phone.Launch(Assembly.Load("TellaRa.Droid"));
+        app.Phone.Screen();
+        return app;
+    }
+
+    /// <summary>Signs in with the guardian button and goes through the app onboarding (data access and PIN) to the main page.</summary>
+    public TestApp SignIn(string pin = "123456")
+    {
+        Run("tap loginGuardianBtn");
+        Run("tap appOnboardingAcceptCondition");
+        Run("type appOnboardingPinField " + pin);
+        Run("type appOnboardingPinFieldReentry " + pin);
+        Run("tap nextOnboardingButton");
+        Assert.True(Phone.WaitFor(() => Phone.Top?.GetType().Name == "MainActivity"), "no main page after sign-in:\n" + Phone.Screen());
+        return this;
+    }
+
+    /// <summary>Carries out a launcher command and returns the screen it led to.</summary>
+    public string Run(string command) => Phone.Run(command);
+
+    public string Screen => Phone.Screen();
+
+    /// <summary>The name of the activity on top.</summary>
+    public string Top => Phone.Top?.GetType().Name;
+
+    public void Dispose()
+    {
+        Phone.Close();
+        lock (Looper.Crashes) Assert.True(Looper.Crashes.Count == 0, "the app crashed: " + string.Join("\n", Looper.Crashes));
+    }
+}
