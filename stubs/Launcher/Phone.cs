@@ -38,16 +38,13 @@ namespace Launcher
             WaitIdle();
         }
 
-        /// <summary>Ends the app's process as Android does when it is swiped away: every activity is finished.</summary>
+        /// <summary>Ends the app's process as Android does when it is swiped away: every activity is gone.</summary>
         public void Close()
         {
             OnMain(() =>
             {
-                foreach (var activity in ActivityStack.Activities.AsEnumerable().Reverse())
-                {
-                    try { activity.Finish(); }
-                    catch (Exception e) { lock (Looper.Crashes) Looper.Crashes.Add(e); }
-                }
+                try { ActivityStack.Clear(); }
+                catch (Exception e) { lock (Looper.Crashes) Looper.Crashes.Add(e); }
             });
             WaitIdle();
         }

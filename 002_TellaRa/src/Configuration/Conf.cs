@@ -44,10 +44,14 @@ namespace TellaRa.Configuration
         public static readonly string BasicAuthUserName = System.Environment.GetEnvironmentVariable("TELLARA_BASIC_AUTH_USER") ?? string.Empty;
         public static readonly string BasicAuthUserPassword = System.Environment.GetEnvironmentVariable("TELLARA_BASIC_AUTH_PASSWORD") ?? string.Empty;
 
+        public const string AppSetting = "TELLARA_APP";
+
         /// <summary>
-        /// This client is the private (guardian and child) app.
+        /// The code builds two apps: the private one (guardians and children) and, where the
+        /// TELLARA_APP setting says "staff", the staff one (employees). Read on each use.
         /// </summary>
-        public static readonly bool IsStaffApp = false;
+        public static bool IsStaffApp =>
+            string.Equals(System.Environment.GetEnvironmentVariable(AppSetting)?.Trim(), "staff", StringComparison.OrdinalIgnoreCase);
 
         public const string DBName = "TellaRa.db3";
 

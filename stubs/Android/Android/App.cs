@@ -158,6 +158,16 @@ namespace Android.App
     /// <summary>The activities on screen, the top one resumed.</summary>
     public static class ActivityStack
     {
+        /// <summary>The app's process ends (swiped away): every activity is destroyed, none is resumed again, and dialogs and popups go with them.</summary>
+        public static void Clear()
+        {
+            List<Activity> all;
+            lock (Stack) { all = Stack.ToList(); Stack.Clear(); }
+            foreach (var activity in all.AsEnumerable().Reverse()) activity.Destroy();
+            foreach (var dialog in Dialog.Showing) dialog.Hide();
+            foreach (var popup in Android.Widget.PopupWindow.Showing) popup.Dismiss();
+        }
+
         private static readonly List<Activity> Stack = new List<Activity>();
 
         public static Activity Current { get { lock (Stack) return Stack.LastOrDefault(); } }

@@ -36,9 +36,10 @@ public sealed class TestApp : IDisposable
     /// <summary>A data file under the tests' Data folder, e.g. "Start/guardian.json".</summary>
     public static string Data(string name) => Path.Combine(AppContext.BaseDirectory, "Data", name);
 
-    /// <summary>Starts the app on an empty phone against the data file; it ends on the login screen.</summary>
-    public static TestApp Start(string dataFile)
+    /// <summary>Starts the app (the staff app where asked) on an empty phone against the data file; it ends on the login screen.</summary>
+    public static TestApp Start(string dataFile, bool staffApp = false)
     {
+        Environment.SetEnvironmentVariable("TELLARA_APP", staffApp ? "staff" : null);
         var app = new TestApp();
         app.Phone.Close();
         // What the app stored on the phone before is gone: the secure store, the database and the web cache.
