@@ -572,7 +572,8 @@ namespace Android.Views
         public void SetOnTouchListener(IOnTouchListener listener) => _onTouch = listener;
         public void SetOnKeyListener(IOnKeyListener listener) => _onKey = listener;
         public void SetOnDragListener(IOnDragListener listener) => _onDrag = listener;
-        public IOnFocusChangeListener OnFocusChangeListener { get => _onFocusChange; set => _onFocusChange = value; }
+        // One focus listener a view, as on Android: the FocusChange event is a listener too, so setting one drops the other's handlers.
+        public IOnFocusChangeListener OnFocusChangeListener { get => _onFocusChange; set { _onFocusChange = value; FocusChange = null; } }
 
         public bool HasOnClickListeners => _onClick != null || Click != null;
 

@@ -325,8 +325,16 @@ namespace Android.Widget
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
         public void SetAdapter<T>(T adapter) where T : IListAdapter => Adapter = adapter;
         public virtual bool EnoughToFilter() => TextFormatted.Length() >= Threshold;
-        public void ShowDropDown() => IsPopupShowing = true;
-        public void DismissDropDown() => IsPopupShowing = false;
+        // The drop-down is a list of the adapter's rows in a popup under the field; a row takes the tap itself.
+        private PopupWindow _dropDown;
+        public void ShowDropDown()
+        {
+            IsPopupShowing = true;
+            _dropDown ??= new PopupWindow(new ListView(Context), ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
+            ((ListView)_dropDown.ContentView).Adapter = Adapter;
+            _dropDown.ShowAsDropDown(this);
+        }
+        public void DismissDropDown() { IsPopupShowing = false; _dropDown?.Dismiss(); }
         public void PerformItemClick(int position) => ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, this, position, position));
     }
 
