@@ -132,7 +132,9 @@ namespace TellaRa.Services.Singleton
 
         /// <summary>
         /// Waits until the session would run out; activity in the meantime moves that time, so
-        /// the wait is measured again from the last active time until it really has run out.
+        /// the wait is measured again from the last active time. A session that runs out asks for
+        /// the PIN (unless sign-in or onboarding is showing), and the countdown goes on: the next
+        /// sign-in or activity starts the session afresh.
         /// </summary>
         private static async Task CountDown(CancellationToken token)
         {
@@ -144,23 +146,12 @@ namespace TellaRa.Services.Singleton
                     var remaining = lastActive + SessionTimeout - DateTime.UtcNow;
                     if (remaining <= TimeSpan.Zero)
                     {
-                        break;
+                        SessionExpired();
+                        remaining = SessionTimeout;
                     }
 
                     await Task.Delay(remaining, token);
                 }
-
-                lock (_lock)
-                {
-                    if (token.IsCancellationRequested)
-                    {
-                        return;
-                    }
-
-                    _countingThread = null;
-                }
-
-                SessionExpired();
             }
             catch (TaskCanceledException)
             {
