@@ -43,8 +43,8 @@ namespace TellaRa.Droid.CustomViews
             Orientation = Orientation.Horizontal;
             _textView = new TextView(context);
             _switchLayout = new LinearLayout(context) { Orientation = Orientation.Horizontal };
-            _onButton = new Button(context);
-            _offButton = new Button(context);
+            _onButton = new Button(context) { Id = Resource.Id.threeStateSwitchOn };
+            _offButton = new Button(context) { Id = Resource.Id.threeStateSwitchOff };
             _switchLayout.AddView(_onButton);
             _switchLayout.AddView(_offButton);
             AddView(_textView);
@@ -180,7 +180,7 @@ namespace TellaRa.Droid.CustomViews
 
         private void UpdateLayoutVisibility()
         {
-            _textView.Visibility = _showText && !_hideSwitchesAndTextLayout ? ViewStates.Visible : ViewStates.Gone;
+            _textView.Visibility = _showText ? ViewStates.Visible : ViewStates.Gone;
             _switchLayout.Visibility = _showSwitch && !_hideSwitchesAndTextLayout ? ViewStates.Visible : ViewStates.Gone;
         }
     }

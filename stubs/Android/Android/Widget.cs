@@ -407,8 +407,9 @@ namespace Android.Widget
         public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Switch(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        public Drawable ThumbDrawable { get; set; }
-        public Drawable TrackDrawable { get; set; }
+        // A switch is drawn with the platform's thumb and track until others are set.
+        public Drawable ThumbDrawable { get; set; } = new ColorDrawable();
+        public Drawable TrackDrawable { get; set; } = new ColorDrawable();
         protected Switch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public ColorStateList ThumbTintList { get; set; }
         public ColorStateList TrackTintList { get; set; }

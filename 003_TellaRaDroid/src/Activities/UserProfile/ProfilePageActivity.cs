@@ -109,7 +109,7 @@ namespace TellaRa.Droid.Activities.UserProfile
                     StartActivity(new Intent(this, typeof(MasterDataActivity)));
                     break;
                 case ProfileOption.AdditionalData:
-                    StartActivity(ProfileAdditionalMasterdataActivity.NewIntent(this, new AdditionalMasterDataViewModel()));
+                    StartActivity(ProfileAdditionalMasterdataActivity.NewIntent(this, new AdditionalMasterDataViewModel { NotOnBoarding = true }));
                     break;
                 case ProfileOption.Settings:
                     StartActivity(SettingsOverviewActivity.NewIntent(this));

@@ -1,0 +1,122 @@
+using TellaRa.Tests.App;
+
+namespace TellaRa.Tests.Session;
+
+/// <summary>
+/// The signed-in guardian's profile page (the profile bar's picture) and what it leads to. A
+/// screen takes one tap a second (HandlingStressClickHelper), so a second tap on it waits.
+/// </summary>
+public class ProfileAndSettingsTests
+{
+    private static TestApp OpenProfilePage()
+    {
+        var app = TestApp.Start("Session/guardian.json").SignIn();
+        Assert.Contains("[profilePageName] \"Gitte Berg\"", app.Run("tap profilebar_settings"));
+        return app;
+    }
+
+    [Fact]
+    public void MasterDataEditRefusesLettersInAPhoneNumberAndSendsTheChangedNumber()
+    {
+        using var app = OpenProfilePage();
+        Assert.Contains("field \"12345678\"", app.Run("tap CONTACT_INFORMATION"));
+        app.Run("tap toolbarRightBtn");
+        app.Run("wait 1000");
+
+        app.Run("type mobilePhone 99abc");
+        app.Run("tap toolbarRightBtn");
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("PROFILE_MASTERDATA_VALIDATION_ERROR_GENERAL")), app.Screen);
+        Assert.Empty(TestApp.Backend.RequestsFor("profiles.updateProfileMasterData"));
+
+        app.Run("tap customDialogConfirmBtn");
+        app.Run("wait 1000");
+        app.Run("type mobilePhone 99887766");
+        app.Run("tap toolbarRightBtn");
+        Assert.True(app.Phone.WaitFor(() => TestApp.Backend.RequestsFor("profiles.updateProfileMasterData").Count == 1), app.Screen);
+        var update = TestApp.Backend.RequestsFor("profiles.updateProfileMasterData")[0];
+        Assert.Equal(("100", "99887766"), (update["institutionProfilesMasterData[0][institutionProfileId]"], update["institutionProfilesMasterData[0][mobilePhoneNumber]"]));
+    }
+
+    [Fact]
+    public void AdditionalMasterDataAnswerIsSentAndTheRevisionHistoryListsWhoAnswered()
+    {
+        using var app = OpenProfilePage();
+        Assert.Contains("\"ADDITIONAL_ANSWER_NO\"", app.Run("tap PROFILE_MENU_ADDITIONALDATA"));
+        app.Run("tap ProfileAdditionalMasterdToolbarRightBtn");
+        app.Run("type AdditionMasterDataViewResponseEdit Gluten");
+        app.Run("tap ProfileAdditionalMasterdToolbarRightBtn");
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("ADDITIONAL_MASTER_DATA_REVISION_HISTORY")), app.Screen);
+        var update = Assert.Single(TestApp.Backend.RequestsFor("profiles.updateAdditionalDataResponses"));
+        Assert.Equal(("42", "Gluten"), (update["instProfilesAdditionalDataResponses[0][additionalDataResponses][0][additionalDataId]"],
+            update["instProfilesAdditionalDataResponses[0][additionalDataResponses][0][response]"]));
+
+        var history = app.Run("tap profileAddMasterdataRevisionHistoryTextView");
+        Assert.Equal("AdditionalDataRevisionPageActivity", app.Top);
+        Assert.Contains("Lene Lærer onsdag d. 10. jan., kl. 09:00", history);
+    }
+
+    [Fact]
+    public void ConsentAndNotificationSettingChangesAreSent()
+    {
+        using var app = OpenProfilePage();
+        app.Run("tap CONTACT_INFORMATION");
+        Assert.Contains("\"Mine kontaktoplysninger må vises\" \"CONSENT_ON\"", app.Run("tap SHARING_INFORMATION"));
+        app.Run("tap appToolbar_rightButton");
+        app.Run("tap threeStateSwitchOff");
+        app.Run("tap appToolbar_rightButton");
+        var consent = Assert.Single(TestApp.Backend.RequestsFor("consents.updateConsentResponses"));
+        Assert.Equal(("1", "declined"), (consent["instProfileConsentUpdates[0][institutionProfileConsentUpdates][0][consentId]"],
+            consent["instProfileConsentUpdates[0][institutionProfileConsentUpdates][0][answer]"]));
+
+        app.Run("back");
+        app.Run("back");
+        app.Run("tap PROFILE_MENU_DEVICES");
+        Assert.Contains("\"NOTIFICATION_SETTINGS_MEDIA\" [ ]", app.Run("tap Messages"));
+        app.Run("tap NOTIFICATION_SETTINGS_MEDIA");
+        app.Run("tap toolbar_save");
+        var settings = Assert.Single(TestApp.Backend.RequestsFor("notifications.setNotificationSettingsForActiveProfile"));
+        Assert.Equal(("true", "1800"), (settings["notifyGallery"], settings["scheduledTime"]));
+        Assert.Equal("SettingsOverviewActivity", app.Top);
+    }
+
+    [Fact]
+    public void DeviceSettingsListTheDevicesAndPutTheChosenStartPageAndShortcutOnTheTabBar()
+    {
+        using var app = OpenProfilePage();
+        app.Run("tap PROFILE_MENU_DEVICES");
+        Assert.Contains("\"Tablet\"", app.Run("tap History"));
+        Assert.Contains("APP_PROFILE_SETTINGS_FRONT_PAGE_SETTINGS_ASK_FOR_RESTART", app.Run("tap GALLERY_TITLE"));
+        app.Run("dialog ok");
+
+        app.Run("restart");
+        app.Run("type et_pin 123456");
+        app.Run("tap btnEnterPin");
+        Assert.True(app.Phone.WaitFor(() => app.Top == "MainActivity"), app.Screen);
+        Assert.Matches("\"Gallery\"\\s+\"Overview\"", app.Screen);
+
+        app.Run("tap profilebar_settings");
+        app.Run("tap PROFILE_MENU_DEVICES");
+        app.Run("tap editGenies");
+        app.Run("tap Messages");
+        app.Run("tap GROUPS_LABEL");
+        app.Run("back");
+        app.Run("back");
+        var main = app.Run("back");
+        Assert.Equal("MainActivity", app.Top);
+        Assert.Matches("\"Gallery\"\\s+\"Overview\"\\s+\"GROUPS_LABEL\"\\s+\"Calendar\"", main);
+    }
+
+    [Fact]
+    public void GeneralTermsListTheInstitutionsPoliciesAndLogOutEndsOnTheLoginScreen()
+    {
+        using var app = OpenProfilePage();
+        Assert.Contains("Persondatapolitik for Nordby Skole(Nordby Skole)  og Persondatapolitik for Nordby SFO", app.Run("tap PROFILE_MENU_GENERALTERMS"));
+        app.Run("back");
+        app.Run("wait 1000");
+
+        app.Run("tap PROFILE_LOG_OUT_TEXT");
+        app.Run("dialog positive");
+        Assert.Equal("LoginActivity", app.Top);
+        Assert.NotEmpty(TestApp.Backend.RequestsFor("notifications.unregisterDevice"));
+    }
+}
