@@ -401,6 +401,19 @@ namespace TellaRa.ViewModels.Message
                 .Select(x => x.Id).Distinct().ToList();
         }
 
+        /// <summary>
+        /// Adds the chosen recipients to an existing thread.
+        /// </summary>
+        public async Task<bool> AddRecipientsToThread(long threadId, long? commonInboxId)
+        {
+            return await _messageServiceManager.AddRecipientsToThread(new AddRecipientArguments
+            {
+                ThreadId = threadId,
+                Recipients = (await ToApiRecipients(Recipients)).ToList(),
+                CommonInboxId = commonInboxId
+            });
+        }
+
         #endregion
 
         #region Sending

@@ -84,10 +84,48 @@ namespace TellaRa.ViewModels.Message
         /// </summary>
         public AulaTaskScheduler RefreshTaskScheduler { get; } = new AulaTaskScheduler(TimeSpan.FromMinutes(1));
 
-        public FilterAndSortType Filter { get; set; } = FilterAndSortType.FilterAll;
-        public FilterAndSortType SortType { get; set; } = FilterAndSortType.SortDate;
+        private FilterAndSortType _filter = FilterAndSortType.FilterAll;
+        private FilterAndSortType _sortType = FilterAndSortType.SortDate;
+        private bool _searchActive;
+
+        public FilterAndSortType Filter
+        {
+            get => _filter;
+            set
+            {
+                _filter = value;
+                _presenter?.OnFilterChanged(value);
+            }
+        }
+
+        /// <summary>
+        /// Choosing the sort that is already chosen turns its direction around.
+        /// </summary>
+        public FilterAndSortType SortType
+        {
+            get => _sortType;
+            set
+            {
+                if (_sortType == value)
+                {
+                    SortOrder = SortOrder == SortOrderEnum.Descending ? SortOrderEnum.Ascending : SortOrderEnum.Descending;
+                }
+                _sortType = value;
+                _presenter?.OnSortChanged(value, SortOrder);
+            }
+        }
+
         public SortOrderEnum SortOrder { get; set; } = SortOrderEnum.Descending;
-        public bool SearchActive { get; set; }
+
+        public bool SearchActive
+        {
+            get => _searchActive;
+            set
+            {
+                _searchActive = value;
+                _presenter?.OnSearchActiveChanged(value);
+            }
+        }
         public int Page { get; set; }
         public bool ShouldLoadMoreMessages { get; private set; }
         public MessageOverviewCellData FocusingCell { get; set; }
@@ -126,10 +164,13 @@ namespace TellaRa.ViewModels.Message
             _presenter = presenter;
         }
 
+        /// <summary>
+        /// Restores the saved state before the view exists, so the presenter is not told.
+        /// </summary>
         public void SetInitialFilterSort(FilterAndSortType filter, FilterAndSortType sortType, SortOrderEnum sortOrder)
         {
-            Filter = filter;
-            SortType = sortType;
+            _filter = filter;
+            _sortType = sortType;
             SortOrder = sortOrder;
         }
 
@@ -239,7 +280,7 @@ namespace TellaRa.ViewModels.Message
         /// </summary>
         public async Task GetBundledMessageForMessage(MessageOverviewCellData bundleHeader, CancellationToken ctoken)
         {
-            var bundleId = bundleHeader.BundleId ?? bundleHeader.ThreadId;
+            var bundleId = bundleHeader.SubscriptionId;
             var response = await _messageServiceManager.GetThreadsInBundleList(new GetThreadsInBundleArguments(bundleId), ctoken);
             if (ctoken.IsCancellationRequested || response?.Data?.Threads == null)
             {

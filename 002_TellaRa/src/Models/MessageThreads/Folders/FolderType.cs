@@ -13,6 +13,6 @@ public enum FolderType
     Normal = 0,
     Deleted = 1,
     ButtonCell = 2,
-    CustomFolder = Normal,
+    CustomFolder = ButtonCell,
     AddNewSubFolder = ButtonCell
 }

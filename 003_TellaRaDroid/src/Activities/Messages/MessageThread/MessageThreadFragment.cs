@@ -1,15 +1,21 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Droid.Activities.Common.BaseActivities;
+using TellaRa.CustomViews.AulaActionSheet;
 using TellaRa.Droid.Activities.CreateMessage;
+using TellaRa.Droid.Activities.Messages.MessageFolder;
+using TellaRa.Droid.Activities.Partials;
+using TellaRa.Droid.CustomViews.AndroidActionSheet;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.CustomViews.Attachment;
 using TellaRa.Droid.Utils;
 using TellaRa.Enums.Messages;
+using TellaRa.Enums.Messages.ThreadDetails;
 using TellaRa.Models.Common;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.SQLiteData;
@@ -36,6 +42,7 @@ namespace TellaRa.Droid.Activities.Messages.MessageThread
         private ProgressBar _pbLoading;
         private ViewGroup _exportBar;
         private Button _exportButton;
+        private ImageButton _moreButton;
         private readonly HandlingStressClickHelper _stressClickHelper = new HandlingStressClickHelper();
 
         public MessageListViewModel MessageListViewModel { get; private set; }
@@ -68,6 +75,9 @@ namespace TellaRa.Droid.Activities.Messages.MessageThread
             _pbLoading = view.FindViewById<ProgressBar>(Resource.Id.pbLoading);
             _exportBar = view.FindViewById<ViewGroup>(Resource.Id.llThreadExport);
             _exportButton = view.FindViewById<Button>(Resource.Id.btThreadExport);
+            _moreButton = view.FindViewById<ImageButton>(Resource.Id.btThreadMore);
+            _moreButton.ContentDescription = ThreadSubscriptionInfoViewModel.DROPDOWN_TXT;
+            _moreButton.Click += (s, e) => _stressClickHelper.Run(ShowMoreMenu);
 
             _subject.Text = _threadSubscriptionInfo?.Subject;
             _sendButton.Text = "BUTTON_SEND".Translate();
@@ -202,6 +212,72 @@ namespace TellaRa.Droid.Activities.Messages.MessageThread
 
             StartActivity(CreateMessageActivity.NewIntent(Activity, model));
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The thread's actions, as the thread's view model offers them.
+        /// </summary>
+        private void ShowMoreMenu()
+        {
+            var items = _threadSubscriptionInfo.GetMoreActionModels()
+                .Select(action => new ActionSheetItem(action.Text, () => OnMoreAction(action.Data))).ToArray();
+            AndroidActionSheet.ShowActionSheet(items, _moreButton);
+        }
+
+        private async void OnMoreAction(DropdownActionEnum action)
+        {
+            var thread = _threadSubscriptionInfo;
+            var dialogs = ServiceLocator.Current.GetInstance<ICrossPlatformDialogService>();
+            switch (action)
+            {
+                case DropdownActionEnum.Forwarding:
+                    await thread.ShowDocumentLinkForwardWarning(() => ForwardThreadOrSingleMessageHandler(null));
+                    break;
+                case DropdownActionEnum.AddRecipient:
+                    await thread.ShowDocumentLinkAddRecipientWarning(() => new AddRecipientsDialog(Activity, OnRecipientsChosen, thread.GetMessageFormViewModel()).Show());
+                    break;
+                case DropdownActionEnum.Leave:
+                    if (await dialogs.Show(ThreadSubscriptionInfoViewModel.LeaveThreadConfirmBoxText) && await thread.LeaveThread()) CloseThread();
+                    break;
+                case DropdownActionEnum.Delete:
+                    if (await thread.ShouldContinueDeleteThread(IsPrimaryThread) && await thread.DeleteThread()) CloseThread();
+                    break;
+                case DropdownActionEnum.MoveToFolder:
+                    var dialog = new DialogAddFolder(Activity, new[] { thread.ThreadId }, thread.FolderViewModel.CurrentFolder, null, IsPrimaryThread);
+                    dialog.AddSuccess += CloseThread;
+                    dialog.Show();
+                    break;
+                default:
+                    await (action switch
+                    {
+                        DropdownActionEnum.ToggleMute => thread.SendMuteRequest(),
+                        DropdownActionEnum.MarkAsImportant => thread.SendMarkRequest(),
+                        DropdownActionEnum.ToggleReadStatus => thread.SendUpdateSubscriptionStatusRequest(),
+                        DropdownActionEnum.ToggleSensitive => thread.SendChangeSensitiveRequest(),
+                        _ => Task.FromResult(false)
+                    });
+                    break;
+            }
+        }
+
+        private async void OnRecipientsChosen(object sender, MessageFormViewModel form)
+        {
+            if (await form.AddRecipientsToThread(_threadSubscriptionInfo.ThreadId, _threadSubscriptionInfo.CommonInboxId))
+            {
+                LoadMessages();
+            }
+        }
+
+        /// <summary>
+        /// A thread that is gone from the inbox closes its own screen; beside the list on tablets
+        /// the list removes it.
+        /// </summary>
+        private void CloseThread()
+        {
+            if (Activity is MessageThreadActivity)
+            {
+                Activity.Finish();
+            }
         }
 
         /// <summary>
