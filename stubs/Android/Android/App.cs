@@ -417,6 +417,7 @@ namespace Android.App
 
         public string Title { get; private set; }
         public string Message { get; private set; }
+        public void SetTitle(string title) => Title = title;
         internal readonly Dictionary<DialogButtonType, (string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons = new();
 
         /// <summary>The user taps one of the dialog's buttons.</summary>

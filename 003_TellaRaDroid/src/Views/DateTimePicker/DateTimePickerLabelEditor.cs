@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Android.App;
 using Android.Content;
 using Android.Util;
 using Android.Widget;
@@ -10,8 +11,9 @@ using TellaRa.Utils.ValidationPattern.Models;
 namespace TellaRa.Droid.Views.DateTimePicker
 {
     /// <summary>
-    /// A label that shows a date and/or time. Setting a value formats it by the picker type and
-    /// moves every related picker that no longer keeps its constraint with this one.
+    /// A label that shows a date and/or time. A tap opens the date dialog, then the time dialog, as
+    /// the picker type asks. Setting a value formats it by the picker type and moves every related
+    /// picker that no longer keeps its constraint with this one.
     /// </summary>
     public class DateTimePickerLabelEditor : TextView, IDateTimePicker, IControlWithValidation
     {
@@ -21,11 +23,69 @@ namespace TellaRa.Droid.Views.DateTimePicker
 
         public DateTimePickerLabelEditor(Context context) : base(context)
         {
+            Click += OnLabelClicked;
         }
 
         public DateTimePickerLabelEditor(Context context, IAttributeSet attrs) : base(context, attrs)
         {
+            Click += OnLabelClicked;
         }
+
+        /// <summary>
+        /// The dialogs open on the current value, or now when there is none; the date dialog keeps
+        /// to the minimum and maximum date. Cancelling a dialog runs OnCancelSetDateTime.
+        /// </summary>
+        private void OnLabelClicked(object sender, EventArgs e)
+        {
+            var current = _dateTime ?? System.DateTime.Now;
+            if (PickerType == DateTimePickerType.Time)
+            {
+                ShowTimeDialog(current);
+                return;
+            }
+
+            var dateDialog = new DatePickerDialog(Context, (s, args) =>
+            {
+                var picked = args.Date.Add(current.TimeOfDay);
+                if (PickerType.HasFlag(DateTimePickerType.Time))
+                {
+                    ShowTimeDialog(picked);
+                }
+                else
+                {
+                    DateTime = picked;
+                }
+            }, current.Year, current.Month - 1, current.Day);
+            if (MinimumDate > System.DateTime.MinValue)
+            {
+                dateDialog.DatePicker.MinDate = ToMillis(MinimumDate);
+            }
+            if (MaximumDate < System.DateTime.MaxValue)
+            {
+                dateDialog.DatePicker.MaxDate = ToMillis(MaximumDate);
+            }
+            dateDialog.DatePicker.UpdateDate(current.Year, current.Month - 1, current.Day);
+            ShowDialog(dateDialog);
+        }
+
+        private void ShowTimeDialog(DateTime date)
+        {
+            ShowDialog(new TimePickerDialog(Context, (s, args) => DateTime = date.Date.AddHours(args.HourOfDay).AddMinutes(args.Minute),
+                date.Hour, date.Minute, true));
+        }
+
+        private void ShowDialog(AlertDialog dialog)
+        {
+            if (!string.IsNullOrEmpty(DialogTitle))
+            {
+                dialog.SetTitle(DialogTitle);
+            }
+            dialog.CancelEvent += (s, args) => OnCancelSetDateTime?.Invoke();
+            dialog.Show();
+        }
+
+        private static long ToMillis(DateTime date) =>
+            (long)(date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
 
         public OnCancelSetDateTimeDialogDelegate OnCancelSetDateTime { get; set; }
 

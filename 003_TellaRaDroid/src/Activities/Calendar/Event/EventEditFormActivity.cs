@@ -1,22 +1,28 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.Droid.Activities.Common.BaseActivities;
+using TellaRa.Droid.CustomViews.AutoCompleteControl;
+using TellaRa.Droid.CustomViews.AutoCompleteControl.SearchRecipient;
+using TellaRa.Droid.Views.DateTimePicker;
+using TellaRa.Interfaces;
 using TellaRa.Models.Calendar;
 using TellaRa.Plugins.ProccessingDelegate;
-using TellaRa.Utils;
 using TellaRa.ViewModels.Calendar.EventEditForm;
 using TellaRa.Views.Calendar;
 
 namespace TellaRa.Droid.Activities.Calendar.Event
 {
     /// <summary>
-    /// Form that creates an event or edits one: subject, times, all-day, private and description
-    /// are bound to the EventEditFormViewModel, which validates and sends the request. A
+    /// Form that creates an event or edits one: subject, invitees, times, all-day, private and
+    /// description are bound to the EventEditFormViewModel, which validates and sends the request. A
     /// successful save runs the caller's callback and closes the form with Result.Ok.
     /// </summary>
     [Activity]
@@ -30,8 +36,9 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         private EventHandler _onSaved;
 
         private EditText _edtTitle;
-        private TextView _tvStart;
-        private TextView _tvEnd;
+        private AutoCompleteControlEditor _recipientsEditor;
+        private DateTimePickerLabelEditor _dtpStart;
+        private DateTimePickerLabelEditor _dtpEnd;
         private Switch _swAllDay;
         private Switch _swPrivate;
         private EditText _edtDescription;
@@ -86,13 +93,19 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             _edtTitle.Text = _viewModel.Title;
             _edtTitle.TextChanged += (sender, e) => _viewModel.Title = _edtTitle.Text;
 
-            _tvStart = FindViewById<TextView>(Resource.Id.eventEditFormStart);
-            _tvEnd = FindViewById<TextView>(Resource.Id.eventEditFormEnd);
+            BindRecipients();
+
+            _dtpStart = FindViewById<DateTimePickerLabelEditor>(Resource.Id.eventEditFormStart);
+            _dtpEnd = FindViewById<DateTimePickerLabelEditor>(Resource.Id.eventEditFormEnd);
 
             _swAllDay = FindViewById<Switch>(Resource.Id.eventEditFormAllDay);
             _swAllDay.Text = EventEditFormViewModel.AllDayTitleText;
             _swAllDay.Checked = _viewModel.AllDay;
-            _swAllDay.CheckedChange += (sender, e) => _viewModel.AllDay = e.IsChecked;
+            _swAllDay.CheckedChange += (sender, e) =>
+            {
+                _viewModel.AllDay = e.IsChecked;
+                BindTimes();
+            };
 
             _swPrivate = FindViewById<Switch>(Resource.Id.eventEditFormPrivate);
             _swPrivate.Text = EventEditFormViewModel.PrivateTitleText;
@@ -105,13 +118,42 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             _edtDescription.TextChanged += (sender, e) => _viewModel.Description = _edtDescription.Text;
 
             BindTimes();
+            _dtpStart.OnDateTimeChanged = () => _viewModel.StartDateTime = _dtpStart.DateTime ?? _viewModel.StartDateTime;
+            _dtpEnd.OnDateTimeChanged = () => _viewModel.EndDateTime = _dtpEnd.DateTime ?? _viewModel.EndDateTime;
             _btnSave.Click += async (sender, e) => await Save();
         }
 
+        /// <summary>
+        /// The invitees are searched through the recipient search of the event's institution.
+        /// </summary>
+        private void BindRecipients()
+        {
+            FindViewById<TextView>(Resource.Id.eventEditFormRecipientsLabel).Text = EventEditFormViewModel.RecipientTitleText;
+            _recipientsEditor = FindViewById<AutoCompleteControlEditor>(Resource.Id.eventEditFormRecipients);
+            var recipientsResult = FindViewById<RecyclerView>(Resource.Id.eventEditFormRecipientsResult);
+            var searchViewModel = SearchRecipientsAutoCompleteControlSelectionPageViewModel.Create(_viewModel.GetRecipientData);
+            _recipientsEditor.SetupControl(searchViewModel, new SearchRecipientAutoCompleteControlSelectionDelegate(searchViewModel), recipientsResult, new SearchRecipientAutoCompleteControlResultTableDelegate(this));
+            _recipientsEditor.Hint = EventEditFormViewModel.RecipientPlaceHolderText;
+            _recipientsEditor.SetSelectedData(_viewModel.Recipients.Cast<IControlWithText>());
+            _recipientsEditor.OnSelectionResultChanged = recipients =>
+            {
+                _viewModel.SetRecipientData(recipients);
+                return Task.CompletedTask;
+            };
+            _recipientsEditor.OnClearSelectionList += (sender, e) => _viewModel.SetRecipientData(Array.Empty<IControlWithText>());
+            _recipientsEditor.Visibility = _viewModel.AllowToInviteOther ? ViewStates.Visible : ViewStates.Gone;
+            _recipientsEditor.Disabled = !_viewModel.AllowToSelectForRecipient;
+        }
+
+        /// <summary>
+        /// An all-day event picks dates only.
+        /// </summary>
         private void BindTimes()
         {
-            _tvStart.Text = DateUtils.GetCommonDateTimeFormat(_viewModel.StartDateTime);
-            _tvEnd.Text = DateUtils.GetCommonDateTimeFormat(_viewModel.EndDateTime);
+            var pickerType = _viewModel.AllDay ? DateTimePickerType.Date : DateTimePickerType.DateTime;
+            _dtpStart.PickerType = _dtpEnd.PickerType = pickerType;
+            _dtpStart.DateTime = _viewModel.StartDateTime;
+            _dtpEnd.DateTime = _viewModel.EndDateTime;
         }
 
         private async Task Save()
