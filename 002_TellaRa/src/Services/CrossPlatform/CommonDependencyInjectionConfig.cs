@@ -26,6 +26,7 @@ namespace TellaRa.Services.CrossPlatform
             container.RegisterType<ISQLiteDelegateContextManager, SQLiteDelegatedContextManager>();
             container.RegisterType<IFileServiceManager, FileServiceManager>();
             container.RegisterType<INotificationServiceManager, NotificationServiceManager>();
+            container.RegisterType<IComeGoServiceManager, ComeGoServiceManager>();
             // The notification lists are shared state: every caller gets the one instance.
 #pragma warning disable CS0618
             container.RegisterFactory<INotificationDataManager>(_ => NotificationDataManager.Instance);
