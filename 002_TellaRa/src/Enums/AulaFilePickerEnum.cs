@@ -2,7 +2,9 @@ namespace TellaRa.Enums
 {
     /// <summary>
     /// Where a file or medium is picked from: the sheet offers these choices and the platform's
-    /// picker plugin opens the matching source. The plugin combines and tests them as flags.
+    /// picker plugin opens the matching source. The plugin combines and tests them as flags. The
+    /// callers name a source as the sheet labels it (Files, MediaLibrary, VideoCamera, ...), the plugin
+    /// as the picker it opens (FilesPicker, PhotoStorage, VideoCameraCapture, ...): both name one flag.
     /// </summary>
     [Flags]
     public enum AulaFilePickerEnum
@@ -10,20 +12,20 @@ namespace TellaRa.Enums
         Default = 0,
         Files = 1 << 0,
         FilesForMedia = 1 << 1,
-        FilesPicker = 1 << 2,
-        FilesPickerWithFileProvider = 1 << 3,
+        FilesPicker = Files,
+        FilesPickerWithFileProvider = FilesForMedia,
         MediaLibrary = 1 << 4,
-        GallerySelect = 1 << 5,
+        GallerySelect = AulaGallery,
         SingleImage = 1 << 6,
         PhotoCamera = 1 << 7,
-        PhotoStorage = 1 << 8,
+        PhotoStorage = MediaLibrary,
         VideoCamera = 1 << 9,
-        VideoCameraCapture = 1 << 10,
+        VideoCameraCapture = VideoCamera,
         AulaGallery = 1 << 11,
         OneDrive = 1 << 12,
-        CloudFileOneDrive = 1 << 13,
-        CloudFileOneDriveIntegrationDownload = 1 << 14,
-        CloudFileOneDriveIntegrationAttach = 1 << 15,
+        CloudFileOneDrive = OneDrive,
+        CloudFileOneDriveIntegrationDownload = DownloadMediaOneDrive,
+        CloudFileOneDriveIntegrationAttach = AttachFileOneDrive,
         AttachFileOneDrive = 1 << 16,
         DownloadMediaOneDrive = 1 << 17,
         DownloadMediaGoogleDrive = 1 << 18,
