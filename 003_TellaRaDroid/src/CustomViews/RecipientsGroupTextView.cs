@@ -28,6 +28,23 @@ namespace TellaRa.Droid.CustomViews
             RecipientTextView = new TextView(context);
             AddView(ImageView);
             AddView(RecipientTextView);
+            Click += (_, _) => OpenFullRecipientsPage();
+        }
+
+        /// <summary>
+        /// A tap on a label with recipients opens the full list of them.
+        /// </summary>
+        private void OpenFullRecipientsPage()
+        {
+            if (RecipientLabelViewModel?.Recipients == null || !RecipientLabelViewModel.ShouldPushToFullRecipientsPage)
+                return;
+            var page = new RecipientsDisplayPageViewModel(RecipientLabelViewModel, HasAction)
+            {
+                TitleIcon = TitleIcon,
+                OpenVacationAction = OpenVacationAction,
+                VacationRegistrationId = VacationRegistrationId
+            };
+            Context.StartActivity(Activities.Gallery.RecipientsViewActivity.NewIntent(Context, page, HasAction));
         }
 
         public ImageView ImageView { get; }
