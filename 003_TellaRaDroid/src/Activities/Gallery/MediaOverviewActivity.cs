@@ -7,9 +7,13 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
+using CommonServiceLocator;
 using TellaRa.Droid.Activities.Common.BaseActivities;
+using TellaRa.Droid.CustomViews.FullscreenMediaPlayer;
 using TellaRa.Droid.CustomViews.Gallery;
 using TellaRa.Droid.Utils;
+using TellaRa.Enums.Gallery;
+using TellaRa.Services.CrossPlatform;
 using TellaRa.ViewModels.Gallery.MediaFilesPlayerOverviewPage;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
@@ -18,7 +22,8 @@ namespace TellaRa.Droid.Activities.Gallery;
 /// <summary>
 /// Shows the media of an album or a set of attachments one at a time, starting at the chosen one,
 /// with a strip of all of them below. Swiping or tapping in the strip changes the chosen media;
-/// tapping the media hides or shows the bars.
+/// tapping a picture hides or shows the bars, tapping a video or sound plays it full screen. The
+/// options menu holds what may be done with the chosen media: download, delete, edit its tags.
 /// </summary>
 [Activity(ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenLayout | ConfigChanges.ScreenSize,
     Theme = "@style/AulaDetailsPageMaterialTheme",
@@ -79,13 +84,57 @@ public class MediaOverviewActivity : AulaBaseAppCompatActivity
     {
         _viewModel.ChoosingIndexFromNotDisabledFiles = position;
         _stripAdapter.SetSelectedItem(position);
+        InvalidateOptionsMenu();
     }
 
     private void OnMediaClicked(int position)
     {
+        var media = _viewModel.NotDisabledFiles.Value[position];
+        if (media.IsMediaPlayable)
+        {
+            StartActivity(FullscreenMediaPlayerActivity.NewIntent(this, FullscreenMediaPlayerActivityArguments.FromUrl(media.Url)));
+            return;
+        }
         var show = _toolbar.Visibility != ViewStates.Visible;
         _toolbar.SetVisibility(show);
         _stripContainer.SetVisibility(show);
+    }
+
+    private static readonly GalleryDropDownEnumeration[] HandledActions =
+        { GalleryDropDownEnumeration.Download, GalleryDropDownEnumeration.Delete, GalleryDropDownEnumeration.EditTags };
+
+    public override bool OnCreateOptionsMenu(IMenu menu)
+    {
+        if (_viewModel == null)
+            return true;
+        foreach (var action in _viewModel.MoreActionModels().Where(action => HandledActions.Contains(action.Data)))
+            menu.Add(0, (int)action.Data, 0, action.Text);
+        return true;
+    }
+
+    public override bool OnOptionsItemSelected(IMenuItem item)
+    {
+        var media = _viewModel.SelectedMedia;
+        switch ((GalleryDropDownEnumeration)item.ItemId)
+        {
+            case GalleryDropDownEnumeration.Download:
+                GalleryUtils.SaveMediasToGallery(this, media.Album?.Name, new[] { media });
+                return true;
+            case GalleryDropDownEnumeration.Delete:
+                DeleteMedia(media.Id);
+                return true;
+            case GalleryDropDownEnumeration.EditTags:
+                StartActivity(MediaTaggingPageActivity.NewIntent(this, _viewModel.GetTagViewModel()));
+                return true;
+        }
+        return base.OnOptionsItemSelected(item);
+    }
+
+    private async void DeleteMedia(long mediaId)
+    {
+        if (await ServiceLocator.Current.GetInstance<ICrossPlatformDialogService>().Show(_viewModel.DeleteWarningConfirmBoxTexts())
+            && await _viewModel.DeleteMedia(new[] { mediaId }))
+            Finish();
     }
 
     /// <summary>
