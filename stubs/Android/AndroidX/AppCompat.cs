@@ -345,8 +345,19 @@ namespace AndroidX.ViewPager.Widget
                 _adapter = value;
                 _currentItem = 0;
                 if (_adapter != null) _adapter.RegisterDataSetObserver(_observer ??= new Observer(this));
-                Populate();
+                if (!_firstLayout) Populate();
             }
+        }
+
+        /// <summary>As on Android, a new pager makes its pages at its first layout, not before.</summary>
+        private bool _firstLayout = true;
+
+        protected override void OnLayout(bool changed, int left, int top, int right, int bottom)
+        {
+            base.OnLayout(changed, left, top, right, bottom);
+            if (!_firstLayout) return;
+            _firstLayout = false;
+            Populate();
         }
 
         public int CurrentItem { get => _currentItem; set => SetCurrentItem(value, true); }
@@ -357,7 +368,7 @@ namespace AndroidX.ViewPager.Widget
             item = Math.Clamp(item, 0, _adapter.Count - 1);
             var changed = item != _currentItem;
             _currentItem = item;
-            Populate();
+            if (!_firstLayout) Populate();
             if (!changed) return;
             foreach (var l in _listeners.ToList()) l.OnPageSelected(item);
             PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
@@ -392,6 +403,7 @@ namespace AndroidX.ViewPager.Widget
             public Observer(ViewPager pager) { _pager = pager; }
             public override void OnChanged()
             {
+                if (_pager._firstLayout) return;
                 foreach (var kv in _pager._items.ToList())
                     if (_pager._adapter.GetItemPosition(kv.Value) == PagerAdapter.PositionNone) { _pager._adapter.DestroyItem(_pager, kv.Key, kv.Value); _pager._items.Remove(kv.Key); }
                 _pager.Populate();

@@ -194,7 +194,8 @@ namespace AndroidX.Fragment.App
         public bool IsAdded { get; internal set; }
         public bool IsVisible => IsAdded && !IsHidden && _view != null;
         public bool IsHidden { get; internal set; }
-        public bool IsResumed => Lifecycle.CurrentState == Lifecycle.State.Resumed;
+        /// <summary>As on Android, true from the start of OnResume to the start of OnPause.</summary>
+        public bool IsResumed { get; private set; }
         public bool IsDetached { get; internal set; }
         public bool IsRemoving { get; internal set; }
         public bool UserVisibleHint { get; set; } = true;
@@ -262,9 +263,10 @@ namespace AndroidX.Fragment.App
             }
         }
 
+        internal void ConfigurationChanged(Android.Content.Res.Configuration newConfig) { OnConfigurationChanged(newConfig); _childFragmentManager?.DispatchConfigurationChanged(newConfig); }
         internal void Start() { if (Lifecycle.CurrentState >= Lifecycle.State.Started || !IsAdded) return; OnStart(); Lifecycle.Move(Lifecycle.State.Started); _childFragmentManager?.DispatchStart(); }
-        internal void Resume() { if (Lifecycle.CurrentState >= Lifecycle.State.Resumed || !IsAdded) return; OnResume(); Lifecycle.Move(Lifecycle.State.Resumed); _childFragmentManager?.DispatchResume(); }
-        internal void Pause() { if (Lifecycle.CurrentState < Lifecycle.State.Resumed) return; _childFragmentManager?.DispatchPause(); OnPause(); Lifecycle.Move(Lifecycle.State.Started); }
+        internal void Resume() { if (Lifecycle.CurrentState >= Lifecycle.State.Resumed || !IsAdded) return; IsResumed = true; OnResume(); Lifecycle.Move(Lifecycle.State.Resumed); _childFragmentManager?.DispatchResume(); }
+        internal void Pause() { if (Lifecycle.CurrentState < Lifecycle.State.Resumed) return; _childFragmentManager?.DispatchPause(); IsResumed = false; OnPause(); Lifecycle.Move(Lifecycle.State.Started); }
         internal void Stop() { Pause(); if (Lifecycle.CurrentState < Lifecycle.State.Started) return; _childFragmentManager?.DispatchStop(); OnStop(); Lifecycle.Move(Lifecycle.State.Created); }
 
         internal void Detach()
@@ -339,6 +341,8 @@ namespace AndroidX.Fragment.App
         internal bool IsStarted => Lifecycle.CurrentState >= Lifecycle.State.Started;
         internal bool IsActivityResumed => Lifecycle.CurrentState >= Lifecycle.State.Resumed;
 
+        /// <summary>As on Android, the activity's fragments hear of the change too.</summary>
+        public override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { base.OnConfigurationChanged(newConfig); _fragmentManager?.DispatchConfigurationChanged(newConfig); }
         protected override void OnStart() { base.OnStart(); _fragmentManager?.DispatchStart(); }
         protected override void OnResume() { base.OnResume(); _fragmentManager?.DispatchResume(); }
         protected override void OnPause() { _fragmentManager?.DispatchPause(); base.OnPause(); }
@@ -438,8 +442,9 @@ namespace AndroidX.Fragment.App
                     case Op.Add: Add(fragment, containerId, tag); done.Add((Op.Add, fragment, containerId, tag)); break;
                     case Op.Remove: var at = fragment.Id; var t = fragment.Tag; Remove(fragment); done.Add((Op.Remove, fragment, at, t)); break;
                     case Op.Replace:
-                        foreach (var old in _added.Where(f => f.Id == containerId).ToList()) { Remove(old); done.Add((Op.Remove, old, containerId, old.Tag)); }
-                        Add(fragment, containerId, tag); done.Add((Op.Add, fragment, containerId, tag));
+                        // As on Android, a fragment that the container already holds stays as it is.
+                        foreach (var old in _added.Where(f => f.Id == containerId && f != fragment).ToList()) { Remove(old); done.Add((Op.Remove, old, containerId, old.Tag)); }
+                        if (!_added.Contains(fragment)) { Add(fragment, containerId, tag); done.Add((Op.Add, fragment, containerId, tag)); }
                         break;
                     case Op.Hide: fragment.IsHidden = true; if (fragment.View != null) fragment.View.Visibility = ViewStates.Gone; fragment.OnHiddenChanged(true); break;
                     case Op.Show: fragment.IsHidden = false; if (fragment.View != null) fragment.View.Visibility = ViewStates.Visible; fragment.OnHiddenChanged(false); break;
@@ -451,6 +456,7 @@ namespace AndroidX.Fragment.App
         }
 
         internal void DispatchStart() { foreach (var f in _added.ToList()) f.Start(); }
+        internal void DispatchConfigurationChanged(Android.Content.Res.Configuration newConfig) { foreach (var f in _added.ToList()) f.ConfigurationChanged(newConfig); }
         internal void DispatchResume() { foreach (var f in _added.ToList()) f.Resume(); }
         internal void DispatchPause() { foreach (var f in _added.ToList()) f.Pause(); }
         internal void DispatchStop() { foreach (var f in _added.ToList()) f.Stop(); }

@@ -64,7 +64,20 @@ namespace AndroidX.RecyclerView.Widget
                 _adapter.RegisterAdapterDataObserver(_observer);
                 _adapter.OnAttachedToRecyclerView(this);
             }
+            _scrolledSinceAdapter = false;
             Rebind();
+        }
+
+        /// <summary>As on Android, the first layout that shows a new adapter's rows tells the scroll
+        /// listeners (with dx = dy = 0) that the visible rows changed.</summary>
+        private bool _scrolledSinceAdapter;
+
+        protected override void OnLayout(bool changed, int l, int t, int r, int b)
+        {
+            base.OnLayout(changed, l, t, r, b);
+            if (_scrolledSinceAdapter || _adapter == null || _layoutManager == null || _holders.Count == 0) return;
+            _scrolledSinceAdapter = true;
+            foreach (var listener in _scrollListeners.ToList()) listener.OnScrolled(this, 0, 0);
         }
 
         public void SetLayoutManager(LayoutManager layout)

@@ -52,7 +52,7 @@ public class CustomCalendarViewMonth : LinearLayout
         _calendarMainViewModel = calendarMainViewModel;
         _calendarMainViewModel.OnViewDateChange += _ => LoadData();
         _calendarMainViewModel.OnSelectedDateChange += UpdateDateSelect;
-        Render();
+        LoadData();
     }
 
     /// <summary>
