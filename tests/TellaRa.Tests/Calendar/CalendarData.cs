@@ -1,0 +1,24 @@
+using System.Text.RegularExpressions;
+
+namespace TellaRa.Tests.Calendar;
+
+/// <summary>
+/// The calendar's data files give their dates relative to the day of the run: "{{day+N}}" is the
+/// date N days from today (yyyy-MM-dd) and "{{md+N}}" its month and day (MM-dd), so the events
+/// fall in the weeks that the calendar opens on.
+/// </summary>
+public static class CalendarData
+{
+    public static DateTime Day(int days) => DateTime.Today.AddDays(days);
+
+    /// <summary>The data file under Data/Calendar with its dates filled in, as a file for TestApp.Start.</summary>
+    public static string Dated(string name)
+    {
+        var text = File.ReadAllText(App.TestApp.Data("Calendar/" + name));
+        text = Regex.Replace(text, @"\{\{day([+-]\d+)\}\}", m => Day(int.Parse(m.Groups[1].Value)).ToString("yyyy-MM-dd"));
+        text = Regex.Replace(text, @"\{\{md([+-]\d+)\}\}", m => Day(int.Parse(m.Groups[1].Value)).ToString("MM-dd"));
+        var file = Path.Combine(Path.GetTempPath(), "tellara-calendar-" + Environment.ProcessId + "-" + name);
+        File.WriteAllText(file, text);
+        return file;
+    }
+}

@@ -1,0 +1,52 @@
+using Android.App;
+using Android.Views;
+using Android.Widget;
+using TellaRa.Tests.App;
+using static TellaRa.Tests.Calendar.CalendarData;
+
+namespace TellaRa.Tests.Calendar;
+
+public class CalendarViewTests
+{
+    [Fact]
+    public void TheCalendarTabShowsTheWeekInTheMonthGridAndTheListTheNextWeekWhenPickedAndTheDaysSideBySideInLandscape()
+    {
+        using var app = TestApp.Start(Dated("guardian.json")).SignIn();
+
+        var portrait = app.Run("tap \"Calendar\"");
+
+        Assert.Contains($"\"{Day(1).Day}•\"", portrait);
+        Assert.Contains("\"08.30\" \"14.00\" \"Skovtur\" \"AB\"", portrait);
+        Assert.Contains("\"18.00\" \"19.30\" \"Forældremøde\" \"AB\" \"BB\"", portrait);
+        Assert.DoesNotContain("Teater", portrait);
+        var week = Assert.Single(TestApp.Backend.RequestsFor("calendar.getEventsByProfileIdsAndResourceIds"));
+        Assert.Equal(new[] { "100", "201", "202" }, week.All("instProfileIds[]"));
+        Assert.StartsWith(Day(0).ToString("yyyy-MM-dd"), week["start"]);
+
+        var nextWeek = TapDay(app, Day(7));
+
+        Assert.Contains("\"10.00\" \"12.00\" \"Teater\" \"BB\"", nextWeek);
+        Assert.DoesNotContain("Skovtur", nextWeek);
+        Assert.StartsWith(Day(7).ToString("yyyy-MM-dd"), TestApp.Backend.RequestsFor("calendar.getEventsByProfileIdsAndResourceIds").Last()["start"]);
+
+        var landscape = app.Run("rotate");
+
+        Assert.Contains("CalendarLandscapeItemFragment", landscape);
+        Assert.Contains("\"Teater\"*", landscape);
+        Assert.Contains($"\"{Day(7).Day} ", landscape);
+    }
+
+    /// <summary>The user waits a moment (the calendar takes one tap a second) and taps the day in the month grid.</summary>
+    private static string TapDay(TestApp app, DateTime day)
+    {
+        app.Run("wait 1100");
+        if (day.Month != DateTime.Today.Month) app.Run("tap \">\"");
+        app.Run("wait 1100");
+        app.Phone.OnMain(() => Views(ActivityStack.Current.Window.DecorView).OfType<TextView>()
+            .First(v => v.Enabled && v.Text?.TrimEnd('•') == day.Day.ToString()).PerformClick());
+        return app.Run("wait 1500");
+    }
+
+    private static IEnumerable<View> Views(View root) =>
+        root is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Views(group.GetChildAt(i))).Prepend(root) : new[] { root };
+}
