@@ -111,11 +111,27 @@ namespace Google.Android.Material.Tabs
         public void SetupWithViewPager(AndroidX.ViewPager.Widget.ViewPager viewPager, bool autoRefresh)
         {
             _pager = viewPager;
-            RemoveAllTabs();
+            PopulateFromPager();
             var adapter = viewPager?.Adapter;
             if (adapter == null) return;
-            for (var i = 0; i < adapter.Count; i++) AddTab(NewTab().SetText(adapter.GetPageTitleFormatted(i)?.ToString()), i == viewPager.CurrentItem);
+            // As on Android, the tabs follow the adapter's later changes when autoRefresh is on.
+            if (autoRefresh) adapter.RegisterDataSetObserver(new PagerObserver(this));
             viewPager.PageSelected += (s, e) => { if (GetTabAt(e.Position) is Tab t && t != _selected) SelectTab(t); };
+        }
+
+        private void PopulateFromPager()
+        {
+            RemoveAllTabs();
+            var adapter = _pager?.Adapter;
+            if (adapter == null) return;
+            for (var i = 0; i < adapter.Count; i++) AddTab(NewTab().SetText(adapter.GetPageTitleFormatted(i)?.ToString()), i == _pager.CurrentItem);
+        }
+
+        private sealed class PagerObserver : global::Android.Database.DataSetObserver
+        {
+            private readonly TabLayout _tabs;
+            public PagerObserver(TabLayout tabs) => _tabs = tabs;
+            public override void OnChanged() => _tabs.PopulateFromPager();
         }
 
         public void SelectTab(Tab tab)
