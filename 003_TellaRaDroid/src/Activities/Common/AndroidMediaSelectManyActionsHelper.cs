@@ -8,7 +8,7 @@ namespace TellaRa.Droid.Activities.Common
     {
         /// <summary>
         /// Has no default arm, so any value not listed here throws SwitchExpressionException at
-        /// runtime.
+        /// runtime; the album and import screens offer download, delete and rotate besides.
         /// </summary>
         public static int GetImageResourceForSelectManyActions(MediaSelectManyAction option)
         {
@@ -18,7 +18,10 @@ namespace TellaRa.Droid.Activities.Common
                 MediaSelectManyAction.Share =>  Resource.Drawable.share_large_thin_icon,
                 MediaSelectManyAction.Publish =>  Resource.Drawable.publish_large_thin,
                 MediaSelectManyAction.AddToAlbum =>  Resource.Drawable.plus_large_thin,
-                MediaSelectManyAction.AddTags =>  Resource.Drawable.tag_large_thin_icon
+                MediaSelectManyAction.AddTags =>  Resource.Drawable.tag_large_thin_icon,
+                MediaSelectManyAction.Download => Resource.Drawable.download_large_thin_icon,
+                MediaSelectManyAction.Delete => Resource.Drawable.icon_trash_24x24,
+                MediaSelectManyAction.RotateRight => Resource.Drawable.rotate_right_large_thin_icon
             };
         }
     }
