@@ -165,7 +165,8 @@ namespace Launcher
             // A text is tapped where it lies: the nearest view that takes the tap handles it.
             for (var v = view; v != null; v = v.Parent as View)
             {
-                if (longClick ? v.PerformLongClick() : TakesClick(v) && v.PerformClick()) return;
+                if (longClick) { if (v.PerformLongClick()) return; }
+                else if (TakesClick(v)) { v.PerformClick(); return; }
                 if (v.Parent is RecyclerView recycler && recycler.GetChildViewHolder(v) != null) break;
                 if (v.Parent is AdapterView list)
                 {
@@ -175,8 +176,15 @@ namespace Launcher
                     return;
                 }
             }
-            if (!longClick) view.PerformClick();
+            if (longClick) return;
+            // Nothing takes a click: the finger's touch goes to the first view under it that takes
+            // touches (a photo that reacts to a single tap).
+            foreach (var v in ScreenText.Descendants(view))
+                if (Touch(v, MotionEventActions.Down)) { Touch(v, MotionEventActions.Up); return; }
         }
+
+        private static bool Touch(View view, MotionEventActions action) =>
+            view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, action, view.Width / 2f, view.Height / 2f, 0));
 
         private static bool TakesClick(View v) => v.HasOnClickListeners || v is CompoundButton || v is Google.Android.Material.Tabs.TabLayout.TabView;
 

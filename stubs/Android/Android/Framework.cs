@@ -133,5 +133,7 @@ namespace ImageViews.Photo
         /// <summary>The image's rotation in degrees within the view, turned further by each call.</summary>
         public float ImageRotation { get; private set; }
         public void SetRotationBy(float rotationDegree) => ImageRotation = (ImageRotation + rotationDegree) % 360;
+        /// <summary>The photo takes every touch (to zoom and pan it).</summary>
+        public override bool OnTouchEvent(Android.Views.MotionEvent e) => Enabled;
     }
 }
