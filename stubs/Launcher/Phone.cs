@@ -20,7 +20,7 @@ namespace Launcher
 
         public const string Commands =
             "tap ID|\"text\" · longtap ID|\"text\" · type ID text · row [LIST] N · longrow [LIST] N · " +
-            "menu NAME · dialog BUTTON|ITEM · back · rotate · restart · wait [ms] · screen · tree · quit";
+            "menu NAME · dialog BUTTON|ITEM · pick FILE... · back · rotate · restart · wait [ms] · screen · tree · quit";
 
         private readonly ScreenText _screen = new ScreenText();
         private Assembly _app;
@@ -114,6 +114,7 @@ namespace Launcher
                 case "longrow": OnMain(() => Row(rest, longClick: true)); break;
                 case "menu": OnMain(() => Menu(Join(rest))); break;
                 case "dialog": OnMain(() => DialogButton(Join(rest))); break;
+                case "pick": OnMain(() => ActivityStack.PickedFiles.AddRange(rest)); break;
                 case "back": OnMain(Back); break;
                 case "rotate": OnMain(Rotate); break;
                 case "restart": Close(); Launch(_app); break;

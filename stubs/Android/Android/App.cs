@@ -170,6 +170,7 @@ namespace Android.App
             {
                 // An implicit intent (a browser, a share sheet, a file viewer) leaves the app: it is kept as sent.
                 Sent.Add(intent);
+                if (requestCode.HasValue && from is Activity picking && PickedFiles.Count > 0) AnswerPicker(picking, requestCode.Value);
                 return;
             }
             var caller = from as Activity;
@@ -191,6 +192,23 @@ namespace Android.App
 
         /// <summary>Intents that left the app for another one.</summary>
         public static List<Intent> Sent { get; } = new List<Intent>();
+
+        /// <summary>The files the person picks in the next picker that the app opens for a result (a
+        /// gallery or file chooser); while it is empty the picker gives no answer.</summary>
+        public static List<string> PickedFiles { get; } = new List<string>();
+
+        private static void AnswerPicker(Activity caller, int requestCode)
+        {
+            var uris = PickedFiles.Select(path => Net.Uri.Parse("file://" + Path.GetFullPath(path))).ToList();
+            PickedFiles.Clear();
+            var data = new Intent { Data = uris[0] };
+            if (uris.Count > 1)
+            {
+                data.ClipData = new ClipData("picked", new ClipData.Item(uris[0]));
+                foreach (var uri in uris.Skip(1)) data.ClipData.AddItem(new ClipData.Item(uri));
+            }
+            new Handler(Looper.MainLooper).Post(() => caller.DeliverResult(requestCode, Result.Ok, data));
+        }
 
         internal static void Finish(Activity activity)
         {
