@@ -387,8 +387,10 @@ namespace Android.Content.PM
     {
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) => new PackageInfo { PackageName = packageName };
         public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
-        // No other app is installed beside this one.
-        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
+        // No other app is installed beside this one; the system's chooser always answers its own intent.
+        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => intent.Action == Intent.ActionChooser
+            ? new List<ResolveInfo> { new ResolveInfo { ActivityInfo = new ActivityInfo { Name = "ChooserActivity", PackageName = "android" } } }
+            : new List<ResolveInfo>();
         public Intent GetLaunchIntentForPackage(string packageName) => null;
         /// <summary>The app's own activity the intent names, or none: no other app is installed.</summary>
         public ResolveInfo ResolveActivity(Intent intent, PackageInfoFlags flags) =>

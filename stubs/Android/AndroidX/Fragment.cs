@@ -235,7 +235,12 @@ namespace AndroidX.Fragment.App
         public virtual void SetMenuVisibility(bool menuVisible) { }
 
         public void StartActivity(Intent intent) => RequireActivity().StartActivity(intent);
-        public void StartActivityForResult(Intent intent, int requestCode) => RequireActivity().StartActivityForResult(intent, requestCode);
+        public void StartActivityForResult(Intent intent, int requestCode)
+        {
+            // The result comes back to this fragment, however deep it is nested.
+            RequireActivity().ResultFragments[requestCode] = this;
+            RequireActivity().StartActivityForResult(intent, requestCode);
+        }
         public void RequestPermissions(string[] permissions, int requestCode) =>
             OnRequestPermissionsResult(requestCode, permissions, permissions.Select(PermissionState.Check).ToArray());
 
@@ -360,8 +365,12 @@ namespace AndroidX.Fragment.App
         protected override void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
+            if (ResultFragments.Remove(requestCode, out var requester)) { requester.OnActivityResult(requestCode, (int)resultCode, data); return; }
             foreach (var fragment in _fragmentManager?.Fragments ?? new List<Fragment>()) fragment.OnActivityResult(requestCode, (int)resultCode, data);
         }
+
+        /// <summary>The fragments that started an activity for a result, by request code.</summary>
+        internal Dictionary<int, Fragment> ResultFragments { get; } = new();
     }
 
     public class FragmentManager : Java.Lang.Object
