@@ -4,7 +4,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using Microsoft.Maui.ApplicationModel;
+using TellaRa.Droid.Utils.Document;
 using TellaRa.Enums.File;
 using TellaRa.ViewModels.Files.AulaFileResult;
 
@@ -12,8 +12,9 @@ namespace TellaRa.Droid.CustomViews.Attachment
 {
     /// <summary>
     /// Lists the attached files (not the media) of a post, message, event or document in the
-    /// given list view; a tap on an available file opens it, with the host's loading indicator
-    /// shown meanwhile.
+    /// given list view; a tap on an available file opens it as DocumentHelper does (a PDF or Word
+    /// file in another app, any other file downloaded), with the host's loading indicator shown
+    /// meanwhile.
     /// </summary>
     public class ViewAttachmentControl
     {
@@ -81,7 +82,7 @@ namespace TellaRa.Droid.CustomViews.Attachment
             _delegateView?.StartLoading();
             try
             {
-                await Browser.OpenAsync(file.Url);
+                await DocumentHelper.ProcessUIForFile(_context, file.Name, file.Url);
             }
             finally
             {
