@@ -107,6 +107,24 @@ public class ProfileAndSettingsTests
     }
 
     [Fact]
+    public void ANewProfilePictureIsUploadedAndSetForTheProfile()
+    {
+        // The data's upload address names the stand-in, whose port this run chose.
+        var data = Path.Combine(Path.GetTempPath(), "tellara-session-picture.json");
+        File.WriteAllText(data, File.ReadAllText(TestApp.Data("Session/guardian.json")).Replace("HOST", TestApp.Backend.Host));
+        using var app = TestApp.Start(data).SignIn();
+        app.Run("tap profilebar_settings");
+        app.Run("pick " + TestApp.Data("Media/files/skov.png"));
+        app.Run("tap profilePageChangePicture");
+        Assert.Contains("MASTER_DATA_PROFILE_PICTURE_SAVE", app.Run("menu PHOTO_CAPTURE"));
+
+        app.Run("tap right_btn_tb");
+        Assert.True(app.Phone.WaitFor(() => app.Top == "ProfilePageActivity"), app.Screen);
+        var update = Assert.Single(TestApp.Backend.RequestsFor("profiles.updateProfilePicture"));
+        Assert.Equal(("100", "88"), (update["institutionProfileId"], update["mediaId"]));
+    }
+
+    [Fact]
     public void GeneralTermsListTheInstitutionsPoliciesAndLogOutEndsOnTheLoginScreen()
     {
         using var app = OpenProfilePage();
