@@ -235,7 +235,12 @@ namespace AndroidX.Fragment.App
         public virtual void SetMenuVisibility(bool menuVisible) { }
 
         public void StartActivity(Intent intent) => RequireActivity().StartActivity(intent);
-        public void StartActivityForResult(Intent intent, int requestCode) => RequireActivity().StartActivityForResult(intent, requestCode);
+        public void StartActivityForResult(Intent intent, int requestCode)
+        {
+            // The result comes back to this fragment, as Android routes it to the one that asked.
+            RequireActivity().ResultFragments[requestCode] = this;
+            RequireActivity().StartActivityForResult(intent, requestCode);
+        }
         public void RequestPermissions(string[] permissions, int requestCode) =>
             OnRequestPermissionsResult(requestCode, permissions, permissions.Select(PermissionState.Check).ToArray());
 
@@ -333,6 +338,7 @@ namespace AndroidX.Fragment.App
     public class FragmentActivity : AndroidX.Activity.ComponentActivity
     {
         private FragmentManager _fragmentManager;
+        internal readonly Dictionary<int, Fragment> ResultFragments = new();
         public FragmentActivity() { }
         protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public FragmentManager SupportFragmentManager => _fragmentManager ??= new FragmentManager(this, null);
@@ -360,6 +366,7 @@ namespace AndroidX.Fragment.App
         protected override void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
+            if (ResultFragments.Remove(requestCode, out var requester)) { requester.OnActivityResult(requestCode, (int)resultCode, data); return; }
             foreach (var fragment in _fragmentManager?.Fragments ?? new List<Fragment>()) fragment.OnActivityResult(requestCode, (int)resultCode, data);
         }
     }

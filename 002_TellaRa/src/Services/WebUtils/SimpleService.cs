@@ -21,8 +21,8 @@ namespace TellaRa.Services.WebUtils;
 /// <summary>
 /// Base of every web service. A request goes over the shared HttpClient of HttpClientManager to
 /// the address its AulaUrl holds (built by Conf), with the signed-in account's access token. The
-/// reply's "status" object fills Status, and its "data" object (or the caller's manual mapping of
-/// the whole reply) fills Data. Failures are recorded on the response, never thrown.
+/// reply's "status" object fills Status, and its "data" object (as it is, or through the caller's
+/// manual mapping) fills Data. Failures are recorded on the response, never thrown.
 /// </summary>
 public class SimpleService : ISimpleService
 {
@@ -254,11 +254,13 @@ public class SimpleService : ISimpleService
     public void MapData<TResponse>(AulaServiceResponse<TResponse> resultObj, List<Exception> errorContainer,
         JToken obj, Func<JToken, TResponse> manualDataMapping = null)
     {
+        var data = obj is JObject jObject ? jObject["data"] : obj;
         if (manualDataMapping != null)
         {
             try
             {
-                resultObj.Data = manualDataMapping(obj);
+                // The callers' mappings read the reply's data object ("results", "totalSize").
+                resultObj.Data = manualDataMapping(data);
             }
             catch (Exception e)
             {
@@ -267,7 +269,6 @@ public class SimpleService : ISimpleService
             return;
         }
 
-        var data = obj is JObject jObject ? jObject["data"] : obj;
         resultObj.Data = AutoMap<TResponse>(data, errorContainer);
     }
 

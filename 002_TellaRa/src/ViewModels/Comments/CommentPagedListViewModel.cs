@@ -65,17 +65,11 @@ namespace TellaRa.ViewModels.Comments
 
         public CommentViewModel ReplyToComment { get; set; }
 
-        private bool _allowComment = true;
-
         /// <summary>
-        /// The user may comment when at least one of their institution profiles may, unless the
-        /// host turned commenting off (a media whose album does not allow comments).
+        /// The user may comment unless the host turned commenting off (a media whose album does not
+        /// allow comments); the screen reads it before the comments are loaded.
         /// </summary>
-        public bool AllowComment
-        {
-            get => _allowComment && CommentableInstitutionProfiles.Any();
-            set => _allowComment = value;
-        }
+        public bool AllowComment { get; set; } = true;
 
         public bool ShouldShowInstitutionPicker => CommentableInstitutionProfiles.Count > 1;
 

@@ -59,6 +59,9 @@ namespace TellaRa.ViewModels.Post
             PublishAt = now;
             SelectedTimePeriod = new CommonTimePeriodViewModel(TimePeriod.OneYear);
             ExpireAt = SelectedTimePeriod.GetEndDateTime(now) ?? now.AddYears(1);
+            // A new post is written at the first institution where the user may write posts; the
+            // form's institution picker starts on it.
+            Institution = InstitutionProfilesThatCanCreatePosts.FirstOrDefault();
         }
 
         /// <summary>

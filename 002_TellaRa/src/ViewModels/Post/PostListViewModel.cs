@@ -39,9 +39,9 @@ namespace TellaRa.ViewModels.Post
         public bool HasMorePosts { get; private set; }
 
         /// <summary>
-        /// The text of the row shown in place of an empty list.
+        /// The text of the row below the posts: the no-posts text when the list is empty.
         /// </summary>
-        public string ListStatusText => "POSTS_NO_POSTS".Translate();
+        public string ListStatusText => Posts.Any() ? string.Empty : "POSTS_NO_POSTS".Translate();
 
         public static string GetFilterText(PostFilterTypeEnum type) => type switch
         {
