@@ -254,11 +254,12 @@ public class SimpleService : ISimpleService
     public void MapData<TResponse>(AulaServiceResponse<TResponse> resultObj, List<Exception> errorContainer,
         JToken obj, Func<JToken, TResponse> manualDataMapping = null)
     {
+        var data = obj is JObject jObject ? jObject["data"] : obj;
         if (manualDataMapping != null)
         {
             try
             {
-                resultObj.Data = manualDataMapping(obj);
+                resultObj.Data = manualDataMapping(data);
             }
             catch (Exception e)
             {
@@ -267,7 +268,6 @@ public class SimpleService : ISimpleService
             return;
         }
 
-        var data = obj is JObject jObject ? jObject["data"] : obj;
         resultObj.Data = AutoMap<TResponse>(data, errorContainer);
     }
 
