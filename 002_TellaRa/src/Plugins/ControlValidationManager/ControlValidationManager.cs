@@ -51,9 +51,11 @@ public class ControlValidationManager
         }
 
         var results = result?.Results ?? new List<ValidationPropertyResult>();
-        foreach (var subscription in _subscriptions.ToList())
+        // A control that shows several properties gets the results of all of them at once.
+        foreach (var control in _subscriptions.Select(s => s.Key).Distinct().ToList())
         {
-            subscription.Key.IsValid(results.Where(r => r.FieldName == subscription.Value).ToArray());
+            var names = _subscriptions.Where(s => s.Key == control).Select(s => s.Value).ToList();
+            control.IsValid(results.Where(r => names.Contains(r.FieldName)).ToArray());
         }
     }
 }
