@@ -50,9 +50,10 @@ namespace Launcher
         /// <summary>What can be seen and touched: the newest dialog's views, the popups', then the top activity's.</summary>
         public static IEnumerable<View> VisibleViews()
         {
-            var dialog = Dialog.Showing.LastOrDefault();
+            // A dialog of an activity below the top one lies behind it.
+            var dialog = Dialog.Showing.LastOrDefault(d => d.Context is not Activity owner || owner == ActivityStack.Current);
             if (dialog != null) return Descendants(dialog.Window.DecorView);
-            var popups = PopupWindow.Showing.SelectMany(p => Descendants(p.ContentView)).ToList();
+            var popups = PopupWindow.Showing.Select(p => p.ContentView).Concat(ListPopupWindow.Showing.Select(l => l.ListView)).SelectMany(Descendants).ToList();
             return popups.Concat(Descendants(ActivityStack.Current?.Window.DecorView));
         }
 
@@ -87,8 +88,8 @@ namespace Launcher
             foreach (var list in ListPopupWindow.Showing)
             {
                 text.AppendLine("-- list popup");
-                for (var i = 0; i < (list.Adapter?.Count ?? 0); i++)
-                    text.Append("  #").Append(i).Append(' ').AppendLine(RowText(list.Adapter.GetView(i, null, null)));
+                for (var i = 0; i < (list.ListView?.ChildCount ?? 0); i++)
+                    text.Append("  #").Append(i).Append(' ').AppendLine(RowText(list.ListView.GetChildAt(i)));
             }
             foreach (var menu in PopupMenu.Showing)
                 text.Append("-- popup menu: ").AppendLine(string.Join(" | ", Items(menu.Menu).Select(MenuItemText)));

@@ -565,7 +565,10 @@ namespace Android.Widget
 
     public class ListPopupWindow : Java.Lang.Object
     {
-        public ListPopupWindow(Context context) { }
+        private readonly Context _context;
+        public ListPopupWindow(Context context) { _context = context; }
+        /// <summary>The list of the adapter's rows, built when the popup shows.</summary>
+        public ListView ListView { get; private set; }
         public View AnchorView { get; set; }
         public bool IsShowing { get; private set; }
         public int Width { get; set; }
@@ -574,7 +577,7 @@ namespace Android.Widget
         public IListAdapter Adapter { get; private set; }
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
         public void SetAdapter(IListAdapter adapter) => Adapter = adapter;
-        public void Show() { IsShowing = true; lock (_showing) { _showing.Remove(this); _showing.Add(this); } }
+        public void Show() { ListView ??= new ListView(_context) { Adapter = Adapter }; IsShowing = true; lock (_showing) { _showing.Remove(this); _showing.Add(this); } }
         public void Dismiss() { IsShowing = false; lock (_showing) _showing.Remove(this); }
         public void PerformItemClick(int position) => ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, position));
         private static readonly List<ListPopupWindow> _showing = new List<ListPopupWindow>();
