@@ -90,6 +90,7 @@ namespace TellaRa.ViewModels.MessageThreads
                 return false;
             }
 
+            replies.ForEach(reply => reply.CurrentThreadSubscription = ThreadSubscriptionInfo);
             Messages.AddRange(replies);
             return true;
         }
