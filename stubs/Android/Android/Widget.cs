@@ -32,6 +32,9 @@ namespace Android.Widget
         public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs) { }
         protected FrameLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        /// <summary>As on Android, the children inflated into this layout get its own kind of layout params.</summary>
+        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(base.GenerateLayoutParams(attrs));
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(base.GenerateDefaultLayoutParams());
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
@@ -55,6 +58,9 @@ namespace Android.Widget
         public int DividerPadding { get; set; }
         public bool BaselineAligned { get; set; } = true;
         protected LinearLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        /// <summary>As on Android, the children inflated into this layout get its own kind of layout params.</summary>
+        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(base.GenerateLayoutParams(attrs));
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(base.GenerateDefaultLayoutParams());
         public Orientation Orientation { get; set; }
         public GravityFlags Gravity { get; set; }
         public float WeightSum { get; set; }
@@ -79,6 +85,9 @@ namespace Android.Widget
         public RelativeLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         public RelativeLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs) { }
         protected RelativeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        /// <summary>As on Android, the children inflated into this layout get its own kind of layout params.</summary>
+        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(base.GenerateLayoutParams(attrs));
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(base.GenerateDefaultLayoutParams());
         public GravityFlags Gravity { get; set; }
         public void SetGravity(GravityFlags gravity) => Gravity = gravity;
         public new class LayoutParams : MarginLayoutParams
@@ -517,7 +526,12 @@ namespace Android.Widget
     {
         private Toast(Context context, string text, ToastLength duration) { Context = context; Text = text; Duration = duration; }
         public Context Context { get; }
-        public string Text { get; private set; }
+        private string _text;
+        /// <summary>The toast's text, or the texts of the custom view that it shows.</summary>
+        public string Text { get => _text ?? TextOf(View); private set => _text = value; }
+        private static string TextOf(View view) => view is TextView label ? label.Text
+            : view is ViewGroup group ? string.Join(" ", Enumerable.Range(0, group.ChildCount).Select(i => TextOf(group.GetChildAt(i))).Where(t => !string.IsNullOrEmpty(t)))
+            : null;
         public virtual ToastLength Duration { get; set; }
         public View View { get; set; }
         /// <summary>Toasts shown so far, newest last.</summary>

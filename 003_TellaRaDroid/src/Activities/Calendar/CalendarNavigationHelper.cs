@@ -104,12 +104,18 @@ namespace TellaRa.Droid.Activities.Calendar
             switch (eventType)
             {
                 case EventType.Event:
+                case EventType.Holiday:
+                case EventType.Other:
+                case EventType.Excursion:
+                case EventType.Meeting:
+                case EventType.ClassMeeting:
                 case EventType.ResourceBooking:
                 case EventType.YouthEducationEvent:
                 case EventType.ActivityListRequest:
                     intent = EventDetailsActivity.NewIntent(contextToUse, new ViewEventInput { EventId = eventId, SelectedDateTime = selectedDateTime });
                     break;
                 case EventType.Vacation:
+                case EventType.PresenceHoliday:
                     // Vacation details are loaded before the intent is built, so the awaited
                     // request delays navigation.
                     var goingToShowVacationDetails =
@@ -124,10 +130,13 @@ namespace TellaRa.Droid.Activities.Calendar
                 case EventType.TeacherMeeting:
                 case EventType.HandlingMeeting:
                 case EventType.ParentalMeeting:
+                case EventType.SchoolHomeMeeting:
+                case EventType.PerformanceMeeting:
                     intent = RespondConversationMeetingActivity.NewIntent(contextToUse,
                         new ConversationMeetingUpdateInput { EventId = eventId }, null);
                     break;
                 case EventType.ViewLesson:
+                case EventType.Lesson:
                     intent = ViewLessonActivity.NewIntent(contextToUse,
                         new ViewEventInput { EventId = eventId });
                     break;
