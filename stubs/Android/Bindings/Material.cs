@@ -106,15 +106,15 @@ namespace Google.Android.Material.Tabs
         public void SetTabTextColors(int normalColor, int selectedColor) { }
         public void SetTabTextColors(ColorStateList textColor) => TabTextColors = textColor;
 
-        /// <summary>Builds one tab per page of the pager, and keeps tab and page selection in step.</summary>
+        /// <summary>Builds one tab per page of the pager, and keeps tab and page selection in step;
+        /// with autoRefresh the tabs are built again when the adapter's pages change.</summary>
         public void SetupWithViewPager(AndroidX.ViewPager.Widget.ViewPager viewPager) => SetupWithViewPager(viewPager, true);
         public void SetupWithViewPager(AndroidX.ViewPager.Widget.ViewPager viewPager, bool autoRefresh)
         {
             _pager = viewPager;
-            PopulateFromPager();
             var adapter = viewPager?.Adapter;
+            PopulateFromPager();
             if (adapter == null) return;
-            // As on Android, the tabs follow the adapter's later changes when autoRefresh is on.
             if (autoRefresh) adapter.RegisterDataSetObserver(new PagerObserver(this));
             viewPager.PageSelected += (s, e) => { if (GetTabAt(e.Position) is Tab t && t != _selected) SelectTab(t); };
         }
@@ -127,10 +127,10 @@ namespace Google.Android.Material.Tabs
             for (var i = 0; i < adapter.Count; i++) AddTab(NewTab().SetText(adapter.GetPageTitleFormatted(i)?.ToString()), i == _pager.CurrentItem);
         }
 
-        private sealed class PagerObserver : global::Android.Database.DataSetObserver
+        private class PagerObserver : global::Android.Database.DataSetObserver
         {
             private readonly TabLayout _tabs;
-            public PagerObserver(TabLayout tabs) => _tabs = tabs;
+            public PagerObserver(TabLayout tabs) { _tabs = tabs; }
             public override void OnChanged() => _tabs.PopulateFromPager();
         }
 
@@ -168,7 +168,8 @@ namespace Google.Android.Material.Tabs
             public TabView View { get; }
             public int Position => _parent._tabs.IndexOf(this);
             public bool IsSelected => _parent._selected == this;
-            public Tab SetText(string text) { Text = text; return this; }
+            /// <summary>As on Android, a tab without a content description is described by its text.</summary>
+            public Tab SetText(string text) { if (string.IsNullOrEmpty(ContentDescription)) ContentDescription = text; Text = text; return this; }
             public Tab SetText(int resId) => SetText(_parent.Context.GetString(resId));
             public Tab SetContentDescription(string description) { ContentDescription = description; return this; }
             public Tab SetCustomView(global::Android.Views.View view) { CustomView = view; return this; }

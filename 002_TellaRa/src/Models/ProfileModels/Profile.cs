@@ -27,6 +27,9 @@ namespace TellaRa.Models.ProfileModels
 
 		private List<ChildProfile> _children = new List<ChildProfile>();
 
+		// Replace: the reply's list goes through the setter (which selects the children) instead of
+		// being added to the empty list above.
+		[JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
 		public List<ChildProfile> Children
 		{
 			get => _children;

@@ -61,10 +61,13 @@ namespace TellaRa.Droid.Views.DateTimePicker
             get => _dateTime;
             set
             {
+                // Binding the value a label already shows is no change: listeners that save a
+                // change (the daily overview's times) would save it again on every bind.
+                var changed = _dateTime != value;
                 _dateTime = value;
                 UpdateText();
                 AdjustRelatedPickers();
-                OnDateTimeChanged?.Invoke();
+                if (changed) OnDateTimeChanged?.Invoke();
                 RelatedDatePickerEventHandler?.Invoke();
             }
         }

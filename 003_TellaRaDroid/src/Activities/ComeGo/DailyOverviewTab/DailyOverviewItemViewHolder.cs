@@ -172,6 +172,8 @@ namespace TellaRa.Droid.Activities.ComeGo.DailyOverviewTab
             _llPickUpTypeAndOverviewCommentContainer.Click += PickUpTypeClicked;
             _llPickUpPersonContainer.Click += PickUpPersonClicked;
             _llSpareActivityAndActivityCommentContainer.Click += SpareActivityClicked;
+            // BindSicknessData has already put the switch handler back once; it is kept once.
+            _sicknessSwitch.CheckedChange -= SicknessSwitchToggleHandler;
             _sicknessSwitch.CheckedChange += SicknessSwitchToggleHandler;
         }
 
