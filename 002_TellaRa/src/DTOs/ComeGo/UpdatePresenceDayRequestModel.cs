@@ -13,7 +13,10 @@ namespace TellaRa.DTOs.ComeGo
         public string Comment { get; set; }
         public bool RepeatTemplate { get; set; }
         public string ExpiresAt { get; set; }
-        public UpdatePresenceDayActivityRequestModel PresenceActivity { get; set; }
+        /// <summary>
+        /// Present from the start: the chosen activity writes its times into it.
+        /// </summary>
+        public UpdatePresenceDayActivityRequestModel PresenceActivity { get; set; } = new();
         public UpdatePresenceDay.SpareTimeActivityRequestModel SpareTimeActivity { get; set; }
     }
 
