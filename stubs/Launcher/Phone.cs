@@ -104,13 +104,13 @@ namespace Launcher
             var rest = words.Skip(1).ToList();
             switch (words[0].ToLowerInvariant())
             {
-                case "tap": OnMain(() => Click(Find(Join(rest)), longClick: false)); break;
-                case "longtap": OnMain(() => Click(Find(Join(rest)), longClick: true)); break;
-                case "type": OnMain(() => Type(rest[0], Join(rest.Skip(1)))); break;
-                case "row": OnMain(() => Row(rest, longClick: false)); break;
-                case "longrow": OnMain(() => Row(rest, longClick: true)); break;
-                case "menu": OnMain(() => Menu(Join(rest))); break;
-                case "dialog": OnMain(() => DialogButton(Join(rest))); break;
+                case "tap": Touch(() => Click(Find(Join(rest)), longClick: false)); break;
+                case "longtap": Touch(() => Click(Find(Join(rest)), longClick: true)); break;
+                case "type": Touch(() => Type(rest[0], Join(rest.Skip(1)))); break;
+                case "row": Touch(() => Row(rest, longClick: false)); break;
+                case "longrow": Touch(() => Row(rest, longClick: true)); break;
+                case "menu": Touch(() => Menu(Join(rest))); break;
+                case "dialog": Touch(() => DialogButton(Join(rest))); break;
                 case "pick": OnMain(() => ActivityStack.PickedFiles.AddRange(rest)); break;
                 case "back": OnMain(Back); break;
                 case "rotate": OnMain(Rotate); break;
@@ -122,6 +122,17 @@ namespace Launcher
             }
             WaitIdle();
             return Screen();
+        }
+
+        /// <summary>A person waits for what they want to touch to show: the touch is tried again while the screen lacks it, up to MaxWait.</summary>
+        private void Touch(Action touch)
+        {
+            var until = DateTime.UtcNow + MaxWait;
+            while (true)
+            {
+                try { OnMain(touch); return; }
+                catch (NotOnScreenException) when (DateTime.UtcNow < until) { Thread.Sleep(100); }
+            }
         }
 
         private static string Join(IEnumerable<string> words) => string.Join(" ", words);
@@ -155,7 +166,7 @@ namespace Launcher
             if (byId != null) return byId;
             var byText = views.FirstOrDefault(v => string.Equals(ScreenText.TextOf(v)?.Trim(), target, StringComparison.OrdinalIgnoreCase))
                          ?? views.FirstOrDefault(v => ScreenText.TextOf(v)?.Contains(target, StringComparison.OrdinalIgnoreCase) == true);
-            return byText ?? throw new ArgumentException("no view on the screen with the id or text " + target);
+            return byText ?? throw new NotOnScreenException("no view on the screen with the id or text " + target);
         }
 
         private static void Click(View view, bool longClick)
@@ -206,16 +217,16 @@ namespace Launcher
         {
             var number = int.Parse(words.Last());
             var lists = ScreenText.VisibleViews().Where(v => v is RecyclerView || v is AdapterView).ToList();
-            var list = words.Count > 1 ? lists.First(v => ScreenText.IdName(v) == words[0])
-                                       : lists.FirstOrDefault(v => ((ViewGroup)v).ChildCount > number) ?? throw new ArgumentException("no list with a row " + number);
+            var list = words.Count > 1 ? lists.FirstOrDefault(v => ScreenText.IdName(v) == words[0]) ?? throw new NotOnScreenException("no list " + words[0])
+                                       : lists.FirstOrDefault(v => ((ViewGroup)v).ChildCount > number) ?? throw new NotOnScreenException("no list with a row " + number);
             switch (list)
             {
                 case RecyclerView recycler:
-                    var holder = recycler.FindViewHolderForAdapterPosition(number) ?? throw new ArgumentException("no row " + number);
+                    var holder = recycler.FindViewHolderForAdapterPosition(number) ?? throw new NotOnScreenException("no row " + number);
                     Click(holder.ItemView, longClick);
                     break;
                 case AdapterView adapterView:
-                    var row = adapterView.GetChildAt(number) ?? throw new ArgumentException("no row " + number);
+                    var row = adapterView.GetChildAt(number) ?? throw new NotOnScreenException("no row " + number);
                     if (longClick) adapterView.PerformItemLongClick(row, number, number);
                     else if (!adapterView.PerformItemClick(row, number, number)) Click(row, false);
                     break;
@@ -253,12 +264,12 @@ namespace Launcher
                 else top.PerformOptionsItemSelected(new Android.Views.MenuItem(Android.Resource.Id.Home, 0, "home"));
                 return;
             }
-            throw new ArgumentException("no menu item, tab or toolbar item " + name);
+            throw new NotOnScreenException("no menu item, tab or toolbar item " + name);
         }
 
         private static void DialogButton(string name)
         {
-            var dialog = Dialog.Showing.LastOrDefault() ?? throw new ArgumentException("no dialog is showing");
+            var dialog = Dialog.Showing.LastOrDefault() ?? throw new NotOnScreenException("no dialog is showing");
             var which = name.ToLowerInvariant() switch { "positive" or "ok" => -1, "negative" or "cancel" => -2, "neutral" => -3, _ => 0 };
             if (which != 0 && dialog.ShownButtons.ContainsKey(which)) { dialog.PerformButtonClick(which); return; }
             var button = dialog.ShownButtons.FirstOrDefault(b => string.Equals(b.Value, name, StringComparison.OrdinalIgnoreCase));
@@ -269,7 +280,7 @@ namespace Launcher
             if (index >= 0 && index < items.Count) { dialog.PerformItemClick(index); return; }
             // A dialog built from a layout: its buttons are views.
             var view = ScreenText.Descendants(dialog.Window.DecorView).FirstOrDefault(v => ScreenText.IdName(v) == name || string.Equals(ScreenText.TextOf(v)?.Trim(), name, StringComparison.OrdinalIgnoreCase))
-                       ?? throw new ArgumentException("the dialog has no button or item " + name);
+                       ?? throw new NotOnScreenException("the dialog has no button or item " + name);
             Click(view, false);
         }
 
@@ -292,6 +303,12 @@ namespace Launcher
             (configuration.ScreenWidthDp, configuration.ScreenHeightDp) = (configuration.ScreenHeightDp, configuration.ScreenWidthDp);
             Top.PerformConfigurationChanged(configuration);
         }
+    }
+
+    /// <summary>What a command wants to touch is not on the screen (yet).</summary>
+    public sealed class NotOnScreenException : ArgumentException
+    {
+        public NotOnScreenException(string message) : base(message) { }
     }
 
     /// <summary>Counts the app's web requests that have not been answered yet.</summary>
