@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Firebase.Messaging;
 using TellaRa.Tests.App;
 
@@ -11,9 +12,10 @@ public class NotificationsTests
         using var app = TestApp.Start("Session/guardian.json").SignIn();
         var registration = Assert.Single(TestApp.Backend.RequestsFor("notifications.registerDevice"));
         Assert.False(string.IsNullOrEmpty(registration["pushNotificationToken"]));
-        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("2")), app.Screen);
-        Assert.Matches("\"1\"\\s+\"Overview\"\\s+\"2\"\\s+\"Messages\"\\s+\"1\"\\s+\"Calendar\"\\s+\"1\"\\s+\"Gallery\"", app.Screen);
+        var badges = new Regex("\"1\"\\s+\"Overview\"\\s+\"2\"\\s+\"Messages\"\\s+\"1\"\\s+\"Calendar\"\\s+\"1\"\\s+\"Gallery\"");
+        Assert.True(app.Phone.WaitFor(() => badges.IsMatch(app.Screen)), app.Screen);
 
+        app.Run("tap Overview");
         var list = app.Run("tap aula_moreThan3NotificationsContainer");
         Assert.Contains("[rv_notifications] list (4 rows)", list);
         Assert.Contains("#1 \"NOTIFICATION_INVITATION Forældremøde\"", list);

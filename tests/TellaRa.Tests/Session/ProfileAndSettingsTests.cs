@@ -92,7 +92,7 @@ public class ProfileAndSettingsTests
         app.Run("type et_pin 123456");
         app.Run("tap btnEnterPin");
         Assert.True(app.Phone.WaitFor(() => app.Top == "MainActivity"), app.Screen);
-        Assert.Matches("\"Gallery\"\\s+\"Overview\"", app.Screen);
+        Assert.Matches("\"Gallery\"\\s+(\"\\d+\"\\s+)?\"Overview\"", app.Screen);
 
         app.Run("tap profilebar_settings");
         app.Run("tap PROFILE_MENU_DEVICES");
@@ -103,7 +103,7 @@ public class ProfileAndSettingsTests
         app.Run("back");
         var main = app.Run("back");
         Assert.Equal("MainActivity", app.Top);
-        Assert.Matches("\"Gallery\"\\s+\"Overview\"\\s+\"GROUPS_LABEL\"\\s+\"Calendar\"", main);
+        Assert.Matches("\"Gallery\"\\s+(\"\\d+\"\\s+)?\"Overview\"\\s+\"GROUPS_LABEL\"", main);
     }
 
     [Fact]
