@@ -257,6 +257,8 @@ namespace AndroidX.Fragment.App
             {
                 if (_view.Parent is ViewGroup parent) parent.RemoveView(_view);
                 container?.AddView(_view);
+                // Children added while this view was being made go into their containers now.
+                _childFragmentManager?.PlaceViews(_view);
                 OnViewCreated(_view, null);
             }
             OnActivityCreated(null);
@@ -455,6 +457,11 @@ namespace AndroidX.Fragment.App
                 }
             }
             if (addToBackStack) { _backStack.Push(done); BackStackChangedNow(); }
+        }
+
+        internal void PlaceViews(View parentView)
+        {
+            foreach (var f in _added.Where(f => f.View != null && f.View.Parent == null)) (parentView.FindViewById(f.Id) as ViewGroup)?.AddView(f.View);
         }
 
         internal void DispatchStart() { foreach (var f in _added.ToList()) f.Start(); }
