@@ -20,7 +20,7 @@ namespace Launcher
 
         public const string Commands =
             "tap ID|\"text\" · longtap ID|\"text\" · type ID text · row [LIST] N · longrow [LIST] N · " +
-            "menu NAME · dialog BUTTON|ITEM · back · rotate · restart · wait [ms] · screen · tree · quit";
+            "menu NAME · dialog BUTTON|ITEM · pick FILE... · back · rotate · restart · wait [ms] · screen · tree · quit";
 
         private readonly ScreenText _screen = new ScreenText();
         private Assembly _app;
@@ -92,7 +92,7 @@ namespace Launcher
         /// <summary>The top screen as text: what changed since the last call (toasts, intents, crashes) included.</summary>
         public string Screen() => OnMain(() => _screen.Render());
 
-        /// <summary>The texts on the top screen (activity, dialogs and popups), for a quick look.</summary>
+        /// <summary>True when a view, dialog title or dialog message on the top screen shows the text.</summary>
         public bool Shows(string text) => OnMain(() => ScreenText.VisibleViews().Any(v => ScreenText.TextOf(v)?.Contains(text, StringComparison.OrdinalIgnoreCase) == true)
                                                         || Dialog.Showing.Any(d => (d.ShownTitle + " " + d.ShownMessage).Contains(text, StringComparison.OrdinalIgnoreCase)));
 
@@ -111,6 +111,7 @@ namespace Launcher
                 case "longrow": OnMain(() => Row(rest, longClick: true)); break;
                 case "menu": OnMain(() => Menu(Join(rest))); break;
                 case "dialog": OnMain(() => DialogButton(Join(rest))); break;
+                case "pick": OnMain(() => ActivityStack.PickedFiles.AddRange(rest)); break;
                 case "back": OnMain(Back); break;
                 case "rotate": OnMain(Rotate); break;
                 case "restart": Close(); Launch(_app); break;
@@ -147,7 +148,7 @@ namespace Launcher
         // ---- finding views
 
         /// <summary>The visible view with the id name, or else the one whose text is the target (dialogs and popups first).</summary>
-        public View Find(string target)
+        private static View Find(string target)
         {
             var views = ScreenText.VisibleViews().ToList();
             var byId = views.FirstOrDefault(v => ScreenText.IdName(v) == target);
@@ -162,7 +163,8 @@ namespace Launcher
             // A text is tapped where it lies: the nearest view that takes the tap handles it.
             for (var v = view; v != null; v = v.Parent as View)
             {
-                if (longClick ? v.PerformLongClick() : TakesClick(v) && v.PerformClick()) return;
+                if (longClick) { if (v.PerformLongClick()) return; }
+                else if (TakesClick(v)) { v.PerformClick(); return; }
                 if (v.Parent is RecyclerView recycler && recycler.GetChildViewHolder(v) != null) break;
                 if (v.Parent is AdapterView list)
                 {
@@ -172,8 +174,15 @@ namespace Launcher
                     return;
                 }
             }
-            if (!longClick) view.PerformClick();
+            if (longClick) return;
+            // Nothing takes a click: the finger's touch goes to the first view under it that takes
+            // touches (a photo that reacts to a single tap).
+            foreach (var v in ScreenText.Descendants(view))
+                if (Touch(v, MotionEventActions.Down)) { Touch(v, MotionEventActions.Up); return; }
         }
+
+        private static bool Touch(View view, MotionEventActions action) =>
+            view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, action, view.Width / 2f, view.Height / 2f, 0));
 
         private static bool TakesClick(View v) => v.HasOnClickListeners || v is CompoundButton || v is Google.Android.Material.Tabs.TabLayout.TabView;
 

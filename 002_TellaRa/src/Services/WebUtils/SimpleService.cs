@@ -259,7 +259,6 @@ public class SimpleService : ISimpleService
         {
             try
             {
-                // The callers' mappings read the reply's data object ("results", "totalSize").
                 resultObj.Data = manualDataMapping(data);
             }
             catch (Exception e)
