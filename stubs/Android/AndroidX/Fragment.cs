@@ -342,7 +342,6 @@ namespace AndroidX.Fragment.App
     public class FragmentActivity : AndroidX.Activity.ComponentActivity
     {
         private FragmentManager _fragmentManager;
-        internal readonly Dictionary<int, Fragment> ResultFragments = new();
         public FragmentActivity() { }
         protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public FragmentManager SupportFragmentManager => _fragmentManager ??= new FragmentManager(this, null);
