@@ -21,8 +21,8 @@ namespace TellaRa.Services.WebUtils;
 /// <summary>
 /// Base of every web service. A request goes over the shared HttpClient of HttpClientManager to
 /// the address its AulaUrl holds (built by Conf), with the signed-in account's access token. The
-/// reply's "status" object fills Status, and its "data" object (or the caller's manual mapping of
-/// the whole reply) fills Data. Failures are recorded on the response, never thrown.
+/// reply's "status" object fills Status, and its "data" object (as it is, or through the caller's
+/// manual mapping) fills Data. Failures are recorded on the response, never thrown.
 /// </summary>
 public class SimpleService : ISimpleService
 {
