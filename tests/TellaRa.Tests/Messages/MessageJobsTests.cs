@@ -11,7 +11,10 @@ public class MessageJobsTests
 {
     private static TestApp OpenMessages()
     {
-        var app = TestApp.Start("Messages/messages.json").SignIn();
+        // The upload address of the data points at this run's stand-in.
+        var data = File.ReadAllText(TestApp.Data("Messages/messages.json")).Replace("127.0.0.1:5181", TestApp.Backend.Host);
+        File.WriteAllText(TestApp.Data("Messages/messages.run.json"), data);
+        var app = TestApp.Start("Messages/messages.run.json").SignIn();
         Tap(app, "\"Messages\"");
         Shows(app, "Christmas party");
         return app;
@@ -187,10 +190,17 @@ public class MessageJobsTests
         ChooseRecipient(app, "SearchRecipientTextView", "Anne Holm");
         app.Run("type etSubject Sick day");
         app.Run("type editorMainEditor Alma is ill today.");
+        app.Run("pick " + TestApp.Data("Messages/packing-list.txt"));
+        Tap(app, "imageViewIcon");
+        app.Run("menu FILES_BROWSING");
+        Shows(app, "packing-list.txt");
         Tap(app, "btSend");
 
         var sent = Sent(app, "messaging.startNewThread");
-        Assert.Equal(("Sick day", "Alma is ill today.", "501"), (sent["subject"], sent["message[text]"], sent["recipients[0][id]"]));
+        Assert.Equal(("Sick day", "Alma is ill today.", "501", "8201"),
+            (sent["subject"], sent["message[text]"], sent["recipients[0][id]"], sent["message[attachmentIds][]"]));
+        Assert.Equal("packing-list.txt", Sent(app, "files.createAttachments")["files[0][name]"]);
+        Assert.Contains(TestApp.Backend.Requests, r => r.HttpMethod == "PUT" && r.Path == "/upload/8201");
         Shows(app, "MessageThreadActivity");
     }
 

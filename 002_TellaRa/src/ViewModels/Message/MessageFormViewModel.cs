@@ -419,12 +419,12 @@ namespace TellaRa.ViewModels.Message
         #region Sending
 
         /// <summary>
-        /// Not needed for a new thread; a forward or reply needs the original thread to still be
-        /// there.
+        /// Not needed for a new thread; a form built from a message of an existing thread needs
+        /// that thread to still be there.
         /// </summary>
         public async Task<bool> FetchMessageInfoIfNeeded()
         {
-            if (!OriginalThreadId.HasValue || !(IsForward || IsReplyThread))
+            if (!OriginalThreadId.HasValue || !FormType.IsTypeRelatedToMessageFromOriginalThread())
             {
                 return true;
             }
