@@ -75,6 +75,10 @@ public class MessageJobsTests
         Tap(app, "\"Parent meeting in May\"");
         Tap(app, "multi_edit_delete_btn");
         Shows(app, "SOFT_DELETE_SINGLE_THREAD_WARNING");
+        app.Run("dialog cancel");
+        Assert.Empty(TestApp.Backend.RequestsFor("messaging.leaveThreads"));
+        Tap(app, "multi_edit_delete_btn");
+        Shows(app, "SOFT_DELETE_SINGLE_THREAD_WARNING");
         app.Run("dialog ok");
         Assert.Equal("7002", Sent(app, "messaging.leaveThreads")["subscriptionIds[]"]);
         SentWith(app, "messaging.moveThreadsToFolder", r => r["threadIds[]"] == "1002" && r["folderId"] == "13");
