@@ -81,6 +81,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             toolbar.FindViewById<TextView>(Resource.Id.tv_title_toolbar).Text = _viewModel.PageTitle;
             toolbar.NavigationClick += (sender, e) => Finish();
             _btnSave = toolbar.FindViewById<Button>(Resource.Id.btnToolbarSave);
+            _btnSave.Text = _viewModel.SaveButtonText;
             _pbLoading = FindViewById<ProgressBar>(Resource.Id.pbLoading);
 
             FindViewById<TextView>(Resource.Id.eventEditFormSubjectLabel).Text = EventEditFormViewModel.SubjectTitleText;
@@ -97,6 +98,11 @@ namespace TellaRa.Droid.Activities.Calendar.Event
 
             _dtpStart = FindViewById<DateTimePickerLabelEditor>(Resource.Id.eventEditFormStart);
             _dtpEnd = FindViewById<DateTimePickerLabelEditor>(Resource.Id.eventEditFormEnd);
+            // A start moved past the end takes the end along, a new event's length after it.
+            _dtpStart.RelatedDatePickerParams = new[]
+            {
+                new RelatedDatePickerParams { RelatedDatePicker = _dtpEnd, ConstraintRelatedToDatePicker = RelatedDatePickerConstraint.Smaller, MinuteDifference = EventEditFormViewModel.DefaultDurationOfNewEvent }
+            };
 
             _swAllDay = FindViewById<Switch>(Resource.Id.eventEditFormAllDay);
             _swAllDay.Text = EventEditFormViewModel.AllDayTitleText;
