@@ -334,8 +334,16 @@ namespace Android.Widget
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
         public void SetAdapter<T>(T adapter) where T : IListAdapter => Adapter = adapter;
         public virtual bool EnoughToFilter() => TextFormatted.Length() >= Threshold;
-        public void ShowDropDown() => IsPopupShowing = true;
-        public void DismissDropDown() => IsPopupShowing = false;
+        // The drop-down is a list of the adapter's rows in a popup under the field; a row takes the tap itself.
+        private PopupWindow _dropDown;
+        public void ShowDropDown()
+        {
+            IsPopupShowing = true;
+            _dropDown ??= new PopupWindow(new ListView(Context), ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
+            ((ListView)_dropDown.ContentView).Adapter = Adapter;
+            _dropDown.ShowAsDropDown(this);
+        }
+        public void DismissDropDown() { IsPopupShowing = false; _dropDown?.Dismiss(); }
         public void PerformItemClick(int position) => ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, this, position, position));
     }
 
@@ -408,8 +416,9 @@ namespace Android.Widget
         public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Switch(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        public Drawable ThumbDrawable { get; set; }
-        public Drawable TrackDrawable { get; set; }
+        // A switch is drawn with the platform's thumb and track until others are set.
+        public Drawable ThumbDrawable { get; set; } = new ColorDrawable();
+        public Drawable TrackDrawable { get; set; } = new ColorDrawable();
         protected Switch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public ColorStateList ThumbTintList { get; set; }
         public ColorStateList TrackTintList { get; set; }
@@ -579,7 +588,10 @@ namespace Android.Widget
 
     public class ListPopupWindow : Java.Lang.Object
     {
-        public ListPopupWindow(Context context) { }
+        private readonly Context _context;
+        public ListPopupWindow(Context context) { _context = context; }
+        /// <summary>The list of the adapter's rows, built when the popup shows.</summary>
+        public ListView ListView { get; private set; }
         public View AnchorView { get; set; }
         public bool IsShowing { get; private set; }
         public int Width { get; set; }
@@ -588,7 +600,7 @@ namespace Android.Widget
         public IListAdapter Adapter { get; private set; }
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
         public void SetAdapter(IListAdapter adapter) => Adapter = adapter;
-        public void Show() { IsShowing = true; lock (_showing) { _showing.Remove(this); _showing.Add(this); } }
+        public void Show() { ListView ??= new ListView(_context) { Adapter = Adapter }; IsShowing = true; lock (_showing) { _showing.Remove(this); _showing.Add(this); } }
         public void Dismiss() { IsShowing = false; lock (_showing) _showing.Remove(this); }
         public void PerformItemClick(int position) => ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, position));
         private static readonly List<ListPopupWindow> _showing = new List<ListPopupWindow>();
