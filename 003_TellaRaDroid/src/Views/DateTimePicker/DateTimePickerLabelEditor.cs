@@ -19,6 +19,7 @@ namespace TellaRa.Droid.Views.DateTimePicker
     {
         private DateTime? _dateTime;
         private bool _isAdjustingRelated;
+        private bool _isFilledByRelated;
         private IControlWithValidation _additionalValidationLayout;
 
         public DateTimePickerLabelEditor(Context context) : base(context)
@@ -123,7 +124,7 @@ namespace TellaRa.Droid.Views.DateTimePicker
             {
                 // Binding the value a label already shows is no change: listeners that save a
                 // change (the daily overview's times) would save it again on every bind.
-                var changed = _dateTime != value;
+                var changed = _dateTime != value && !_isFilledByRelated;
                 _dateTime = value;
                 UpdateText();
                 AdjustRelatedPickers();
@@ -218,7 +219,12 @@ namespace TellaRa.Droid.Views.DateTimePicker
                         ?? (picker.DateTime.HasValue ? null : current);
                     if (newDate.HasValue)
                     {
+                        // An empty picker that takes a related value as its start is not changed
+                        // by its user, so its listeners are not told.
+                        var label = picker as DateTimePickerLabelEditor;
+                        if (label != null) label._isFilledByRelated = !picker.DateTime.HasValue;
                         picker.DateTime = newDate;
+                        if (label != null) label._isFilledByRelated = false;
                     }
                 }
             }
