@@ -761,7 +761,8 @@ namespace TellaRa.Droid
                     result = GalleryFragment.NewInstance();
                     break;
                 case "presence":
-                    result = new ComeGoFragment();
+                    // Staff get their presence area (activity list, week overview, ...).
+                    result = ProfileManager.Instance.IsEmployee() ? new Activities.ActivityList.ComeGoEmployeeFragment() : new ComeGoFragment();
                     break;
                 case "personal_reference_data":
                     result = new ViewOtherMasterDataFilteringEntryFragment();
