@@ -65,16 +65,25 @@ namespace AndroidX.RecyclerView.Widget
                 _adapter.OnAttachedToRecyclerView(this);
             }
             _scrolledSinceAdapter = false;
-            Rebind();
+            if (!_firstLayout) Rebind();
         }
 
         /// <summary>As on Android, the first layout that shows a new adapter's rows tells the scroll
         /// listeners (with dx = dy = 0) that the visible rows changed.</summary>
         private bool _scrolledSinceAdapter;
 
+        /// <summary>As on Android, a new list asks its adapter for rows at its first layout, not when the
+        /// adapter is set: the screen may fill the adapter's data after setting it.</summary>
+        private bool _firstLayout = true;
+
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
         {
             base.OnLayout(changed, l, t, r, b);
+            if (_firstLayout)
+            {
+                _firstLayout = false;
+                Rebind();
+            }
             if (_scrolledSinceAdapter || _adapter == null || _layoutManager == null || _holders.Count == 0) return;
             _scrolledSinceAdapter = true;
             foreach (var listener in _scrollListeners.ToList()) listener.OnScrolled(this, 0, 0);
@@ -85,7 +94,7 @@ namespace AndroidX.RecyclerView.Widget
             _layoutManager?.SetRecyclerView(null);
             _layoutManager = layout;
             _layoutManager?.SetRecyclerView(this);
-            Rebind();
+            if (!_firstLayout) Rebind();
         }
 
         private void Clear()

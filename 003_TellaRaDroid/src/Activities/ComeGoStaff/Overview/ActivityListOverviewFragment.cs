@@ -62,7 +62,9 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview
             _selectAllCheckBox = view.FindViewById<CheckBox>(Resource.Id.activity_list_select_all);
             _editSelectedButton = view.FindViewById<Button>(Resource.Id.activity_list_edit_selected_button);
 
-            _viewModel = new ActivityListPageViewModel();
+            // Kept for the fragment's life: the pager rebuilds the view when its tabs are set
+            // again, and the chosen filters and sorting stay.
+            _viewModel ??= new ActivityListPageViewModel();
             _viewModel.Filter.SetPresenter(this);
 
             _adapter = DeviceManager.Instance.IsTablet
