@@ -224,11 +224,14 @@ namespace Android.App
         {
             bool wasTop;
             lock (Stack) wasTop = Stack.LastOrDefault() == activity;
-            activity.Destroy();
+            // As on Android: the finishing activity pauses, the caller gets its result and comes back,
+            // and only then is the finished one stopped and destroyed.
+            activity.Pause();
             lock (Stack) Stack.Remove(activity);
             if (activity.Caller != null && activity.RequestCode >= 0)
                 activity.Caller.DeliverResult(activity.RequestCode, activity.ResultCode, activity.ResultData);
             if (wasTop) Current?.Restart();
+            activity.Destroy();
         }
     }
 
