@@ -92,6 +92,10 @@ namespace Launcher
         /// <summary>The top screen as text: what changed since the last call (toasts, intents, crashes) included.</summary>
         public string Screen() => OnMain(() => _screen.Render());
 
+        /// <summary>The texts on the top screen (activity, dialogs and popups), for a quick look.</summary>
+        public bool Shows(string text) => OnMain(() => ScreenText.VisibleViews().Any(v => ScreenText.TextOf(v)?.Contains(text, StringComparison.OrdinalIgnoreCase) == true)
+                                                        || Dialog.Showing.Any(d => (d.ShownTitle + " " + d.ShownMessage).Contains(text, StringComparison.OrdinalIgnoreCase)));
+
         /// <summary>Carries out one typed command, waits for the app to settle and returns the screen.</summary>
         public string Run(string line)
         {
