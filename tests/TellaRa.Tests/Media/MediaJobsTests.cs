@@ -1,0 +1,217 @@
+using Android.App;
+using Android.Widget;
+using TellaRa.Droid.CustomViews.Gallery;
+using TellaRa.Tests.App;
+
+namespace TellaRa.Tests.Media;
+
+/// <summary>
+/// The gallery and documents jobs, run through the app as a guardian with media and secure-document
+/// rights (Data/Media/media.json).
+/// </summary>
+public class MediaJobsTests
+{
+    /// <summary>The media data, its file addresses pointed at this run's stand-in.</summary>
+    private static TestApp StartSignedIn()
+    {
+        var data = File.ReadAllText(TestApp.Data("Media/media.json")).Replace("127.0.0.1:5320", TestApp.Backend.Host);
+        File.WriteAllText(TestApp.Data("Media/media.run.json"), data);
+        return TestApp.Start("Media/media.run.json").SignIn();
+    }
+
+    private static string Body(string method) => Assert.Single(TestApp.Backend.RequestsFor(method)).Body;
+
+    /// <summary>Signs in and opens the gallery's first album (Sommerfest).</summary>
+    private static TestApp StartInAlbum()
+    {
+        var app = StartSignedIn();
+        app.Run("tap \"Gallery\"");
+        app.Run("row gallery_list 0");
+        return app;
+    }
+
+    /// <summary>Picks an action of the documents' more menu and the document in the row it then lists.</summary>
+    private static string ChooseDocument(TestApp app, string action, int row)
+    {
+        app.Run("tap secureDocumentsMoreBtn");
+        app.Run("tap " + action);
+        app.Run("row secureDocumentsRecyclerView " + row);
+        return app.Run("tap toolbar_generic_right_btn");
+    }
+
+    private static void Pick(TestApp app, string row, string text)
+    {
+        app.Run("type textSearch " + text);
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows(row)), app.Screen);
+        app.Run("tap \"" + row + "\"");
+        app.Run("tap add_c4k_pin_activity_toolbar_continueButton");
+    }
+
+    [Fact]
+    public void GalleryListsAlbumsAndAnAlbumsMediaAPhotoOpensAndAVideoPlays()
+    {
+        using var app = StartSignedIn();
+        Assert.Matches("#0 \"Sommerfest\".*\n.*#1 \"Skovtur 3.A\"", app.Run("tap \"Gallery\""));
+
+        var album = app.Run("row gallery_list 0");
+        Assert.Contains("\"SOMMERFEST\"", album);
+        Assert.Contains("\"Kagebord\"", album);
+        Assert.Contains("\"Dansen\"", album);
+
+        app.Run("row rv_media 1");
+        Assert.Equal("MediaOverviewActivity", app.Top);
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Top.FindViewById<AulaMediaZoomControl>(Droid.Resource.Id.aulaMediaControl).AulaImageView.Drawable != null));
+        app.Run("back");
+
+        app.Run("wait 1000");
+        app.Run("row rv_media 2");
+        app.Run("tap aulaMediaControl");
+        Assert.Equal("FullscreenMediaPlayerActivity", app.Top);
+        var player = app.Phone.OnMain(() => app.Phone.Top.FindViewById<VideoView>(Droid.Resource.Id.media_player));
+        Assert.True(player.IsPlaying);
+        Assert.EndsWith("/files/dans.mp4", player.VideoUri.ToString());
+    }
+
+    [Fact]
+    public void AlbumIsCreatedEditedAndDeletedWithItsMediaAndAnEmptyNameIsRefused()
+    {
+        using var app = StartSignedIn();
+        app.Run("tap \"Gallery\"");
+        app.Run("tap createMediaButton");
+        app.Run("tap txtRightTitle");
+        Assert.Contains("message: \"GALLERY_ALBUM_TITLE_MISSING\"", app.Run("dialog ok"));
+        app.Run("dialog ok");
+        app.Run("type edt_title_value Udflugt");
+        app.Run("tap autoCompleteTextField");
+        app.Run("type textSearch 3");
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("3.A (Nordby Skole) - 57 GROUPS_MEMBERS")), app.Screen);
+        app.Run("tap \"3.A (Nordby Skole) - 57 GROUPS_MEMBERS\"");
+        app.Run("tap \"3.A (Nordby Skole) (PARENT)\"");
+        app.Run("tap add_c4k_pin_activity_toolbar_continueButton");
+        Assert.Empty(TestApp.Backend.RequestsFor("gallery.createAlbum"));
+        app.Run("tap txtRightTitle");
+        app.Run("dialog ok");
+        var created = Assert.Single(TestApp.Backend.RequestsFor("gallery.createAlbum"));
+        Assert.Equal(("Udflugt", "301", "guardian"), (created["title"], created["sharedWithGroups[0][groupId]"], created["sharedWithGroups[0][portalRoles][]"]));
+
+        app.Run("row gallery_list 0");
+        Assert.Contains("\"3.A (Nordby Skole) - 57 GROUPS_MEMBERS\"", app.Run("tap media_shared_with"));
+        app.Run("back");
+        app.Run("tap tv_titleRight");
+        app.Run("row rvMoreOptions 1");
+        app.Run("type edt_title_value Sommerfest 2026");
+        app.Run("tap txtRightTitle");
+        Assert.StartsWith("title=Sommerfest%202026&albumId=502&", Body("gallery.updateAlbum"));
+
+        app.Run("tap media_select_many_mode_switch");
+        app.Run("row rv_media 1");
+        app.Run("tap \"DELETE\"");
+        app.Run("dialog ok");
+        Assert.Equal(("mediaIds[]=601", false), (Body("gallery.deleteMedia"), app.Screen.Contains("\"Kagebord\"")));
+
+        app.Run("tap media_select_many_mode_switch");
+        app.Run("tap tv_titleRight");
+        app.Run("row rvMoreOptions 3");
+        app.Run("dialog ok");
+        Assert.Equal("albumIds[]=502", Body("gallery.deleteAlbums"));
+        Assert.Equal("MainActivity", app.Top);
+    }
+
+    [Fact]
+    public void PersonIsTaggedOnAMediaAndUntaggedAgain()
+    {
+        using var app = StartInAlbum();
+        app.Run("row rv_media 1");
+        Assert.Contains("\"Alma Berg (3.A)\"", app.Run("menu GALLERY_EDIT_TAGS"));
+        app.Run("tap autoCompleteTextField");
+        Pick(app, "Bo Berg (1.B)", "Bo");
+        app.Run("tap toolbar_save");
+        Assert.Equal("MediaOverviewActivity", app.Top);
+
+        app.Run("menu GALLERY_EDIT_TAGS");
+        app.Run("tap delete_container");
+        app.Run("tap toolbar_save");
+        var updates = TestApp.Backend.RequestsFor("files.updateAttachments").Select(r => r.All("media[0][tags][]")).ToList();
+        Assert.Equal(new[] { new List<string> { "201", "202" }, new List<string> { "202" } }, updates);
+        Assert.All(TestApp.Backend.RequestsFor("files.updateAttachments"), r => Assert.Equal("601", r["media[0][id]"]));
+    }
+
+    [Fact]
+    public void PickedMediaAreUploadedIntoTheAlbum()
+    {
+        using var app = StartInAlbum();
+        var sheet = app.Run("tap addMediasButton");
+        Assert.Contains("\"MEDIA_PICKER\"", sheet);
+        Assert.Contains("\"FILES_BROWSING\"", sheet);
+        app.Run("pick " + TestApp.Data("Media/files/kage.png") + " " + TestApp.Data("Media/files/dans.mp4"));
+        Assert.Contains("[rv_import_new] list (2 rows)", app.Run("dialog MEDIA_PICKER"));
+        app.Run("tap tv_toolbar_right");
+
+        var create = Assert.Single(TestApp.Backend.RequestsFor("files.createAttachments"));
+        Assert.Equal(new[] { "kage.png", "dans.mp4" }, new[] { create["media[0][name]"], create["media[1][name]"] });
+        Assert.Equal("502", create["media[0][albumId]"]);
+        var uploads = TestApp.Backend.Requests.Where(r => r.HttpMethod == "PUT").Select(r => r.Path).ToList();
+        Assert.Equal(new[] { "/upload/621", "/upload/622" }, uploads);
+        var complete = Assert.Single(TestApp.Backend.RequestsFor("files.completeMultipartUploading"));
+        Assert.Equal(new[] { "621", "622" }, new[] { complete["files[0][fileId]"], complete["files[1][fileId]"] });
+        Assert.Equal("AlbumDetailsActivity", app.Top);
+    }
+
+    [Fact]
+    public void DocumentAttachmentsOpenInTheAppOrLeaveItAndAnExportIsDownloaded()
+    {
+        using var app = StartSignedIn();
+        app.Run("tap \"Documents\"");
+        app.Run("row secureDocumentsRecyclerView 1");
+        Assert.Contains("\"Alma arbejder med læsning.\"", app.Screen);
+
+        Assert.Contains("-- left the app: android.intent.action.CHOOSER", app.Run("tap \"skema.pdf\""));
+        app.Run("tap \"laeseplan.txt\"");
+        Assert.True(app.Phone.WaitFor(() => TestApp.Backend.Requests.Any(r => r.Path == "/files/laeseplan.txt")));
+
+        app.Run("back");
+        app.Run("wait 1000");
+        app.Run("tap secure_file_download_btn");
+        Assert.True(app.Phone.WaitFor(() => TestApp.Backend.RequestsFor("documents.trackCreateArchiveForMultipleSecureDocumentsRequest").Any()), app.Screen);
+        Assert.Equal("secureDocumentIds[]=702", Body("documents.createArchiveForMultipleSecureDocuments"));
+        Assert.Contains("DOCUMENTS_SECURE_EXPORT_DIALOG_TITLE", app.Run("wait 500"));
+        app.Run("dialog customDialogConfirmBtn");
+        Assert.True(app.Phone.WaitFor(() => TestApp.Backend.Requests.Count(r => r.Path == "/files/laeseplan.txt") == 2), string.Join("\n", TestApp.Backend.Requests) + app.Screen);
+    }
+
+    [Fact]
+    public void SecureDocumentsAreSortedFilteredSharedUnassociatedAndCreated()
+    {
+        using var app = StartSignedIn();
+        Assert.Contains("#0 \"Referat fra forældremøde\"", app.Run("tap \"Documents\""));
+        app.Run("tap secureDocumentSortBtn");
+        app.Run("tap \"DOCUMENTS_SHARED_OVERVIEW_TABLE_TITLE\"");
+        Assert.True(app.Phone.WaitFor(() => app.Screen.Contains("#0 \"Handleplan for Alma\"")), app.Screen);
+        Assert.Equal("title", TestApp.Backend.RequestsFor("documents.getSecureDocuments").Last()["sortings[0][field]"]);
+        app.Run("tap secureDocumentFilterBtn");
+        app.Run("tap \"LOCKED\"");
+        Assert.True(app.Phone.WaitFor(() => app.Screen.Contains("list (1 rows)")), app.Screen);
+
+        ChooseDocument(app, "secureDocumentMultipleShareLinearLayout", 1);
+        app.Run("tap autoCompleteTextField");
+        Pick(app, "Per Dahl (1.B)", "Per");
+        app.Run("tap secure_document_share_with_form_activity_confirm_btn");
+        var share = Assert.Single(TestApp.Backend.RequestsFor("documents.updateSharings"));
+        Assert.Equal(("151", "701"), (share["sharedInstitutionProfiles[2][institutionProfileId]"], share["documentIds[]"]));
+        Assert.Contains("message: \"DOCUMENTS_CANNOT_SHARE_WTH_LOCKED_DOCUMENTS\"", ChooseDocument(app, "secureDocumentMultipleShareLinearLayout", 2));
+        app.Run("dialog cancel");
+
+        ChooseDocument(app, "secureDocumentMultipleRemoveAssociationLinearLayout", 1);
+        Assert.Equal("documentIds[]=701", Body("documents.removeOwnSharings"));
+
+        app.Run("tap secureDocumentsIndexCreateBtn");
+        Assert.Contains("message: \"DOCUMENTS_MISSING_ASSOCIATED_CHILDREN\"", app.Run("tap toolbar_generic_right_btn"));
+        app.Run("dialog ok");
+        app.Run("type internal_document_form_title Plan for Bo");
+        app.Run("tap internal_document_form_associated");
+        Pick(app, "Bo Berg (1.B)", "Bo");
+        app.Run("tap toolbar_generic_right_btn");
+        var created = Assert.Single(TestApp.Backend.RequestsFor("documents.createInternalSecureDocument"));
+        Assert.Equal(("Plan for Bo", "202"), (created["title"], created["regardingInstitutionProfileIds[]"]));
+    }
+}
