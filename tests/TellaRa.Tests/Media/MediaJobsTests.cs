@@ -137,14 +137,17 @@ public class MediaJobsTests
     }
 
     [Fact]
-    public void PickedMediaAreUploadedIntoTheAlbum()
+    public void PickedMediaAreUploadedIntoTheAlbumAndOtherFilesAreLeftOut()
     {
         using var app = StartInAlbum();
         var sheet = app.Run("tap addMediasButton");
         Assert.Contains("\"MEDIA_PICKER\"", sheet);
         Assert.Contains("\"FILES_BROWSING\"", sheet);
-        app.Run("pick " + TestApp.Data("Media/files/kage.png") + " " + TestApp.Data("Media/files/dans.mp4"));
-        Assert.Contains("[rv_import_new] list (2 rows)", app.Run("dialog MEDIA_PICKER"));
+        app.Run("pick " + string.Join(" ", new[] { "kage.png", "laeseplan.txt", "dans.mp4" }.Select(name => TestApp.Data("Media/files/" + name))));
+        app.Run("dialog FILES_BROWSING");
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("WARNING_MODAL")), app.Screen);
+        Assert.Contains("message: \"laeseplan.txt\"", app.Screen);
+        Assert.Contains("[rv_import_new] list (2 rows)", app.Run("dialog ok"));
         app.Run("tap tv_toolbar_right");
 
         var create = Assert.Single(TestApp.Backend.RequestsFor("files.createAttachments"));
