@@ -32,6 +32,9 @@ namespace Android.Widget
         public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs) { }
         protected FrameLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        /// <summary>As on Android, the children inflated into this layout get its own kind of layout params.</summary>
+        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(base.GenerateLayoutParams(attrs));
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(base.GenerateDefaultLayoutParams());
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
@@ -55,6 +58,9 @@ namespace Android.Widget
         public int DividerPadding { get; set; }
         public bool BaselineAligned { get; set; } = true;
         protected LinearLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        /// <summary>As on Android, the children inflated into this layout get its own kind of layout params.</summary>
+        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(base.GenerateLayoutParams(attrs));
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(base.GenerateDefaultLayoutParams());
         public Orientation Orientation { get; set; }
         public GravityFlags Gravity { get; set; }
         public float WeightSum { get; set; }
@@ -79,6 +85,9 @@ namespace Android.Widget
         public RelativeLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         public RelativeLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs) { }
         protected RelativeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        /// <summary>As on Android, the children inflated into this layout get its own kind of layout params.</summary>
+        public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(base.GenerateLayoutParams(attrs));
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(base.GenerateDefaultLayoutParams());
         public GravityFlags Gravity { get; set; }
         public void SetGravity(GravityFlags gravity) => Gravity = gravity;
         public new class LayoutParams : MarginLayoutParams
@@ -407,8 +416,9 @@ namespace Android.Widget
         public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Switch(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
-        public Drawable ThumbDrawable { get; set; }
-        public Drawable TrackDrawable { get; set; }
+        // A switch is drawn with the platform's thumb and track until others are set.
+        public Drawable ThumbDrawable { get; set; } = new ColorDrawable();
+        public Drawable TrackDrawable { get; set; } = new ColorDrawable();
         protected Switch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public ColorStateList ThumbTintList { get; set; }
         public ColorStateList TrackTintList { get; set; }
@@ -525,7 +535,12 @@ namespace Android.Widget
     {
         private Toast(Context context, string text, ToastLength duration) { Context = context; Text = text; Duration = duration; }
         public Context Context { get; }
-        public string Text { get; private set; }
+        private string _text;
+        /// <summary>The toast's text, or the texts of the custom view that it shows.</summary>
+        public string Text { get => _text ?? TextOf(View); private set => _text = value; }
+        private static string TextOf(View view) => view is TextView label ? label.Text
+            : view is ViewGroup group ? string.Join(" ", Enumerable.Range(0, group.ChildCount).Select(i => TextOf(group.GetChildAt(i))).Where(t => !string.IsNullOrEmpty(t)))
+            : null;
         public virtual ToastLength Duration { get; set; }
         public View View { get; set; }
         /// <summary>Toasts shown so far, newest last.</summary>
@@ -573,7 +588,10 @@ namespace Android.Widget
 
     public class ListPopupWindow : Java.Lang.Object
     {
-        public ListPopupWindow(Context context) { }
+        private readonly Context _context;
+        public ListPopupWindow(Context context) { _context = context; }
+        /// <summary>The list of the adapter's rows, built when the popup shows.</summary>
+        public ListView ListView { get; private set; }
         public View AnchorView { get; set; }
         public bool IsShowing { get; private set; }
         public int Width { get; set; }
@@ -582,7 +600,7 @@ namespace Android.Widget
         public IListAdapter Adapter { get; private set; }
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
         public void SetAdapter(IListAdapter adapter) => Adapter = adapter;
-        public void Show() { IsShowing = true; lock (_showing) { _showing.Remove(this); _showing.Add(this); } }
+        public void Show() { ListView ??= new ListView(_context) { Adapter = Adapter }; IsShowing = true; lock (_showing) { _showing.Remove(this); _showing.Add(this); } }
         public void Dismiss() { IsShowing = false; lock (_showing) _showing.Remove(this); }
         public void PerformItemClick(int position) => ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, position));
         private static readonly List<ListPopupWindow> _showing = new List<ListPopupWindow>();
