@@ -192,6 +192,13 @@ namespace TellaRa.Droid.Activities.Overview
 
             ThreadingUtils.ExecuteOnMainThread(() =>
             {
+                // Checked again here: the fragment may have left its activity during the second
+                // await, e.g. when the pager dropped the page.
+                if (!this.CheckIfShouldContinue())
+                {
+                    return;
+                }
+
                 if (NotificationPostListViewModel?.PostNotificationList?.Any() ?? false)
                 {
                     _notificationSection.SetVisibility(true);

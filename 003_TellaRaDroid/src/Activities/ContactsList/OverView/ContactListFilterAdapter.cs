@@ -25,9 +25,6 @@ namespace TellaRa.Droid.Activities.ContactsList.OverView
         {
             var viewHolder = (holder as ContactListFilterItemViewHolder);
             viewHolder.BindData(UserTypes[position]);
-            // The handler is added on every bind, so recycled rows pile up handlers and one tap
-            // can raise the callback more than once.
-            viewHolder.FilterItemLayout.Click += (o, e) => OnFilterItemClicked?.Invoke(UserTypes[position]);
             // Child-and-guardian and relation entries are shown one level deeper, at 40dp instead
             // of 20dp.
             if(UserTypes[position].FilteringProfile == TellaRa.Enums.Profile.ContactListFilteringProfileTypeEnum.Boy || UserTypes[position].FilteringProfile == TellaRa.Enums.Profile.ContactListFilteringProfileTypeEnum.Girl)
@@ -43,9 +40,13 @@ namespace TellaRa.Droid.Activities.ContactsList.OverView
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
 
-            return new ContactListFilterItemViewHolder(LayoutInflater
+            var viewHolder = new ContactListFilterItemViewHolder(LayoutInflater
                 .From(parent.Context)
                 .Inflate(Resource.Layout.item_contact_list_filter_item, parent, false));
+            // Wired once per holder and read at tap time, so a recycled row reports the type it
+            // shows now.
+            viewHolder.FilterItemLayout.Click += (o, e) => OnFilterItemClicked?.Invoke(UserTypes[viewHolder.BindingAdapterPosition]);
+            return viewHolder;
         }
     }
 }
