@@ -89,6 +89,8 @@ namespace TellaRa.Droid.Activities.Calendar.Vacation
             SetStaticAccessibility();
 
             BindViewModelToView();
+
+            SetupValidationSubcription();
         }
 
         protected override void OnDestroy()
