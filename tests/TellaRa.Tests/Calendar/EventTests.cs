@@ -97,6 +97,27 @@ public class EventTests
         Assert.Equal("MainActivity", app.Top);
     }
 
+    [Fact]
+    public void TheCreatorSendsAReminderToThoseWhoHaveNotAnsweredOnceTheEmptyMessageIsRefused()
+    {
+        using var app = TestApp.Start(Dated("employee.json"), staffApp: true).SignIn();
+        app.Run("tap \"Calendar\"");
+        app.Run("wait 1100");
+        app.Run("row recyclerviewEvent 3");
+
+        Assert.Contains("[aulaEditEmpty] field \"CALENDAR_SEND_EVENT_REMINDER_DEFAULT_MESSAGE\"", app.Run("tap btnCalendarSendReminder"));
+        app.Run("type aulaEditEmpty  ");
+        Assert.Contains("\"MESSAGE_ALERT_MISSING_MESSAGE\"", app.Run("tap btnSendMessageIcon"));
+        Assert.Empty(TestApp.Backend.RequestsFor("messaging.sendEventReminder"));
+        app.Run("type aulaEditEmpty Husk at svare på invitationen til skovturen.");
+        var sent = app.Run("tap btnSendMessageIcon");
+
+        var reminder = Assert.Single(TestApp.Backend.RequestsFor("messaging.sendEventReminder"));
+        Assert.Equal(("601", "Husk at svare på invitationen til skovturen."), (reminder["eventId"], reminder["message"]));
+        Assert.Equal("EventDetailsActivity", app.Top);
+        Assert.Contains("CALENDAR_SEND_REMINDER_SUCCESS_TOAST", sent);
+    }
+
     /// <summary>The user turns the date dialog's wheels to the day and taps OK, then the time dialog's to the hour.</summary>
     internal static string Pick(TestApp app, DateTime at)
     {

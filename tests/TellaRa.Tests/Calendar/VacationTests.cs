@@ -1,0 +1,54 @@
+using Android.App;
+using TellaRa.Tests.App;
+using static TellaRa.Tests.Calendar.CalendarData;
+
+namespace TellaRa.Tests.Calendar;
+
+public class VacationTests
+{
+    [Fact]
+    public void TheEmployeeReadsTheAnswersToAVacationRequestAndMovesItsDeadlineAfterTheUnsavedChangeWarning()
+    {
+        using var app = TestApp.Start(Dated("employee.json"), staffApp: true).SignIn();
+        app.Run("tap \"Calendar\"");
+        app.Run("wait 1100");
+
+        var overview = app.Run("row recyclerviewEvent 11");
+
+        Assert.Contains("[title] \"Juleferie tilmelding\"", overview);
+        Assert.Contains("\"Ida Holm (3.A)\"", overview);
+        Assert.Contains("[tvDescriptionValue] \"Giv besked om jeres barn kommer i juleferien.\"", overview);
+        Assert.Contains("[RegistrationOverviewRecyclerView] list (4 rows)", overview);
+        Assert.Equal("610", Assert.Single(TestApp.Backend.RequestsFor("calendar.getVacationRequestResponses"))["vacationRequestId"]);
+
+        app.Run("tap llEditToolbar");
+        app.Run("tap deadlineDateTimePicker");
+        app.Phone.OnMain(() => ((DatePickerDialog)Dialog.Showing.Last()).PerformDateSet(Day(1)));
+        Assert.Contains("CALENDAR_VACATION_REQUEST_EXIT_EDIT_WARNING", app.Run("back"));
+        app.Run("dialog cancel");
+        var saved = app.Run("tap toolbarSaveButtonContainer");
+
+        var update = Assert.Single(TestApp.Backend.RequestsFor("calendar.updateVacationRequest"));
+        Assert.Equal(("610", Day(1).ToString("yyyy-MM-dd")), (update["id"], update["responseDeadline"]));
+        Assert.Equal("VacationRegistrationOverviewActivity", app.Top);
+        Assert.Contains("CALENDAR_REQUEST_VACATION_UPDATED_SUCCESS", saved);
+    }
+
+    [Fact]
+    public void AGuardianReadsTheVacationSheRegisteredForHerChildAndDeletesIt()
+    {
+        using var app = TestApp.Start(Dated("guardian.json")).SignIn();
+        app.Run("tap \"Calendar\"");
+        app.Run("wait 1100");
+
+        var details = app.Run("row recyclerviewEvent 14");
+
+        Assert.Contains("[vacationConcerning] \"PRESENCE_VACATION_DETAIL_CONSERNING Gitte Berg (Mor til Bo Berg)\"", details);
+        Assert.Contains("[rlDelete]*", details);
+        Assert.Contains("PRESENCE_VACATION_DELETE_WARNING_DESCRIPTION", app.Run("tap rlDelete"));
+        app.Run("dialog YES");
+
+        Assert.Equal("612", Assert.Single(TestApp.Backend.RequestsFor("calendar.deleteEvent"))["eventId"]);
+        Assert.Equal("MainActivity", app.Top);
+    }
+}
