@@ -11,6 +11,15 @@ public static class CalendarData
 {
     public static DateTime Day(int days) => DateTime.Today.AddDays(days);
 
+    /// <summary>Starts the app on the data, signs in and opens the calendar tab; the calendar takes one tap a second, so it waits that long.</summary>
+    public static App.TestApp OpenCalendar(string data, bool staffApp = false)
+    {
+        var app = App.TestApp.Start(Dated(data), staffApp).SignIn();
+        app.Run("tap \"Calendar\"");
+        app.Run("wait 1100");
+        return app;
+    }
+
     /// <summary>The data file under Data/Calendar with its dates filled in, as a file for TestApp.Start.</summary>
     public static string Dated(string name)
     {

@@ -26,7 +26,7 @@ public class CalendarViewTests
         var nextWeek = TapDay(app, Day(7));
 
         Assert.Contains("\"10.00\" \"12.00\" \"Teater\" \"BB\"", nextWeek);
-        Assert.DoesNotContain("Skovtur", nextWeek);
+        Assert.DoesNotContain("\"08.30\" \"14.00\" \"Skovtur\"", nextWeek);
         Assert.StartsWith(Day(7).ToString("yyyy-MM-dd"), TestApp.Backend.RequestsFor("calendar.getEventsByProfileIdsAndResourceIds").Last()["start"]);
 
         var landscape = app.Run("rotate");

@@ -9,9 +9,7 @@ public class EventTests
     [Fact]
     public void AGuardianReadsAnEventAndAcceptsItAndDeclinesOneAcceptedBefore()
     {
-        using var app = TestApp.Start(Dated("guardian.json")).SignIn();
-        app.Run("tap \"Calendar\"");
-        app.Run("wait 1100");
+        using var app = OpenCalendar("guardian.json");
 
         var details = app.Run("row recyclerviewEvent 3");
 
@@ -38,9 +36,7 @@ public class EventTests
     [Fact]
     public void AnEmployeeCreatesAnEventWithItsTimesAndInviteesOnceTheMissingTitleIsRefused()
     {
-        using var app = TestApp.Start(Dated("employee.json"), staffApp: true).SignIn();
-        app.Run("tap \"Calendar\"");
-        app.Run("wait 1100");
+        using var app = OpenCalendar("employee.json", staffApp: true);
         app.Run("tap btn_create_event");
         app.Run("tap layoutEventCreate");
 
@@ -73,9 +69,7 @@ public class EventTests
     [Fact]
     public void AnEmployeeEditsTheTitleOfAnEventAndDeletesIt()
     {
-        using var app = TestApp.Start(Dated("employee.json"), staffApp: true).SignIn();
-        app.Run("tap \"Calendar\"");
-        app.Run("wait 1100");
+        using var app = OpenCalendar("employee.json", staffApp: true);
         app.Run("row recyclerviewEvent 3");
         app.Run("tap btnMoreOptions");
 
@@ -100,9 +94,7 @@ public class EventTests
     [Fact]
     public void TheCreatorSendsAReminderToThoseWhoHaveNotAnsweredOnceTheEmptyMessageIsRefused()
     {
-        using var app = TestApp.Start(Dated("employee.json"), staffApp: true).SignIn();
-        app.Run("tap \"Calendar\"");
-        app.Run("wait 1100");
+        using var app = OpenCalendar("employee.json", staffApp: true);
         app.Run("row recyclerviewEvent 3");
 
         Assert.Contains("[aulaEditEmpty] field \"CALENDAR_SEND_EVENT_REMINDER_DEFAULT_MESSAGE\"", app.Run("tap btnCalendarSendReminder"));

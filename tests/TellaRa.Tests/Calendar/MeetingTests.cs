@@ -13,8 +13,7 @@ public class MeetingTests
     [Fact]
     public void AGuardianBooksAFreeSlotOfAMeetingFromItsInvitation()
     {
-        using var app = TestApp.Start(Dated("guardian.json")).SignIn();
-        app.Run("tap \"Calendar\"");
+        using var app = OpenCalendar("guardian.json");
 
         var meeting = app.Run("row notificationListRecyclerView 0");
 
@@ -31,9 +30,7 @@ public class MeetingTests
     [Fact]
     public void TheOrganiserAddsASlotToHerMeetingOnceTheEmptyOneIsRefusedAndSavesIt()
     {
-        using var app = TestApp.Start(Dated("employee.json"), staffApp: true).SignIn();
-        app.Run("tap \"Calendar\"");
-        app.Run("wait 1100");
+        using var app = OpenCalendar("employee.json", staffApp: true);
         app.Run("row recyclerviewEvent 8");
         app.Run("tap Toolbar_MoreOptionsButton");
         var form = app.Run("row MoreOptionsDropdownRecyclerView 0");

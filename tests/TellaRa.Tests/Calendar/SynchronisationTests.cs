@@ -8,8 +8,7 @@ public class SynchronisationTests
     [Fact]
     public void TheFeedsListShowsWhoIsSynchronisedAFeedsAddressesADeletedFeedAndOneCreatedOnceATypeIsChosen()
     {
-        using var app = TestApp.Start(Dated("guardian.json")).SignIn();
-        app.Run("tap \"Calendar\"");
+        using var app = OpenCalendar("guardian.json");
         app.Run("tap layout_calendar_menu");
 
         var feeds = app.Run("tap calendarMenuCalendarSync");

@@ -9,9 +9,7 @@ public class VacationTests
     [Fact]
     public void TheEmployeeReadsTheAnswersToAVacationRequestAndMovesItsDeadlineAfterTheUnsavedChangeWarning()
     {
-        using var app = TestApp.Start(Dated("employee.json"), staffApp: true).SignIn();
-        app.Run("tap \"Calendar\"");
-        app.Run("wait 1100");
+        using var app = OpenCalendar("employee.json", staffApp: true);
 
         var overview = app.Run("row recyclerviewEvent 11");
 
@@ -37,9 +35,7 @@ public class VacationTests
     [Fact]
     public void AGuardianReadsTheVacationSheRegisteredForHerChildAndDeletesIt()
     {
-        using var app = TestApp.Start(Dated("guardian.json")).SignIn();
-        app.Run("tap \"Calendar\"");
-        app.Run("wait 1100");
+        using var app = OpenCalendar("guardian.json");
 
         var details = app.Run("row recyclerviewEvent 14");
 
