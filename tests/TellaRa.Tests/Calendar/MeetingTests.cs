@@ -15,7 +15,8 @@ public class MeetingTests
     {
         using var app = OpenCalendar("guardian.json");
 
-        var meeting = app.Run("row notificationListRecyclerView 0");
+        app.Run("tap tvNotViewMore");
+        var meeting = app.Run("row lv_notifications 0");
 
         Assert.Contains("[Calendar_tvMeetingTitle] \"Skole-hjem-samtale 3.A\"", meeting);
         Assert.Contains("#2 \"14.30 - 15.00\" \"Ida Holm (3.A)\"", meeting);

@@ -1,4 +1,6 @@
 using Android.App;
+using Android.Content.Res;
+using AndroidX.RecyclerView.Widget;
 using TellaRa.Tests.App;
 using static TellaRa.Tests.Calendar.CalendarData;
 
@@ -46,5 +48,34 @@ public class VacationTests
 
         Assert.Equal("612", Assert.Single(TestApp.Backend.RequestsFor("calendar.deleteEvent"))["eventId"]);
         Assert.Equal("MainActivity", app.Top);
+    }
+
+    [Fact]
+    public void AGuardianAnswersAVacationRequestForHerChildFromItsNotificationOnceEveryDayHasAnAnswer()
+    {
+        using var app = OpenCalendar("guardian.json");
+        app.Run("tap tvNotViewMore");
+
+        var request = app.Run("row lv_notifications 2");
+
+        Assert.Contains("[body_fragment_general_title_txt] \"Juleferie tilmelding - Alma Berg\"", request);
+        Assert.Equal("901", Assert.Single(TestApp.Backend.RequestsFor("presence.getVacationRegistrationResponse"))["vacationRegistrationResponseId"]);
+        Answer(app, 1, "ForcedRegisterVacationCellComingRadioButton");
+        Assert.Contains("COME_GO_REGISTER_VACATION_PLEASE_PICK_DECISION", app.Run("tap toolbar_edit_cta"));
+        app.Run("dialog ok");
+        Answer(app, 2, "ForcedRegisterVacationCellNotComingRadioButton");
+        Answer(app, 4, "ForcedRegisterVacationCellComingRadioButton");
+        app.Run("tap toolbar_edit_cta");
+
+        var answer = Assert.Single(TestApp.Backend.RequestsFor("calendar.respondToVacationRegistrationRequest"));
+        Assert.Equal(("201", "901"), (answer["childId"], answer["vacationRegistrationResponseId"]));
+    }
+
+    /// <summary>The user taps the answer in the day's row (the rows share their ids).</summary>
+    private static void Answer(TestApp app, int row, string id)
+    {
+        app.Phone.OnMain(() => ActivityStack.Current.FindViewById<RecyclerView>(ResourceTable.IdOf("id", "rvTimeslots"))
+            .FindViewHolderForAdapterPosition(row).ItemView.FindViewById(ResourceTable.IdOf("id", id)).PerformClick());
+        app.Run("screen");
     }
 }
