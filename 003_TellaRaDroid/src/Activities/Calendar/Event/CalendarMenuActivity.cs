@@ -12,7 +12,8 @@ namespace TellaRa.Droid.Activities.Calendar.Event
 {
     /// <summary>
     /// Filter menu of the calendar: one check box per event type, the only-my-events switch for
-    /// guardians, and the way into calendar synchronisation. Every change is handed back at once
+    /// guardians, and the ways into calendar synchronisation and into granting others access to
+    /// the calendar (employees). Every change is handed back at once
     /// through the payload's handler.
     /// </summary>
     [Activity]
@@ -79,6 +80,11 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             _tvCalendarSync.Text = CalendarMenuViewModel.CalendarSyncText;
             _tvCalendarSync.Visibility = ViewStates.Gone;
             _tvCalendarSync.Click += (sender, e) => StartActivity(CalendarSynchronisationOverviewActivity.NewIntent(this));
+
+            var tvGrantAccess = FindViewById<TextView>(Resource.Id.calendarMenuGrantAccess);
+            tvGrantAccess.Text = CalendarMenuViewModel.GrantUsersControllTitle;
+            tvGrantAccess.Visibility = _menuViewModel.ShowGrantAccessToCalendarCell ? ViewStates.Visible : ViewStates.Gone;
+            tvGrantAccess.Click += (sender, e) => StartActivity(SelectOtherPeopleActivity.NewIntent(this));
         }
 
         protected override async void OnResume()
