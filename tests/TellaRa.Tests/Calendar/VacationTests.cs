@@ -1,0 +1,81 @@
+using Android.App;
+using Android.Content.Res;
+using AndroidX.RecyclerView.Widget;
+using TellaRa.Tests.App;
+using static TellaRa.Tests.Calendar.CalendarData;
+
+namespace TellaRa.Tests.Calendar;
+
+public class VacationTests
+{
+    [Fact]
+    public void TheEmployeeReadsTheAnswersToAVacationRequestAndMovesItsDeadlineAfterTheUnsavedChangeWarning()
+    {
+        using var app = OpenCalendar("employee.json", staffApp: true);
+
+        var overview = app.Run("row recyclerviewEvent 11");
+
+        Assert.Contains("[title] \"Juleferie tilmelding\"", overview);
+        Assert.Contains("\"Ida Holm (3.A)\"", overview);
+        Assert.Contains("[tvDescriptionValue] \"Giv besked om jeres barn kommer i juleferien.\"", overview);
+        Assert.Contains("[RegistrationOverviewRecyclerView] list (4 rows)", overview);
+        Assert.Equal("610", Assert.Single(TestApp.Backend.RequestsFor("calendar.getVacationRequestResponses"))["vacationRequestId"]);
+
+        app.Run("tap llEditToolbar");
+        app.Run("tap deadlineDateTimePicker");
+        app.Phone.OnMain(() => ((DatePickerDialog)Dialog.Showing.Last()).PerformDateSet(Day(1)));
+        Assert.Contains("CALENDAR_VACATION_REQUEST_EXIT_EDIT_WARNING", app.Run("back"));
+        app.Run("dialog cancel");
+        var saved = app.Run("tap toolbarSaveButtonContainer");
+
+        var update = Assert.Single(TestApp.Backend.RequestsFor("calendar.updateVacationRequest"));
+        Assert.Equal(("610", Day(1).ToString("yyyy-MM-dd")), (update["id"], update["responseDeadline"]));
+        Assert.Equal("VacationRegistrationOverviewActivity", app.Top);
+        Assert.Contains("CALENDAR_REQUEST_VACATION_UPDATED_SUCCESS", saved);
+    }
+
+    [Fact]
+    public void AGuardianReadsTheVacationSheRegisteredForHerChildAndDeletesIt()
+    {
+        using var app = OpenCalendar("guardian.json");
+
+        var details = app.Run("row recyclerviewEvent 14");
+
+        Assert.Contains("[vacationConcerning] \"PRESENCE_VACATION_DETAIL_CONSERNING Gitte Berg (Mor til Bo Berg)\"", details);
+        Assert.Contains("[rlDelete]*", details);
+        Assert.Contains("PRESENCE_VACATION_DELETE_WARNING_DESCRIPTION", app.Run("tap rlDelete"));
+        app.Run("dialog YES");
+
+        Assert.Equal("612", Assert.Single(TestApp.Backend.RequestsFor("calendar.deleteEvent"))["eventId"]);
+        Assert.Equal("MainActivity", app.Top);
+    }
+
+    [Fact]
+    public void AGuardianAnswersAVacationRequestForHerChildFromItsNotificationOnceEveryDayHasAnAnswer()
+    {
+        using var app = OpenCalendar("guardian.json");
+        app.Run("tap tvNotViewMore");
+
+        var request = app.Run("row lv_notifications 2");
+
+        Assert.Contains("[body_fragment_general_title_txt] \"Juleferie tilmelding - Alma Berg\"", request);
+        Assert.Equal("901", Assert.Single(TestApp.Backend.RequestsFor("presence.getVacationRegistrationResponse"))["vacationRegistrationResponseId"]);
+        Answer(app, 1, "ForcedRegisterVacationCellComingRadioButton");
+        Assert.Contains("COME_GO_REGISTER_VACATION_PLEASE_PICK_DECISION", app.Run("tap toolbar_edit_cta"));
+        app.Run("dialog ok");
+        Answer(app, 2, "ForcedRegisterVacationCellNotComingRadioButton");
+        Answer(app, 4, "ForcedRegisterVacationCellComingRadioButton");
+        app.Run("tap toolbar_edit_cta");
+
+        var answer = Assert.Single(TestApp.Backend.RequestsFor("calendar.respondToVacationRegistrationRequest"));
+        Assert.Equal(("201", "901"), (answer["childId"], answer["vacationRegistrationResponseId"]));
+    }
+
+    /// <summary>The user taps the answer in the day's row (the rows share their ids).</summary>
+    private static void Answer(TestApp app, int row, string id)
+    {
+        app.Phone.OnMain(() => ActivityStack.Current.FindViewById<RecyclerView>(ResourceTable.IdOf("id", "rvTimeslots"))
+            .FindViewHolderForAdapterPosition(row).ItemView.FindViewById(ResourceTable.IdOf("id", id)).PerformClick());
+        app.Run("screen");
+    }
+}
