@@ -170,7 +170,7 @@ namespace Android.Content.Res
         public int GetDimensionPixelOffset(int id) => (int)GetDimension(id);
         public int GetInteger(int id) => int.TryParse(ResourceTable.Value(id), out var v) ? v : 0;
         public bool GetBoolean(int id) => ResourceTable.Value(id) == "true";
-        public Graphics.Drawables.Drawable GetDrawable(int id) => new Graphics.Drawables.Drawable { ResourceId = id };
+        public Graphics.Drawables.Drawable GetDrawable(int id) => Graphics.Drawables.Drawable.FromResource(id);
         public Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
         public string GetResourceName(int id) => ResourceTable.NameOf(id).Name;
         public string GetResourceEntryName(int id) => ResourceTable.NameOf(id).Name;

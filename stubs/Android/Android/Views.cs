@@ -671,7 +671,7 @@ namespace Android.Views
         public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
         public void SetPaddingRelative(int start, int top, int end, int bottom) => SetPadding(start, top, end, bottom);
         public virtual void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
-        public virtual void SetBackgroundResource(int resid) { BackgroundResourceId = resid; Background = resid == 0 ? null : new Drawable { ResourceId = resid }; }
+        public virtual void SetBackgroundResource(int resid) { BackgroundResourceId = resid; Background = resid == 0 ? null : Drawable.FromResource(resid); }
         public void SetBackgroundDrawable(Drawable background) => Background = background;
         public void SetMinimumHeight(int minHeight) => MinimumHeight = minHeight;
         public void SetMinimumWidth(int minWidth) => MinimumWidth = minWidth;
