@@ -30,10 +30,15 @@ namespace Launcher
         /// <summary>The activity on top, or null before the start.</summary>
         public Activity Top => ActivityStack.Current;
 
+        /// <summary>Runs before each start of the app: where the phone runs in another program's process
+        /// (a test), that program puts back what a new process of the app would start with.</summary>
+        public Action BeforeLaunch { get; set; }
+
         /// <summary>Starts the app in the assembly as Android does: the application, then the launcher activity.</summary>
         public void Launch(Assembly app)
         {
             _app = app;
+            BeforeLaunch?.Invoke();
             OnMain(() => AndroidHost.Launch(app));
             WaitIdle();
         }
@@ -132,6 +137,7 @@ namespace Launcher
             {
                 try { OnMain(touch); return; }
                 catch (NotOnScreenException) when (DateTime.UtcNow < until) { Thread.Sleep(100); }
+                catch (NotOnScreenException e) { throw new NotOnScreenException(e.Message + "\n" + Screen()); }
             }
         }
 

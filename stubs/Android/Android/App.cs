@@ -144,6 +144,7 @@ namespace Android.App
         public static Activity Launch(Assembly app)
         {
             Looper.AfterMessage = View.LayOutScreen;
+            Looper.StartProcess();
             var applicationType = app.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ApplicationAttribute>() != null);
             var application = applicationType != null ? (Application)Activator.CreateInstance(applicationType) : new Application();
             application.OnCreate();
@@ -161,6 +162,7 @@ namespace Android.App
         /// <summary>The app's process ends (swiped away): every activity is destroyed, none is resumed again, and dialogs and popups go with them.</summary>
         public static void Clear()
         {
+            Looper.EndProcess();
             List<Activity> all;
             lock (Stack) { all = Stack.ToList(); Stack.Clear(); }
             foreach (var activity in all.AsEnumerable().Reverse()) activity.Destroy();

@@ -67,7 +67,25 @@ namespace Android.OS
         /// <summary>True when nothing waits in the queue and the last work ended at least the given time ago.</summary>
         public bool IsIdleFor(TimeSpan time) => !_running && _queue.Count == 0 && DateTime.UtcNow - _lastIdle >= time;
 
-        internal void Enqueue(Action action) { _lastIdle = DateTime.UtcNow; _queue.Add(action); }
+        internal void Enqueue(Action action)
+        {
+            // Work that an ended process left behind (a timer, a reply arriving late) never runs.
+            var process = _process.Value;
+            if (process != 0 && process != Volatile.Read(ref _lastProcess)) return;
+            _lastIdle = DateTime.UtcNow;
+            // As on a device, work posted to the main thread runs in the context of who posted it.
+            var context = ExecutionContext.Capture();
+            _queue.Add(context == null ? action : () => ExecutionContext.Run(context, _ => action(), null));
+        }
+
+        private static readonly AsyncLocal<int> _process = new AsyncLocal<int>();
+        private static int _lastProcess;
+
+        /// <summary>The app's process starts: what is started from here on belongs to it.</summary>
+        internal static void StartProcess() => _process.Value = Interlocked.Increment(ref _lastProcess);
+
+        /// <summary>The app's process ends: what it started and posts to the main thread later is dropped.</summary>
+        internal static void EndProcess() => Interlocked.Increment(ref _lastProcess);
 
         private sealed class LooperSynchronizationContext : SynchronizationContext
         {

@@ -17,8 +17,21 @@ public sealed class TestApp : IDisposable
 {
     public static BackendServer Backend { get; private set; }
     private static string _device;
+    private static bool _started;
 
-    public Phone Phone { get; } = new Phone();
+    public Phone Phone { get; } = new Phone { BeforeLaunch = NewProcess };
+
+    /// <summary>
+    /// The app runs in the test's process, whose statics outlive a start of the app: those in which
+    /// the app keeps what the user chose on its screens are set back to what a new process has.
+    /// </summary>
+    private static void NewProcess()
+    {
+        // Before the first start the app's types have not set anything up yet.
+        if (!_started) { _started = true; return; }
+        TellaRa.Droid.Activities.Menu.MoreMenuAdapter.SelectedItem = null;
+        TellaRa.Droid.MainActivity.ACTIVE_MODULE = null;
+    }
 
     /// <summary>Before any test touches the app: the phone's storage and the app's settings point at this run's own folder and backend.</summary>
     [ModuleInitializer]
