@@ -31,6 +31,8 @@ public sealed class TestApp : IDisposable
         if (!_started) { _started = true; return; }
         TellaRa.Droid.Activities.Menu.MoreMenuAdapter.SelectedItem = null;
         TellaRa.Droid.MainActivity.ACTIVE_MODULE = null;
+        // Screens of an ended app stay subscribed to the delegate access singleton: a new process has a fresh one.
+        typeof(TellaRa.Services.Singleton.DelegateAccessManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
     }
 
     /// <summary>Before any test touches the app: the phone's storage and the app's settings point at this run's own folder and backend.</summary>
@@ -88,6 +90,8 @@ public sealed class TestApp : IDisposable
 
     public void Dispose()
     {
+        // The phone is put upright again for the next test.
+        if (Phone.Top != null && Phone.Top.Resources.Configuration.Orientation == Android.Content.Res.Orientation.Landscape) Run("rotate");
         Phone.Close();
         lock (Looper.Crashes) Assert.True(Looper.Crashes.Count == 0, "the app crashed: " + string.Join("\n", Looper.Crashes));
     }
