@@ -31,8 +31,14 @@ public sealed class TestApp : IDisposable
         if (!_started) { _started = true; return; }
         TellaRa.Droid.Activities.Menu.MoreMenuAdapter.SelectedItem = null;
         TellaRa.Droid.MainActivity.ACTIVE_MODULE = null;
-        // Screens of an ended app stay subscribed to the delegate access singleton: a new process has a fresh one.
-        typeof(TellaRa.Services.Singleton.DelegateAccessManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
+        typeof(TellaRa.Droid.Activities.Posts.PostListViewWithFilterFragment).GetProperty("_shouldRefreshDataWhenResume", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, true);
+        // The app's singletons (profile, notifications, delegate access, ...) start empty in a new
+        // process and are made again on first use; the database connection is opened by the app's start.
+        foreach (var type in new[] { typeof(TellaRa.Services.Singleton.ProfileManager), typeof(TellaRa.Droid.MainActivity) }.SelectMany(t => t.Assembly.GetTypes()))
+        {
+            if (type.ContainsGenericParameters || type == typeof(TellaRa.SQLiteData.SqliteConnectionManager)) continue;
+            if (type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static) is { IsInitOnly: false } field) field.SetValue(null, null);
+        }
     }
 
     /// <summary>Before any test touches the app: the phone's storage and the app's settings point at this run's own folder and backend.</summary>
