@@ -8,7 +8,8 @@ public class CommentsTests
     private static TestApp OnTheComments()
     {
         var app = TestApp.Start("Community/community.json").SignIn();
-        app.Run("wait 1000");
+        app.Run("tap Overview");
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("Udflugt til skoven")), app.Screen);
         app.Run("tap \"Udflugt til skoven\"");
         app.Run("tap Comments_Btn");
         Assert.Equal("CommentsActivity", app.Top);

@@ -8,7 +8,8 @@ public class PostsTests
     private static TestApp SignedIn()
     {
         var app = TestApp.Start("Community/community.json").SignIn();
-        app.Run("wait 1000");
+        app.Run("tap Overview");
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("Udflugt til skoven")), app.Screen);
         return app;
     }
 
