@@ -53,4 +53,25 @@ public class CommentsTests
         Assert.Equal(("698", "Kommentaren er upassende"), (report["Commentid"], report["reportReason"]));
         Assert.Equal("CommentsActivity", app.Top);
     }
+
+    [Fact]
+    public void AMediaItemsCommentsOpenFromItsCommentButtonAndACommentOnItIsSent()
+    {
+        using var app = TestApp.Start("Community/community.json").SignIn();
+        app.Run("tap profilebar_searching");
+        app.Run("type etGlobalSearchField skov");
+        app.Run("tap btGlobalSearchSearch");
+        app.Run("tap \"SEARCH_RESULT_TYPE_MEDIA (2)\"");
+        Assert.Contains("[Number_of_Comments_Text] \"1 COMMENT_SINGULAR\"", app.Run("tap \"Skoven\""));
+
+        var comments = app.Run("tap Comments_Btn");
+        var asked = TestApp.Backend.RequestsFor("comments.getComments").Last();
+        Assert.Equal(("Media", "502"), (asked["parentType"], asked["parentId"]));
+        Assert.True(comments.IndexOf("Hvem tog det?") < comments.IndexOf("Sikke et flot billede"), comments);
+
+        app.Run("type editMessage Flot lys");
+        Assert.Contains("\"Flot lys\"", app.Run("tap imgSendAttachedFile"));
+        var sent = Assert.Single(TestApp.Backend.RequestsFor("comments.addComment"));
+        Assert.Equal(("Media", "502", "Flot lys"), (sent["commentableItem[type]"], sent["commentableItem[id]"], sent["content"]));
+    }
 }

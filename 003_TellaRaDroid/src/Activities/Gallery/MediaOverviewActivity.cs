@@ -8,7 +8,9 @@ using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using CommonServiceLocator;
+using TellaRa.Droid.Activities.Comments;
 using TellaRa.Droid.Activities.Common.BaseActivities;
+using TellaRa.Droid.CustomViews.CommentButton;
 using TellaRa.Droid.CustomViews.FullscreenMediaPlayer;
 using TellaRa.Droid.CustomViews.Gallery;
 using TellaRa.Droid.Utils;
@@ -40,6 +42,7 @@ public class MediaOverviewActivity : AulaBaseAppCompatActivity
     private MediaOverviewAdapter _stripAdapter;
     private Toolbar _toolbar;
     private View _stripContainer;
+    private CommentButton _commentButton;
 
     public static Intent NewIntent(Context context, MediaFilesPlayerOverviewPageViewModel viewModel)
     {
@@ -78,12 +81,18 @@ public class MediaOverviewActivity : AulaBaseAppCompatActivity
         _stripAdapter.ItemClick += (_, position) => _pager.CurrentItem = position;
         strip.SetAdapter(_stripAdapter);
         _stripAdapter.SetSelectedItem(_viewModel.ChoosingIndexFromNotDisabledFiles);
+
+        // The chosen media's comments open from the comment button, as a post's do.
+        _commentButton = FindViewById<CommentButton>(Resource.Id.media_overview_comment_button);
+        _commentButton.OnButtonClicked += (_, _) => StartActivity(CommentsActivity.NewIntent(this, _viewModel.GenerateCommentViewModel()));
+        _commentButton.SetupCommentButton(_viewModel.GenerateCommentButtonViewModel());
     }
 
     private void ChooseMedia(int position)
     {
         _viewModel.ChoosingIndexFromNotDisabledFiles = position;
         _stripAdapter.SetSelectedItem(position);
+        _commentButton.SetupCommentButton(_viewModel.GenerateCommentButtonViewModel());
         InvalidateOptionsMenu();
     }
 
