@@ -36,6 +36,11 @@ public class GlobalSearchTests
         Assert.Contains("[tvThreadSubject] \"Skovtur\"", app.Run("tap \"Husk madpakke til skovturen\""));
         app.Run("back");
 
+        app.Run("tap \"SEARCH_RESULT_TYPE_EVENT (2)\"");
+        Assert.Contains("[tvEventTitle] \"Skovtur\"", app.Run("tap \"Vi går i skoven\""));
+        Assert.Equal("901", TestApp.Backend.RequestsFor("calendar.getEventById").Last()["eventId"]);
+        app.Run("back");
+
         app.Run("tap \"SEARCH_RESULT_TYPE_INTERNAL_SECURE_FILE (2)\"");
         app.Run("tap \"Handleplan\"");
         Assert.Equal("SecureDocumentDetailsActivity", app.Top);
