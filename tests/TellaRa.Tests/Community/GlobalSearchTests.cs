@@ -24,6 +24,9 @@ public class GlobalSearchTests
         Assert.Equal(("skov", "Profile"), (search["text"], search["docType"]));
         Assert.Contains("#0 \"SEARCH_RESULT_TYPE_PROFILE (2)\"\n    #1 \"KH\" \"Karl Hansen (3.A) - Nordby Skole\"", profiles);
         Assert.Contains("\"GROUP_MUNICIPAL (1)\"", profiles);
+        Assert.Contains("[nameTextView] \"Karl Hansen\"", app.Run("tap \"Karl Hansen (3.A) - Nordby Skole\""));
+        Assert.Equal("MasterDataActivity", app.Top);
+        app.Run("back");
 
         var posts = app.Run("tap \"SEARCH_RESULT_TYPE_POST (2)\"");
         Assert.Equal("Post", TestApp.Backend.RequestsFor("search.findGeneric").Last()["docType"]);
@@ -53,7 +56,7 @@ public class GlobalSearchTests
     }
 
     [Fact]
-    public void AnEmptyQueryIsSentAndFindsNothingAndAGroupResultIsAppliedFor()
+    public void AnEmptyQueryIsSentAndFindsNothingAndAGroupResultIsAppliedForAndOpensItsMembers()
     {
         using var app = Searched("");
         Assert.Equal("", TestApp.Backend.RequestsFor("search.findGeneric").Last()["text"]);
@@ -68,5 +71,8 @@ public class GlobalSearchTests
         var join = Assert.Single(TestApp.Backend.RequestsFor("groups.joinOrLeaveGroup"));
         Assert.Equal(("304", "join", "100"), (join["groupId"], join["action"], join["institutionProfileIds[]"]));
         Assert.Contains("\"Skakklub\" \"Skak hver torsdag\" \"SEARCH_RESULT_CANCEL_GROUP_APPLICATION\"", applied);
+
+        app.Run("tap \"Skakklub\"");
+        Assert.Equal(("GroupMembershipActivity", "304"), (app.Top, TestApp.Backend.RequestsFor("groups.getMembershipsLight").Last()["groupId"]));
     }
 }
