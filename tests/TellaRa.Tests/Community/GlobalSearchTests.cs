@@ -24,6 +24,9 @@ public class GlobalSearchTests
         Assert.Equal(("skov", "Profile"), (search["text"], search["docType"]));
         Assert.Contains("#0 \"SEARCH_RESULT_TYPE_PROFILE (2)\"\n    #1 \"KH\" \"Karl Hansen (3.A) - Nordby Skole\"", profiles);
         Assert.Contains("\"GROUP_MUNICIPAL (1)\"", profiles);
+        Assert.Contains("[nameTextView] \"Karl Hansen\"", app.Run("tap \"Karl Hansen (3.A) - Nordby Skole\""));
+        Assert.Equal("MasterDataActivity", app.Top);
+        app.Run("back");
 
         var posts = app.Run("tap \"SEARCH_RESULT_TYPE_POST (2)\"");
         Assert.Equal("Post", TestApp.Backend.RequestsFor("search.findGeneric").Last()["docType"]);
@@ -34,6 +37,11 @@ public class GlobalSearchTests
 
         app.Run("tap \"SEARCH_RESULT_TYPE_THREAD_MESSAGE (2)\"");
         Assert.Contains("[tvThreadSubject] \"Skovtur\"", app.Run("tap \"Husk madpakke til skovturen\""));
+        app.Run("back");
+
+        app.Run("tap \"SEARCH_RESULT_TYPE_EVENT (2)\"");
+        Assert.Contains("[tvEventTitle] \"Skovtur\"", app.Run("tap \"Vi går i skoven\""));
+        Assert.Equal("901", TestApp.Backend.RequestsFor("calendar.getEventById").Last()["eventId"]);
         app.Run("back");
 
         app.Run("tap \"SEARCH_RESULT_TYPE_INTERNAL_SECURE_FILE (2)\"");
@@ -48,7 +56,7 @@ public class GlobalSearchTests
     }
 
     [Fact]
-    public void AnEmptyQueryIsSentAndFindsNothingAndAGroupResultIsAppliedFor()
+    public void AnEmptyQueryIsSentAndFindsNothingAndAGroupResultIsAppliedForAndOpensItsMembers()
     {
         using var app = Searched("");
         Assert.Equal("", TestApp.Backend.RequestsFor("search.findGeneric").Last()["text"]);
@@ -63,5 +71,8 @@ public class GlobalSearchTests
         var join = Assert.Single(TestApp.Backend.RequestsFor("groups.joinOrLeaveGroup"));
         Assert.Equal(("304", "join", "100"), (join["groupId"], join["action"], join["institutionProfileIds[]"]));
         Assert.Contains("\"Skakklub\" \"Skak hver torsdag\" \"SEARCH_RESULT_CANCEL_GROUP_APPLICATION\"", applied);
+
+        app.Run("tap \"Skakklub\"");
+        Assert.Equal(("GroupMembershipActivity", "304"), (app.Top, TestApp.Backend.RequestsFor("groups.getMembershipsLight").Last()["groupId"]));
     }
 }
