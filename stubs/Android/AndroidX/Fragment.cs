@@ -272,7 +272,9 @@ namespace AndroidX.Fragment.App
 
         internal void ConfigurationChanged(Android.Content.Res.Configuration newConfig) { OnConfigurationChanged(newConfig); _childFragmentManager?.DispatchConfigurationChanged(newConfig); }
         internal void Start() { if (Lifecycle.CurrentState >= Lifecycle.State.Started || !IsAdded) return; OnStart(); Lifecycle.Move(Lifecycle.State.Started); _childFragmentManager?.DispatchStart(); }
-        internal void Resume() { if (Lifecycle.CurrentState >= Lifecycle.State.Resumed || !IsAdded) return; IsResumed = true; OnResume(); Lifecycle.Move(Lifecycle.State.Resumed); _childFragmentManager?.DispatchResume(); }
+        /// <summary>Kept at started by a pager that resumes only its current page, as on Android.</summary>
+        internal bool HeldAtStarted;
+        internal void Resume() { if (Lifecycle.CurrentState >= Lifecycle.State.Resumed || !IsAdded || HeldAtStarted) return; IsResumed = true; OnResume(); Lifecycle.Move(Lifecycle.State.Resumed); _childFragmentManager?.DispatchResume(); }
         internal void Pause() { if (Lifecycle.CurrentState < Lifecycle.State.Resumed) return; _childFragmentManager?.DispatchPause(); IsResumed = false; OnPause(); Lifecycle.Move(Lifecycle.State.Started); }
         internal void Stop() { Pause(); if (Lifecycle.CurrentState < Lifecycle.State.Started) return; _childFragmentManager?.DispatchStop(); OnStop(); Lifecycle.Move(Lifecycle.State.Created); }
 
@@ -388,6 +390,7 @@ namespace AndroidX.Fragment.App
         private readonly List<IOnBackStackChangedListener> _backStackListeners = new();
 
         internal FragmentManager(FragmentActivity activity, Fragment parent) { _activity = activity; _parent = parent; }
+        internal bool HostResumed => _parent != null ? _parent.IsResumed : _activity?.IsActivityResumed == true;
 
         public IList<Fragment> Fragments => _added.ToList();
         public int BackStackEntryCount => _backStack.Count;
@@ -528,8 +531,10 @@ namespace AndroidX.Fragment.App
         public const int BehaviorResumeOnlyCurrentFragment = 1;
         private readonly FragmentManager _manager;
         private readonly Dictionary<int, Fragment> _pages = new();
+        private readonly int _behavior;
+        private Fragment _primary;
         protected FragmentPagerAdapter(FragmentManager fm) { _manager = fm; }
-        protected FragmentPagerAdapter(FragmentManager fm, int behavior) { _manager = fm; }
+        protected FragmentPagerAdapter(FragmentManager fm, int behavior) { _manager = fm; _behavior = behavior; }
         public abstract Fragment GetItem(int position);
         public virtual long GetItemId(int position) => position;
         public override bool IsViewFromObject(View view, Java.Lang.Object @object) => (@object as Fragment)?.View == view;
@@ -538,9 +543,21 @@ namespace AndroidX.Fragment.App
             if (_pages.TryGetValue(position, out var existing)) return existing;
             var fragment = GetItem(position);
             _pages[position] = fragment;
+            // With BehaviorResumeOnlyCurrentFragment a page that is not the current one stays started.
+            if (_behavior == BehaviorResumeOnlyCurrentFragment && fragment != _primary) fragment.HeldAtStarted = true;
             if (container.Id == View.NoId) container.Id = View.GenerateViewId();
             _manager.BeginTransaction().Add(container.Id, fragment, "android:switcher:" + container.Id + ":" + GetItemId(position)).Commit();
             return fragment;
+        }
+        public override void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object @object)
+        {
+            var fragment = @object as Fragment;
+            if (_behavior != BehaviorResumeOnlyCurrentFragment || fragment == _primary) return;
+            if (_primary != null) { _primary.HeldAtStarted = true; _primary.Pause(); }
+            _primary = fragment;
+            if (fragment == null) return;
+            fragment.HeldAtStarted = false;
+            if (_manager.HostResumed) fragment.Resume();
         }
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
         {

@@ -117,7 +117,8 @@ namespace AndroidX.RecyclerView.Widget
             if (_adapter == null || _layoutManager == null) { if (_adapter != null) Clear(); return; }
             Clear();
             var count = _adapter.ItemCount;
-            for (var position = 0; position < count; position++)
+            // The count is read again for each row: a screen's data may shrink while it is laid out.
+            for (var position = 0; position < count && position < _adapter.ItemCount; position++)
             {
                 var type = _adapter.GetItemViewType(position);
                 var holder = _pool.TryGetValue(type, out var stack) && stack.Count > 0 ? stack.Pop() : _adapter.CreateViewHolder(this, type);

@@ -142,8 +142,9 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview
         private void SetEditMode(bool isEditMode)
         {
             _viewModel.IsEditMode = isEditMode;
-            if (!isEditMode)
-                _viewModel.ResetSelectedPresenceConfigurationIdList();
+            // Edit mode starts and ends with nothing selected; a row opened alone before leaves
+            // its child in the selection.
+            _viewModel.ResetSelectedPresenceConfigurationIdList();
             RefreshList();
         }
 
