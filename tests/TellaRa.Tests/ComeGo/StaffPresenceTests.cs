@@ -31,7 +31,8 @@ public class StaffPresenceTests
         Assert.DoesNotContain("Ida Berg", list);
         Assert.Equal("41", Last("presence.getActivityList", "groupIds[]"));
 
-        // Only the present children, sorted by name.
+        // Only the present children, sorted by name (the list takes one tap a second).
+        app.Run("wait 1000");
         app.Run("tap activity_list_general_filter_button");
         app.Run("row recyclerView 2");
         app.Run("row recyclerView 26");
@@ -51,11 +52,13 @@ public class StaffPresenceTests
         app.Run("tap oe_child_profile_check_in_or_out_button");
         Assert.Equal(("601", "checkedOut"), (Last("presence.bulkUpdatePresenceStatus", "presenceRegistrationIds[]"), Last("presence.bulkUpdatePresenceStatus", "status")));
 
-        // A nap that has begun, then a later pick-up.
+        // A nap that has begun, then a later pick-up (the list takes one tap a second).
+        app.Run("wait 1000");
         app.Run("row activity_list_recycler_view 1");
         app.Run("row oe_sleeping_time_recyclerView 0");
         app.Run("tap activity_oe_section_sleep_time_new_save");
         Assert.Equal("201", Last("presence.addSleepIntervals", "childIds[]"));
+        app.Run("wait 1000");
         app.Run("row activity_list_recycler_view 1");
         app.Pick("PickupCheckOutTimePicker", "16:15");
         app.Run("tap submitButton");
@@ -65,6 +68,7 @@ public class StaffPresenceTests
         app.Run("tap activity_list_edit_button");
         app.Run("row activity_list_recycler_view 1");
         app.Run("row activity_list_recycler_view 2");
+        app.Run("wait 1000");
         Assert.Contains("#1 \"Bo Berg (Blue room)\"", app.Run("tap activity_list_edit_selected_button"));
         app.Run("tap oe_profile_section_multiple_check_in_btn");
         var checkIn = TestApp.Backend.RequestsFor("presence.bulkUpdatePresenceStatus").Last();
