@@ -125,7 +125,9 @@ namespace AndroidX.RecyclerView.Widget
                 holder.Owner = this;
                 holder.BoundPosition = position;
                 holder.ItemId = _adapter.HasStableIds ? _adapter.GetItemId(position) : NoPosition;
-                _adapter.BindViewHolder(holder, position);
+                // Data that another thread changes while the list is laid out ends this pass: the notify that follows lays it out again.
+                try { _adapter.BindViewHolder(holder, position); }
+                catch (Exception) when (_adapter.ItemCount != count) { break; }
                 if (holder.ItemView.Parent is ViewGroup oldParent) oldParent.RemoveView(holder.ItemView);
                 AddView(holder.ItemView);
                 _holders.Add(holder);
