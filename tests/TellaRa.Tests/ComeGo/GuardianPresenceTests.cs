@@ -87,7 +87,10 @@ public class GuardianPresenceTests
         Assert.Equal("Family trip", vacation["comment"]);
 
         // The staff's winter-break request: Alma comes on its Monday, from 8 to 15:30.
-        Assert.Contains("\"Winter break\"", app.Run("row absence_container_recycle_view 9"));
+        var request = app.Run("row absence_container_recycle_view 9");
+        Assert.Contains("\"Winter break\"", request);
+        // Its deadline lies ahead: no warning.
+        Assert.DoesNotContain("OVER_DEADLINE_OR_NOT_ALLOWED_TO_EDIT_VACATION_REGISTRATION_TEXT", request);
         app.Run("tap toolbar_edit_cta");
         app.Run("tap ForcedRegisterVacationCellComingRadioButton");
         app.Pick("ForcedRegisterVacationCellStartDateEditor", "08:00");

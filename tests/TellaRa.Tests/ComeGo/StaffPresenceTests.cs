@@ -95,6 +95,13 @@ public class StaffPresenceTests
         app.Run("tap toolbarRightButton");
         var day = TestApp.Backend.RequestsFor("presence.updatePresenceTemplate").Single();
         Assert.Equal(("201", "16.00", "Dentist at 16"), (day["institutionProfileId"], day["presenceActivity[exitTime]"], day["comment"]));
+
+        // Deciding herself needs the end of her leaving interval: refused, nothing sent.
+        app.Run("wait 1000");
+        app.Run("row comeGoWeekOverviewlstView 1");
+        app.Run("tap \"COME_GO_ACTIVITY_SELF_DECIDE\"");
+        Assert.Contains("COME_GO_TIME_NEEDS_TO_BE_SPECIFIED_TEXT", app.Run("tap toolbarRightButton"));
+        Assert.Single(TestApp.Backend.RequestsFor("presence.updatePresenceTemplate"));
     }
 
     [Fact]
