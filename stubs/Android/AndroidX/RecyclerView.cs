@@ -117,14 +117,17 @@ namespace AndroidX.RecyclerView.Widget
             if (_adapter == null || _layoutManager == null) { if (_adapter != null) Clear(); return; }
             Clear();
             var count = _adapter.ItemCount;
-            for (var position = 0; position < count; position++)
+            // The count is read again for each row: a screen's data may shrink while it is laid out.
+            for (var position = 0; position < count && position < _adapter.ItemCount; position++)
             {
                 var type = _adapter.GetItemViewType(position);
                 var holder = _pool.TryGetValue(type, out var stack) && stack.Count > 0 ? stack.Pop() : _adapter.CreateViewHolder(this, type);
                 holder.Owner = this;
                 holder.BoundPosition = position;
                 holder.ItemId = _adapter.HasStableIds ? _adapter.GetItemId(position) : NoPosition;
-                _adapter.BindViewHolder(holder, position);
+                // Data that another thread changes while the list is laid out ends this pass: the notify that follows lays it out again.
+                try { _adapter.BindViewHolder(holder, position); }
+                catch (Exception) when (_adapter.ItemCount != count) { break; }
                 if (holder.ItemView.Parent is ViewGroup oldParent) oldParent.RemoveView(holder.ItemView);
                 AddView(holder.ItemView);
                 _holders.Add(holder);
