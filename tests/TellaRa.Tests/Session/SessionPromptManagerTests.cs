@@ -8,6 +8,9 @@ public class SessionPromptManagerTests
     public async Task SessionEndsAfterTimeoutWithoutActivityAndActivityRenewsIt()
     {
         var timeout = SessionPromptManager.SessionTimeout;
+        // No app asks for the PIN here: the session runs out as if sign-in were showing.
+        var authenticating = SessionPromptManager.Instance.IsAuthenticationOrOnboardingInProgress;
+        SessionPromptManager.Instance.IsAuthenticationOrOnboardingInProgress = true;
         try
         {
             SessionPromptManager.SessionTimeout = TimeSpan.FromMilliseconds(2000);
@@ -27,6 +30,7 @@ public class SessionPromptManagerTests
         finally
         {
             SessionPromptManager.SessionTimeout = timeout;
+            SessionPromptManager.Instance.IsAuthenticationOrOnboardingInProgress = authenticating;
             SessionPromptManager.DismissTheCurrentCountingThread();
         }
     }

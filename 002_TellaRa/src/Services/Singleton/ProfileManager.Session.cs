@@ -8,6 +8,7 @@ using TellaRa.ServiceManagers;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.Services.Web;
 using TellaRa.Utils;
+using TellaRa.ViewModels.Notification;
 
 namespace TellaRa.Services.Singleton
 {
@@ -47,13 +48,14 @@ namespace TellaRa.Services.Singleton
 
         /// <summary>
         /// Drops what belongs to the last signed-in profile: the profile itself, its groups, the
-        /// delegate and the cached responses.
+        /// delegate and the cached responses and notifications.
         /// </summary>
         public Task ResetProfileDataOnDevice()
         {
             GroupManager.Instance.Reset();
             DelegateAccessManager.Instance.Reset();
             Barrel.Current.EmptyAll();
+            NotificationDataManager.MakeNewInstance();
             ResetProfileSingleton();
             return Task.CompletedTask;
         }
