@@ -168,7 +168,7 @@ namespace TellaRa.Droid.Activities.Calendar
                 {
                     // Leaving delegate mode forces the overview to reload on its next load, so it
                     // does not keep showing the delegate's calendar.
-                    _calendarOverviewFragment.ForceNewLoad = true;
+                    GetCalendarOverviewFragment().ForceNewLoad = true;
                     _llWarning.Visibility = ViewStates.Gone;
                 }
             });
