@@ -30,10 +30,14 @@ public class CalendarViewTests
         Assert.StartsWith(Day(7).ToString("yyyy-MM-dd"), TestApp.Backend.RequestsFor("calendar.getEventsByProfileIdsAndResourceIds").Last()["start"]);
 
         var landscape = app.Run("rotate");
-
-        Assert.Contains("CalendarLandscapeItemFragment", landscape);
-        Assert.Contains("\"Teater\"*", landscape);
-        Assert.Contains($"\"{Day(7).Day} ", landscape);
+        // The phone is the test run's one phone: it is turned back for the tests after this one.
+        try
+        {
+            Assert.Contains("CalendarLandscapeItemFragment", landscape);
+            Assert.Contains("\"Teater\"*", landscape);
+            Assert.Contains($"\"{Day(7).Day} ", landscape);
+        }
+        finally { app.Run("rotate"); }
     }
 
     /// <summary>The user waits a moment (the calendar takes one tap a second) and taps the day in the month grid.</summary>
