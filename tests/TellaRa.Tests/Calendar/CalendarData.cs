@@ -18,6 +18,9 @@ public static class CalendarData
     /// </summary>
     public static App.TestApp OpenCalendar(string data, bool staffApp = false)
     {
+        // A new process of the app starts without the notifications that an earlier app in this
+        // test process fetched (they are kept for minutes, and the calendar shows them).
+        TellaRa.ViewModels.Notification.NotificationDataManager.MakeNewInstance();
         var app = App.TestApp.Start(Dated(data), staffApp).SignIn();
         if (Android.Content.Res.Resources.System.Configuration.Orientation == Android.Content.Res.Orientation.Landscape) app.Run("rotate");
         if (!app.Screen.Contains("CalendarOverviewFragment")) app.Run("tap \"Calendar\"");
