@@ -69,6 +69,8 @@ public class ProfileAndSettingsTests
             consent["instProfileConsentUpdates[0][institutionProfileConsentUpdates][0][answer]"]));
 
         app.Run("back");
+        // The master data screen ignores back while it loads again.
+        app.Run("wait 1000");
         app.Run("back");
         app.Run("tap PROFILE_MENU_DEVICES");
         Assert.Contains("\"NOTIFICATION_SETTINGS_MEDIA\" [ ]", app.Run("tap Messages"));
