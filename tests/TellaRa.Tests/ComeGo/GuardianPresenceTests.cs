@@ -29,6 +29,22 @@ public class GuardianPresenceTests
     }
 
     [Fact]
+    public void ThreePresenceAlertsOpenTheirListWhereOneOpensItsEventAndAnotherIsCleared()
+    {
+        using var app = SignedInOnPresence();
+        Assert.Contains("list (3 rows)", app.Run("tap \"SEE_ALL_BUTTON_TEXT\""));
+        Assert.Equal("ComeGoAllNotificationActivity", app.Top);
+
+        // The changed go-home alert opens its event; a cancelled vacation request is cleared on a tap.
+        Assert.Contains("\"Bo goes home with Lucas Berg\"", app.Run("tap \"ALERT_REPLY\""));
+        app.Run("back");
+        app.Run("tap \"NOTIFICATION_CANCELLED_VACATION\"");
+        Assert.True(app.Phone.WaitFor(() => TestApp.Backend.RequestsFor("notifications.deleteNotifications").Any()), app.Screen);
+        Assert.Contains("list (2 rows)", app.Run("screen"));
+        Assert.Equal("n-pres-1", Last("notifications.deleteNotifications", "notifications[0][notificationId]"));
+    }
+
+    [Fact]
     public void TimesOfAChildsDayAreEditedAndAnEndBeforeTheStartIsRefused()
     {
         using var app = SignedInOnPresence();
