@@ -1,4 +1,6 @@
+using System.Reflection;
 using System.Text.RegularExpressions;
+using TellaRa.Services.Singleton;
 
 namespace TellaRa.Tests.Calendar;
 
@@ -39,4 +41,20 @@ public static class CalendarData
         File.WriteAllText(file, text);
         return file;
     }
+}
+
+/// <summary>
+/// A test of the calendar through the app. The app runs in the test process, which outlives it:
+/// the calendar screen subscribes to the delegate-access singleton and never leaves it, so before
+/// and after each test the singleton starts anew, as with a new process of the app, and no later
+/// app runs a screen of an ended one.
+/// </summary>
+public abstract class CalendarAppTest : IDisposable
+{
+    protected CalendarAppTest() => NewDelegateAccess();
+
+    public void Dispose() => NewDelegateAccess();
+
+    private static void NewDelegateAccess() =>
+        typeof(DelegateAccessManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 }

@@ -6,7 +6,7 @@ using static TellaRa.Tests.Calendar.CalendarData;
 
 namespace TellaRa.Tests.Calendar;
 
-public class CalendarViewTests
+public class CalendarViewTests : CalendarAppTest
 {
     [Fact]
     public void TheCalendarTabShowsTheWeekInTheMonthGridAndTheListTheNextWeekWhenPickedAndTheDaysSideBySideInLandscape()

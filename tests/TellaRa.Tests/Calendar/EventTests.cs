@@ -4,7 +4,7 @@ using static TellaRa.Tests.Calendar.CalendarData;
 
 namespace TellaRa.Tests.Calendar;
 
-public class EventTests
+public class EventTests : CalendarAppTest
 {
     [Fact]
     public void AGuardianReadsAnEventAndAcceptsItAndDeclinesOneAcceptedBefore()
@@ -48,6 +48,8 @@ public class EventTests
         app.Run("type eventEditFormSubject Bedsteforældredag");
         app.Run("tap eventEditFormStart");
         Pick(app, Day(3).AddHours(10));
+        app.Run("type eventEditFormDescription Kom og se skolen.");
+        app.Run("tap eventEditFormPrivate");
         app.Run("tap autoCompleteTextField");
         app.Run("type textSearch Gitte");
         app.Run("wait 1000");
@@ -58,7 +60,7 @@ public class EventTests
         var saved = app.Run("tap btnToolbarSave");
 
         var create = Assert.Single(TestApp.Backend.RequestsFor("calendar.createSimpleEvent"));
-        Assert.Equal("Bedsteforældredag", create["title"]);
+        Assert.Equal(("Bedsteforældredag", "Kom og se skolen.", "true"), (create["title"], create["description"], create["private"]));
         Assert.StartsWith(Day(3).ToString("yyyy-MM-dd") + "T10:00:00", create["startDateTime"]);
         Assert.StartsWith(Day(3).ToString("yyyy-MM-dd") + "T11:00:00", create["endDateTime"]);
         Assert.Equal(new[] { "100" }, create.All("inviteeIds[]"));

@@ -8,7 +8,7 @@ using static TellaRa.Tests.Calendar.CalendarData;
 
 namespace TellaRa.Tests.Calendar;
 
-public class MeetingTests
+public class MeetingTests : CalendarAppTest
 {
     [Fact]
     public void AGuardianBooksAFreeSlotOfAMeetingFromItsInvitation()

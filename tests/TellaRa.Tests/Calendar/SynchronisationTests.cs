@@ -3,7 +3,7 @@ using static TellaRa.Tests.Calendar.CalendarData;
 
 namespace TellaRa.Tests.Calendar;
 
-public class SynchronisationTests
+public class SynchronisationTests : CalendarAppTest
 {
     [Fact]
     public void TheFeedsListShowsWhoIsSynchronisedAFeedsAddressesADeletedFeedAndOneCreatedOnceATypeIsChosen()

@@ -6,7 +6,7 @@ using static TellaRa.Tests.Calendar.CalendarData;
 
 namespace TellaRa.Tests.Calendar;
 
-public class VacationTests
+public class VacationTests : CalendarAppTest
 {
     [Fact]
     public void TheEmployeeReadsTheAnswersToAVacationRequestAndMovesItsDeadlineAfterTheUnsavedChangeWarning()
