@@ -101,10 +101,14 @@ public class ProfileAndSettingsTests
         app.Run("tap editGenies");
         app.Run("tap Messages");
         app.Run("tap GROUPS_LABEL");
-        app.Run("back");
-        app.Run("back");
-        var main = app.Run("back");
-        Assert.Equal("MainActivity", app.Top);
+        // A person goes back screen by screen, each once it shows.
+        foreach (var screen in new[] { "SettingsOverviewActivity", "ProfilePageActivity", "MainActivity" })
+        {
+            app.Run("wait 1000");
+            app.Run("back");
+            Assert.True(app.Phone.WaitFor(() => app.Top == screen), app.Screen);
+        }
+        var main = app.Screen;
         Assert.Matches("\"Gallery\"\\s+(\"\\d+\"\\s+)?\"Overview\"\\s+\"GROUPS_LABEL\"", main);
     }
 
