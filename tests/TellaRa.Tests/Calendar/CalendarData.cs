@@ -1,13 +1,11 @@
 using System.Reflection;
-using System.Text.RegularExpressions;
 using TellaRa.Services.Singleton;
 
 namespace TellaRa.Tests.Calendar;
 
 /// <summary>
-/// The calendar's data files give their dates relative to the day of the run: "{{day+N}}" is the
-/// date N days from today (yyyy-MM-dd) and "{{md+N}}" its month and day (MM-dd), so the events
-/// fall in the weeks that the calendar opens on.
+/// The calendar's data files give their dates relative to the day of the run ("{{day+N}}", "{{md+N}}",
+/// filled in by the stand-in), so the events fall in the weeks that the calendar opens on.
 /// </summary>
 public static class CalendarData
 {
@@ -31,16 +29,8 @@ public static class CalendarData
         return app;
     }
 
-    /// <summary>The data file under Data/Calendar with its dates filled in, as a file for TestApp.Start.</summary>
-    public static string Dated(string name)
-    {
-        var text = File.ReadAllText(App.TestApp.Data("Calendar/" + name));
-        text = Regex.Replace(text, @"\{\{day([+-]\d+)\}\}", m => Day(int.Parse(m.Groups[1].Value)).ToString("yyyy-MM-dd"));
-        text = Regex.Replace(text, @"\{\{md([+-]\d+)\}\}", m => Day(int.Parse(m.Groups[1].Value)).ToString("MM-dd"));
-        var file = Path.Combine(Path.GetTempPath(), "tellara-calendar-" + Environment.ProcessId + "-" + name);
-        File.WriteAllText(file, text);
-        return file;
-    }
+    /// <summary>The data file under Data/Calendar, for TestApp.Start (the stand-in fills in its dates).</summary>
+    public static string Dated(string name) => "Calendar/" + name;
 }
 
 /// <summary>
