@@ -31,6 +31,9 @@ public sealed class TestApp : IDisposable
         if (!_started) { _started = true; return; }
         TellaRa.Droid.Activities.Menu.MoreMenuAdapter.SelectedItem = null;
         TellaRa.Droid.MainActivity.ACTIVE_MODULE = null;
+        // The master data screen's launch flags, which the screens that opened it left set.
+        foreach (var flag in new[] { "IsFromContactList", "IsFromGlobalSearch", "IsFromFileScanFailedNotification" })
+            typeof(TellaRa.Droid.Activities.UserProfile.MasterData.MasterDataActivity).GetProperty(flag, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, false);
         typeof(TellaRa.Droid.Activities.Posts.PostListViewWithFilterFragment).GetProperty("_shouldRefreshDataWhenResume", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, true);
         // The app's singletons (profile, notifications, delegate access, ...) start empty in a new
         // process and are made again on first use; the database connection is opened by the app's start.
@@ -64,7 +67,12 @@ public sealed class TestApp : IDisposable
         var app = new TestApp();
         app.Phone.Close();
         // What the app stored on the phone before is gone: the secure store, the database and the web cache.
-        if (Directory.Exists(_device)) Directory.Delete(_device, true);
+        // Work of the ended app may still be writing there: the deletion is tried again after a moment.
+        for (var attempt = 1; Directory.Exists(_device); attempt++)
+        {
+            try { Directory.Delete(_device, true); }
+            catch (IOException) when (attempt < 50) { Thread.Sleep(100); }
+        }
         Directory.CreateDirectory(_device);
         MonkeyCache.SQLite.Barrel.Current.EmptyAll();
         lock (Looper.Crashes) Looper.Crashes.Clear();
