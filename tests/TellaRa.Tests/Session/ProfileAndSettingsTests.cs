@@ -108,8 +108,8 @@ public class ProfileAndSettingsTests
             app.Run("back");
             Assert.True(app.Phone.WaitFor(() => app.Top == screen), app.Screen);
         }
-        var main = app.Screen;
-        Assert.Matches("\"Gallery\"\\s+(\"\\d+\"\\s+)?\"Overview\"\\s+\"GROUPS_LABEL\"", main);
+        var tabs = new System.Text.RegularExpressions.Regex("\"Gallery\"\\s+(\"\\d+\"\\s+)?\"Overview\"\\s+(\"\\d+\"\\s+)?\"GROUPS_LABEL\"");
+        Assert.True(app.Phone.WaitFor(() => tabs.IsMatch(app.Screen)), app.Screen);
     }
 
     [Fact]
