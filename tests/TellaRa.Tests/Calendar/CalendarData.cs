@@ -1,6 +1,3 @@
-using System.Reflection;
-using TellaRa.Services.Singleton;
-
 namespace TellaRa.Tests.Calendar;
 
 /// <summary>
@@ -18,9 +15,6 @@ public static class CalendarData
     /// </summary>
     public static App.TestApp OpenCalendar(string data, bool staffApp = false)
     {
-        // A new process of the app starts without the notifications that an earlier app in this
-        // test process fetched (they are kept for minutes, and the calendar shows them).
-        TellaRa.ViewModels.Notification.NotificationDataManager.MakeNewInstance();
         var app = App.TestApp.Start(Dated(data), staffApp).SignIn();
         if (Android.Content.Res.Resources.System.Configuration.Orientation == Android.Content.Res.Orientation.Landscape) app.Run("rotate");
         if (!app.Screen.Contains("CalendarOverviewFragment")) app.Run("tap \"Calendar\"");
@@ -33,18 +27,3 @@ public static class CalendarData
     public static string Dated(string name) => "Calendar/" + name;
 }
 
-/// <summary>
-/// A test of the calendar through the app. The app runs in the test process, which outlives it:
-/// the calendar screen subscribes to the delegate-access singleton and never leaves it, so before
-/// and after each test the singleton starts anew, as with a new process of the app, and no later
-/// app runs a screen of an ended one.
-/// </summary>
-public abstract class CalendarAppTest : IDisposable
-{
-    protected CalendarAppTest() => NewDelegateAccess();
-
-    public void Dispose() => NewDelegateAccess();
-
-    private static void NewDelegateAccess() =>
-        typeof(DelegateAccessManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-}

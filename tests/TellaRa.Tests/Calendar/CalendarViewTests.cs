@@ -6,7 +6,7 @@ using static TellaRa.Tests.Calendar.CalendarData;
 
 namespace TellaRa.Tests.Calendar;
 
-public class CalendarViewTests : CalendarAppTest
+public class CalendarViewTests
 {
     [Fact]
     public void TheCalendarTabShowsTheWeekInTheMonthGridAndTheListTheNextWeekWhenPickedAndTheDaysSideBySideInLandscape()

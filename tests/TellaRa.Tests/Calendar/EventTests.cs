@@ -4,7 +4,7 @@ using static TellaRa.Tests.Calendar.CalendarData;
 
 namespace TellaRa.Tests.Calendar;
 
-public class EventTests : CalendarAppTest
+public class EventTests
 {
     [Fact]
     public void AGuardianReadsAnEventAndAcceptsItAndDeclinesOneAcceptedBefore()

@@ -8,7 +8,7 @@ using static TellaRa.Tests.Calendar.CalendarData;
 
 namespace TellaRa.Tests.Calendar;
 
-public class MeetingTests : CalendarAppTest
+public class MeetingTests
 {
     [Fact]
     public void AGuardianBooksAFreeSlotOfAMeetingFromItsInvitation()

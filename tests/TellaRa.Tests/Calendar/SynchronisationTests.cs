@@ -3,7 +3,7 @@ using static TellaRa.Tests.Calendar.CalendarData;
 
 namespace TellaRa.Tests.Calendar;
 
-public class SynchronisationTests : CalendarAppTest
+public class SynchronisationTests
 {
     [Fact]
     public void TheFeedsListShowsWhoIsSynchronisedAFeedsAddressesADeletedFeedAndOneCreatedOnceATypeIsChosen()

@@ -6,7 +6,7 @@ using static TellaRa.Tests.Calendar.CalendarData;
 
 namespace TellaRa.Tests.Calendar;
 
-public class VacationTests : CalendarAppTest
+public class VacationTests
 {
     [Fact]
     public void TheEmployeeReadsTheAnswersToAVacationRequestAndMovesItsDeadlineAfterTheUnsavedChangeWarning()
