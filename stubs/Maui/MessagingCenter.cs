@@ -9,6 +9,9 @@ namespace Microsoft.Maui.Controls
 
         private static readonly List<Subscription> Subscriptions = new List<Subscription>();
 
+        // A subscriber of an ended process is gone with it.
+        static MessagingCenter() => Android.App.ActivityStack.ProcessEnded += () => { lock (Subscriptions) Subscriptions.Clear(); };
+
         public static void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null) where TSender : class =>
             Add(new Subscription(subscriber, message, typeof(TSender), null, source, (s, _) => callback((TSender)s)));
 

@@ -168,7 +168,11 @@ namespace Android.App
             foreach (var activity in all.AsEnumerable().Reverse()) activity.Destroy();
             foreach (var dialog in Dialog.Showing) dialog.Hide();
             foreach (var popup in Android.Widget.PopupWindow.Showing) popup.Dismiss();
+            ProcessEnded?.Invoke();
         }
+
+        /// <summary>What the ended process held in memory (other stand-ins' registrations) goes with it.</summary>
+        public static event Action ProcessEnded;
 
         private static readonly List<Activity> Stack = new List<Activity>();
 

@@ -71,11 +71,19 @@ namespace Android.OS
         {
             // Work that an ended process left behind (a timer, a reply arriving late) never runs.
             var process = _process.Value;
-            if (process != 0 && process != Volatile.Read(ref _lastProcess)) return;
+            var current = Volatile.Read(ref _lastProcess);
+            if (process != 0 && process != current) return;
+            // A touch from outside the app (the tester) belongs to the running process, and so does what it starts.
+            var owner = process == 0 ? current : process;
             _lastIdle = DateTime.UtcNow;
             // As on a device, work posted to the main thread runs in the context of who posted it.
             var context = ExecutionContext.Capture();
-            _queue.Add(context == null ? action : () => ExecutionContext.Run(context, _ => action(), null));
+            _queue.Add(() =>
+            {
+                if (process != 0 && process != Volatile.Read(ref _lastProcess)) return;
+                if (context == null) action();
+                else ExecutionContext.Run(context, _ => { _process.Value = owner; action(); }, null);
+            });
         }
 
         private static readonly AsyncLocal<int> _process = new AsyncLocal<int>();
