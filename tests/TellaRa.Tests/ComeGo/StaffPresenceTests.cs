@@ -26,7 +26,6 @@ public class StaffPresenceTests
         // The group Blue A of the department: two children.
         Assert.Contains("#4 \"Blue A\"", app.Run("tap activity_list_department_filter_button"));
         app.Run("row recyclerView 4");
-        app.Run("wait 1000");
         app.Run("back");
         Assert.True(app.Phone.WaitFor(() => app.Screen.Contains("\"Blue room + 1 SEARCH_RECIPIENT_GROUP\"")), app.Screen);
         list = app.Screen;

@@ -104,7 +104,6 @@ public class ProfileAndSettingsTests
         // A person goes back screen by screen, each once it shows.
         foreach (var screen in new[] { "SettingsOverviewActivity", "ProfilePageActivity", "MainActivity" })
         {
-            app.Run("wait 1000");
             app.Run("back");
             Assert.True(app.Phone.WaitFor(() => app.Top == screen), app.Screen);
         }
