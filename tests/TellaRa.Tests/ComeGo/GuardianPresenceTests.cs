@@ -156,15 +156,19 @@ public class GuardianPresenceTests
         app.Run("tap mTvRightButton");
         Assert.Equal("15.00", Last("presence.updatePresenceTemplate", "presenceActivity[selfDecider][exitEndTime]"));
 
-        // Bo's football after school gets a new note.
+        // Bo's football after school gets a new note and ends within the day's opening hours (an
+        // activity is editable until it ends: 23.59 in the data; weekdays open 06.30-17.00).
         app.Run("back");
         app.Run("back");
         app.Run("menu PRESENCE_DAILY_OVERVIEW_TAB");
         app.Run("tap dailyOverviewItem_spareActivityAndCommentContainer_ll");
-        Assert.Contains("[toTimePicker]* \"23.45\"", app.Run("dialog EDIT_SPARE_TIME_ACTIVITY_TEXT"));
+        Assert.Contains("[toTimePicker]* \"23.59\"", app.Run("dialog EDIT_SPARE_TIME_ACTIVITY_TEXT"));
         app.Run("type commentEditText Football match");
+        app.Run("tap toTimePicker");
+        app.Run("type 23:59 16:00");
+        app.Run("dialog ok");
         app.Run("tap toolbarRightButton");
         var day = TestApp.Backend.RequestsFor("presence.updatePresenceTemplate").Last();
-        Assert.Equal(("202", "Football match", "14:00"), (day["institutionProfileId"], day["spareTimeActivity[comment]"], day["spareTimeActivity[startDate]"]));
+        Assert.Equal(("202", "Football match", "14:00", "16:00"), (day["institutionProfileId"], day["spareTimeActivity[comment]"], day["spareTimeActivity[startDate]"], day["spareTimeActivity[endDate]"]));
     }
 }
