@@ -1,17 +1,23 @@
-using System.Linq;
 using Android.OS;
 using Android.Views;
+using Android.Widget;
 using TellaRa.Droid.Activities.Common.BaseActivities;
+using TellaRa.Droid.Activities.Document.CloudIntegration;
+using TellaRa.Droid.Activities.Document.CommonFiles;
 using TellaRa.Droid.Activities.Document.SecureDocuments.Overview;
+using TellaRa.Enums.CloudStorageIntegration;
 using TellaRa.Enums.Document;
+using TellaRa.ViewModels.Document.Cloud;
 using TellaRa.ViewModels.Document.Overview;
 
 namespace TellaRa.Droid.Activities.Document;
 
 /// <summary>
-/// The documents module of the main page. It shows the secure documents overview when the
-/// user may see secure documents, and first warns a user with sharing rights who has not
-/// stepped up the login.
+/// The documents module of the main page: the overview's items (secure documents when the user
+/// may see them, common files, the cloud drives that the permissions allow) above the page of the
+/// chosen item, the first item's page at first. A drive opens its own screen, which browses the
+/// drive and downloads the chosen file. A user with sharing rights who has not stepped up the
+/// login is warned first.
 /// </summary>
 public class DocumentFragment : AulaBaseFragment
 {
@@ -25,13 +31,36 @@ public class DocumentFragment : AulaBaseFragment
     public override async void OnViewCreated(View view, Bundle savedInstanceState)
     {
         base.OnViewCreated(view, savedInstanceState);
-        var showsSecureDocuments = _viewModel.DisplayItems.Any(item => item.Type == DocumentOverviewPageTypeEnum.SecureDocument);
-        if (showsSecureDocuments && ChildFragmentManager.FindFragmentById(Resource.Id.fragment_container) == null)
+        var items = view.FindViewById<LinearLayout>(Resource.Id.documentOverviewItems);
+        foreach (var item in _viewModel.DisplayItems)
         {
-            ChildFragmentManager.BeginTransaction()
-                .Replace(Resource.Id.fragment_container, new SecureDocumentOverviewFragment())
-                .Commit();
+            var row = new TextView(Context) { Text = Title(item) };
+            row.Click += (s, e) => OpenPage(item);
+            items.AddView(row);
+        }
+        if (ChildFragmentManager.FindFragmentById(Resource.Id.fragment_container) == null)
+        {
+            OpenPage(_viewModel.DisplayItems[0]);
         }
         await _viewModel.InformAboutStepUpIsNeeded();
+    }
+
+    private static string Title(DocumentOverviewPageViewModel.DocumentOverviewDisplayItem item)
+    {
+        if (item.Type == DocumentGoogleViewModel.GoogleEnum) return DocumentGoogleViewModel.GoogleDriveTitleBtn;
+        return item.Type == DocumentOneDriveViewModel.OneDriveEnum ? DocumentOneDriveViewModel.OneDriveTitleBtn : item.Text;
+    }
+
+    private void OpenPage(DocumentOverviewPageViewModel.DocumentOverviewDisplayItem item)
+    {
+        if (item.Type == DocumentOverviewPageTypeEnum.SecureDocument || item.Type == DocumentOverviewPageTypeEnum.CommonFiles)
+        {
+            ChildFragmentManager.BeginTransaction()
+                .Replace(Resource.Id.fragment_container, item.Type == DocumentOverviewPageTypeEnum.SecureDocument ? new SecureDocumentOverviewFragment() : new CommonFilesOverviewFragment())
+                .Commit();
+            return;
+        }
+        var drive = item.Type == DocumentGoogleViewModel.GoogleEnum ? CloudStorageService.GoogleDrive : CloudStorageService.OneDrive;
+        StartActivity(CloudIntegrationActivity.NewIntent(Context, async: false, saveDownloadedFilesToLocal: true, cloudStorageService: drive, fileDownloadedHandler: null, fileSelectionHandler: null));
     }
 }

@@ -12,6 +12,7 @@ using TellaRa.Droid.Activities.Groups;
 using TellaRa.Droid.Activities.UserProfile.MasterData;
 using TellaRa.Droid.CustomViews;
 using TellaRa.Droid.Utils;
+using TellaRa.Droid.Utils.Document;
 using TellaRa.Models.MessageThreads.Argument;
 using TellaRa.ViewModels.Document.SecureDocument.Details;
 using TellaRa.ViewModels.Document.SecureDocument.Overview;
@@ -114,6 +115,9 @@ namespace TellaRa.Droid.Activities.Search
                     {
                         StartActivity(SecureDocumentDetailsActivity.NewIntent(this, new InternalSecureDocumentDetailsPageViewModel(details)));
                     }
+                    break;
+                case SearchResultCommonFileViewModel commonFile:
+                    await DocumentHelper.ProcessUIForFile(this, commonFile.CommonFile.FileName, commonFile.CommonFile.Url);
                     break;
             }
         }

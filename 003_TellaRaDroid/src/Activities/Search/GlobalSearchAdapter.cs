@@ -12,8 +12,7 @@ namespace TellaRa.Droid.Activities.Search
 {
     /// <summary>
     /// The global search results: a title row for each facet that has hits, and under the chosen
-    /// facet its loaded results, each in the row of its kind. Kinds without a row (common files)
-    /// are left out.
+    /// facet its loaded results, each in the row of its kind.
     /// </summary>
     public class GlobalSearchAdapter : RecyclerView.Adapter
     {
@@ -26,7 +25,8 @@ namespace TellaRa.Droid.Activities.Search
             { typeof(SearchResultGroupViewModel), (4, Resource.Layout.cell_search_group) },
             { typeof(SearchResultProfileViewModel), (5, Resource.Layout.cell_search_profile) },
             { typeof(SearchResultMediaViewModel), (6, Resource.Layout.cell_search_media) },
-            { typeof(SearchResultSecureDocumentViewModel), (7, Resource.Layout.cell_search_secure_document) }
+            { typeof(SearchResultSecureDocumentViewModel), (7, Resource.Layout.cell_search_secure_document) },
+            { typeof(SearchResultCommonFileViewModel), (8, Resource.Layout.cell_search_common_file) }
         };
 
         private readonly GlobalSearchViewModel _viewModel;
@@ -86,6 +86,7 @@ namespace TellaRa.Droid.Activities.Search
                 case 5: return new SearchProfileViewHolder(view, onClick);
                 case 6: return new SearchMediaViewHolder(view, onClick);
                 case 7: return new SearchSecureDocumentViewHolder(view, onClick);
+                case 8: return new SearchCommonFileViewHolder(view, onClick);
                 default: return new FacetViewHolder(view, onClick);
             }
         }
@@ -102,6 +103,7 @@ namespace TellaRa.Droid.Activities.Search
                 case SearchProfileViewHolder profile: profile.SetData((SearchResultProfileViewModel)_rows[position], SearchText); break;
                 case SearchMediaViewHolder media: media.SetData((SearchResultMediaViewModel)_rows[position], SearchText); break;
                 case SearchSecureDocumentViewHolder document: document.SetData((SearchResultSecureDocumentViewModel)_rows[position], SearchText); break;
+                case SearchCommonFileViewHolder commonFile: commonFile.SetData((SearchResultCommonFileViewModel)_rows[position], SearchText); break;
             }
         }
 
