@@ -14,4 +14,4 @@ dotnet stubs/Backend/bin/Debug/net10.0/Backend.dll "$data" "$port" </dev/null >"
 backend=$!
 trap 'kill $backend 2>/dev/null' EXIT
 echo "stand-in backend on 127.0.0.1:$port with $data; its requests: $log"
-TELLARA_HOST=127.0.0.1:$port TELLARA_SCHEME=http dotnet stubs/Launcher/bin/Debug/net10.0/Launcher.dll "$@"
+TELLARA_HOST=127.0.0.1:$port TELLARA_CLOUD_HOST=127.0.0.1:$port TELLARA_SCHEME=http dotnet stubs/Launcher/bin/Debug/net10.0/Launcher.dll "$@"

@@ -4,12 +4,29 @@ namespace TellaRa.Configuration
 {
     /// <summary>
     /// Static sign-in settings for reading files from Google Drive and OneDrive. Every field is a
-    /// mutable public static, so any code that assigns one changes it for the whole app.
+    /// mutable public static, so any code that assigns one changes it for the whole app. The
+    /// setting TELLARA_CLOUD_HOST, when set (e.g. "127.0.0.1:8080"), replaces the host of every
+    /// drive and drive sign-in address (here and the drives' in Urls), and their scheme with the
+    /// app's (TELLARA_SCHEME), so that a stand-in on this machine answers for the drives.
     /// </summary>
     public class CloudConf
     {
+        public const string HostSetting = "TELLARA_CLOUD_HOST";
+
+        /// <summary>
+        /// The address on the TELLARA_CLOUD_HOST host, with its path and query; unchanged where the
+        /// setting is unset.
+        /// </summary>
+        public static string OnHost(string url)
+        {
+            var host = System.Environment.GetEnvironmentVariable(HostSetting);
+            return string.IsNullOrWhiteSpace(host)
+                ? url
+                : $"{new System.Uri(Conf.BackendUrl).Scheme}://{host.Trim()}{new System.Uri(url).PathAndQuery}";
+        }
+
         // Google
-        public static string GoogleAccesssTokenUrl = "https://oauth2.googleapis.com/token";
+        public static string GoogleAccesssTokenUrl = OnHost("https://oauth2.googleapis.com/token");
 
         /// <summary>
         /// A read-only Drive scope; consent covers listing and downloading files but not changing
@@ -17,11 +34,11 @@ namespace TellaRa.Configuration
         /// </summary>
         public static string GoogleScope = "https://www.googleapis.com/auth/drive.readonly";
 
-        public static string GoogleAuthUrl = "https://accounts.google.com/o/oauth2/auth";
+        public static string GoogleAuthUrl = OnHost("https://accounts.google.com/o/oauth2/auth");
 
         // Onedrive
         public static string OneDriveAccesssTokenUrl =
-            "https://login.microsoftonline.com/common/oauth2/v2.0/token";
+            OnHost("https://login.microsoftonline.com/common/oauth2/v2.0/token");
 
          /// <summary>
          /// Several scopes share one space-separated string, the form an OAuth scope parameter
@@ -31,7 +48,7 @@ namespace TellaRa.Configuration
             "https://graph.microsoft.com/files.Read https://graph.microsoft.com/files.Read.all https://graph.microsoft.com/Sites.Read.all";
 
         public static string OneDriveAuthUrl =
-            "https://login.microsoftonline.com/common/oauth2/v2.0/authorize";
+            OnHost("https://login.microsoftonline.com/common/oauth2/v2.0/authorize");
 
         /// <summary>
         /// Google redirects use a single slash after the scheme, while the OneDrive ones below use

@@ -44,10 +44,11 @@ namespace TellaRa.Configuration
         public static readonly AulaUrl AUTHORISE_URL = new AulaUrl(102, $"{Conf.AuthBackendUrl}simplesaml/module.php/oidc/authorize.php");
         public static readonly AulaUrl ACCESS_TOKEN_URL = new AulaUrl(103, $"{Conf.AuthBackendUrl}simplesaml/module.php/oidc/token.php");
         /// <summary>
-        /// These third-party endpoints are absolute addresses and do not depend on Conf.
+        /// These third-party endpoints are absolute addresses and do not depend on Conf; the
+        /// drives' host setting of CloudConf may point them at another host.
         /// </summary>
-        public static readonly AulaUrl GOOGLE_API_URL = new AulaUrl(104, "https://www.googleapis.com/drive/v3/files");
-        public static readonly AulaUrl ONEDRIVE_API_URL = new AulaUrl(105, "https://graph.microsoft.com/v1.0/me/drive");
+        public static readonly AulaUrl GOOGLE_API_URL = new AulaUrl(104, CloudConf.OnHost("https://www.googleapis.com/drive/v3/files"));
+        public static readonly AulaUrl ONEDRIVE_API_URL = new AulaUrl(105, CloudConf.OnHost("https://graph.microsoft.com/v1.0/me/drive"));
         /// <summary>
         /// The keep-alive check uses Conf.BackendUrl, not Conf.BackendUrlApi, so it has no
         /// "?method=" query.

@@ -21,6 +21,7 @@ namespace TellaRa.Enums
             {AulaFilePickerEnum.VideoCamera, "VIDEO_CAPTURE".Translate()},
             {AulaFilePickerEnum.AulaGallery, "GALLERY_TITLE".Translate()},
             {AulaFilePickerEnum.DownloadMediaOneDrive, "ONE_DRIVE".Translate()},
+            {AulaFilePickerEnum.DownloadMediaGoogleDrive, "GOOGLE_DRIVE".Translate()},
             {AulaFilePickerEnum.AttachFileOneDrive, "ATTACH_FROM_ONE_DRIVE".Translate()},
         };
 

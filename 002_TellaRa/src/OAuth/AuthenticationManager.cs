@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using TellaRa.Configuration;
 using TellaRa.Enums;
+using TellaRa.OAuth.OAuthCloudStorage;
 using TellaRa.ServiceManagers;
 using TellaRa.Services.WebUtils;
 using TellaRa.Utils;
@@ -163,13 +164,28 @@ namespace TellaRa.OAuth
         /// Signs the user in through the browser at the level stored for this login and returns
         /// the outcome (an account with ErrorType None on success).
         /// </summary>
-        public async Task<LoginData> RequestRefreshTokenAsync(IAuthUIController controller = null, CancellationToken token = default)
+        public Task<LoginData> RequestRefreshTokenAsync(IAuthUIController controller = null, CancellationToken token = default)
         {
             var level = SecureStorageManager.GetAuthenticatorLevelDuringLogin();
+            return LoginAsync(CreateOptions(ClientIdForLevel(level), level == 3 ? ScopeLevel3 : ScopeLevel2, RedirectUri,
+                Conf.AuthBackendUrl, Urls.AUTHORISE_URL.Url, Urls.ACCESS_TOKEN_URL.Url), token);
+        }
+
+        /// <summary>
+        /// Signs in at a cloud drive through the browser with the drive's client, scope and
+        /// addresses, as the app's own sign-in runs; the drive's tokens are not stored.
+        /// </summary>
+        public Task<LoginData> SignInAtCloudStorageAsync(CloudStorageAuthenticatorInfoModel info, CancellationToken token = default)
+        {
+            return LoginAsync(CreateOptions(info.ClientId, info.Scope, info.RedirectUrl, info.AuthorizeUrl, info.AuthorizeUrl, info.AccessTokenUrl), token);
+        }
+
+        private async Task<LoginData> LoginAsync(OidcClientOptions options, CancellationToken token)
+        {
             LoginData result;
             try
             {
-                var client = new OidcClient(CreateOptions(level));
+                var client = new OidcClient(options);
                 var login = await client.LoginAsync(new LoginRequest(), token);
                 if (login.IsError)
                 {
@@ -204,20 +220,20 @@ namespace TellaRa.OAuth
 
         public static string ClientIdForLevel(int? level) => level == 3 ? ClientIdLevel3 : ClientIdLevel2;
 
-        private OidcClientOptions CreateOptions(int? level)
+        private OidcClientOptions CreateOptions(string clientId, string scope, string redirectUri, string issuer, string authorizeEndpoint, string tokenEndpoint)
         {
             var options = new OidcClientOptions
             {
-                Authority = Conf.AuthBackendUrl,
-                ClientId = ClientIdForLevel(level),
-                Scope = level == 3 ? ScopeLevel3 : ScopeLevel2,
-                RedirectUri = RedirectUri,
+                Authority = issuer,
+                ClientId = clientId,
+                Scope = scope,
+                RedirectUri = redirectUri,
                 Browser = new WebAuthenticatorBrowser(),
                 ProviderInformation = new ProviderInformation
                 {
-                    IssuerName = Conf.AuthBackendUrl,
-                    AuthorizeEndpoint = Urls.AUTHORISE_URL.Url,
-                    TokenEndpoint = Urls.ACCESS_TOKEN_URL.Url,
+                    IssuerName = issuer,
+                    AuthorizeEndpoint = authorizeEndpoint,
+                    TokenEndpoint = tokenEndpoint,
                     KeySet = new IdentityModel.Jwk.JsonWebKeySet()
                 },
                 HttpClientFactory = _ => _httpClientAccessor.HttpClient,

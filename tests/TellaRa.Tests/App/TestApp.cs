@@ -54,6 +54,7 @@ public sealed class TestApp : IDisposable
         Backend = new BackendServer();
         Backend.Start();
         Environment.SetEnvironmentVariable("TELLARA_HOST", Backend.Host);
+        Environment.SetEnvironmentVariable("TELLARA_CLOUD_HOST", Backend.Host);
         Environment.SetEnvironmentVariable("TELLARA_SCHEME", "http");
     }
 

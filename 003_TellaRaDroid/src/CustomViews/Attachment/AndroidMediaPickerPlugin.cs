@@ -123,6 +123,10 @@ namespace TellaRa.Droid.CustomViews.Attachment
             case AulaFilePickerEnum.CloudFileOneDriveIntegrationAttach:
                HandleActionForAttachOneDrive(option);
                break;
+
+            case AulaFilePickerEnum.DownloadMediaGoogleDrive:
+               HandleActionForDownloadGoogleDrive(option);
+               break;
          }
       }
 
@@ -304,6 +308,19 @@ namespace TellaRa.Droid.CustomViews.Attachment
          });
       }
 
+      /// <summary>
+      /// The gallery's import from Google Drive: the confirmation asks about OneDrive, so the
+      /// drive's screen opens at once; the downloaded picture is handed on as OneDrive's is.
+      /// </summary>
+      private void HandleActionForDownloadGoogleDrive(AulaFilePickerEnum obj)
+      {
+         _stressClickHelper.Run(() =>
+         {
+            Intent intent = CloudIntegrationActivity.NewIntent(_redirectContext, async: true, saveDownloadedFilesToLocal: true, cloudStorageService: CloudStorageService.GoogleDrive, fileDownloadedHandler: OneDriveGalleryFileHandler, fileSelectionHandler: null);
+            ((Activity)_redirectContext).StartActivity(intent);
+         });
+      }
+
       private void HandleActionForAttachOneDrive(AulaFilePickerEnum obj)
       {
          _stressClickHelper.Run(async () =>
@@ -366,7 +383,8 @@ namespace TellaRa.Droid.CustomViews.Attachment
 
       /// <summary>
       /// Builds one action for each flag set in _fileConfig, in a fixed order: gallery, files,
-      /// provider files, photo library, camera, video, then the three cloud options.
+      /// provider files, photo library, camera, video, then the three OneDrive options and Google
+      /// Drive's.
       /// </summary>
       public List<AulaFileAction> GetAulaFileActions()
       {
@@ -445,6 +463,12 @@ namespace TellaRa.Droid.CustomViews.Attachment
                   AulaFilePickerEnum.CloudFileOneDriveIntegrationAttach), HandleActionForAttachOneDrive,
                AulaFilePickerEnum.CloudFileOneDriveIntegrationAttach);
             actions.Add(action);
+         }
+         if ((_fileConfig & AulaFilePickerEnum.DownloadMediaGoogleDrive) > 0)
+         {
+            actions.Add(new AulaFileAction(
+               AulaFilePickerEnumHelpers.MediaTypeDictionary.GetValueOrDefault(AulaFilePickerEnum.DownloadMediaGoogleDrive),
+               HandleActionForDownloadGoogleDrive, AulaFilePickerEnum.DownloadMediaGoogleDrive));
          }
          return actions;
       }

@@ -7,18 +7,25 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
+using CommonServiceLocator;
+using I18NPortable;
+using TellaRa.Enums;
 using TellaRa.Enums.CloudStorageIntegration;
 using TellaRa.Models.Common.Api.Files;
-using TellaRa.OAuth;
+using TellaRa.Services.CrossPlatform;
+using TellaRa.Services.Singleton;
 using TellaRa.ViewModels.CloudStorageIntegration;
+using TellaRa.ViewModels.CloudStorageIntegration.GoogleDrive;
+using TellaRa.ViewModels.CloudStorageIntegration.OneDrive;
 
 namespace TellaRa.Droid.Activities.Document.CloudIntegration
 {
     /// <summary>
-    /// Browses one cloud drive's folders through CloudStorageIntegrationViewModel and hands the
-    /// chosen file on: downloaded (fileDownloadedHandler) or as the cloud file itself
-    /// (fileSelectionHandler). The drive's own sign-in is an outside service that is not had here,
-    /// so the screen lists what the core's cloud service manager returns for an empty account.
+    /// Signs in at one cloud drive (its provider's authenticator info, through the web
+    /// authenticator as the app's own sign-in), then browses the drive's folders through
+    /// CloudStorageIntegrationViewModel and hands the chosen file on: downloaded
+    /// (fileDownloadedHandler) or as the cloud file itself (fileSelectionHandler). A refused
+    /// sign-in shows the sign-in's failure message and the screen stays.
     /// </summary>
     [Activity(ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.ScreenLayout | ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden, Theme = "@style/AulaDetailsPageMaterialTheme", WindowSoftInputMode = SoftInput.StateHidden | SoftInput.AdjustPan, Exported = false)]
     public class CloudIntegrationActivity : AppCompatActivity
@@ -59,7 +66,17 @@ namespace TellaRa.Droid.Activities.Document.CloudIntegration
             SetContentView(scrollView);
 
             _viewModel = new CloudStorageIntegrationViewModel(_cloudStorageService) { EnableDownloadFile = _saveDownloadedFilesToLocal };
-            _viewModel.SetAccount(new LoginData());
+            var info = _cloudStorageService == CloudStorageService.GoogleDrive
+                ? GoogleDriveViewModel.GetAuthenticatorInfo(Platform.Android)
+                : OneDriveViewModel.GetAuthenticatorInfo(Platform.Android);
+            var account = await HttpClientManager.Instance.AuthenticationManager.SignInAtCloudStorageAsync(info);
+            if (!_viewModel.OnAuthCompleted(this, account))
+            {
+                await ServiceLocator.Current.GetInstance<ICrossPlatformDialogService>().Show(
+                    "MOBILE_LOGIN_ERROR_LOGIN_FAILED_TITLE".Translate().ToUpper(), "MOBILE_LOGIN_ERROR_LOGIN_USER_ERROR".Translate(),
+                    "MOBILE_LOGIN_ERROR_LOGIN_FAILED_OK".Translate().ToUpper());
+                return;
+            }
             await ShowFolder(null);
         }
 
@@ -105,12 +122,14 @@ namespace TellaRa.Droid.Activities.Document.CloudIntegration
                 Finish();
                 return;
             }
+            // Taken before the screen closes: OnDestroy lets go of the handler.
+            var fileDownloadedHandler = _fileDownloadedHandler;
             if (_async)
             {
                 Finish();
             }
             var result = await _viewModel.ImportFileFromProvider(file);
-            _fileDownloadedHandler?.Invoke(result);
+            fileDownloadedHandler?.Invoke(result);
             if (!_async)
             {
                 Finish();
