@@ -90,6 +90,20 @@ public class CloudDriveTests
     }
 
     [Fact]
+    public void DriveFileChosenFromTheDocumentsTabIsDownloadedWithTheDriveToken()
+    {
+        using var app = StartSignedIn();
+        app.Run("tap \"Documents\"");
+        Shows(app, "commonFilesRecyclerView");
+        app.Run("tap \"DOCUMENTS_TYPES_GOOGLE_FILES_LINK\"");
+        Shows(app, "\"laeseplan.txt\"");
+        app.Run("tap \"laeseplan.txt\"");
+        Assert.True(app.Phone.WaitFor(() => app.Top == "MainActivity"), "the drive's screen stays:\n" + app.Screen);
+        var listing = TestApp.Backend.Requests.Last(r => r.Path == "/drive/v3/files");
+        Assert.Equal(listing.Authorization, TestApp.Backend.Requests.Last(r => r.Path == "/drive/v3/files/g-plan").Authorization);
+    }
+
+    [Fact]
     public void RefusedDriveSignInShowsTheSignInFailureAndTheDriveScreenStays()
     {
         using var app = OpenDriveFromAlbum("ONE_DRIVE", data => data.Replace("\"<onedrive-client-id>\"", "\"another-client\""));
