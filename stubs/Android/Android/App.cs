@@ -611,9 +611,10 @@ namespace Android.App
             public Request SetDescription(string description) => this;
             public Request SetMimeType(string mimeType) => this;
             public Request SetNotificationVisibility(DownloadVisibility visibility) => this;
+            /// <summary>As on Android, the sub-path is appended as an encoded path: the file lies under its decoded path.</summary>
             public Request SetDestinationInExternalPublicDir(string dirType, string subPath)
             {
-                DestinationPath = Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(dirType).Path, subPath.TrimStart('/'));
+                DestinationPath = Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(dirType).Path, System.Uri.UnescapeDataString(subPath).TrimStart('/'));
                 return this;
             }
         }

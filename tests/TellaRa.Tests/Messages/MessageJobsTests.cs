@@ -132,7 +132,14 @@ public class MessageJobsTests
         using var app = OpenMessages();
         Tap(app, "\"Trip to the forest on Friday\"");
         Shows(app, "list (3 rows)");
-        Assert.Contains("packing-list.pdf", app.Screen);
+        // The attachment is downloaded into the phone's downloads, under its name after a GUID.
+        var downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).Path;
+        var before = Directory.CreateDirectory(downloads).GetFiles().Select(f => f.FullName).ToList();
+        var packingList = File.ReadAllText(TestApp.Data("Messages/packing-list.txt"));
+        string Saved() => Directory.GetFiles(downloads).Except(before).FirstOrDefault(f => File.ReadAllText(f) == packingList);
+        Tap(app, "\"packing-list.txt\"");
+        Assert.True(app.Phone.WaitFor(() => Saved() != null), "no download in " + string.Join(", ", Directory.GetFiles(downloads)));
+        Assert.Matches("^[0-9a-f]{32}_packing-list\\.txt$", Path.GetFileName(Saved()));
 
         Tap(app, "btThreadSend");
         Assert.Empty(TestApp.Backend.RequestsFor("messaging.reply"));
@@ -158,7 +165,7 @@ public class MessageJobsTests
         Assert.Equal("1001", Sent(app, "messaging.startNewThread")["forwardInfo[forwardedThreadId]"]);
         Shows(app, "Alma is ill today.");
         app.Run("back");
-        Shows(app, "packing-list.pdf");
+        Shows(app, "packing-list.txt");
 
         Tap(app, "btThreadMore");
         app.Run("menu MESSAGE_DROPDOWN_LEAVE");
