@@ -19,7 +19,7 @@ namespace Launcher
         public static TimeSpan MaxWait { get; set; } = TimeSpan.FromSeconds(30);
 
         public const string Commands =
-            "tap ID|\"text\" · longtap ID|\"text\" · type ID text · row [LIST] N · longrow [LIST] N · " +
+            "tap ID[#N]|\"text\" · longtap ID[#N]|\"text\" · type ID[#N] text · row [LIST] N · longrow [LIST] N · " +
             "menu NAME · dialog BUTTON|ITEM · pick FILE... · back · rotate · restart · wait [ms] · screen · tree · quit";
 
         private readonly ScreenText _screen = new ScreenText();
@@ -164,11 +164,14 @@ namespace Launcher
 
         // ---- finding views
 
-        /// <summary>The visible view with the id name, or else the one whose text is the target (dialogs and popups first).</summary>
+        /// <summary>The visible view with the id name ("ID#N": the Nth with it, from 0, as rows repeat ids), or else the one
+        /// whose text is the target (dialogs and popups first).</summary>
         private static View Find(string target)
         {
             var views = ScreenText.VisibleViews().ToList();
-            var byId = views.FirstOrDefault(v => ScreenText.IdName(v) == target);
+            var nth = System.Text.RegularExpressions.Regex.Match(target, @"^(\w+)#(\d+)$");
+            var byId = nth.Success ? views.Where(v => ScreenText.IdName(v) == nth.Groups[1].Value).ElementAtOrDefault(int.Parse(nth.Groups[2].Value))
+                                   : views.FirstOrDefault(v => ScreenText.IdName(v) == target);
             if (byId != null) return byId;
             var byText = views.FirstOrDefault(v => string.Equals(ScreenText.TextOf(v)?.Trim(), target, StringComparison.OrdinalIgnoreCase))
                          ?? views.FirstOrDefault(v => ScreenText.TextOf(v)?.Contains(target, StringComparison.OrdinalIgnoreCase) == true);

@@ -1,9 +1,5 @@
-using Android.App;
-using Android.Content.Res;
-using Android.Views;
-using Android.Widget;
-using AndroidX.RecyclerView.Widget;
 using TellaRa.Tests.App;
+using TellaRa.Tests.ComeGo;
 using static TellaRa.Tests.Calendar.CalendarData;
 
 namespace TellaRa.Tests.Calendar;
@@ -43,21 +39,12 @@ public class MeetingTests
         app.Run("dialog ok");
         Assert.Empty(TestApp.Backend.RequestsFor("calendar.updateTimeSlotEvent"));
 
-        TapInSlot(app, 1, "dtpDateTimeDateEditor");
-        app.Phone.OnMain(() => ((DatePickerDialog)Dialog.Showing.Last()).PerformDateSet(Day(4)));
-        TapInSlot(app, 1, "dtpDateTimeStartTimeEditor");
-        app.Phone.OnMain(() => ((TimePickerDialog)Dialog.Showing.Last()).PerformTimeSet(9, 0));
-        app.Run("screen");
-        TapInSlot(app, 1, "dtpDateTimeEndTimeEditor");
-        app.Phone.OnMain(() => ((TimePickerDialog)Dialog.Showing.Last()).PerformTimeSet(11, 0));
-        app.Run("screen");
-        app.Phone.OnMain(() =>
-        {
-            var location = Slot(1).FindViewById<EditText>(ResourceTable.IdOf("id", "autoCompleteEditText"));
-            location.RequestFocus();
-            location.Text = "Biblioteket";
-            location.ClearFocus();
-        });
+        app.Pick("dtpDateTimeDateEditor#1", Day(4).ToString("yyyy-MM-dd"));
+        app.Pick("dtpDateTimeStartTimeEditor#1", "09:00");
+        app.Pick("dtpDateTimeEndTimeEditor#1", "11:00");
+        app.Run("type autoCompleteEditText#1 Biblioteket");
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("FREE_TEXT_HEADER")), app.Screen);
+        app.Run("tap \"Biblioteket\"");
         app.Run("tap btnToolbarSave");
         app.Run("dialog positive");
 
@@ -67,19 +54,5 @@ public class MeetingTests
         Assert.StartsWith(Day(4).ToString("yyyy-MM-dd") + "T11:00:00", update["timeSlots[1][endDate]"]);
         Assert.Equal("Biblioteket", update["timeSlots[1][primaryResourceText]"]);
         Assert.Equal("RespondConversationMeetingActivity", app.Top);
-    }
-
-    /// <summary>The row of the meeting form's slot list.</summary>
-    private static View Slot(int position)
-    {
-        var slots = ActivityStack.Current.FindViewById<RecyclerView>(ResourceTable.IdOf("id", "editMeetingTimeslots"));
-        return slots.FindViewHolderForAdapterPosition(position).ItemView;
-    }
-
-    /// <summary>The user taps a field in the slot's row (the rows share their ids).</summary>
-    private static void TapInSlot(TestApp app, int position, string id)
-    {
-        app.Phone.OnMain(() => Slot(position).FindViewById(ResourceTable.IdOf("id", id)).PerformClick());
-        app.Run("screen");
     }
 }

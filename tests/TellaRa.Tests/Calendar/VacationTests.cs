@@ -1,6 +1,4 @@
 using Android.App;
-using Android.Content.Res;
-using AndroidX.RecyclerView.Widget;
 using TellaRa.Tests.App;
 using static TellaRa.Tests.Calendar.CalendarData;
 
@@ -60,27 +58,14 @@ public class VacationTests
 
         Assert.Contains("[body_fragment_general_title_txt] \"Juleferie tilmelding - Alma Berg\"", request);
         Assert.Equal("901", Assert.Single(TestApp.Backend.RequestsFor("presence.getVacationRegistrationResponse"))["vacationRegistrationResponseId"]);
-        Answer(app, 0, "ForcedRegisterVacationCellComingRadioButton");
+        app.Run("tap ForcedRegisterVacationCellComingRadioButton#0");
         Assert.Contains("COME_GO_REGISTER_VACATION_PLEASE_PICK_DECISION", app.Run("tap toolbar_edit_cta"));
         app.Run("dialog ok");
-        Answer(app, 1, "ForcedRegisterVacationCellNotComingRadioButton");
-        Answer(app, 2, "ForcedRegisterVacationCellComingRadioButton");
+        app.Run("tap ForcedRegisterVacationCellNotComingRadioButton#1");
+        app.Run("tap ForcedRegisterVacationCellComingRadioButton#2");
         app.Run("tap toolbar_edit_cta");
 
         var answer = Assert.Single(TestApp.Backend.RequestsFor("calendar.respondToVacationRegistrationRequest"));
         Assert.Equal(("201", "901"), (answer["childId"], answer["vacationRegistrationResponseId"]));
-    }
-
-    /// <summary>The user taps the answer in the nth day's row (the rows share their ids; a week's header lies
-    /// before its days, so where the days fall depends on today's weekday).</summary>
-    private static void Answer(TestApp app, int day, string id)
-    {
-        app.Phone.OnMain(() =>
-        {
-            var list = ActivityStack.Current.FindViewById<RecyclerView>(ResourceTable.IdOf("id", "rvTimeslots"));
-            Enumerable.Range(0, list.ChildCount).Select(i => list.GetChildAt(i).FindViewById(ResourceTable.IdOf("id", id)))
-                .Where(answer => answer != null).ElementAt(day).PerformClick();
-        });
-        app.Run("screen");
     }
 }
