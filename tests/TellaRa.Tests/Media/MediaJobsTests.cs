@@ -51,7 +51,8 @@ public class MediaJobsTests
     public void GalleryListsAlbumsAndAnAlbumsMediaAPhotoOpensAndAVideoPlays()
     {
         using var app = StartSignedIn();
-        Assert.Matches("#0 \"Sommerfest\".*\n.*#1 \"Skovtur 3.A\"", app.Run("tap \"Gallery\""));
+        var gallery = app.Run("tap \"Gallery\"");
+        Assert.Matches("\\[gallery_list\\] list \\(2 rows\\)\n.*#0 \"Sommerfest\".*\n.*#1 \"Skovtur 3.A\"", gallery);
 
         var album = app.Run("row gallery_list 0");
         Assert.Contains("\"SOMMERFEST\"", album);
