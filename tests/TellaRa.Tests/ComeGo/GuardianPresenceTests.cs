@@ -67,6 +67,7 @@ public class GuardianPresenceTests
         Assert.Equal(ThisMonday.AddDays(8).ToString("yyyy-MM-dd"), day["byDate"]);
         Assert.Equal("16.30", day["presenceActivity[pickup][exitTime]"]);
         Assert.Equal("Lucas Berg", day["presenceActivity[pickup][exitWith]"]);
+        Assert.Equal("PICKED_UP_BY", day["presenceActivity[activityType]"]);
 
         // A spare-time activity that ends before it starts is refused with the code's message.
         app.Run("row ComeGo_ViewTimes_RecyclerView 8");
@@ -155,6 +156,7 @@ public class GuardianPresenceTests
         Assert.Contains("[comeGoStatusTypeValue] \"COME_GO_ACTIVITY_SELF_DECIDE\"", app.Run("row 2"));
         app.Run("tap mTvRightButton");
         Assert.Equal("15.00", Last("presence.updatePresenceTemplate", "presenceActivity[selfDecider][exitEndTime]"));
+        Assert.Equal("SELF_DECIDER", Last("presence.updatePresenceTemplate", "presenceActivity[activityType]"));
 
         // Bo's football after school gets a new note and ends within the day's opening hours (an
         // activity is editable until it ends: 23.59 in the data; weekdays open 06.30-17.00).

@@ -63,7 +63,7 @@ public class StaffPresenceTests
         app.Run("row activity_list_recycler_view 1");
         app.Pick("PickupCheckOutTimePicker", "16:15");
         app.Run("tap submitButton");
-        Assert.Equal(("601", "16.15"), (Last("presence.updatePresenceRegistration", "registrationId"), Last("presence.updatePresenceRegistration", "pickupBy[exitTime]")));
+        Assert.Equal(("601", "PICKED_UP_BY", "16.15"), (Last("presence.updatePresenceRegistration", "registrationId"), Last("presence.updatePresenceRegistration", "checkoutType"), Last("presence.updatePresenceRegistration", "pickupBy[exitTime]")));
 
         // Alma and Bo checked in together.
         app.Run("tap activity_list_edit_button");

@@ -38,14 +38,20 @@ public class SimpleService : ISimpleService
 
     /// <summary>
     /// Request bodies and queries name properties in camelCase and enums by their camelCase name
-    /// or EnumMember value, as the backend expects ("employee", "preschool-teacher").
+    /// or EnumMember value, as the backend expects ("employee", "preschool-teacher"); an enum name
+    /// written in upper case is sent as it is, as the replies carry it ("PICKED_UP_BY").
     /// </summary>
     public static readonly JsonSerializerSettings RequestSerializerSettings = new JsonSerializerSettings
     {
         ContractResolver = new DefaultContractResolver { NamingStrategy = new CamelCaseNamingStrategy() },
-        Converters = { new StringEnumConverter(new CamelCaseNamingStrategy()) },
+        Converters = { new StringEnumConverter(new EnumNamingStrategy()) },
         DateFormatString = "yyyy-MM-ddTHH:mm:ssK"
     };
+
+    private class EnumNamingStrategy : CamelCaseNamingStrategy
+    {
+        protected override string ResolvePropertyName(string name) => name == name.ToUpperInvariant() ? name : base.ResolvePropertyName(name);
+    }
 
     /// <summary>
     /// Replies are read with the converters the models name; a "null" or unknown member is left
@@ -382,7 +388,7 @@ public class SimpleService : ISimpleService
         var settings = new JsonSerializerSettings
         {
             ContractResolver = camelCase ? RequestSerializerSettings.ContractResolver : new DefaultContractResolver(),
-            Converters = { camelCase ? new StringEnumConverter(new CamelCaseNamingStrategy()) : new StringEnumConverter() },
+            Converters = { camelCase ? new StringEnumConverter(new EnumNamingStrategy()) : new StringEnumConverter() },
             DateFormatString = RequestSerializerSettings.DateFormatString,
             NullValueHandling = NullValueHandling.Ignore
         };
