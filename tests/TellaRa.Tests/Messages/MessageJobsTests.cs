@@ -71,6 +71,16 @@ public class MessageJobsTests
         var moved = Sent(app, "messaging.moveThreadsToFolder");
         Assert.Equal(("1001", "11"), (moved["threadIds[]"], moved["folderId"]));
 
+        // An unmarked and a marked thread chosen: the more menu offers to unmark both, as picking it does.
+        app.Run("longtap \"Parent meeting in May\"");
+        Tap(app, "\"Parent meeting in May\"");
+        Tap(app, "\"Trip to the forest on Friday\"");
+        Assert.Contains("-- popup menu: MESSAGE_UNMARK |", Tap(app, "multi_edit_more_or_mark_btn"));
+        app.Run("menu MESSAGE_UNMARK");
+        var unmarked = Sent(app, "messaging.setThreadsMarked");
+        Assert.Equal("false", unmarked["marked"]);
+        Assert.Equal(new[] { "1001", "1002" }, unmarked.All("threadIds[]"));
+
         app.Run("longtap \"Parent meeting in May\"");
         Tap(app, "\"Parent meeting in May\"");
         Tap(app, "multi_edit_delete_btn");

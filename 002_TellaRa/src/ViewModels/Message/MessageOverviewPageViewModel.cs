@@ -16,6 +16,7 @@ using TellaRa.ServiceManagers;
 using TellaRa.Services.Singleton;
 using TellaRa.SQLiteData;
 using TellaRa.SQLiteData.Interfaces;
+using TellaRa.Utils;
 using TellaRa.Utils.TaskScheduler;
 using TellaRa.ViewModels.MessageThreads;
 using TellaRa.ViewModels.Notification;
@@ -357,7 +358,8 @@ namespace TellaRa.ViewModels.Message
 
         /// <summary>
         /// The more menu of several chosen rows: the actions that every row allows, without
-        /// forwarding, which takes one thread at a time.
+        /// forwarding, which takes one thread at a time. Mark is labelled from the whole selection,
+        /// as the bar's mark button is and as picking it acts.
         /// </summary>
         public List<SimpleDropdownPickerModel<MessageThreadCellMoreMenuActionEnum>> GetLongPressMoreActionModels(List<MessageOverviewCellData> threads)
         {
@@ -370,7 +372,9 @@ namespace TellaRa.ViewModels.Message
                 .Select(thread => (IEnumerable<MessageThreadCellMoreMenuActionEnum>)thread.GetMoreActionModels())
                 .Aggregate((all, next) => all.Intersect(next))
                 .Where(action => action != MessageThreadCellMoreMenuActionEnum.Forward)
-                .Select(action => new SimpleDropdownPickerModel<MessageThreadCellMoreMenuActionEnum>(action, threads[0].GetTextForAction(action)))
+                .Select(action => new SimpleDropdownPickerModel<MessageThreadCellMoreMenuActionEnum>(action,
+                    action != MessageThreadCellMoreMenuActionEnum.MarkAsImportant ? threads[0].GetTextForAction(action)
+                    : MessageThreadUtils.ThreadsActionIsUnmark(threads) ? UnMarkBtnText : MarkBtnText))
                 .ToList();
         }
 
