@@ -37,6 +37,7 @@ public class MeetingTests
         var form = app.Run("row MoreOptionsDropdownRecyclerView 0");
         Assert.Contains("\"14.00\" \"CALENDAR_LABEL_MEETING_TO_TIME\" \"16.00\"", form);
         Assert.Contains("\"Lokale 12 (Nordby Skole)\"", form);
+        Assert.Contains("[editMeetingDescription] field \"Vælg en tid til samtalen om Almas trivsel.\"", form);
 
         app.Run("tap editMeetingAddTimeslot");
         Assert.Contains("CALENDAR_ALERT_INVALID_TIMESLOT", app.Run("tap btnToolbarSave"));

@@ -1,5 +1,7 @@
 using Android.App;
 using Android.Widget;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using TellaRa.Droid.CustomViews.Gallery;
 using TellaRa.Tests.App;
 
@@ -11,10 +13,16 @@ namespace TellaRa.Tests.Media;
 /// </summary>
 public class MediaJobsTests
 {
-    /// <summary>The media data, its file addresses pointed at this run's stand-in.</summary>
-    private static TestApp StartSignedIn()
+    /// <summary>The media data, its file addresses pointed at this run's stand-in, changed as the test asks.</summary>
+    private static TestApp StartSignedIn(Action<JObject> change = null)
     {
         var data = File.ReadAllText(TestApp.Data("Media/media.json")).Replace("127.0.0.1:5320", TestApp.Backend.Host);
+        if (change != null)
+        {
+            var json = JsonConvert.DeserializeObject<JObject>(data, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
+            change(json);
+            data = json.ToString();
+        }
         File.WriteAllText(TestApp.Data("Media/media.run.json"), data);
         return TestApp.Start("Media/media.run.json").SignIn();
     }
@@ -216,5 +224,19 @@ public class MediaJobsTests
         app.Run("tap toolbar_generic_right_btn");
         var created = Assert.Single(TestApp.Backend.RequestsFor("documents.createInternalSecureDocument"));
         Assert.Equal(("Plan for Bo", "202"), (created["title"], created["regardingInstitutionProfileIds[]"]));
+    }
+
+    [Fact]
+    public void OwnSecureNoteIsEditedFromItsTextWithoutTags()
+    {
+        // Handleplan for Alma is the guardian's own note here, so its page offers editing.
+        using var app = StartSignedIn(data => data["methods"]["documents.getInternalSecureDocument?id=701"]["creator"]["id"] = 100);
+        app.Run("tap \"Documents\"");
+        app.Run("row secureDocumentsRecyclerView 1");
+        Assert.Contains("[internal_document_form_content] field \"Alma arbejder med læsning.\"", app.Run("tap bt_edit_toolbar"));
+        app.Run("type internal_document_form_content Alma arbejder med læsning og skrivning.");
+        app.Run("tap toolbar_generic_right_btn");
+        Assert.True(app.Phone.WaitFor(() => TestApp.Backend.RequestsFor("documents.updateInternalSecureDocument").Any()), app.Screen);
+        Assert.Equal("Alma arbejder med læsning og skrivning.", Assert.Single(TestApp.Backend.RequestsFor("documents.updateInternalSecureDocument"))["content"]);
     }
 }

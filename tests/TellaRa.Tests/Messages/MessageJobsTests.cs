@@ -179,7 +179,7 @@ public class MessageJobsTests
         Tap(app, "\"Parent meeting in May\"");
         Shows(app, "Can we meet in May about Alma?");
         Tap(app, "ibMessageMoreOptions");
-        Tap(app, "BUTTON_EDIT_SMALL");
+        Assert.Contains("[etThreadReply] field \"Can we meet in May about Alma?\"", Tap(app, "BUTTON_EDIT_SMALL"));
         app.Run("type etThreadReply Can we meet in May about Alma and Bo?");
         Tap(app, "btThreadSend");
         Shows(app, "about Alma and Bo?");

@@ -7,6 +7,7 @@ using TellaRa.Models.MessageThreads.Argument.GetMessages;
 using TellaRa.Models.MessageThreads.Argument.StartNewThread;
 using TellaRa.ServiceManagers;
 using TellaRa.Services.CrossPlatform;
+using TellaRa.Utils;
 using CommonServiceLocator;
 using I18NPortable;
 
@@ -100,10 +101,11 @@ namespace TellaRa.ViewModels.MessageThreads
         public void EndEditingMessage() => EditingMessage = null;
 
         /// <summary>
-        /// True when the reply field no longer holds the text of the message being edited.
+        /// True when the reply field no longer holds the text of the message being edited, which it
+        /// shows without the message's HTML.
         /// </summary>
         public bool HasMessageBeenEdited(string currentText) =>
-            IsEditingMessage && (currentText ?? string.Empty) != (EditingMessage.Text ?? string.Empty);
+            IsEditingMessage && (currentText ?? string.Empty) != HtmlUtils.StripHtml(EditingMessage.Text);
 
         /// <summary>
         /// Asks whether the changes to the message being edited may be dropped; true lets the user

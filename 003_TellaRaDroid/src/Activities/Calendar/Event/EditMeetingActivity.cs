@@ -13,6 +13,7 @@ using TellaRa.Droid.CustomViews.AutoCompleteControl.SearchRecipient;
 using TellaRa.Interfaces;
 using TellaRa.Models.Calendar;
 using TellaRa.Plugins.ProccessingDelegate;
+using TellaRa.Utils;
 using TellaRa.ViewModels.Calendar.ConversationMeeting;
 using TellaRa.Views.Calendar;
 
@@ -72,7 +73,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             FindViewById<TextView>(Resource.Id.editMeetingDescriptionLabel).Text = EditConversationMeetingViewModel.MeetingDescriptionLabelText;
             var edtDescription = FindViewById<EditText>(Resource.Id.editMeetingDescription);
             edtDescription.Hint = EditConversationMeetingViewModel.DescriptionEditPlaceHolderText;
-            edtDescription.Text = _viewModel.Description;
+            edtDescription.Text = HtmlUtils.StripHtml(_viewModel.Description);
             edtDescription.TextChanged += (sender, e) => _viewModel.Description = edtDescription.Text;
 
             _btnSave.Click += async (sender, e) =>

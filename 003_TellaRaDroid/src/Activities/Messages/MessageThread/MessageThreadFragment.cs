@@ -20,6 +20,7 @@ using TellaRa.Models.Common;
 using TellaRa.Services.CrossPlatform;
 using TellaRa.SQLiteData;
 using TellaRa.SQLiteData.Interfaces;
+using TellaRa.Utils;
 using TellaRa.ViewModels.Message;
 using TellaRa.ViewModels.MessageThreads;
 using CommonServiceLocator;
@@ -123,7 +124,7 @@ namespace TellaRa.Droid.Activities.Messages.MessageThread
         public void PopulateTextEditorForMessageEditing(MessageViewModel message)
         {
             MessageListViewModel.StartEditingMessage(message);
-            _replyEditor.Text = message.Text;
+            _replyEditor.Text = HtmlUtils.StripHtml(message.Text);
             _replyEditor.RequestFocus();
         }
 

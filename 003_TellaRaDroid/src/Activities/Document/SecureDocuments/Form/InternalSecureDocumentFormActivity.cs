@@ -17,6 +17,7 @@ using TellaRa.Droid.Utils;
 using TellaRa.Droid.Views.LoadingOverlay;
 using I18NPortable;
 using TellaRa.Interfaces;
+using TellaRa.Utils;
 using TellaRa.ViewModels;
 using TellaRa.ViewModels.Document.Edition;
 using TellaRa.ViewModels.Document.SecureDocument.Sharing;
@@ -111,7 +112,7 @@ public class InternalSecureDocumentFormActivity : AulaBaseAppCompatActivity
         FindViewById<TextView>(Resource.Id.internal_document_form_content_label).Text = SecureDocumentEditionViewModel.DescriptionTitleText;
         _contentEditText = FindViewById<EditText>(Resource.Id.internal_document_form_content);
         _contentEditText.Hint = SecureDocumentEditionViewModel.DescriptionPlaceholderText;
-        _contentEditText.Text = _model.Content;
+        _contentEditText.Text = HtmlUtils.StripHtml(_model.Content);
 
         _progressOverlay = FindViewById<LoadingOverlay>(Resource.Id.internal_document_form_progress);
     }
