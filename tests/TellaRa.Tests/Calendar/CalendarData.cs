@@ -2,7 +2,8 @@ namespace TellaRa.Tests.Calendar;
 
 /// <summary>
 /// The calendar's data files give their dates relative to the day of the run ("{{day+N}}", "{{md+N}}",
-/// filled in by the stand-in), so the events fall in the weeks that the calendar opens on.
+/// filled in by the stand-in), so the events fall in the weeks that the calendar opens on; times carry their offset
+/// ("{{tz}}") and all-day dates are midnight UTC, as the server's replies give them.
 /// </summary>
 public static class CalendarData
 {

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Android.App;
 using Android.Views;
 using Android.Widget;
@@ -18,6 +19,9 @@ public class CalendarViewTests
         Assert.Contains($"\"{Day(1).Day}•\"", portrait);
         Assert.Contains("\"08.30\" \"14.00\" \"Skovtur\" \"AB\"", portrait);
         Assert.Contains("\"18.00\" \"19.30\" \"Forældremøde\" \"AB\" \"BB\"", portrait);
+        // An all-day event starts under its own day, not the day before, in the users' zone as in UTC.
+        string Header(int days) => $"\"{Day(days).ToString("dddd d. MMMM yyyy", new CultureInfo("da-DK")).ToUpper()}\"";
+        Assert.Matches($"(?s){Header(3)}(?:(?!Juleferie).)*{Header(4)}\\s+#\\d+ \"CALENDAR_ALL_DAY_LABEL\" \"Juleferie\"", portrait);
         Assert.DoesNotContain("Teater", portrait);
         var week = Assert.Single(TestApp.Backend.RequestsFor("calendar.getEventsByProfileIdsAndResourceIds"));
         Assert.Equal(new[] { "100", "201", "202" }, week.All("instProfileIds[]"));
