@@ -160,11 +160,13 @@ namespace TellaRa.ViewModels.ComeGo
         }
 
         /// <summary>
-        /// The Monday of the given ISO 8601 week; without a year, the ISO year of today.
+        /// The Monday of the given ISO 8601 week; without a year, the coming week of that number
+        /// (this week or a later one), as the times list shows coming weeks.
         /// </summary>
         public static DateTime GetMondayOfISO8601Week(int weekNumber, int? year = null)
         {
-            return ISOWeek.ToDateTime(year ?? ISOWeek.GetYear(DateTime.Today), weekNumber, DayOfWeek.Monday);
+            var comingYear = ISOWeek.GetYear(DateTime.Today) + (weekNumber < GetIso8601WeekOfYear(DateTime.Today) ? 1 : 0);
+            return ISOWeek.ToDateTime(year ?? comingYear, weekNumber, DayOfWeek.Monday);
         }
 
         #endregion
