@@ -52,7 +52,8 @@ public class ProfileAndSettingsTests
 
         var history = app.Run("tap profileAddMasterdataRevisionHistoryTextView");
         Assert.Equal("AdditionalDataRevisionPageActivity", app.Top);
-        Assert.Contains("Lene Lærer onsdag d. 10. jan., kl. 09:00", history);
+        // The answer's update time (10:00 at +01:00 in the data) in the phone's zone.
+        Assert.Contains($"Lene Lærer onsdag d. 10. jan., kl. {DateTimeOffset.Parse("2024-01-10T10:00:00+01:00").LocalDateTime:HH:mm}", history);
     }
 
     [Fact]
