@@ -19,7 +19,7 @@ namespace Launcher
         public static TimeSpan MaxWait { get; set; } = TimeSpan.FromSeconds(30);
 
         public const string Commands =
-            "tap ID[#N]|\"text\" · longtap ID[#N]|\"text\" · type ID[#N] text · row [LIST] N · longrow [LIST] N · " +
+            "tap ID[#N]|\"text\" · longtap ID[#N]|\"text\" · type ID[#N] text · row [LIST] N · longrow [LIST] N · scroll [LIST] · " +
             "menu NAME · dialog BUTTON|ITEM · pick FILE... · back · rotate · restart · wait [ms] · screen · tree · quit";
 
         private readonly ScreenText _screen = new ScreenText();
@@ -114,6 +114,7 @@ namespace Launcher
                 case "type": Touch(() => Type(rest[0], Join(rest.Skip(1)))); break;
                 case "row": Touch(() => Row(rest, longClick: false)); break;
                 case "longrow": Touch(() => Row(rest, longClick: true)); break;
+                case "scroll": Touch(() => ScrollToEnd(rest)); break;
                 case "menu": Touch(() => Menu(Join(rest))); break;
                 case "dialog": Touch(() => DialogButton(Join(rest))); break;
                 case "pick": OnMain(() => ActivityStack.PickedFiles.AddRange(rest)); break;
@@ -240,6 +241,15 @@ namespace Launcher
                     else if (!adapterView.PerformItemClick(row, number, number)) Click(row, false);
                     break;
             }
+        }
+
+        /// <summary>A swipe up that scrolls the list (the first on the screen where no id is given) to its last row.</summary>
+        private static void ScrollToEnd(List<string> words)
+        {
+            var lists = ScreenText.VisibleViews().OfType<RecyclerView>().ToList();
+            var list = words.Count > 0 ? lists.FirstOrDefault(v => ScreenText.IdName(v) == words[0]) ?? throw new NotOnScreenException("no list " + words[0])
+                                       : lists.FirstOrDefault() ?? throw new NotOnScreenException("no list on the screen");
+            list.PerformScroll(0, list.Height, list.GetAdapter()?.ItemCount - 1 ?? 0);
         }
 
         private void Menu(string name)

@@ -187,7 +187,12 @@ namespace AndroidX.RecyclerView.Widget
             ScrollStateChanged?.Invoke(this, new ScrollStateChangedEventArgs(this, state));
         }
 
-        public override bool CanScrollVertically(int direction) => _layoutManager?.CanScrollVertically() == true && ChildCount > 0;
+        // Up: scrolled past the first row; down: rows after the last visible one.
+        public override bool CanScrollVertically(int direction)
+        {
+            if (_layoutManager is not LinearLayoutManager linear || !linear.CanScrollVertically() || ChildCount == 0) return false;
+            return direction < 0 ? linear.FindFirstVisibleItemPosition() > 0 : linear.FindLastVisibleItemPosition() < linear.ItemCount - 1;
+        }
 
         private class Observer : AdapterDataObserver
         {
