@@ -172,8 +172,9 @@ namespace AndroidX.RecyclerView.Widget
         /// <summary>The user scrolls the list by dx, dy (or to an item): the scroll listeners hear it.</summary>
         public void PerformScroll(int dx, int dy, int? toPosition = null)
         {
-            if (toPosition.HasValue && _layoutManager is LinearLayoutManager linear) linear.FirstVisible = Math.Max(0, toPosition.Value);
+            // The drag starts before the rows move, as a finger's does.
             SetScrollState(ScrollStateDragging);
+            if (toPosition.HasValue && _layoutManager is LinearLayoutManager linear) linear.FirstVisible = Math.Max(0, toPosition.Value);
             foreach (var l in _scrollListeners.ToList()) l.OnScrolled(this, dx, dy);
             Scroll?.Invoke(this, new ScrollEventArgs(this, dx, dy));
             SetScrollState(ScrollStateIdle);
