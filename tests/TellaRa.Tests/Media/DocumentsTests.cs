@@ -70,10 +70,14 @@ public class DocumentsTests
             + "    #2 \"Skoleskema\"", files);
         var load = TestApp.Backend.RequestsFor("commonFiles.getCommonFiles").Last();
         Assert.Equal(("title", "asc", "0"), (load["sortType"], load["sortOrder"], load["page"]));
+        Assert.Contains("#2 \"Skoleskema\" \"Nordby Skole\" \"DOCUMENTS_SHARED_OVERVIEW_TABLE_EDITED onsdag 1. april 2026\"\n"
+            + "    #3 \"Trivselsplan\" \"Nordby Skole\" \"DOCUMENTS_SHARED_OVERVIEW_TABLE_EDITED fredag 20. februar 2026\"\n"
+            + "    #4 \"Udflugtsregler\" \"Nordby Skole\" \"DOCUMENTS_SHARED_OVERVIEW_TABLE_EDITED mandag 20. april 2026\"", app.Run("scroll commonFilesRecyclerView"));
+        Assert.Equal("1", TestApp.Backend.RequestsFor("commonFiles.getCommonFiles").Last()["page"]);
         app.Run("tap \"DOCUMENTS_SHARED_OVERVIEW_TABLE_EDITED\"");
         Assert.Contains("#0 \"Skoleskema\"", app.Run("tap \"DOCUMENTS_SHARED_OVERVIEW_TABLE_EDITED\""));
         load = TestApp.Backend.RequestsFor("commonFiles.getCommonFiles").Last();
-        Assert.Equal(("updatedTime", "desc"), (load["sortType"], load["sortOrder"]));
+        Assert.Equal(("updatedTime", "desc", "0"), (load["sortType"], load["sortOrder"], load["page"]));
 
         Assert.DoesNotContain("left the app", app.Run("tap \"Skoleskema\""));
         Assert.Contains("-- left the app: android.intent.action.CHOOSER", app.Run("tap \"Ordensregler\""));
