@@ -1,3 +1,5 @@
+using Android.App;
+using Android.Content;
 using TellaRa.Tests.App;
 
 namespace TellaRa.Tests.Media;
@@ -95,12 +97,29 @@ public class CloudDriveTests
         using var app = StartSignedIn();
         app.Run("tap \"Documents\"");
         Shows(app, "commonFilesRecyclerView");
+        var downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).Path;
+        var before = Directory.CreateDirectory(downloads).GetFiles().Select(f => f.FullName).ToList();
         app.Run("tap \"DOCUMENTS_TYPES_GOOGLE_FILES_LINK\"");
         Shows(app, "\"laeseplan.txt\"");
         app.Run("tap \"laeseplan.txt\"");
         Assert.True(app.Phone.WaitFor(() => app.Top == "MainActivity"), "the drive's screen stays:\n" + app.Screen);
         var listing = TestApp.Backend.Requests.Last(r => r.Path == "/drive/v3/files");
         Assert.Equal(listing.Authorization, TestApp.Backend.Requests.Last(r => r.Path == "/drive/v3/files/g-plan").Authorization);
+        // The text file is saved in the phone's downloads, under its name after a GUID.
+        var saved = Assert.Single(Directory.GetFiles(downloads).Except(before));
+        Assert.Matches("^[0-9a-f]{32}_laeseplan\\.txt$", Path.GetFileName(saved));
+        Assert.Equal(File.ReadAllText(TestApp.Data("Media/files/laeseplan.txt")), File.ReadAllText(saved));
+
+        // A PDF from OneDrive leaves through the document viewers' chooser.
+        app.Run("tap \"DOCUMENTS_TYPES_ONEDRIVE_FILES_LINK\"");
+        Shows(app, "\"skema.pdf\"");
+        var sent = ActivityStack.Sent.Count;
+        app.Run("tap \"skema.pdf\"");
+        Assert.True(app.Phone.WaitFor(() => ActivityStack.Sent.Count > sent), "nothing left the app:\n" + app.Screen);
+        var chooser = ActivityStack.Sent.Last();
+        var pdf = (Intent)chooser.GetParcelableExtra(Intent.ExtraIntent);
+        Assert.Equal(("android.intent.action.CHOOSER", "application/pdf"), (chooser.Action, pdf.Type));
+        Assert.Matches("^content://.*/[0-9a-f]{32}_skema\\.pdf$", pdf.Data.ToString());
     }
 
     [Fact]

@@ -1,12 +1,17 @@
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using AndroidX.Core.Content;
 using TellaRa.Droid.Activities.Common.BaseActivities;
 using TellaRa.Droid.Activities.Document.CloudIntegration;
 using TellaRa.Droid.Activities.Document.CommonFiles;
 using TellaRa.Droid.Activities.Document.SecureDocuments.Overview;
+using TellaRa.Droid.CustomViews.Attachment;
+using TellaRa.Droid.Utils.Document;
 using TellaRa.Enums.CloudStorageIntegration;
 using TellaRa.Enums.Document;
+using TellaRa.Models.Common.Api.Files;
+using TellaRa.Utils.Files;
 using TellaRa.ViewModels.Document.Cloud;
 using TellaRa.ViewModels.Document.Overview;
 
@@ -61,6 +66,24 @@ public class DocumentFragment : AulaBaseFragment
             return;
         }
         var drive = item.Type == DocumentGoogleViewModel.GoogleEnum ? CloudStorageService.GoogleDrive : CloudStorageService.OneDrive;
-        StartActivity(CloudIntegrationActivity.NewIntent(Context, async: false, saveDownloadedFilesToLocal: true, cloudStorageService: drive, fileDownloadedHandler: null, fileSelectionHandler: null));
+        StartActivity(CloudIntegrationActivity.NewIntent(Context, async: false, saveDownloadedFilesToLocal: true, cloudStorageService: drive, fileDownloadedHandler: OpenDownloadedFile, fileSelectionHandler: null));
+    }
+
+    /// <summary>
+    /// A file downloaded from a drive: a PDF leaves through the document viewers' chooser, any
+    /// other file is saved in the Download folder under its downloaded name (after a GUID), as
+    /// FileViewActivity saves an attachment. A failed download (null) gives nothing.
+    /// </summary>
+    private async void OpenDownloadedFile(FileConnectionResult file)
+    {
+        if (file == null) return;
+        if (FileUtils.CheckIfFileExtensionIsPdf(file.FileName))
+        {
+            await DocumentHelper.OpenCorrespondingIntent(Context, FileProvider.GetUriForFile(Context, Context.PackageName, new Java.IO.File(file.FilePath)).ToString(), file.FileName);
+            return;
+        }
+        var downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(FileViewActivity.GetDownloadPath()).Path;
+        Directory.CreateDirectory(downloads);
+        File.Copy(file.FilePath, Path.Combine(downloads, file.FileName));
     }
 }
