@@ -14,7 +14,7 @@ namespace TellaRa.Tests.Media;
 public class MediaJobsTests
 {
     /// <summary>The media data, its file addresses pointed at this run's stand-in, changed as the test asks.</summary>
-    private static TestApp StartSignedIn(Action<JObject> change = null)
+    private static TestApp StartSignedIn(Action<JObject> change = null, bool staffApp = false)
     {
         var data = File.ReadAllText(TestApp.Data("Media/media.json")).Replace("127.0.0.1:5320", TestApp.Backend.Host);
         if (change != null)
@@ -24,7 +24,7 @@ public class MediaJobsTests
             data = json.ToString();
         }
         File.WriteAllText(TestApp.Data("Media/media.run.json"), data);
-        return TestApp.Start("Media/media.run.json").SignIn();
+        return TestApp.Start("Media/media.run.json", staffApp).SignIn();
     }
 
     private static string Body(string method) => Assert.Single(TestApp.Backend.RequestsFor(method)).Body;
@@ -239,5 +239,36 @@ public class MediaJobsTests
         app.Run("tap toolbar_generic_right_btn");
         Assert.True(app.Phone.WaitFor(() => TestApp.Backend.RequestsFor("documents.updateInternalSecureDocument").Any()), app.Screen);
         Assert.Equal("Alma arbejder med læsning og skrivning.", Assert.Single(TestApp.Backend.RequestsFor("documents.updateInternalSecureDocument"))["content"]);
+    }
+
+    [Fact]
+    public void AnEmployeeScrollsASecureDocumentsRevisionHistoryToItsEndAndTheNextPageFollows()
+    {
+        // Only an employee sees the revisions: the data's user signs in to the staff app as one.
+        using var app = StartSignedIn(data =>
+        {
+            var methods = data["methods"];
+            methods["profiles.getProfilesByLogin"]["profiles"][0]["portalRole"] = "employee";
+            methods["profiles.getProfileContext?portalrole=employee"] = methods["profiles.getProfileContext?portalrole=guardian"];
+            methods["profiles.getProfileContext?portalrole=employee"]["portalRole"] = "employee";
+        }, staffApp: true);
+        // A row as listed, its time (at +01:00 in the data) in the phone's zone.
+        static string Row(int row, int day, string time, string by, string change) =>
+            $"#{row} \"Handleplan for Alma\" \"DOCUMENTS_REVISION_DATE_TEXT {day}. mar. 2026, kl. {DateTimeOffset.Parse($"2026-03-{day:00}T{time}:00+01:00").LocalDateTime:HH:mm}\" " +
+            $"\"DOCUMENTS_REVISION_USER_TEXT {by}\" \"DOCUMENTS_REVISION_CHANGE_TYPE_TEXT DOCUMENTS_REVISION_FILE_{change}\"";
+        app.Run("tap \"Documents\"");
+        var history = app.Run("tap secure_file_view_revision_btn#1");
+        Assert.Contains("[secure_document_revision_list] list (10 rows)", history);
+        Assert.Contains(Row(0, 12, "14:20", "Lene Holm", "EDITED"), history);
+        Assert.Contains(Row(9, 3, "10:00", "Lene Holm", "EDITED"), history);
+        Assert.Equal("0", Assert.Single(TestApp.Backend.RequestsFor("documents.getDocumentRevisions"))["offset"]);
+
+        app.Run("scroll secure_document_revision_list");
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("Anna Lund")), app.Screen);
+        var next = TestApp.Backend.RequestsFor("documents.getDocumentRevisions")[1];
+        Assert.Equal(("701", "10", "10"), (next["documentId"], next["offset"], next["limit"]));
+        history = app.Screen;
+        Assert.Contains(Row(10, 2, "07:50", "Anna Lund", "EXPORTED"), history);
+        Assert.Contains(Row(11, 1, "09:00", "Lene Holm", "CREATED"), history);
     }
 }
