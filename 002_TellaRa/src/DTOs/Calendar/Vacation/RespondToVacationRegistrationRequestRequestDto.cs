@@ -21,7 +21,10 @@ namespace TellaRa.DTOs.Calendar.Vacation
         public RespondToVacationRegistrationRequestRequestDto(
             RespondToVacationRegistrationRequestRequestReceivedDto receivedDto)
         {
-            // Only Days is carried over from the received copy; a null Days throws here.
+            // All fields are carried over from the received copy; a null Days throws here.
+            ChildId = receivedDto.ChildId;
+            VacationRegistrationResponseId = receivedDto.VacationRegistrationResponseId;
+            Comment = receivedDto.Comment;
             Days = receivedDto.Days.ToList().Select(x => new GuardianRegisterVacationIntervals(x)).ToArray();
         }
     }
