@@ -50,6 +50,7 @@ namespace TellaRa.DTOs.Logging
         {
             InitCommon(responseToLog, logLevel);
 
+            AdditionalInfo = additionalInfo;
             if (!string.IsNullOrEmpty(responseToLog?.Status?.HtmlContentIfError))
                 AdditionalInfo = additionalInfo != null ? additionalInfo + responseToLog.Status.HtmlContentIfError : responseToLog.Status.HtmlContentIfError;
         }
