@@ -1,3 +1,4 @@
+using TellaRa.DomainService.ComeGo;
 using TellaRa.Tests.App;
 using static TellaRa.Tests.ComeGo.ComeGoData;
 
@@ -103,6 +104,13 @@ public class StaffPresenceTests
         app.Run("tap \"COME_GO_ACTIVITY_SELF_DECIDE\"");
         Assert.Contains("COME_GO_TIME_NEEDS_TO_BE_SPECIFIED_TEXT", app.Run("tap toolbarRightButton"));
         Assert.Single(TestApp.Backend.RequestsFor("presence.updatePresenceTemplate"));
+    }
+
+    /// <summary>The week overview numbers weeks as ISO 8601 does in Denmark: Monday 30 December 2024 begins week 1 of 2025.</summary>
+    [Fact]
+    public void WeekOverviewNumbersTheLastDaysOfDecemberAsTheComingYearsWeekOne()
+    {
+        Assert.Equal("PRESENCE_WEEK 1", new ComeGoEmployeeDashboardWeekOverviewDomainService().WeekNumberForDisplay(new DateTime(2024, 12, 30)));
     }
 
     [Fact]

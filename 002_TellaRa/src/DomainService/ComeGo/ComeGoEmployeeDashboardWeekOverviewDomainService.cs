@@ -120,7 +120,7 @@ namespace TellaRa.DomainService.ComeGo
             var firstWeeDay = culture.DateTimeFormat.FirstDayOfWeek;
             // Week number follows Danish rules (Monday start, first four-day week), whatever the
             // device culture; DefaultDate plays no part.
-            return "PRESENCE_WEEK".Translate() + " " + calenderWeek.GetWeekOfYear(ShowingDate, weekRule, firstWeeDay);
+            return "PRESENCE_WEEK".Translate() + " " + ISOWeek.GetWeekOfYear(ShowingDate);
         }
 
         public DateTime GetCurrentWeekStartDate()
