@@ -2,6 +2,8 @@ using TellaRa.CustomViews.AutoCompleteControl.SearchRecipients;
 using TellaRa.Enums;
 using TellaRa.Enums.Messages;
 using TellaRa.Enums.Profile.ContactList;
+using TellaRa.Models.Search;
+using TellaRa.Models.Search.RequestModels;
 
 namespace TellaRa.Tests.Messages;
 
@@ -22,6 +24,16 @@ public class RecipientSearchRulesTests
 
         Assert.True(SearchRecipientTypeEnumHelper.CompareRole(PortalRole.Child, SearchRecipientTypeEnum.SubGroupChildren));
         Assert.False(SearchRecipientTypeEnumHelper.CompareRole(PortalRole.Child, SearchRecipientTypeEnum.Group));
+    }
+
+    [Fact]
+    public void ExcludedProfileIdsKeepTheHitsThatHaveNoProfileId()
+    {
+        var filter = new SearchRecipientsFilterDelegate(false, new List<long?> { 5 });
+        var hits = new[] { 5L, (long?)null, 6L }
+            .Select(id => new SearchResultProfileItemFindRecipients { ProfileId = id }).ToList();
+
+        Assert.Equal(new long?[] { null, 6 }, filter.FilterProfiles(hits).Select(x => x.ProfileId));
     }
 
     [Fact]

@@ -36,9 +36,9 @@ namespace TellaRa.Models.Search.RequestModels
                 profiles = profiles.Where(x => !_filterInstitutionProfileIds.Contains(x.InstitutionProfileId)).ToList();
             }
             if (_filterProfileIds != null) {
-                // This also drops every profile with no ProfileId, even when its id is not in the
-                // list.
-                profiles = profiles.Where(x => x.ProfileId.HasValue && !_filterProfileIds.Contains(x.ProfileId)).ToList();
+                // Profiles with no ProfileId are dropped only when the list holds a null
+                // entry.
+                profiles = profiles.Where(x => !_filterProfileIds.Contains(x.ProfileId)).ToList();
             }
 
             // Checked last and reads the current profile when called; profiles with no ProfileId
