@@ -11,6 +11,6 @@ public enum Orientation : ushort
     MirroredHorizontally = 4,
     RotatedLeftAndMirroredVertically = 5,
     RotatedRight = 6,
-    RotatedLeft = 7,
-    RotatedRightAndMirroredVertically = 8
+    RotatedLeft = 8,
+    RotatedRightAndMirroredVertically = 7
 }
