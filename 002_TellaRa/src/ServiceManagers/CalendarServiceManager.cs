@@ -424,7 +424,13 @@ public class CalendarServiceManager : GenericServiceManager<ICalendarService>, I
 
         return ProfileManager.Instance.IsEmployee()
             ? response?.Data
-            : response?.Data?.Where(x => !x.AggregatedEvents.Any(y => EventTypeUtils.MeetingType.Contains(y.EventType)))
+            : response?.Data?.Select(x =>
+                {
+                    x.AggregatedEvents = x.AggregatedEvents
+                        .Where(y => !EventTypeUtils.MeetingType.Contains(y.EventType)).ToList();
+                    return x;
+                })
+                .Where(x => x.AggregatedEvents.Any())
                 .ToList();
     }
 
