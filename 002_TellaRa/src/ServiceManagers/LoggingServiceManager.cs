@@ -44,9 +44,13 @@ namespace TellaRa.ServiceManagers
                         if (logItemSentToBackend)
                         {
                             // Items without a device DB id are sent but never deleted, so they
-                            // stay and are read again by the next query.
+                            // stay and would be read again by the next query; stop here instead.
                             var logItemIds = logItems.Where(item => item.DeviceDbID != null).Select(item => item.DeviceDbID.Value).ToList();
                             await sqLiteManager.DeleteLogs(logItemIds);
+                            if (logItemIds.Count < logItems.Count)
+                            {
+                                break;
+                            }
                         }
                         else
                         {
