@@ -148,12 +148,20 @@ public class FileService : SimpleService
         }
 
         // Streams that cannot seek are skipped forward by reading and discarding whole parts.
-        // ReadAsync may return fewer bytes than asked for, so the position reached is not
-        // guaranteed.
+        // ReadAsync may return fewer bytes than asked for, so reading repeats until the offset
+        // is reached or the stream ends.
         var readBuffer = new byte[MAXIMUM_PART_UPLOAD_LENGTH];
-        for (var i = 0; i < uploadedPartIndex; i++)
+        var remaining = currentPosition;
+        while (remaining > 0)
         {
-            await stream.ReadAsync(readBuffer, 0,  MAXIMUM_PART_UPLOAD_LENGTH, token);
+            var read = await stream.ReadAsync(readBuffer, 0,
+                (int)Math.Min(remaining, MAXIMUM_PART_UPLOAD_LENGTH), token);
+            if (read == 0)
+            {
+                break;
+            }
+
+            remaining -= read;
         }
     }
 
