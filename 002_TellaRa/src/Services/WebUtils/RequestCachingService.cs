@@ -142,15 +142,16 @@ public class RequestCachingService : SimpleService
     {
         AulaServiceResponse<bool> rettype;
         AulaServiceResponse<bool> response = null;
+        string cacheKey = GetFullQuery(url, queryObject).Url;
         // No Exists check here, unlike the GET methods; a missing key leaves response null and
         // causes a fresh POST.
-        if (!forceRefresh && (!Barrel.Current.IsExpired(key: url.Url)))
+        if (!forceRefresh && (!Barrel.Current.IsExpired(key: cacheKey)))
 
         {
             response =
                 Barrel.Current
                     .Get<AulaServiceResponse<bool>>(
-                        key: url.Url);
+                        key: cacheKey);
         }
 
         try
@@ -161,8 +162,8 @@ public class RequestCachingService : SimpleService
 
                 if (response.Success)
                 {
-                    Barrel.Current.Empty(url.Url); // Clear existing cached response.
-                    Barrel.Current.Add(key: url.Url, data: response, expireIn: TimeSpan.FromDays(days));
+                    Barrel.Current.Empty(cacheKey); // Clear existing cached response.
+                    Barrel.Current.Add(key: cacheKey, data: response, expireIn: TimeSpan.FromDays(days));
                 }
             }
 
