@@ -133,22 +133,24 @@ public static class DateUtils
     {
         if (dateTime.HasValue && currentTime.HasValue)
         {
-            // The reference time is turned to UTC but dateTime is used as is, so the gap is right
-            // only when dateTime is already UTC; Math.Abs makes future dates fall into the same
-            // bands.
-            var localTime = currentTime.Value.ToUniversalTime().Ticks;
-            var utcTime = dateTime.Value.Ticks;
+            // Both times are turned to UTC for the gap and to local time for the date checks; an
+            // item time of unspecified kind is taken as UTC; Math.Abs makes future dates fall into
+            // the same bands.
+            var itemLocal = dateTime.Value.ToLocalTime();
+            var currentLocal = currentTime.Value.ToUniversalTime().ToLocalTime();
+            var localTime = currentLocal.ToUniversalTime().Ticks;
+            var utcTime = itemLocal.ToUniversalTime().Ticks;
             var elapsedTime = new TimeSpan(localTime - utcTime);
             var elapsedTimeInSeconds = Math.Abs(elapsedTime.TotalSeconds);
 
             // Today and yesterday are decided by calendar date, before the elapsed-seconds bands,
             // so a time 23 hours ago can still read as yesterday.
-            if (dateTime.Value.Date == currentTime.Value.Date)
+            if (itemLocal.Date == currentLocal.Date)
             {
                 return I18NPortable.Extensions.Translate("TODAY") + " " + dateTime.Value.ToString(@"HH\:mm", Dk);
             }
 
-            if (currentTime.Value.Date - TimeSpan.FromDays(1) == dateTime.Value.Date)
+            if (currentLocal.Date - TimeSpan.FromDays(1) == itemLocal.Date)
             {
                 return I18NPortable.Extensions.Translate("YESTERDAY") + " " + dateTime.Value.ToString(@"HH\:mm", Dk);
             }
@@ -359,10 +361,10 @@ public static class DateUtils
     public static string TimeFormat => "HH.mm";
     public static string ApiTimeFormat => "HH:mm";
     /// <summary>
-    /// "tt" is the AM/PM designator, not an hour, so this prints that designator followed by the
+    /// "HH" is the 24-hour clock hour, so this prints the hour followed by the
     /// minutes.
     /// </summary>
-    public static string TimeDanishFormat => "tt.mm";
+    public static string TimeDanishFormat => "HH.mm";
     public static string FullMonthAndYear => "MMMM yyyy";
     public static string MonthInStringFormat(DateTime date) => date.ToString("MMM", DateUtils.Dk);
 
