@@ -338,10 +338,10 @@ body {
 		{
 			var result = string.Copy(html);
 
-			string pattern = @"font-family\s*:.*?[;""><\/\.:&=]";
-			// The pattern has no capture groups, so each match is simply removed, including its
-			// terminating character.
-			string replacement = @"$1$2";
+			string pattern = @"font-family\s*:.*?(?=[;""><\/\.:&=])";
+			// Each declaration is removed up to its terminating character, which stays, so a
+			// closing quote or tag bracket is kept.
+			string replacement = string.Empty;
 			return Regex.Replace(result, pattern, replacement);
 		}
 
