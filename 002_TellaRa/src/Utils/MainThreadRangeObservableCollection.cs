@@ -73,7 +73,8 @@ namespace TellaRa.Utils
 
 		protected override void InsertItem(int index, T item)
 		{
-			MainThread.BeginInvokeOnMainThread(() => base.InsertItem(index, item));
+			bool append = index == Count;
+			MainThread.BeginInvokeOnMainThread(() => base.InsertItem(append ? Count : index, item));
 		}
 
 		protected override void RemoveItem(int index)
