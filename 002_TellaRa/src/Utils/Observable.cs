@@ -76,9 +76,9 @@ namespace TellaRa.Utils
 
         public void Notify(T value)
         {
-            // An observer that subscribes or unsubscribes inside OnNext changes the list during
-            // this loop, and List enumeration then throws.
-            foreach (var observer in _observers)
+            // An observer that subscribes or unsubscribes inside OnNext changes the list, so this
+            // loop walks a copy taken before the first callback.
+            foreach (var observer in _observers.ToArray())
             {
                 observer.OnNext(value);
             }
