@@ -114,9 +114,14 @@ namespace TellaRa.Utils
             
             if (value.Contains(startTag) && value.Contains(endTag))
             {
-                // Only the first occurrence of each tag is used.
+                // Only the first start tag and the first end tag after it are used.
                 var start = value.IndexOf(startTag, StringComparison.Ordinal) + startTag.Length;
-                return value.Substring(start, value.IndexOf(endTag, StringComparison.Ordinal) - start);
+                var end = value.IndexOf(endTag, start, StringComparison.Ordinal);
+                if (end == -1)
+                {
+                    return string.Empty;
+                }
+                return value.Substring(start, end - start);
             }
 
             return string.Empty;
