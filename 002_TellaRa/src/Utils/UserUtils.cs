@@ -48,9 +48,8 @@ namespace TellaRa.Utils
 
         public static string InstitutionAbbreviation(this string institutionCode)
         {
-            // Institutions is dereferenced without '?', so a profile with null Institutions throws
-            // here.
-            string institutionName = ProfileManager.Instance?.Profile?.Institutions
+            // A profile with null Institutions yields an empty abbreviation.
+            string institutionName = ProfileManager.Instance?.Profile?.Institutions?
                 .FirstOrDefault(i => i.InstitutionCode == institutionCode)?.ShortName;
             return institutionName ?? string.Empty;
         }
