@@ -54,7 +54,7 @@ public static class ValidatorManager
 
                     // An attribute with dependencies runs only when at least one named bool
                     // property on the model is true.
-                    if (dependOnProperties is null or { Length: 0 } || HasRequiredProperties(dependOnProperties, properties, model))
+                    if (dependOnProperties is null or { Length: 0 } || HasRequiredProperties(dependOnProperties, model.GetType().GetRuntimeProperties(), model))
                         if (!await attribute.IsValid(value))
                         {
                             // Every failing attribute adds a message; Priority is stored with it,
@@ -155,7 +155,7 @@ public static class ValidatorManager
                 {
                     var dependOnProperties = attribute.DependOnProperties;
 
-                    if (dependOnProperties == null || dependOnProperties.Length == 0 || HasRequiredProperties(dependOnProperties, properties, model))
+                    if (dependOnProperties == null || dependOnProperties.Length == 0 || HasRequiredProperties(dependOnProperties, model.GetType().GetRuntimeProperties(), model))
                         if (!await attribute.IsValid(value))
                         {
                             var errorMessage = attribute.GetErrorMessage(model, property);
