@@ -160,8 +160,8 @@ namespace TellaRa.ViewModels.AdditionalMasterData
         
         [IsTrue(ErrorMessageKey = "PROFILE_MASTERDATA_VALIDATION_ERROR_NUMBER_ONLY")]
         public bool IsValidPhoneNumber => CanEdit && AnswerTypeString == AdditionalMasterDataResponseAnswerTypeEnum.PhoneNumber
-            ? !string.IsNullOrWhiteSpace(NewResponse ?? Response) && IsCurrentUserRequiredToFillOutAdditionalMasterData &&
-              EntryManager.IsValidPhoneNumber(NewResponse ?? Response)
+            ? (string.IsNullOrWhiteSpace(NewResponse ?? Response) ? !IsCurrentUserRequiredToFillOutAdditionalMasterData :
+              EntryManager.IsValidPhoneNumber(NewResponse ?? Response))
             : true;
 
         [IsTrue(ErrorMessageKey = "PROFILE_MASTERDATA_VALIDATION_ERROR_REQUIRED_INPUT")]
