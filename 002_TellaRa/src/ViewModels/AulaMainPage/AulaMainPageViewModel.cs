@@ -113,6 +113,11 @@ namespace TellaRa.ViewModels.AulaMainPage
             // item therefore drops out of the user's order.
             var finalBottomTabData = GetOrderedBottomTabData(originalData, savedData);
 
+            if (!finalBottomTabData.Any())
+            {
+                return originalData;
+            }
+
             if (!HasAllPositionsFilledCorrectly(finalBottomTabData))
             {
                 ReorderBottomTabData(finalBottomTabData);
@@ -205,8 +210,8 @@ namespace TellaRa.ViewModels.AulaMainPage
         private bool HasAllPositionsFilledCorrectly<T>(List<T> finalBottomTabData) where T : AbstractMainPageBottomBarData
         {
             // Forces the first position to 0 as a side effect, so later positions are counted from
-            // 0. This throws on an empty list; ReadBottomTabData only reaches it when the saved
-            // data was non-empty.
+            // 0. This throws on an empty list; ReadBottomTabData only reaches it when at least one
+            // saved item is still in the original data.
             finalBottomTabData[0].Position = 0;
             return finalBottomTabData.Zip(finalBottomTabData.Skip(1), (a, b) => a.Position + 1 == b.Position).All(x => x);
         }
