@@ -36,9 +36,13 @@ namespace TellaRa.ViewModels.Calendar.Birthday
         /// Feb 29 birthdays fall on Feb 28 in non-leap years, since building Feb 29 there would
         /// throw.
         /// </summary>
-        public DateTime BirthdayOfThisYear => Birthday.Month == 2 && Birthday.Day == 29 && !DateTime.IsLeapYear(DateTime.Now.Year)
-            ? new DateTime(DateTime.Now.Year, 2, 28)
-            : new DateTime(DateTime.Now.Year, Birthday.Month, Birthday.Day);
+        public DateTime BirthdayOfThisYear => BirthdayInYear(DateTime.Now.Month == 12 && Birthday.Month == 1
+            ? DateTime.Now.Year + 1
+            : DateTime.Now.Year);
+
+        private DateTime BirthdayInYear(int year) => Birthday.Month == 2 && Birthday.Day == 29 && !DateTime.IsLeapYear(year)
+            ? new DateTime(year, 2, 28)
+            : new DateTime(year, Birthday.Month, Birthday.Day);
         public string PortraitCalendarTitle => Name + " " + "CALENDAR_EVENT_BIRTHDAY_MESSAGE".Translate();
         public string LandscapeCalendarTitle => Name ?? "";
         /// <summary>
