@@ -110,12 +110,8 @@ namespace TellaRa.ViewModels.Calendar
 
             //Save the data to the db
             var model = new AppSettingsModel(SQLiteAppSettingManager.VIEW_OTHER_RESOURCE_ID, ConvertListModelToJson(resources));
-            // The resource list is written before the limit check, so a save that fails the check
-            // still stores the people and rooms and leaves the schools unchanged.
-            _sqlCalendarSettingManager.InsertOrUpdateCalendarSetting(model);
 
             var selectedInstitution = CalendarSchoolFilteringViewModel.Where(x => x.IsSelected).Select(x => x.InstitutionCode).ToArray();
-            model = new AppSettingsModel(SQLiteAppSettingManager.VIEW_SCHOOL_ID, ConvertListModelToJson(selectedInstitution));
 
             // The limit covers schools and resources together: for example 2 schools and 4 people
             // gives 6, which is rejected.
@@ -127,6 +123,8 @@ namespace TellaRa.ViewModels.Calendar
                 return false;
             }
             
+            _sqlCalendarSettingManager.InsertOrUpdateCalendarSetting(model);
+            model = new AppSettingsModel(SQLiteAppSettingManager.VIEW_SCHOOL_ID, ConvertListModelToJson(selectedInstitution));
             _sqlCalendarSettingManager.InsertOrUpdateCalendarSetting(model);
 
             if (notifyDbChange)
@@ -169,7 +167,7 @@ namespace TellaRa.ViewModels.Calendar
                 //parse result to List
                 SelectedSharedResourcesList = (model != null) ? ConvertJsonToViewOtherListModel(model.Content) : new List<SearchForRecipientAndResourceViewModel>();
             }
-            catch (JsonSerializationException)
+            catch (JsonException)
             {
                 SelectedSharedResourcesList = new List<SearchForRecipientAndResourceViewModel>();
                 // Unreadable stored content is reset to empty and marked so that the cleaned state
@@ -190,7 +188,7 @@ namespace TellaRa.ViewModels.Calendar
                     cf.IsSelected = institutions.Contains(cf.InstitutionCode);
                 }
             }
-            catch (JsonSerializationException)
+            catch (JsonException)
             {
                 foreach (var cf in CalendarSchoolFilteringViewModel)
                 {
