@@ -35,4 +35,21 @@ public class SynchronisationTests
         Assert.Equal(new[] { "event", "excursion" }, create.All("filters[]"));
         Assert.Equal("CalendarSynchronisationOverviewActivity", app.Top);
     }
+
+    [Fact]
+    public void AFeedThatTheServerDidNotDeleteStaysOpenWithoutTheSuccessToast()
+    {
+        using var app = OpenCalendar("guardian.json");
+        app.Run("tap layout_calendar_menu");
+        app.Run("tap calendarMenuCalendarSync");
+        app.Run("row user_overview_recycler_view 0");
+        app.Run("tap btnDeleteFeed");
+
+        Assert.Contains("MOBILE_GENERIC_ERROR_MESSAGE", app.Run("dialog positive"));
+        var after = app.Run("dialog ok");
+
+        Assert.Equal("52", Assert.Single(TestApp.Backend.RequestsFor("CalendarFeed.removeFeedConfiguration"))["calendarfeedconfigurationid"]);
+        Assert.Equal("CalendarSynchronisationDetailedOverviewActivity", app.Top);
+        Assert.DoesNotContain("CALENDAR_TOOLBAR_CALENDAR_SYNCHRONIZATION_DETAILED_OVERVIEW_TOAST_SUCCESS", after);
+    }
 }

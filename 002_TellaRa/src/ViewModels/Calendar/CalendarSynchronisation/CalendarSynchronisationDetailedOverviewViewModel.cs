@@ -87,8 +87,8 @@ public class CalendarSynchronisationDetailedOverviewViewModel
 	public string YearFeedWebcalUrl => GetCalendarFeedWebcalURL(ItemViewModel.Configuration.OneYearFeed);
 
 	/// <summary>
-	/// Returns true once the user confirmed, even if the delete call itself returned false; the
-	/// success toast shows either way.
+	/// Returns true only when the user confirmed and the delete call returned true; the success
+	/// toast shows only then.
 	/// </summary>
 	public async Task<bool> DeleteFeedModal()
 	{
@@ -97,7 +97,10 @@ public class CalendarSynchronisationDetailedOverviewViewModel
 		if (!answer)
 			return false;
 
-		await DeleteCalendarSynchronisationConfiguration();
+		var deleted = await DeleteCalendarSynchronisationConfiguration();
+
+		if (!deleted)
+			return false;
 
         ServiceLocator.Current.GetInstance<ICrossPlatformDialogService>()
 			.ShowToast(CalendarSynchronisationDetailedOverviewModalToastSuccess, CustomViews.AulaToast.AulaToastType.Success);
