@@ -39,9 +39,9 @@ namespace TellaRa.ViewModels.Calendar
         }
         private List<EventTypeViewModel> GetHardcodedEventTypeViewModels(EventType[] allowedEventTypes)
         {
-            // Every hardcoded type is always offered; VacationRegistration passes only when the
-            // server allows it, and since it is not in the hardcoded list it never appears.
-            return HardCodedEventTypes.Where(evt => evt != EventType.VacationRegistration || allowedEventTypes.Contains(evt)).
+            // Every hardcoded type is always offered; VacationRegistration is appended and passes
+            // only when the server allows it.
+            return HardCodedEventTypes.Append(EventType.VacationRegistration).Where(evt => evt != EventType.VacationRegistration || allowedEventTypes.Contains(evt)).
                 Select(arg => new EventTypeViewModel(arg, false)).ToList();
         }
         /// <summary>
