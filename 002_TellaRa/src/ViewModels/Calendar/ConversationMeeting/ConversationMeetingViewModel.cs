@@ -308,9 +308,8 @@ public class ConversationMeetingViewModel : BaseEventViewModel
     {
         get
         {
-            // Returns null when Timeslots is null, which ShouldShowEventState then dereferences
-            // with Any.
-            return Timeslots?.Where(TimeslotHasBeenAnsweredByCurrentUser).ToList();
+            // Returns an empty list when Timeslots is null, so ShouldShowEventState can call Any.
+            return Timeslots?.Where(TimeslotHasBeenAnsweredByCurrentUser).ToList() ?? new List<TimeslotViewModel>();
         }
     }
 
