@@ -1020,7 +1020,10 @@ namespace TellaRa.ViewModels.Calendar.Details
 
             var repeatingData = RepeatTypeData as RepeatTypeOccurence;
             var eventDetail = await GetById(EventId, repeatingData.IsOneOccurrenceOfSeries ? selectedDate : null);
-            (eventDetail.RepeatTypeData as RepeatTypeOccurence).IsOneOccurrenceOfSeries = repeatingData.IsOneOccurrenceOfSeries;
+            if (eventDetail != null)
+            {
+                (eventDetail.RepeatTypeData as RepeatTypeOccurence).IsOneOccurrenceOfSeries = repeatingData.IsOneOccurrenceOfSeries;
+            }
             return eventDetail;
         }
 
