@@ -40,8 +40,8 @@ namespace TellaRa.ViewModels.Calendar
                 // clause before removal.
                 var conversationMeetingsWithoutRegardingInstProfileId = EventPortraitViewModels
                     .FindAll(e => eventsWithDuplicatedIds.Any(p => p.Id == e.Id))
-                    .Where(e => e.TimeslotDisplayViewModel?.Timeslot is not TimeslotInDateConversationMeeting
-                                || (e.TimeslotDisplayViewModel?.Timeslot as TimeslotInDateConversationMeeting)?.RegardingInstProfileId == null)
+                    .Where(e => e.TimeslotDisplayViewModel?.Timeslot is TimeslotInDateConversationMeeting meeting
+                                && meeting.RegardingInstProfileId == null)
                     .ToList();
                 return EventPortraitViewModels.Except(conversationMeetingsWithoutRegardingInstProfileId).ToList();
             }
