@@ -275,9 +275,13 @@ namespace TellaRa.ViewModels.Calendar.Vacation.EmployeeVacationRegistration
 					}
                 }
 
-                // Dates are matched by calendar day only. If no entry exists for that day, item is
-                // null and the next line throws.
+                // Dates are matched by calendar day only. If no entry exists for that day, an
+                // empty string is returned.
                 var item = VacationChildrenCountByDates.FirstOrDefault(x => x.Date.Date == date?.Date);
+                if (item == null)
+                {
+                    return "";
+                }
                 return (string.Format(VacationDayViewModel.VACATION_REGISTRATION_OVERVIEW, item.ChildrenAreComing, item.Total) + institutionText);
             }
             return "";
