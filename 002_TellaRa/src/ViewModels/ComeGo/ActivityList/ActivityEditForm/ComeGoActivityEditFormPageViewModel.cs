@@ -307,7 +307,17 @@ public class ComeGoActivityEditFormPageViewModel
         // the shortened id list.
         _arguments.Remove(_arguments.First(x => x.ChildId == instProfileId));
         EditableData!.SetArguments(_arguments.ToArray());
-        await LoadData();
-        Presenter!.StopLoading();
+        try
+        {
+            await LoadData();
+        }
+        catch (Exception)
+        {
+            // A failed reload leaves the form with its previous data.
+        }
+        finally
+        {
+            Presenter!.StopLoading();
+        }
     }
 }
