@@ -159,7 +159,7 @@ public class ActivityListPageViewModel : BaseViewModel
             var activities = await _comeGoSm.GetActivityList(GenerateActivityRequestModel(tempPage));
 
             var newActivities = new List<ChildActivityItemViewModel>();
-            if (activities is not null && activities.Activities.Any())
+            if (activities is { Activities: not null } && activities.Activities.Any())
             {
                 Page = tempPage;
 
