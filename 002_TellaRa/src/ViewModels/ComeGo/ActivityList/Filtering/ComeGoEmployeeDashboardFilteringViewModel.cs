@@ -498,6 +498,11 @@ namespace TellaRa.ViewModels.ComeGo.ActivityList.Filtering
             {
                 // The filter counts as inactive only when the activity is All and no statuses or
                 // locations are chosen. Sorting, note and department choices do not count.
+                if (SelectingData == null)
+                {
+                    return true;
+                }
+
                 if (SelectingData.NextActivity != ActivityTypeEnum.All)
                 {
                     return false;
