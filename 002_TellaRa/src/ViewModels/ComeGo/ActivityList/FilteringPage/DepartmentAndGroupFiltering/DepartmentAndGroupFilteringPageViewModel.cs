@@ -121,8 +121,8 @@ namespace TellaRa.ViewModels.ComeGo.ActivityList.FilteringPage.DepartmentAndGrou
 		{
 			get
 			{
-				// Null when the selected id matches no department.
-				return _arguments.Departments.FirstOrDefault(x => x.DepartmentId == _selectedDepartmentId)?.InstitutionCode;
+				// Null when there are no departments or the selected id matches no department.
+				return _arguments?.Departments?.FirstOrDefault(x => x.DepartmentId == _selectedDepartmentId)?.InstitutionCode;
 			}
 		}
 	}
