@@ -318,27 +318,36 @@ namespace TellaRa.ViewModels.ComeGo.EmployeeWeekOverview.EditTimes
         {
             _IComeGoEmployeeEditTimesInterface.StartLoading();
 
-            // The template is requested for the selected day in the yyyy-MM-dd format expected by
-            // the request model.
-            this._presenceRegistrationFutureDateModel = await _comeGoServiceManager.GetTemplateForDate(new Models.ComeGo.EmployeeWeekOverview.PresenceRegistrationRequestModel(this._employeeWeekOverviewChildActivitiesDto.Child.Id, this._selectedDate.ToString("yyyy-MM-dd")));
-
-            if (this._presenceRegistrationFutureDateModel.Vacation != null)
+            try
             {
-                // Only the end of the vacation is converted to universal time; the start is kept
-                // as received. InitialVacationEnd therefore shows the converted value.
-                this._presenceRegistrationFutureDateModel.Vacation.EndDateTime = this._presenceRegistrationFutureDateModel.Vacation.EndDateTime.ToUniversalTime();
+                // The template is requested for the selected day in the yyyy-MM-dd format expected by
+                // the request model.
+                this._presenceRegistrationFutureDateModel = await _comeGoServiceManager.GetTemplateForDate(new Models.ComeGo.EmployeeWeekOverview.PresenceRegistrationRequestModel(this._employeeWeekOverviewChildActivitiesDto.Child.Id, this._selectedDate.ToString("yyyy-MM-dd")));
+
+                if (this._presenceRegistrationFutureDateModel.Vacation != null)
+                {
+                    // Only the end of the vacation is converted to universal time; the start is kept
+                    // as received. InitialVacationEnd therefore shows the converted value.
+                    this._presenceRegistrationFutureDateModel.Vacation.EndDateTime = this._presenceRegistrationFutureDateModel.Vacation.EndDateTime.ToUniversalTime();
+                }
+
+                this._presenceConfigurationResultModel = await _comeGoServiceManager.GetPresenceConfiguration(_departmentId);
+
+                // Init services
+                this.ComeGoEmployeeEditTimesDomainService = new ComeGoEmployeeEditTimesDomainService(this._presenceConfigurationResultModel.DashboardModuleSettings.First(x => x.PresenceDashboardContext == PresenceModuleSettingsDashboardContext.EmployeeDashboardSettings));
+
+                this.InitTypeList();
+                this.IsOnVacation = this._presenceRegistrationFutureDateModel.IsOnVacation;
+                _IComeGoEmployeeEditTimesInterface.SetupData();
             }
-
-            this._presenceConfigurationResultModel = await _comeGoServiceManager.GetPresenceConfiguration(_departmentId);
-
-            // Init services
-            this.ComeGoEmployeeEditTimesDomainService = new ComeGoEmployeeEditTimesDomainService(this._presenceConfigurationResultModel.DashboardModuleSettings.First(x => x.PresenceDashboardContext == PresenceModuleSettingsDashboardContext.EmployeeDashboardSettings));
-
-            this.InitTypeList();
-            this.IsOnVacation = this._presenceRegistrationFutureDateModel.IsOnVacation;
-            _IComeGoEmployeeEditTimesInterface.SetupData();
-
-            _IComeGoEmployeeEditTimesInterface.StopLoading();
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                _IComeGoEmployeeEditTimesInterface.StopLoading();
+            }
         }
 
         private void InitTypeList()
