@@ -941,9 +941,8 @@ namespace TellaRa.ViewModels.ComeGo.ParentsDailyOverview
         private void UpdateLocalExitTime(DateTime exitTime)
         {
             // Keeps the date of the stored exit and takes only the clock time from the picker.
-            // This needs a stored ExitTime; with none, .Value throws and the exception is logged
-            // by the caller.
-            var timeAsDateTime = DateUtils.CombineDateAndTime(_dailyOverviewRemoteViewModel.ExitTime.Value, exitTime);
+            // With no stored ExitTime, the picker value supplies the date as well.
+            var timeAsDateTime = DateUtils.CombineDateAndTime(_dailyOverviewRemoteViewModel.ExitTime ?? exitTime, exitTime);
             _dailyOverviewRemoteViewModel.ExitTime = timeAsDateTime;
             if (PresenceTemplate != null)
             {
@@ -956,8 +955,8 @@ namespace TellaRa.ViewModels.ComeGo.ParentsDailyOverview
         private void UpdateLocalArrivalTime(DateTime arrivalTime)
         {
             // Same rule as for the exit: the stored date is kept and only the time of day is
-            // replaced, so EntryTime must already have a value.
-            var timeAsDateTime = DateUtils.CombineDateAndTime(_dailyOverviewRemoteViewModel.EntryTime.Value, arrivalTime);
+            // replaced; with no stored EntryTime the picker value supplies the date as well.
+            var timeAsDateTime = DateUtils.CombineDateAndTime(_dailyOverviewRemoteViewModel.EntryTime ?? arrivalTime, arrivalTime);
             _dailyOverviewRemoteViewModel.EntryTime = timeAsDateTime;
             if (PresenceTemplate != null)
             {
