@@ -50,11 +50,11 @@ public class ParentsTimeDetailActivityTypePickedUpByViewModel : BaseActivityType
                                                ProfileManager.Instance.IsEmployee(); //Employee can enter empty name
 
     [IsTrue(ErrorMessageGeneratorProperty = nameof(PickUpResponsibleNameTooShort))]
-    public bool IsPickUpTypeEnabledAndNotTooShort => DisablePickUpType || HidePickUpType || (PickupName?.Text.Length >= 2) ||
+    public bool IsPickUpTypeEnabledAndNotTooShort => DisablePickUpType || HidePickUpType || (PickupName?.Text?.Length >= 2) ||
                                                      (string.IsNullOrEmpty(PickupName?.Text) && ProfileManager.Instance.IsEmployee()); //Employee can enter empty name
 
     [IsTrue(ErrorMessageGeneratorProperty = nameof(PickUpResponsibleNameTooLong))]
-    public bool IsPickUpTypeEnabledAndNotTooLong => DisablePickUpType || HidePickUpType || (PickupName?.Text.Length <= 100) ||
+    public bool IsPickUpTypeEnabledAndNotTooLong => DisablePickUpType || HidePickUpType || (PickupName?.Text?.Length <= 100) ||
                                                     (string.IsNullOrEmpty(PickupName?.Text) && ProfileManager.Instance.IsEmployee()); //Employee can enter empty name
     public string PickUpResponsibleIsRequiredErrorText => string.Format("COME_GO_TIMES_PICK_UP_RESPONSIBLE_IS_REQUIRED".Translate(), _childFullName);
 
