@@ -144,12 +144,14 @@ namespace TellaRa.ViewModels.ComeGo
             if (comeGoConfiguration == null)
                 return;
 
-            // A null result leaves _configuration null, and the permission properties below then
-            // call into it; returning here also skips the activity filtering.
-            _configuration = comeGoConfiguration.GetConfigurationForChild(institutionProfileId)?.PresenceConfiguration;
+            // A null result keeps the current configuration for the permission checks; returning
+            // here also skips the activity filtering.
+            var presenceConfiguration = comeGoConfiguration.GetConfigurationForChild(institutionProfileId)?.PresenceConfiguration;
 
-            if (_configuration == null)
+            if (presenceConfiguration == null)
                 return;
+
+            _configuration = presenceConfiguration;
 
             // Removal runs after the constructor pre-selected an activity, so a removed activity
             // can no longer be returned by the getter; the check below picks a replacement. First
