@@ -58,8 +58,12 @@ public class CreatePickupResponsibleFormPageViewModel : BaseViewModel, IViewMode
 
         if (_defaultChildInstId.HasValue)
         {
-            // First throws if the default child was filtered out above.
-            Children.First(x => x.InstProfileId == _defaultChildInstId).IsSelected = true;
+            // The default child may have been filtered out above.
+            var defaultChild = Children.FirstOrDefault(x => x.InstProfileId == _defaultChildInstId);
+            if (defaultChild != null)
+            {
+                defaultChild.IsSelected = true;
+            }
         }
     }
 
