@@ -109,7 +109,7 @@ namespace TellaRa.ViewModels.ComeGo.PresenceDataViewModels
 			{
 				// Weeks with only one entry have no day cells to summarise.
 				if (VacationDateList[index]?.VacationDates?.Count > 1)
-					SyncWholeWeekCellWithDateCells(index, VacationDateList[index].VacationDates[0]);
+					SyncWholeWeekCellWithDateCells(index, GetSelectableDateViewmodelsInSection(index).FirstOrDefault() ?? VacationDateList[index].VacationDates[0]);
 			}
 		}
 
@@ -453,7 +453,7 @@ namespace TellaRa.ViewModels.ComeGo.PresenceDataViewModels
 		{
 			get
 			{
-				return ProfileManager.Instance.IsEmployee() ? _existingVacationRegistration?.VacationRegistration?.IsEditable == true : IsUserHasNoCustodyForCurrentChild || IsOverDeadline;
+				return ProfileManager.Instance.IsEmployee() ? _existingVacationRegistration?.VacationRegistration?.IsEditable == false : IsUserHasNoCustodyForCurrentChild || IsOverDeadline;
 			}
 		}
 
