@@ -110,8 +110,13 @@ namespace TellaRa.ViewModels
 
         public override int CompareTo(RecipientViewModel obj)
         {
-            // Never reports equal or smaller, so ordering places shared inboxes without matching
-            // them against others.
+            // Shared inboxes are ordered among themselves by inbox id, consistent with Equals,
+            // and are placed after any other recipient.
+            if (obj is CommonInboxRecipientViewModel comparingObj)
+            {
+                return this.CommonInboxId.CompareTo(comparingObj.CommonInboxId);
+            }
+
             return 1;
         }
         
