@@ -126,19 +126,20 @@ namespace TellaRa.ViewModels.ContactList
         private void SetDefaultChoosingItem()
         {
             
-            // Takes the first group flagged ShowAsDefault across all results; First below throws
-            // if that group was not added to the selectable list.
-            var firstDefaultGroup = _apiData.SelectMany(x => x.Groups).FirstOrDefault(gr => gr.ShowAsDefault);
+            // Takes the first group flagged ShowAsDefault across all results; if that group was not
+            // added to the selectable list, the first selectable entry is used instead.
+            var firstDefaultGroup = _apiData.SelectMany(x => x.Groups ?? Enumerable.Empty<GroupByContextDto>()).FirstOrDefault(gr => gr.ShowAsDefault);
 
             if (firstDefaultGroup == null)
             {
-               // Throws if the list holds only remote search items, since those are never added to
+               // Yields null if the list holds only remote search items, since those are never added to
                // _filteringSelectableList.
-               ChoosingItem = _filteringSelectableList.First();
+               ChoosingItem = _filteringSelectableList.FirstOrDefault();
             }
             else
             {
-                var defaultItem = _filteringSelectableList.First(x => x.GroupModel.GroupId == firstDefaultGroup.Id);
+                var defaultItem = _filteringSelectableList.FirstOrDefault(x => x.GroupModel.GroupId == firstDefaultGroup.Id)
+                    ?? _filteringSelectableList.FirstOrDefault();
                 ChoosingItem = defaultItem;
             }
         }
