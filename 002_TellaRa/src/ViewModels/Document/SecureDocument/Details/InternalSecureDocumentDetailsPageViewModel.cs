@@ -308,9 +308,11 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Details
                 return;
             }
 
-            // Overwrites any scheduler already held. Both PDF generation and export store their
+            // Stops any scheduler already held. Both PDF generation and export store their
             // poller in this same field.
-            RefreshExportJobTaskScheduler = new AulaTaskScheduler(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
+            DisposeRefreshExportJobTaskScheduler();
+            var scheduler = new AulaTaskScheduler(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
+            RefreshExportJobTaskScheduler = scheduler;
             RefreshExportJobTaskScheduler.Start();
             ViewInterface.StartLoading();
 
@@ -321,15 +323,16 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Details
                 // Checked after the await because the poller can be disposed while the request is
                 // pending, by an earlier tick that finished the job or by the finalizer. A late
                 // response must not touch the view then.
-                if (RefreshExportJobTaskScheduler == null)
+                if (RefreshExportJobTaskScheduler != scheduler)
                 {
                     return;
                 }
 
-                // A missing response ends polling. Here the loading indicator stays as it is.
+                // A missing response ends polling and stops the loading indicator.
                 if (responseDto == null)
                 {
                     DisposeRefreshExportJobTaskScheduler();
+                    ViewInterface.StopLoading();
                     return;
                 }
 
@@ -370,14 +373,16 @@ namespace TellaRa.ViewModels.Document.SecureDocument.Details
                 return;
             }
 
-            RefreshExportJobTaskScheduler = new AulaTaskScheduler(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
+            DisposeRefreshExportJobTaskScheduler();
+            var scheduler = new AulaTaskScheduler(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
+            RefreshExportJobTaskScheduler = scheduler;
             RefreshExportJobTaskScheduler.Start();
 
             RefreshExportJobTaskScheduler.RepeatEvent += async () =>
             {
                 var responseDto = await documentServiceManager.TrackExportForMultipleSecureDocuments(new TrackExportForMultipleSecureDocumentsRequest(requestId));
 
-                if (RefreshExportJobTaskScheduler == null)
+                if (RefreshExportJobTaskScheduler != scheduler)
                 {
                     return;
                 }
