@@ -307,9 +307,8 @@ public class SecureDocumentOverviewPageViewModel : BaseViewModel
             // offset again.
             Page++;
             GetSecureDocumentsResult result = await LoadData();
-            // The result is read before its null check here, so a null response throws; the
-            // finally block still releases the lock.
-            TotalCountDocuments = result.TotalCount;
+            // A null response counts as zero documents; the finally block still releases the lock.
+            TotalCountDocuments = result?.TotalCount ?? 0;
            
             if (result?.Documents is { Count: > 0 })
             {
@@ -339,10 +338,9 @@ public class SecureDocumentOverviewPageViewModel : BaseViewModel
         if (result)
         {
             NotificationDocumentListViewModel documentVm = await NotificationDataManager.Instance.GetDocumentNotificationListViewModel();
-            // A notification matches when its id contains the document id as text, so id 12 also
-            // matches notifications whose id contains 112 or 120.
+            // A notification matches when its document id equals one of the given document ids.
             NotificationDocumentViewModel[] notificationsToUpdate = documentVm.SecureDocumentNotifications.ToList()
-                .FindAll(document => documentIds?.Any(id => document.NotificationId.Contains($"{id}")) ?? false).ToArray();
+                .FindAll(document => documentIds?.Any(id => document.DocumentId == id) ?? false).ToArray();
 
             DeleteNotificationParameter[] parametersToDelete = notificationsToUpdate
                 ?.Select(document => new DeleteNotificationParameter(document.NotificationId, document.InstitutionProfileId)).ToArray();
@@ -370,9 +368,11 @@ public class SecureDocumentOverviewPageViewModel : BaseViewModel
         }
         
         // A one-second start delay and one-second interval; each export call replaces the
-        // property, so only the newest job can be stopped through
+        // property after stopping the previous job, so only the newest job can be stopped through
         // DisposeRefreshExportJobTaskScheduler.
-        RefreshExportJobTaskScheduler = new AulaTaskScheduler(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
+        DisposeRefreshExportJobTaskScheduler();
+        AulaTaskScheduler exportScheduler = new AulaTaskScheduler(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
+        RefreshExportJobTaskScheduler = exportScheduler;
         RefreshExportJobTaskScheduler.Start();
 
         // The handler is attached after Start, so it only runs on ticks that come after this line.
@@ -383,9 +383,9 @@ public class SecureDocumentOverviewPageViewModel : BaseViewModel
             SecureDocumentExportDto exportJob = await DocumentServiceManager.TrackExportForMultipleSecureDocuments(new TrackExportForMultipleSecureDocumentsRequest(requestId));
 
             // The poll result may arrive after a Failed or Completed tick has already stopped and
-            // cleared the scheduler, so a late response is dropped here and the presenter is not
-            // told twice.
-            if (RefreshExportJobTaskScheduler == null)
+            // cleared the scheduler, or after a newer export replaced it, so a late response is
+            // dropped here and the presenter is not told twice.
+            if (RefreshExportJobTaskScheduler != exportScheduler)
             {
                 return;
             }
