@@ -79,11 +79,14 @@ public class AulaMediaResultViewModel : AulaFileResultViewModel, ICanBeSnapshot,
     public AulaMediaResultViewModel(AulaFileResultDto dto)
         : base(dto)
     {
-        // Without media content the item keeps base-class values and Tags stays null, which breaks
-        // TagsRelationImageModels and ToAttachmentMediaUploadArguments.
+        // Without media content the item keeps base-class values and gets an empty tag list.
         if (dto.Media != null)
         {
             BindMediaFileContentAndTakeSnapshot(dto.Media);
+        }
+        else
+        {
+            Tags = new List<ProfileRecipientViewModel>();
         }
     }
 
