@@ -433,17 +433,23 @@ namespace TellaRa.ViewModels.Gallery
                     AlbumId = Album.Id,
                     UserSpecificAlbum = _isTaggedAlbum,
                     Limit = Limit,
-                    Index = GetPagingIndex(currentPage)
+                    Index = GetPagingIndex(currentPage),
+                    SortOn = FilterTypeHelpers.ToFilterTypeString(SortType),
+                    FilterBy = FilterTypeHelpers.ToFilterTypeString(FilterType),
+                    OrderDirection = SortOrderEnumHelpers.ToSortOrderString(SortOrder),
+                    SelectedInstitutionCode = SelectedInstitutionCodeForFilter
                 };
 
                 var mediaListViewModel = await _galleryServiceManager
                                                .GetMediasInAlbumCachedFor15Minutes(filter, true);
                 if (mediaListViewModel?.MediaList?.Any() != true)
                 {
+                    ShouldLoadMore = false;
                     break;
                 }
 
                 Attachments.AddRange(mediaListViewModel.MediaList);
+                Page = currentPage;
                 currentPage++;
             }
 
