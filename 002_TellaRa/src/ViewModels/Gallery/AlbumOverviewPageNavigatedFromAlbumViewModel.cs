@@ -315,9 +315,9 @@ namespace TellaRa.ViewModels.Gallery
 
         public override async Task<DownloadLinkForMedias> GetDownloadLinksForEntireAlbum()
         {
-            // files points at the same collection as Attachments, so the pages appended in the
-            // loop below are also included in the download links.
-            var files = Attachments;
+            // files is a copy of Attachments, so the pages appended in the loop below are included
+            // in the download links without changing the displayed list.
+            var files = new ObservableCollection<AulaMediaResultViewModel>(Attachments);
 
             // Paging starts at the page after the last one loaded, so pages already in Attachments
             // are not fetched twice.
@@ -334,13 +334,16 @@ namespace TellaRa.ViewModels.Gallery
                         AlbumId = Album.Id,
                         UserSpecificAlbum = _isTaggedAlbum,
                         Limit = Limit,
-                        Index = GetPagingIndex(page)
+                        Index = GetPagingIndex(page),
+                        SortOn = SortType.ToFilterTypeString(),
+                        FilterBy = FilterType.ToFilterTypeString(),
+                        OrderDirection = SortOrder.ToSortOrderString()
                     };
 
                     var response = await _galleryServiceManager.GetMediasInAlbum(request);
                     if (response?.MediaList?.Any() != true) break;
 
-                    Attachments.AddRange(response.MediaList);
+                    foreach (var media in response.MediaList) files.Add(media);
 
                     page++;
                 }
