@@ -34,9 +34,10 @@ public class AlbumViewModel : BaseViewModel, IViewModelValidation
         set
         {
             _institution = value;
-            // Every assignment broadcasts the institution code, including the ones made in the
-            // constructors; assigning null throws when reading InstitutionCode.
-            InstitutionMessagingCenter.NotifyInstitutionChanged(this, value.InstitutionCode);
+            // Every non-null assignment broadcasts the institution code, including the ones made in the
+            // constructors; assigning null broadcasts nothing.
+            if (value != null)
+                InstitutionMessagingCenter.NotifyInstitutionChanged(this, value.InstitutionCode);
         }
     }
 
@@ -100,8 +101,8 @@ public class AlbumViewModel : BaseViewModel, IViewModelValidation
         CurrentUserCanAddMedia = result.CurrentUserCanAddMedia;
         var institutionsViewModels = Utils.GetInstitutionViewModelsForLoggedInUser();
         // The creator's institution is chosen when the logged-in user belongs to it; otherwise the
-        // user's first institution is used. If the user has no institutions, this is null and the
-        // setter throws.
+        // user's first institution is used. If the user has no institutions, this is null and
+        // validation reports the missing institution.
         Institution = result.Creator != null &&
                       institutionsViewModels.Any(x => x.InstitutionCode == Creator.InstitutionCode)
             ? Utils.GetInstitutionViewModelsForLoggedInUser().FirstOrDefault(x => x.InstitutionCode == Creator.InstitutionCode)
