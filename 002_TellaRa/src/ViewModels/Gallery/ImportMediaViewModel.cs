@@ -525,13 +525,13 @@ namespace TellaRa.ViewModels.Gallery
 
         public void SetItem(AulaEditionMediaFileViewModel itemAtindex)
         {
-            MediaViewModelList.ForEach(item =>
+            for (var i = 0; i < MediaViewModelList.Count; i++)
             {
-                if (item.Equals(itemAtindex))
+                if (MediaViewModelList[i].Equals(itemAtindex))
                 {
-                    item = itemAtindex;
+                    MediaViewModelList[i] = itemAtindex;
                 }
-            });
+            }
         }
 
         #endregion Methods
