@@ -15,10 +15,10 @@ public class MediaFilesPlayerOverviewPageFromAlbumViewModel : MediaFilesPlayerOv
 	private readonly AlbumViewModel _album;
 	private readonly AlbumDetailPageNavigatedFromAlbumViewModel _albumDetailPageNavigatedFromAlbumViewModel;
 	/// <summary>
-	/// The next page starts after the files already shown, e.g. 24 shown gives Index 24 with Limit
+	/// The next page starts after the files already fetched, e.g. 24 fetched gives Index 24 with Limit
 	/// 12.
 	/// </summary>
-	private int Index => NotDisabledFiles.Value.Count;
+	private int Index => AllMediaFiles.Count;
 	private static readonly GalleryServiceManager _galleryServiceManager = new GalleryServiceManager();
 	
 	
