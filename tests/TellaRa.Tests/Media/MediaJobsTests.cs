@@ -146,6 +146,23 @@ public class MediaJobsTests
     }
 
     [Fact]
+    public void RefusedTagUpdateKeepsTheMediasEarlierTags()
+    {
+        using var app = StartSignedIn(json => json["methods"]["files.updateAttachments"] = JObject.Parse("{\"$status\": {\"code\": 1, \"httpCode\": 500, \"message\": \"refused\"}}"));
+        app.Run("tap \"Gallery\"");
+        app.Run("row gallery_list 0");
+        app.Run("row rv_media 1");
+        app.Run("menu GALLERY_EDIT_TAGS");
+        app.Run("tap autoCompleteTextField");
+        Pick(app, "Bo Berg (1.B)", "Bo");
+        app.Run("tap toolbar_save");
+        Assert.True(app.Phone.WaitFor(() => TestApp.Backend.RequestsFor("files.updateAttachments").Any()), app.Screen);
+        app.Run("wait 500");
+        for (var i = 0; i < 3 && app.Top != "MediaOverviewActivity"; i++) app.Run("back");
+        Assert.Contains("\"Alma Berg (3.A)\"", app.Run("menu GALLERY_EDIT_TAGS"));
+    }
+
+    [Fact]
     public void PickedMediaAreUploadedIntoTheAlbumAndOtherFilesAreLeftOut()
     {
         using var app = StartInAlbum();

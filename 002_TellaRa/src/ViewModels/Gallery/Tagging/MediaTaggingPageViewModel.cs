@@ -163,6 +163,7 @@ namespace TellaRa.ViewModels.Gallery.Tagging
             // The tags being applied are remembered so they can be removed again if the server
             // rejects the update.
             var tagsToRevert = Tags;
+            var previousTags = Media?.Tags;
 
             if (Media != null)
             {
@@ -202,9 +203,8 @@ namespace TellaRa.ViewModels.Gallery.Tagging
             {
                 if (Media is not null)
                 {
-                    // Rollback removes every applied tag, including ones the media already had
-                    // before; for a single media this does not restore its earlier list.
-                    Media.Tags = Media.Tags.Except(tagsToRevert).ToList();
+                    // Rollback restores the list the media had before this update.
+                    Media.Tags = previousTags;
                 }
                 else
                 {
