@@ -90,12 +90,12 @@ public class TaggingViewModelUtils
 		var selectedGroups = result.OfType<GroupRecipientViewModel>().ToList();
 		if (selectedGroups.Any())
 		{
-			// Once any group is selected, the result is rebuilt from the groups' expandable data
-			// alone, so loose subgroups selected next to a group are not kept.
-			result.RemoveAll(data => selectedGroups.FirstOrDefault(recipient => Equals(recipient, data) && recipient?.ExpandableData != null) != null);
+			// Selected groups are replaced by their expandable data, so loose subgroups selected
+			// next to a group are kept.
+			result.RemoveAll(data => selectedGroups.FirstOrDefault(recipient => Equals(recipient, data)) != null);
 			// Groups without ExpandableData add nothing; each of their subgroups is expanded into
 			// its profiles.
-			result = GetRecipientsSubgroup(selectedGroups.SelectMany(recipient => recipient?.ExpandableData ?? new List<RecipientRoleGroupingViewModel>()))?.ToList() ?? new List<IControlWithText>();
+			result.AddRange(GetRecipientsSubgroup(selectedGroups.SelectMany(recipient => recipient?.ExpandableData ?? new List<RecipientRoleGroupingViewModel>())) ?? new List<IControlWithText>());
 		}
 
 		return result;
