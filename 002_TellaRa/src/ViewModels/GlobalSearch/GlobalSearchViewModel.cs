@@ -102,9 +102,9 @@ namespace TellaRa.ViewModels.GlobalSearch {
         public bool HaveData => this.Sections.Any(s => s.TotalResults > 0);
 
         /// <summary>
-        /// This constructor leaves Sections null, so UpdateSearchResponse will throw on it.
+        /// This constructor builds the default sections and fills them from the given response.
         /// </summary>
-        public GlobalSearchViewModel(SearchResponse searchResponse) {
+        public GlobalSearchViewModel(SearchResponse searchResponse) : this() {
             this.UpdateSearchResponse(searchResponse);
         }
 
