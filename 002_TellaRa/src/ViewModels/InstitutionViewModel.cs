@@ -56,13 +56,12 @@ public class InstitutionViewModel : SelectionControl, IEquatable<InstitutionView
     }
 
     /// <summary>
-    /// Hashes InstitutionCode, while Equals compares InstitutionProfileId. Two items count as equal
-    /// only when their profile ids match, and hashed collections also rely on the codes being the
-    /// same.
+    /// Hashes InstitutionProfileId, the same field Equals compares. Two items count as equal
+    /// only when their profile ids match.
     /// </summary>
     public override int GetHashCode()
     {
-        return InstitutionCode?.GetHashCode() ?? 0;
+        return InstitutionProfileId.GetHashCode();
     }
     
     /// <summary>
