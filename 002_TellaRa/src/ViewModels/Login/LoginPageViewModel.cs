@@ -202,6 +202,7 @@ namespace TellaRa.ViewModels.Login
             }
             catch (TaskCanceledException)
             {
+                OAuthInProgress = false;
             }
         }
 
