@@ -48,6 +48,6 @@ public class NotificationDocumentListViewModel : BaseNotificationListViewModel
         var array = SecureDocumentNotifications.Where(x => x.DocumentId == documentId)
             .Select(x => new DeleteNotificationParameter(x.NotificationId, x.InstitutionProfileId)).ToArray();
 
-        await _notificationServiceManager.DeleteNotifications(array, NotificationArea.Calendar, NotificationType.Alert);
+        await _notificationServiceManager.DeleteNotifications(array, NotificationArea.Documents, NotificationType.Alert);
     }
 }
