@@ -95,7 +95,7 @@ public class NotificationMessageListViewModel : BaseNotificationListViewModel
 
             DeleteNotificationParameter[] array = list.ToArray();
 
-            await new NotificationServiceManager().DeleteNotifications(array, NotificationArea.Calendar, NotificationType.Alert);
+            await new NotificationServiceManager().DeleteNotifications(array, NotificationArea.Messages, NotificationType.Alert);
         }
         finally
         {
