@@ -51,12 +51,12 @@ namespace TellaRa.ViewModels.Notification
                         x.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertInvite).ToList();
 
         public List<NotificationPostViewModel> PostAlertInviteWithResponseList =>
-            AllPostAlertNotifications
+            PostNotificationList
                 .Where(x => x.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertInviteWithResponse)
                 .ToList();
 
         public List<NotificationPostViewModel> PostAlertChangedWithResponseList =>
-            AllPostAlertNotifications
+            PostNotificationList
                 .Where(x => x.NotificationEventTypeCategories == NotificationEventTypeCategories.AlertChangedWithResponse)
                 .ToList();
 
