@@ -162,7 +162,7 @@ namespace TellaRa.ViewModels
             var _data = await new CalendarServiceManager().GetVacationRegistrationDetailViewModel(_vacationRegistrationId);
             
             var data = _data?.RecipientLabelViewModelForMissingRespond?.Recipients?.Select(x => new RecipientDisplayEntity(x, _data.RecipientLabelViewModelForMissingRespond.GetRecipientText(x), _hasAction))
-                .ToList();
+                .ToList() ?? new List<RecipientDisplayEntity>();
 
             EntitiesBySections = GetEntityListGroupBySection(data, _viewModel.FilterGrouping);
             return EntitiesBySections;
