@@ -104,11 +104,15 @@ public class SearchForRecipientAndResourceViewModel : IComparable<SearchForRecip
     }
 
     /// <summary>
-    /// Compares by this instance's Type only, using the matching view model of the other item; an
-    /// unknown Type always sorts after.
+    /// Orders by Type first when the types differ, then by the matching view model of the other
+    /// item; when both have an unknown Type this one sorts after.
     /// </summary>
     public int CompareTo(SearchForRecipientAndResourceViewModel obj)
     {
+        if (Type != obj.Type)
+        {
+            return Type.CompareTo(obj.Type);
+        }
         switch (Type)
         {
             case (TypeResult.Recipient):
