@@ -57,6 +57,19 @@ public class ProfileAndSettingsTests
     }
 
     [Fact]
+    public void AdditionalMasterDataAnswerTypedBackToTheSavedTextIsNotSent()
+    {
+        using var app = OpenProfilePage();
+        app.Run("tap PROFILE_MENU_ADDITIONALDATA");
+        app.Run("tap ProfileAdditionalMasterdToolbarRightBtn");
+        app.Run("type AdditionMasterDataViewResponseEdit Gluten");
+        app.Run("type AdditionMasterDataViewResponseEdit Nødder");
+        app.Run("tap ProfileAdditionalMasterdToolbarRightBtn");
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("ADDITIONAL_MASTER_DATA_REVISION_HISTORY")), app.Screen);
+        Assert.Empty(TestApp.Backend.RequestsFor("profiles.updateAdditionalDataResponses"));
+    }
+
+    [Fact]
     public void ConsentAndNotificationSettingChangesAreSent()
     {
         using var app = OpenProfilePage();

@@ -160,9 +160,9 @@ namespace TellaRa.Droid.Activities.AdditionalMasterData
 
         private void SetTextResponseToViewModel()
         {
-            // NewResponse is overwritten only when the field differs from the saved Response. For
+            // NewResponse always takes the current field text. For
             // example, with "abc" saved, typing "abcd" sets NewResponse to "abcd".
-            _responseData.NewResponse = (_optionalQuestionResponse.Text != (_responseData?.Response ?? "")) ? _optionalQuestionResponse.Text : _responseData.NewResponse;
+            _responseData.NewResponse = _optionalQuestionResponse.Text;
         }
 
         private void SetOptionalQuestionVisibility()
