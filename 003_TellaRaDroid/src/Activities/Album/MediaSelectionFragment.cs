@@ -180,7 +180,7 @@ namespace TellaRa.Droid.Activities.Album
 
         /// <summary>
         /// Flips every item's selection according to the toggle tag and updates the header text to
-        /// match. Called from select-all and after tagging; each call inverts the current tag
+        /// match. Called from select-all; each call inverts the current tag
         /// state.
         /// </summary>
         private void LoadSelectionHeaderInfo()
@@ -297,14 +297,15 @@ namespace TellaRa.Droid.Activities.Album
 
         /// <summary>
         /// Called when tagging finishes: the grid is reloaded from the view model.
-        /// LoadSelectionHeaderInfo then inverts the select-all state, and Next is hidden whatever
-        /// the selection now is.
+        /// The header count and Next button then follow the current selection, and the
+        /// select-all state is kept.
         /// </summary>
         private void OnTagFinished()
         {
             _selectionAdapter.SetNewData(_formViewModel.OwnedMediaList);
-            LoadSelectionHeaderInfo();
-            _toolbarRightTitle.Visibility = ViewStates.Gone;
+            _textViewNumberOfSelected.Text = _formViewModel.TotalSelectedImagesText;
+            _layoutChooseMediaHeader.Visibility = _selectionAdapter.AulaMediaFileViewModels.Any() == true ? ViewStates.Visible : ViewStates.Gone;
+            SetTagButtonVisiblity();
         }
     }
 }
