@@ -309,9 +309,12 @@ namespace TellaRa.Droid.Activities.Calendar
                     _allNotificationContainer.Visibility = ViewStates.Gone;
 
                     // With no badge count, the adapter is still refreshed so stale rows do not
-                    // linger. This reads AllAlertNotifications even when the view model is null,
+                    // linger. This reads AllAlertNotifications only when the view model is not null,
                     // because the earlier null check only guards the count.
-                    _topNotificationListAdapter.UpdateData(NotificationCalendarViewModel.AllAlertNotifications);
+                    if (NotificationCalendarViewModel != null)
+                    {
+                        _topNotificationListAdapter.UpdateData(NotificationCalendarViewModel.AllAlertNotifications);
+                    }
                 }
 
                 UpdateLayoutNotification();
@@ -337,6 +340,10 @@ namespace TellaRa.Droid.Activities.Calendar
 
         void UpdateLayoutNotification()
         {
+            if (NotificationCalendarViewModel == null)
+            {
+                return;
+            }
             _notificationBadgeLayout.SetBadgeValue(NotificationCalendarViewModel.CalendarOverviewBadgeCount);
             DrawBadgeForInvitationTab(NotificationCalendarViewModel.CalendarOverviewBadgeCount);
         }
@@ -597,7 +604,7 @@ namespace TellaRa.Droid.Activities.Calendar
         void ShowOrHideImportantDateTab()
         {
             // If the tab was never created at startup, _importantDateTab is null. The lookup then
-            // finds nothing, and the else branch adds null.
+            // finds nothing, and the else branch creates the tab before adding it.
             var tabItem = _tabBarItems.FirstOrDefault(x => x == _importantDateTab);
             if (DelegateAccessManager.Instance.CurrentDelegate != null || GroupManager.Instance.ChoosingGroup != null)
             {
@@ -607,6 +614,14 @@ namespace TellaRa.Droid.Activities.Calendar
             {
                 // When the tab is re-added it goes to the end, after birthdays, not back to its
                 // original position.
+                if (_importantDateTab == null)
+                {
+                    _importantDateTab = new TabBarItem
+                    {
+                        Text = "CALENDAR_IMPORTANT_DATE".Translate().ToUpper(),
+                        Fragment = new Lazy<Fragment>(() => ImportantDateFragment.GetInstance())
+                    };
+                }
                 _tabBarItems.Add(_importantDateTab);
             }
 
