@@ -84,9 +84,14 @@ namespace TellaRa.Droid.Activities.Calendar.CalendarSynchronisation
       if (!_forceRefresh)       
         return;
       
-      // The views are filled once in SetUI and this call does not touch them; any refresh comes
-      // from the view model.
+      // The views are filled in SetUI; the feed-dependent ones are updated here after the
+      // configuration is reloaded.
       await _calendarSynchronisationDetailedOverviewViewModel.GetUpdatedCalendarSynchronisationConfigurationAsync();
+      SetImageAndText();
+      _yearFeedDescription.Text = _calendarSynchronisationDetailedOverviewViewModel.GetCalendarSyncYearFeedText();
+      _yearCopyText.Text = _calendarSynchronisationDetailedOverviewViewModel.YearFeed;
+      Utils.Utils.SetVisibility(_weekLayout, !string.IsNullOrEmpty(_calendarSynchronisationDetailedOverviewViewModel.WeekFeed));
+      _weekCopyText.Text = _calendarSynchronisationDetailedOverviewViewModel.WeekFeed;
       _forceRefresh = false;
     }
 
