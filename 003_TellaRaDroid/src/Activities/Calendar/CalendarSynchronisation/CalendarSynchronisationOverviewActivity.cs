@@ -56,7 +56,7 @@ namespace TellaRa.Droid.Activities.Calendar.CalendarSynchronisation
             // Returns before the view model is taken when the base reports a destroyed app state,
             // leaving the static field as it was.
             if (State(savedInstanceState) == TellaRa.Droid.Utils.DeviceUtils.AppState.IsDestroyed) return;
-            this._calendarSynchronisationOverviewViewModel = CalendarSynchronisationOverviewViewModelStatic;
+            this._calendarSynchronisationOverviewViewModel = CalendarSynchronisationOverviewViewModelStatic ?? new CalendarSynchronisationOverviewViewModel();
             // Cleared so a later launch never reuses this instance.
             CalendarSynchronisationOverviewViewModelStatic = null;
             SetContentView(Resource.Layout.activity_calendar_synchronization_user_overview);
