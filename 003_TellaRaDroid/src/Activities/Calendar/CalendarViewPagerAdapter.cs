@@ -45,7 +45,8 @@ namespace TellaRa.Droid.Activities.Calendar
 
         public void UpdateListTab(List<TabBarItem> tabBarItems)
         {
-            _tabBarItems.Clear();
+            if (!ReferenceEquals(_tabBarItems, tabBarItems))
+                _tabBarItems.Clear();
             // The list is replaced by reference after clearing the old one, so later changes to
             // the caller's list show up here.
             _tabBarItems = tabBarItems;
