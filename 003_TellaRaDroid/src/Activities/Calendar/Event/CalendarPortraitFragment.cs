@@ -216,6 +216,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event
 
             _adapterCalendar = new CalendarPortraitAdapter(
                 this, _cvEvent, _calendarMainViewModel.PortraitVM);
+            _adapterCalendar.DeleteNotification += OnDeleteNotification;
 
             // The recycler view may already hold an adapter when this runs. SwapAdapter with true
             // drops the recycled views of the old adapter.
@@ -408,8 +409,14 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             // A fresh adapter is built on every refresh, so the recycler view shows an empty new
             // adapter until the last step fills it. The last step fills the field's current value,
             // which a later refresh may already have replaced.
+            if (_adapterCalendar != null)
+            {
+                _adapterCalendar.DeleteNotification -= OnDeleteNotification;
+            }
+
             _adapterCalendar = new CalendarPortraitAdapter(
                 this, _cvEvent, _calendarMainViewModel.PortraitVM);
+            _adapterCalendar.DeleteNotification += OnDeleteNotification;
             // The view model is captured here so the final step updates from the same view model
             // this refresh started with, even if the parent's value changes before it runs.
             var calendarViewModel = _calendarMainViewModel;
