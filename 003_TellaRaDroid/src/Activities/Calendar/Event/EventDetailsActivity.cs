@@ -1125,11 +1125,15 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             // Media files go to the thumbnail control. Other attachments go to the attachment list
             // set up above. The cache is always bypassed.
             _mediaThumbnailControl.SetupData(_eventDetail.AttachmentsWithOnlyMediaFiles, _eventDetail.ShouldShowMoreOptionsButton, false, false, default, null, CacheType.AlwaysBypass);
-            // The thumbnail control is hidden when there is no media. It is never made visible
-            // again here.
+            // The thumbnail control is hidden when there is no media. It is shown again when
+            // media is present.
             if (!_eventDetail.AttachmentsWithOnlyMediaFiles.Any())
             {
                 _mediaThumbnailControl.Visibility = ViewStates.Gone;
+            }
+            else
+            {
+                _mediaThumbnailControl.Visibility = ViewStates.Visible;
             }
         }
 
