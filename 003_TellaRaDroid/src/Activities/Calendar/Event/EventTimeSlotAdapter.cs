@@ -242,7 +242,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event
 				if (_meetingTimeslotViewModel != null)
 				{
 					// Slots being edited keep their date and times fixed and cannot be deleted;
-					// nothing in this method re-enables these controls on a recycled holder.
+					// other slots get these controls enabled again on a recycled holder.
 					if (_meetingTimeslotViewModel.IsEditing)
 					{
 						DeleteRowLayout.Visibility = ViewStates.Gone;
@@ -252,6 +252,13 @@ namespace TellaRa.Droid.Activities.Calendar.Event
 						DtpDate.SetDisableBackgroundColor();
 						DtpFromTime.SetDisableBackgroundColor();
 						DtpToTime.SetDisableBackgroundColor();
+					}
+					else
+					{
+						DeleteRowLayout.Visibility = ViewStates.Visible;
+						DtpDate.Enabled = true;
+						DtpFromTime.Enabled = true;
+						DtpToTime.Enabled = true;
 					}
 
 					var currentDateTime = DateTime.Now;
