@@ -97,6 +97,10 @@ namespace TellaRa.Droid.Activities.Calendar.Event.Landspace
 
         private void OnProfilePickerChanged(object sender)
         {
+            if (CalendarLandscapeViewModel is null)
+            {
+                return;
+            }
             // Entities are recalculated even when not visible so the next resume shows the new
             // profile filter; only the visible page reloads now.
             CalendarLandscapeViewModel.CalculateEntities();
@@ -506,7 +510,7 @@ namespace TellaRa.Droid.Activities.Calendar.Event.Landspace
                     eventView.Id = (int)eventSectionViewModel.EventTimeslotDisplayViewModels.First().BaseEventViewModel.EventId;
                     var item = new ClipData.Item(index.ToString());
                     string[] mimeTypes =
-                        {childrenViewModel.BelongToEntityViewModel.EntityId.Value.ToString()};
+                        {childrenViewModel.BelongToEntityViewModel.EntityId?.ToString() ?? string.Empty};
                     // The clip label carries the starting column index; OnDrag compares it to the
                     // target column id to keep the move inside the same person's column.
                     var dragData = new ClipData(index.ToString(), mimeTypes, item); // This index is used to find if it was the same column.
