@@ -82,6 +82,11 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             // Response groups that are null or empty are dropped so the list shows no empty
             // sections. The statics are cleared right after being copied, so recreating the
             // activity later finds them null.
+            if (DataStatic == null || ViewModelStatic == null)
+            {
+                Finish();
+                return;
+            }
             _data = DataStatic
                 .Where(data => data.Value != null && data.Value.Any())
                 .ToDictionary(pair => pair.Key, pair => pair.Value);
