@@ -59,6 +59,9 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             CreateToolbar();
             SetupViews();
             SetupStaticTexts();
+            // The default reminder message is put into the editor once, so text typed before a
+            // pause is kept when the activity resumes.
+            BindViewModelToViews();
             AttachEvents();
         }
 
@@ -68,7 +71,8 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         /// </summary>
         protected override void OnDestroy()
         {
-            DetachEvents();
+            if (_reminderViewModel != null && _sendButton != null)
+                DetachEvents();
             base.OnDestroy();
         }
 
@@ -102,9 +106,6 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         protected override void OnResume()
         {
             base.OnResume();
-            // Each resume puts the default reminder message back into the editor, replacing any
-            // text typed before the activity was paused.
-            BindViewModelToViews();
         }
 
         private void SetupStaticTexts()
