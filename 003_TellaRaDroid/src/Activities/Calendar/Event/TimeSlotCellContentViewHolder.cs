@@ -153,8 +153,8 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             if (_isTimeSlotBlocked || _respondViewModel.CanOnlyViewAndNotEditAsAdmin)
                 SetGreyOutTexts();
 
-            // A new subscription is added on every bind and the list is only emptied on dispose,
-            // so a recycled holder keeps listening to earlier slots' selection too.
+            // A new subscription replaces the previous ones on every bind, so a recycled holder
+            // only listens to the selection of the slot it is bound to.
             SetupObservers();
         }
 
@@ -178,6 +178,8 @@ namespace TellaRa.Droid.Activities.Calendar.Event
 
         private void SetupObservers()
         {
+            Subscription.ForEach(x => x?.Dispose());
+            Subscription.Clear();
             SelectedObserver = new Observer<bool>();
             SelectedObserver.OnNextAction += OnSelectedChanged;
             Subscription.Add(TimeSlotIndexViewModel.ObservableSelected.Subscribe(SelectedObserver));
