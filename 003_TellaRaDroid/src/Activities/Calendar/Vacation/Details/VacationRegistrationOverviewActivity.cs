@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -257,15 +258,16 @@ namespace TellaRa.Droid.Activities.Calendar.Vacation.Details
             // needs this screen registered again as its presenter, so filter changes reach
             // OnDepartmentAndGroupFilterChanged.
             _registrationOverviewViewModel = await EmployeeVacationRegistrationOverviewViewModel.LoadVacationRequestMetadata(_vacationRegistrationId);
-            _registrationOverviewViewModel.Filter.SetPresenter(this);
 
             if (_registrationOverviewViewModel is null) return;
+            _registrationOverviewViewModel.Filter.SetPresenter(this);
 
             BindViewModelToView();
         }
 
         private async Task LoadWeeks()
         {
+            if (_registrationOverviewViewModel is null) return;
             // Closed days are set before the week data so the adapter has both when it redraws.
             _vacationRegistrationAdapter.ClosedDays = await _registrationOverviewViewModel.GetClosedDays();
             _vacationRegistrationAdapter.Data = await _registrationOverviewViewModel.GetWeeksData();
@@ -352,9 +354,9 @@ namespace TellaRa.Droid.Activities.Calendar.Vacation.Details
         }
         private async void OpenVacationAction(long childId)
         {
-            // Looks the child up in the first day of the first loaded week. This needs at least
-            // one week and one day loaded, with the child present in that day.
-            var vacationChildrenDto = _vacationRegistrationAdapter.Data[0].VacationDays[0].Children.Find(x => x.Child.Id == childId);
+            // Looks the child up in the loaded days. Nothing opens if the child is not found.
+            var vacationChildrenDto = _vacationRegistrationAdapter.Data?.SelectMany(w => w.VacationDays).SelectMany(d => d.Children).FirstOrDefault(x => x.Child.Id == childId);
+            if (vacationChildrenDto is null) return;
 
             var responseId = vacationChildrenDto.VacationRegistrationResponseId;
             var data = await EmployeeVacationRegistrationOverviewViewModel.GetExistingVacationRequestForChild(responseId);
