@@ -50,8 +50,8 @@ namespace TellaRa.Droid.Activities.ComeGo.AbsenceTab.ViewHolders
 
         public void SetState(bool state)
         {
-            // The state argument is not read; the switch flips from whatever it currently shows.
-            _sicknessSwitch.Toggle();
+            // The switch is set to the requested state without raising CheckedChange.
+            _sicknessSwitch.SetCheckedWithoutInvokingCheckedChangedHandler(state, OnSwitchClick);
         }
 
         public void SetViewModel(ComeGoAbsenceSicknessCellViewModel comeGoAbsenceSicknessCellViewModel)
