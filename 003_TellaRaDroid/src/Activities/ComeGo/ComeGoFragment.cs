@@ -54,7 +54,6 @@ namespace TellaRa.Droid.Activities.ComeGo
 			ChildFragmentManager
 				.BeginTransaction()
 				.Replace(Resource.Id.fragment_content, GuardianOverviewFragment)
-				.AddToBackStack(null)
 				.Commit();
 		}
 
