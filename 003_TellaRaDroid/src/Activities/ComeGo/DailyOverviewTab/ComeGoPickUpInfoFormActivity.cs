@@ -495,8 +495,11 @@ namespace TellaRa.Droid.Activities.ComeGo.DailyOverviewTab
         protected override void OnDestroy()
         {
             _backHandler?.Remove();
-            UnregisterEvents();
-            _pageViewModel.ControlValidationManager.UnsubscribeAllValidations();
+            if (_backHandler != null)
+            {
+                UnregisterEvents();
+                _pageViewModel.ControlValidationManager.UnsubscribeAllValidations();
+            }
             base.OnDestroy();
         }
 
