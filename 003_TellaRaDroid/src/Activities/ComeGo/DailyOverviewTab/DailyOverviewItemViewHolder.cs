@@ -1,4 +1,5 @@
 using System;
+using Android.Content.Res;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Views;
@@ -71,6 +72,8 @@ namespace TellaRa.Droid.Activities.ComeGo.DailyOverviewTab
         private DateTimePickerLabelEditor _tvCheckOutTimePicker;
         private TextView _tvSelfDeciderTime;
         private ImageView _ivCheckOutArrow;
+        private ColorStateList _checkOutTimeDefaultTextColors;
+        private ColorStateList _selfDeciderTimeDefaultTextColors;
 
         // Opening hours remark
         private LinearLayout _llSpecialOpeningHoursRemark;
@@ -315,11 +318,13 @@ namespace TellaRa.Droid.Activities.ComeGo.DailyOverviewTab
             _ivCheckOutArrow = _itemView.FindViewById<ImageView>(Resource.Id.dailyOverviewItem_checkOutArrow_iv);
 
             _tvCheckOutTimePicker.ShouldOverrideStylesForTimePicker = true;
+            _checkOutTimeDefaultTextColors = _tvCheckOutTimePicker.TextColors;
             // The self-decider label gets a color state list. Its text switches to the uncheck
             // color whenever BindExitOrCheckOutInfo disables it.
             var defaultColor = ColorUtils.GetColor(ItemView.Context, Resource.Color.colorPrimary);
             var disabledColor = ColorUtils.GetColor(ItemView.Context, Resource.Color.colorSecondarySwitchUncheck);
-            _tvSelfDeciderTime.SetTextColor(ColorUtils.GetColorList(defaultColor, disabledColor));
+            _selfDeciderTimeDefaultTextColors = ColorUtils.GetColorList(defaultColor, disabledColor);
+            _tvSelfDeciderTime.SetTextColor(_selfDeciderTimeDefaultTextColors);
 
             _llOutsideOpeningHoursWarningContainer = _itemView.FindViewById<LinearLayout>(Resource.Id.dailyOverviewItem_timesOutsideHoursWarningContainer_ll);
             _tvOutsideOpeningHoursWarningText = _itemView.FindViewById<TextView>(Resource.Id.dailyOverviewItem_outsideHoursWarningText_tv);
@@ -471,8 +476,14 @@ namespace TellaRa.Droid.Activities.ComeGo.DailyOverviewTab
             if (_viewModel.ShouldShowTimesOutsideOpeningHoursWarning)
             {
                 var warningColor = ColorUtils.GetColor(ItemView.Context, Resource.Color.warning_color);
+                var disabledColor = ColorUtils.GetColor(ItemView.Context, Resource.Color.colorSecondarySwitchUncheck);
                 _tvCheckOutTimePicker.SetTextColor(warningColor);
-                _tvSelfDeciderTime.SetTextColor(warningColor);
+                _tvSelfDeciderTime.SetTextColor(ColorUtils.GetColorList(warningColor, disabledColor));
+            }
+            else
+            {
+                _tvCheckOutTimePicker.SetTextColor(_checkOutTimeDefaultTextColors);
+                _tvSelfDeciderTime.SetTextColor(_selfDeciderTimeDefaultTextColors);
             }
 
             // Disabling the label also switches its text to the disabled color, through the state
