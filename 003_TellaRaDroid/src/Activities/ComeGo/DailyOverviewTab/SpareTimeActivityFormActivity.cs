@@ -232,6 +232,11 @@ namespace TellaRa.Droid.Activities.ComeGo.DailyOverviewTab
 
         private void UnregisterEventHandlers()
         {
+            if (_tvToolbarRightButton == null || _fromTimePicker == null || _toTimePicker == null || _commentEditor == null)
+            {
+                return;
+            }
+
             _tvToolbarRightButton.Click -= OnRightButtonPressed;
             _fromTimePicker.OnDateTimeChanged -= OnFromTimeChanged;
             _toTimePicker.OnDateTimeChanged -= OnToTimeChanged;
