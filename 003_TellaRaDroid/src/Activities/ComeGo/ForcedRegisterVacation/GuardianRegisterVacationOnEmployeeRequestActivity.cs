@@ -123,6 +123,8 @@ namespace TellaRa.Droid.Activities.ComeGo.ForcedRegisterVacation
             await LoadData();
 
             _isEditMode = _isEditMode && _registerVacationViewModel.CanSpecifyVacation;
+            _adapter._isEditMode = _isEditMode;
+            _adapter.NotifyDataSetChanged();
 
             // CreateToolbar must run before RegisterEvents and SetTextsAndImages, because it looks
             // up the toolbar buttons those methods use.
