@@ -167,7 +167,7 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
             }
 
             var tableViewFilter = new NotificationTableViewFilter();
-            NotificationComeGoViewModel = await NotificationDataManager.Instance.GetNotificationComeGoListViewModel(tableViewFilter);
+            NotificationComeGoViewModel = await NotificationDataManager.Instance.GetNotificationComeGoListViewModel(tableViewFilter) ?? new NotificationComeGoListViewModel();
             // The fragment may have been detached during the fetch; stop before touching its
             // views.
             if (!ServiceOperationUtils.CheckIfShouldContinue(this)) return;
@@ -197,8 +197,8 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
             {
                 _below3NotificationListContainer.SetVisibility(false);
                 _allNotificationContainer.SetVisibility(false);
-                // This also runs when the fetch returned null, so it relies on a non-null view
-                // model here.
+                // This also runs when the fetch returned null, which leaves an empty view model
+                // here.
                 _topNotificationListAdapter.UpdateData(NotificationComeGoViewModel.AllAlertNotifications);
             }
             // The fetch may resume off the UI thread, so the badge view is set on the main thread.
@@ -437,7 +437,7 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
             var notificationModel = await NotificationDataManager.Instance.GetNotificationComeGoListViewModel(null);
             ThreadingUtils.ExecuteOnMainThread(() =>
             {
-                if (!ServiceOperationUtils.CheckIfShouldContinue(this) || notificationModel == null) return;
+                if (!ServiceOperationUtils.CheckIfShouldContinue(this) || notificationModel == null || _tabBarItems == null) return;
                 for (var i = 0; i < _tabBarItems.Count; i++)
                 {
                     var tabLayout = _tabLayout.GetTabAt(i);
