@@ -199,8 +199,9 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
             {
                 _below3NotificationListContainer.Visibility = ViewStates.Gone;
                 _allNotificationContainer.Visibility = ViewStates.Gone;
-                // The null check above does not guard this branch, so NotificationComeGoViewModel
-                // must be non-null here.
+                // The null check above does not guard this branch, so a null
+                // NotificationComeGoViewModel stops here.
+                if (NotificationComeGoViewModel == null) return;
                 _topNotificationListAdapter.UpdateData(NotificationComeGoViewModel.AllAlertNotifications);
             }
 
@@ -367,8 +368,8 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
                     .Select(x => x.TabId)
                     .First());
             
-            // Passed as a pager position, so this relies on tab ids matching page positions.
-            _viewPager.SetCurrentItem(newSelectedItem, true);
+            // The tab id is mapped to its page position before it is passed to the pager.
+            _viewPager.SetCurrentItem(_tabBarItems.FindIndex(x => x.TabId == newSelectedItem.ToString()), true);
         }
 
     private AndroidX.Fragment.App.Fragment GenerateFragment(ComeGoTabEnum type)
@@ -417,7 +418,7 @@ namespace TellaRa.Droid.Activities.ComeGo.Overview
 
     public void OnPageSelected(int position)
     { 
-       _selectedTabId = position;
+       _selectedTabId = int.Parse(_tabBarItems[position].TabId);
     }
 
         public void NotifyDataSetChanged()
