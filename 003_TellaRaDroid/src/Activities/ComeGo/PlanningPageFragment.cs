@@ -96,7 +96,14 @@ namespace TellaRa.Droid.Activities.ComeGo
 		public override async void OnResume()
 		{
 			base.OnResume();
-			await FetchAndBindData();
+			try
+			{
+				await FetchAndBindData();
+			}
+			catch (Exception)
+			{
+				// The entries keep their current visibility until the next resume or profile change.
+			}
 		}
 
 		private async Task FetchAndBindData()
