@@ -168,6 +168,8 @@ public class ComeGoPickupResponsibleEditFormActivity : AulaBaseAppCompatActivity
 
     private void DetachValidations()
     {
+        if (_viewModel == null)
+            return;
         _viewModel.ControlValidationManager.UnsubscribeValidation(_nameEditor);
         _viewModel.ControlValidationManager.UnsubscribeValidation(_recyclerViewValidationWrapper);
     }
