@@ -61,6 +61,11 @@ namespace TellaRa.Droid.Activities.ComeGo.TimesTab
             // Cleared once taken, so a later launch without NewIntent gets a null list rather than
             // a stale one.
             StaticStatusTypes = null;
+            if (_statusTypes == null)
+            {
+                Finish();
+                return;
+            }
 
             SetContentView(Resource.Layout.ComeGoStatusTypePicker_ChooseActivityLayout);
 
