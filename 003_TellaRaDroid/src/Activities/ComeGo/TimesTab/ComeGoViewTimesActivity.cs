@@ -230,7 +230,7 @@ namespace TellaRa.Droid.Activities.ComeGo.TimesTab
                 {
                     // A null or empty index means no new days were added, so the rows are not
                     // rebound.
-                    if (loadMoreIndex != null && loadMoreIndex.Any())
+                    if (loadMoreIndex != null && loadMoreIndex.Any() && _rvAdapter.ComeGoChildTableVM != null)
                     {
                         _rvAdapter.ComeGoChildTableVM.DaySchedules = _comeGoViewModel.PresenceDays;
                         // Only the newly added days need opening hours. Days already present keep
