@@ -116,9 +116,11 @@ namespace TellaRa.Droid.Activities.ComeGo.TimesTab
             var openingHours = await ParentsComeGoViewModel.GetOpeningHours(InstitutionCode, startOfDate, endOfDate);
             // Adds to the list in place, so holders keep seeing the entries gathered so far.
             _openingHours.AddRange(openingHours);
-            // Keeps one entry per date so overlapping ranges do not repeat a day. This assigns a
-            // new list, and holders made before this line keep the old instance.
-            _openingHours = _openingHours.DistinctByCustom(oh => oh.Date).ToList();
+            // Keeps one entry per date so overlapping ranges do not repeat a day. This refills the
+            // same list instance, so holders made earlier see the result.
+            var distinctOpeningHours = _openingHours.DistinctByCustom(oh => oh.Date).ToList();
+            _openingHours.Clear();
+            _openingHours.AddRange(distinctOpeningHours);
 
             // Rebinds the rows on the UI thread because the await may resume on another thread.
             ThreadingUtils.ExecuteOnMainThread(NotifyDataSetChanged);
