@@ -79,6 +79,25 @@ public class GuardianPresenceTests
     }
 
     [Fact]
+    public void ADayTurnedFromGoingHomeWithToPickupIsCheckedOnItsPickupTimes()
+    {
+        using var app = SignedInOnPresence();
+        app.Run("menu COME_GO_PLANNING_TITLE");
+        app.Run("tap parents_calendar_pick_up_and_arrival_times");
+        app.Run("row 0");
+        // Next week's Thursday: Lucas Berg takes her home, at 17.30 after closing (17.00).
+        app.Run("row ComeGo_ViewTimes_RecyclerView 10");
+        app.Run("dialog COME_GO_PRESENCE_TEMPLATE_EDIT_SINGLE_DAY");
+        Assert.Contains("COME_GO_WARNING_SPECIFIED_TIMES_OUTSIDE_OPENING_HOURS", app.Pick("dateTimeComeGoDetailTimesGoWithToValue", "17:30"));
+
+        // Picked up from 08.00 to 16.00 instead: within the opening hours, no warning.
+        app.Run("tap comeGoStatusTypeSelectableBoxContainer");
+        var day = app.Run("row 0");
+        Assert.Contains("[dateTimeComeGoDetailTimesPickupToValue]* \"16.00\"", day);
+        Assert.DoesNotContain("COME_GO_WARNING_SPECIFIED_TIMES_OUTSIDE_OPENING_HOURS", day);
+    }
+
+    [Fact]
     public void AChildIsReportedSickAndAbsentAndAVacationRequestIsAnswered()
     {
         using var app = SignedInOnPresence();

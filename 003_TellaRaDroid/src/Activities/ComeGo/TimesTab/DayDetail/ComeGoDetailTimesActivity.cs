@@ -1072,7 +1072,7 @@ namespace TellaRa.Droid.Activities.ComeGo.TimesTab.DayDetail
 				}
 			}
 
-			if (_goWithCheckOutContainer.IsVisible())
+			if (_goWithContainerView.IsVisible() && _goWithCheckOutContainer.IsVisible())
 			{
 				if (_goWithEndTimePicker.DateTime != null && _goWithStartTimePicker.DateTime != null)
 				{
