@@ -101,14 +101,23 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.ActivityEditForm
         }
 
         /// <summary>
-        /// If PageViewModel.LoadData throws, StopLoading is skipped and the progress bar stays
-        /// visible.
+        /// StopLoading runs even if PageViewModel.LoadData throws, so the progress bar is hidden.
         /// </summary>
         private async Task LoadData()
         {
             StartLoading();
-            await PageViewModel.LoadData();
-            StopLoading();
+            try
+            {
+                await PageViewModel.LoadData();
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                StopLoading();
+            }
         }
 
         private void CreateToolbar()
