@@ -58,9 +58,14 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.Overview.Filter.DepartmentAndGrou
         {
             base.OnCreate(savedInstanceState);
             // If the activity is recreated without a fresh NewIntent call, this value is null and
-            // SetPresenter throws.
+            // the activity finishes.
             PageViewModel = PageViewModelStatic;
             PageViewModelStatic = null;
+            if (PageViewModel == null)
+            {
+                Finish();
+                return;
+            }
             // The presenter is registered before the views are bound. Callbacks such as
             // ReloadListView before BindViews would hit a null _adapter.
             PageViewModel.SetPresenter(this);
