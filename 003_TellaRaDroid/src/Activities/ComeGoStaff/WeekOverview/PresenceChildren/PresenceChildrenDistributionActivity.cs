@@ -50,7 +50,12 @@ namespace TellaRa.Droid.Activities.ComeGoStaff.WeekOverview.PresenceChildren
 		{
 			base.OnCreate(savedInstanceState);
 
-			// Throws if the activity is created without NewIntent having set ModelStatic first.
+			// Closes the screen if the activity is created without NewIntent having set ModelStatic first.
+			if (ModelStatic == null)
+			{
+				Finish();
+				return;
+			}
 			_viewModel = new PresenceChildrenDistributionViewModel(ModelStatic.ShowingDate, this, ModelStatic.Dto, new ComeGoServiceManager());
 			// Cleared so the model is not held after the view model took it.
 			ModelStatic = null;
