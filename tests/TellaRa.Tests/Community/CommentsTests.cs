@@ -5,9 +5,9 @@ namespace TellaRa.Tests.Community;
 /// <summary>The comments of a post: listed with "load more", added, deleted and reported.</summary>
 public class CommentsTests
 {
-    private static TestApp OnTheComments()
+    private static TestApp OnTheComments(string data = "Community/community.json")
     {
-        var app = TestApp.Start("Community/community.json").SignIn();
+        var app = TestApp.Start(data).SignIn();
         app.Run("tap Overview");
         Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("Udflugt til skoven")), app.Screen);
         app.Run("tap \"Udflugt til skoven\"");
@@ -34,6 +34,21 @@ public class CommentsTests
         var sent = Assert.Single(TestApp.Backend.RequestsFor("comments.addComment"));
         Assert.Equal(("101", "Vi tager regntøj med", "100"), (sent["commentableItem[id]"], sent["content"], sent["creatorInstProfileId"]));
         Assert.Contains("\"Vi tager regntøj med\"", added);
+    }
+
+    [Fact]
+    public void ACommentTheServerRefusesKeepsItsTextAndTheSendButtonForAnotherTry()
+    {
+        var data = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(TestApp.Data("Community/community.json")));
+        data["methods"]["comments.addComment"] = Newtonsoft.Json.Linq.JObject.Parse("{\"$status\": {\"code\": 500, \"httpCode\": 500, \"message\": \"failed\"}}");
+        File.WriteAllText(TestApp.Data("Community/community.run.json"), data.ToString());
+        using var app = OnTheComments("Community/community.run.json");
+        app.Run("type editMessage Vi tager regntøj med");
+        Assert.Contains("MOBILE_GENERIC_ERROR_MESSAGE", app.Run("tap imgSendAttachedFile"));
+        var refused = app.Run("dialog ok");
+        Assert.Single(TestApp.Backend.RequestsFor("comments.addComment"));
+        Assert.Contains("\"Vi tager regntøj med\"", refused);
+        Assert.Matches("\\[imgSendAttachedFile\\]\\* \"MESSAGE_SEND_BUTTON\"(?! \\(disabled\\))", refused);
     }
 
     [Fact]

@@ -216,6 +216,15 @@ namespace TellaRa.Droid.Activities.Comments
                         _layoutManager.ScrollToPosition(_rvAdapter.GetPosition(result.ResultCommentIndexPath));
                     }
                 }
+                else
+                {
+                    // Restore the send label and re-apply the kept text so the editor re-evaluates
+                    // its send button state.
+                    _androidAulaMessageEditor.DisableButton(ThreadSubscriptionInfoViewModel.SEND_BTN_TXT);
+                    var keptText = _androidAulaMessageEditor.EditText.Text;
+                    _androidAulaMessageEditor.EditText.Text = keptText;
+                    _androidAulaMessageEditor.EditText.SetSelection(_androidAulaMessageEditor.EditText.Text?.Length ?? 0);
+                }
                 _progressbar.Visibility = ViewStates.Gone;
             });
         }
