@@ -58,8 +58,8 @@ namespace TellaRa.Droid.Activities.Common
             base.OnCreate(savedInstanceState);
 
             // The storage permission is asked for only when the OS major version is below 11.
-            // int.Parse throws if VersionString is not a plain integer, such as "10.1".
-            if (int.Parse(DeviceInfo.VersionString) < 11 &&
+            // Only the major part of the version is compared, so a value such as "10.1" counts as 10.
+            if (DeviceInfo.Version.Major < 11 &&
                 CheckSelfPermission(Android.Manifest.Permission.ReadExternalStorage) != Permission.Granted)
             {
                 RequestPermissions(new string[] { Android.Manifest.Permission.ReadExternalStorage }, REQUEST_READ_EXTERNAL_STORAGE);
