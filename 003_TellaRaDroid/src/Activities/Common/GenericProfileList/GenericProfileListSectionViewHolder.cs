@@ -11,6 +11,11 @@ namespace TellaRa.Droid.Activities.Common.GenericProfileList
 		/// </summary>
 		View _itemView;
 
+		/// <summary>
+		/// Layout params in use before the row was collapsed, restored when it is shown again.
+		/// </summary>
+		ViewGroup.LayoutParams _shownLayoutParameters;
+
 		protected TextView _textView { get; }
 		protected ImageView _imageView { get; }
 
@@ -32,10 +37,18 @@ namespace TellaRa.Droid.Activities.Common.GenericProfileList
 				_itemView != null)
 			{
 				_itemView.Visibility = ViewStates.Gone;
+				if (_shownLayoutParameters == null)
+					_shownLayoutParameters = _itemView.LayoutParameters;
 				// Zero-size layout params keep the hidden row from taking up space in the list.
 				_itemView.LayoutParameters = new ViewGroup.LayoutParams(0, 0);
 
 				return;
+			}
+			if (_itemView != null)
+			{
+				_itemView.Visibility = ViewStates.Visible;
+				if (_shownLayoutParameters != null)
+					_itemView.LayoutParameters = _shownLayoutParameters;
 			}
 			_textView.Text = role;
 		}
