@@ -299,7 +299,7 @@ namespace TellaRa.Droid.Activities.ContactsList
 
         /// <summary>
         /// Called again after every data load because the letters come from the current data. The
-        /// handler is added again on each call, so GetLocationOfChar builds up one extra
+        /// handler is removed before it is added again, so GetLocationOfChar keeps a single
         /// subscription per refresh.
         /// </summary>
         private void SetupFastScroller()
@@ -311,6 +311,7 @@ namespace TellaRa.Droid.Activities.ContactsList
                 alphabetItems.Add(alphabetItem);
             }
 
+            AlphabetItem.GetLocationOfChar -= _viewModel.GetPositionOfFirstCharacter;
             AlphabetItem.GetLocationOfChar += _viewModel.GetPositionOfFirstCharacter;
             _fastScroller.SetUpAlphabet(alphabetItems);
             _fastScroller.SetRecyclerView(_rvContactsList);
@@ -416,6 +417,15 @@ namespace TellaRa.Droid.Activities.ContactsList
         {
             base.OnStop();
             FilterProfileBarMessagingCenter.Unsubscribe(this);
+        }
+
+        public override void OnDestroyView()
+        {
+            if (_viewModel != null)
+            {
+                AlphabetItem.GetLocationOfChar -= _viewModel.GetPositionOfFirstCharacter;
+            }
+            base.OnDestroyView();
         }
     }
 }
