@@ -166,7 +166,9 @@ public class CreateMessageActivity : AulaBaseAppCompatActivity, IMustSelectInsti
     protected override void OnDestroy()
     {
         _backHandler?.Remove();
-        UnsetEventHandlers();
+        // _toolbar is null when OnCreate returned early, so no handlers were attached.
+        if (_toolbar != null)
+            UnsetEventHandlers();
         base.OnDestroy();
     }
 
