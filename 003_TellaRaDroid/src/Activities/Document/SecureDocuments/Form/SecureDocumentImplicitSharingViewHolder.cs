@@ -64,12 +64,13 @@ public class SecureDocumentImplicitSharingViewHolder : RecyclerView.ViewHolder
 
     public void SetData(IDocumentRecipient recipient)
     {
-        // The recipient is assigned before Checked is set. Setting Checked to a different value
-        // raises CheckedChange, and the handler then writes to this recipient rather than the
-        // previously bound one.
+        // The recipient is assigned before Checked is set. The CheckedChange handler is detached
+        // while Checked is set, so binding a row does not count as an edit.
         _implicitSharingInstitutionProfile = recipient;
 
         _nameLabel.Text = _implicitSharingInstitutionProfile.ResultText;
+        _canEditSwitch.CheckedChange -= OnCanEditChanged;
         _canEditSwitch.Checked = _implicitSharingInstitutionProfile.CanEdit;
+        _canEditSwitch.CheckedChange += OnCanEditChanged;
     }
 }
