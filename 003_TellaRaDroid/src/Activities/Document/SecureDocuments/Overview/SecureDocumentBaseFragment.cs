@@ -770,8 +770,11 @@ public abstract class SecureDocumentBaseFragment : AulaBaseFragment, IAulaNotifi
                 return;
             }
 
-            StartActivity(SecureDocumentShareWithFormActivity.NewIntent(Context,
-                new SecureDocumentSharingViewModel(internalDocumentDto)));
+            if (Activity != null)
+            {
+                StartActivity(SecureDocumentShareWithFormActivity.NewIntent(Context,
+                    new SecureDocumentSharingViewModel(internalDocumentDto)));
+            }
         }
 
         StopLoading();
