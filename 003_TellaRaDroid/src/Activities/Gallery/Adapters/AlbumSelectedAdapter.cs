@@ -41,8 +41,8 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
         public AlbumSelectedAdapter(AlbumDetailPageViewModel albumDetailPageViewModel)
         {
             _albumDetailPageViewModel = albumDetailPageViewModel;
-            // Data is filled once here; ItemCount reads SelectedMedia live, so the two can differ
-            // if the selection changes later.
+            // Data is filled once here; ItemCount reads its length, so later selection changes
+            // are not listed.
             Data = _albumDetailPageViewModel.SelectedMedia.Select(media => media.Value).ToArray();
         }
 
@@ -73,8 +73,8 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
         }
 
         /// <summary>
-        /// Returns 0 when the view model or its selection is null.
+        /// Returns 0 when Data is null.
         /// </summary>
-        public override int ItemCount => _albumDetailPageViewModel?.SelectedMedia?.Count ?? 0;
+        public override int ItemCount => Data?.Length ?? 0;
     }
 }
