@@ -67,8 +67,8 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
                     switch (args.Action)
                     {
                         case NotifyCollectionChangedAction.Add:
-                            var newItemsCount = args.NewItems != null ? args.NewItems.Count + 1 : 0;
-                            NotifyItemRangeInserted(args.NewStartingIndex, newItemsCount);
+                            var newItemsCount = args.NewItems != null ? args.NewItems.Count : 0;
+                            NotifyItemRangeInserted(args.NewStartingIndex + 1, newItemsCount);
                             break;
                         case NotifyCollectionChangedAction.Remove:
                             NotifyItemRangeRemoved(args.OldStartingIndex + 1, args.OldItems?.Count ?? 0);
@@ -351,7 +351,7 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
                 _sortingDropdownItems = _sortDropdownAdapter.SetSelected(sortType, _viewModel.SortOrder);
                 _sortDropdownAdapter.NotifyDataSetChanged();
                 HideSortFilterGreyArea();
-                SortChanged?.Invoke(_sortType, _viewModel.SortOrder);
+                SortChanged?.Invoke(sortType, _viewModel.SortOrder);
             });
         }
 
