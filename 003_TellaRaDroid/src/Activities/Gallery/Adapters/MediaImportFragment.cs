@@ -414,9 +414,8 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
 		
 		private void MediaPickerPlugin_OnFinishedPickingFiles(IMetaDataFileViewModel[] fileViewModels, Enums.AulaFilePickerEnum arg2)
 		{
-			// InsertDataToResult is async void and is not awaited; the visibility updates after it
-			// run first, and may run before the new files are added when the warning dialog is
-			// shown.
+			// InsertDataToResult is async void and is not awaited; when the warning dialog is shown
+			// the new files are added later, and InsertDataToResult updates the visibility again.
 			InsertDataToResult(fileViewModels);
 			UpdateSaveButtonVisibility();
 			_tooLargeImageLayout.SetVisibility(!AreAllImagesInValidSize);
@@ -442,6 +441,9 @@ namespace TellaRa.Droid.Activities.Gallery.Adapters
 			// dropped.
 			var mediaToAdd = fileList.OfType<IMediaFileViewModel>().Select(x => new AulaEditionMediaFileViewModel(x)).ToList();
 			_importMediaViewModel.MediaViewModelList.AddRange(mediaToAdd);
+			UpdateSaveButtonVisibility();
+			_tooLargeImageLayout.SetVisibility(!AreAllImagesInValidSize);
+			UpdateSelectManySectionVisibility();
 			
 			_newImportsAdapter.SetNewData(_importMediaViewModel.UploadList);
 		}
