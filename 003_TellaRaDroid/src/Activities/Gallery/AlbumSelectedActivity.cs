@@ -162,8 +162,10 @@ namespace TellaRa.Droid.Activities.Gallery
             _stressHelper.Run(async () =>
             {
                 // This cast assumes the screen was opened from an album; with the other view model
-                // type the result is null and the next calls fail.
+                // type the result is null and nothing is downloaded.
                 var fromAlbumViewModel = _albumDetailPageViewModel as AlbumDetailPageNavigatedFromAlbumViewModel;
+                if (fromAlbumViewModel == null)
+                    return;
                 var files = _mediaAdapter?.Data ?? [];
                 var links = fromAlbumViewModel.GetDownloadLinks(new System.Collections.ObjectModel.ObservableCollection<AulaMediaResultViewModel>(files));
 
