@@ -390,6 +390,7 @@ public class GalleryFragment : AulaBaseFragment, IAulaNotificationHandler, ICame
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
                     _albumAdapter.Albums.RemoveAt(deletedAlbumIndex);
+                    _albumAdapter.NotifyItemRemoved(deletedAlbumIndex);
                     // Keeps the view model's album list as a copy that matches the adapter after
                     // the removal.
                     _galleryOverviewViewModel.Albums = _albumAdapter.Albums?.ToList() ?? new List<AlbumViewModel>();
@@ -654,6 +655,7 @@ public class GalleryFragment : AulaBaseFragment, IAulaNotificationHandler, ICame
                     // point past the new, possibly shorter, list.
                     _gLayoutManager!.ScrollToPositionWithOffset(0, 0);
                     _albumAdapter!.Albums?.Clear();
+                    _albumAdapter.NotifyDataSetChanged();
                     _albumAdapter.AddAlbums(data);
                     _galleryOverviewViewModel.Albums = _albumAdapter.Albums?.ToList() ?? new List<AlbumViewModel>();
 
@@ -666,6 +668,7 @@ public class GalleryFragment : AulaBaseFragment, IAulaNotificationHandler, ICame
                 else
                 {
                     _albumAdapter!.Albums?.Clear();
+                    _albumAdapter.NotifyDataSetChanged();
                     _galleryOverviewViewModel.Albums = _albumAdapter!.Albums?.ToList() ?? new List<AlbumViewModel>();
                     _noAlbumTextView!.Visibility = ViewStates.Visible;
                 }
