@@ -40,9 +40,8 @@ namespace TellaRa.Droid.Activities.Gallery
             _items = items;
             _hideProfilePicture = hideProfilePicture;
 
-            // Totals are summed once here over all sections; UpdateData does not recompute them,
-            // so they keep the counts of the first item list. A null item list leaves both sums
-            // null, which hides the total row.
+            // Totals are summed here over all sections; UpdateData recomputes them for each new
+            // item list. A null item list leaves both sums null, which hides the total row.
             this._adultParticipants = _items?.Sum((RecipientsListByTypeEntity profile) =>
                 profile?.Entities?.Sum(entity => entity?.RecipientViewModel?.NumberOfAdultParticipants ?? 0));
             this._childParticipants = _items?.Sum((RecipientsListByTypeEntity profile) =>
@@ -54,6 +53,10 @@ namespace TellaRa.Droid.Activities.Gallery
         public void UpdateData(List<RecipientsListByTypeEntity> items)
         {
             _items = items;
+            this._adultParticipants = _items?.Sum((RecipientsListByTypeEntity profile) =>
+                profile?.Entities?.Sum(entity => entity?.RecipientViewModel?.NumberOfAdultParticipants ?? 0));
+            this._childParticipants = _items?.Sum((RecipientsListByTypeEntity profile) =>
+                profile?.Entities?.Sum(entity => entity?.RecipientViewModel?.NumberOfChildParticipants ?? 0));
             NotifyDataSetChanged();
         }
 
