@@ -168,6 +168,8 @@ namespace TellaRa.Droid.Activities.Login
 
             // Handlers are attached before InitLogin runs, so a completion or error raised during
             // initialisation is caught.
+            authManager.OnCompleted -= OnAuthCompleted;
+            authManager.OnError -= OnAuthError;
             authManager.OnCompleted += OnAuthCompleted;
             authManager.OnError += OnAuthError;
 
@@ -444,8 +446,18 @@ namespace TellaRa.Droid.Activities.Login
             _viewModel.ResetUsageCounters();
             _viewModel.CleanProfile();
             AuthenticationManager authManager = HttpClientManager.Instance.AuthenticationManager;
+            authManager.OnCompleted -= OnAuthCompleted;
+            authManager.OnError -= OnAuthError;
             authManager.OnCompleted += OnAuthCompleted;
             authManager.OnError += OnAuthError;
+        }
+
+        protected override void OnDestroy()
+        {
+            AuthenticationManager authManager = HttpClientManager.Instance.AuthenticationManager;
+            authManager.OnCompleted -= OnAuthCompleted;
+            authManager.OnError -= OnAuthError;
+            base.OnDestroy();
         }
 
         /// <summary>
