@@ -96,7 +96,8 @@ namespace TellaRa.Droid.Activities.Menu
             }).ToList();
 
             _bottomNavigation.SetInitialData(this);
-            // Runs on every resume and adds another handler each time.
+            // Runs on every resume; the handler is removed first so only one stays attached.
+            _bottomNavigation.OnItemClicked -= OnBottomBarViewItemClicked;
             _bottomNavigation.OnItemClicked += OnBottomBarViewItemClicked;
             // Posted so the data is applied after the view has been laid out.
             _bottomNavigation.Post(async () => await _bottomNavigation.SetData(NewOrderedItems));
