@@ -40,6 +40,10 @@ namespace TellaRa.Droid.Activities.Messages.MessageFolder
 			return fragment;
 		}
 
+		public MessageCreateNewFolderFragment()
+		{
+		}
+
 		public MessageCreateNewFolderFragment(IMessageFolderListItem folder)
 		{
 			StaticFolder = folder;
