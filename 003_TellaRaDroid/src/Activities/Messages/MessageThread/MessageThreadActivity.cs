@@ -104,6 +104,7 @@ namespace TellaRa.Droid.Activities.Messages.MessageThread
                 }
 
                 _messageThreadFragment.EndEditingMessage();
+                return;
             }
             else if (!await _messageThreadFragment.ShowSavingDraftWarning())
             {
