@@ -72,11 +72,13 @@ namespace TellaRa.Droid.Activities.Messages.MessageThread
 			
 			 itemView.Click += (a, c) =>
 			{
+				if (messageViewHolder.AdapterPosition < 0) return;
 				OnMessageViewHolderClicked(MessageData[messageViewHolder.AdapterPosition], messageViewHolder);
 			};
 
 			messageViewHolder.TvMessage.Click += (a, c) =>
 			{
+				if (messageViewHolder.AdapterPosition < 0) return;
 				OnMessageViewHolderClicked(MessageData[messageViewHolder.AdapterPosition], messageViewHolder);
 			};
 
