@@ -49,7 +49,7 @@ namespace TellaRa.Droid.Activities.Partials
 
             // The toast_container looked up in the activity is only used as the inflation parent
             // for layout parameters; if it is absent the inflate gets a null root.
-            var containerView = activity.LayoutInflater.Inflate(Resource.Layout.aula_toast, activity.FindViewById<Android.Widget.LinearLayout>(Resource.Id.toast_container));
+            var containerView = activity.LayoutInflater.Inflate(Resource.Layout.aula_toast, activity.FindViewById<Android.Widget.LinearLayout>(Resource.Id.toast_container), false);
             this.View = containerView;
             this.SetStyles(this.View, type);
 
