@@ -61,7 +61,7 @@ namespace TellaRa.Droid.Activities.Partials
         {
             // Matching is by NotificationId, not reference, so a different instance of the same
             // notification still removes the stored entry.
-            var notification = _notifications.FirstOrDefault(x => x.NotificationId == notificationViewModel.NotificationId);
+            var notification = _notifications?.FirstOrDefault(x => x.NotificationId == notificationViewModel.NotificationId);
             if (notification != null)
             {
                 _notifications.Remove(notification);
