@@ -34,6 +34,10 @@ namespace TellaRa.Droid.Activities.PersonalReferenceData.ViewOtherMasterData
         private OutOfBoundCatchingLinearLayoutManager _filterRecycleViewLayoutManager;
         private ViewOtherMasterDataFilteringAdapter _filterRecycleViewAdapter;
 
+        public ViewOtherMasterDataSortingFragment() : base()
+        {
+        }
+
         public ViewOtherMasterDataSortingFragment(ViewOtherMasterDataSortAndFilterViewModel sortingViewModel) : base()
         {
             _sortingViewModel = sortingViewModel;
@@ -49,6 +53,13 @@ namespace TellaRa.Droid.Activities.PersonalReferenceData.ViewOtherMasterData
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (_sortingViewModel == null)
+            {
+                // Recreated by the system without its view model, so the sheet cannot be shown.
+                ParentFragmentManager.BeginTransaction().Remove(this).CommitAllowingStateLoss();
+                return null;
+            }
+
             View view = inflater.Inflate(Resource.Layout.activity_view_other_master_data_sorting_fragment, container, false);
 
             _filterLabel = view.FindViewById<TextView>(Resource.Id.aula_lblFilter);
