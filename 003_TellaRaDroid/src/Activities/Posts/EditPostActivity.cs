@@ -224,7 +224,7 @@ namespace TellaRa.Droid.Activities.Posts
         {
             // Every handler attached in AttachEvents is detached here. Keep both lists in step
             // when adding events.
-            DetachEvents();
+            if (SendBtn != null) DetachEvents();
             base.OnDestroy();
         }
 
@@ -539,6 +539,7 @@ namespace TellaRa.Droid.Activities.Posts
             if (ProfileManager.Instance.Profile.InstitutionProfile.CommunicationBlock)
             {
                 SendBtn.Enabled = false;
+                DraftPostSaveKey = null;
                 return;
             }
 
