@@ -78,9 +78,9 @@ namespace TellaRa.Droid.Activities.Posts
                         NotificationType.Badge);
                         if (result.Success && ServiceOperationUtils.CheckIfShouldContinue(this))
                         {
-                           // The entry is removed by the position captured at tap time, and only
+                           // The entry captured at tap time is removed, and only
                            // after both requests and the check on this fragment pass.
-                           _notificationViewModels.RemoveAt(e.Position);
+                           _notificationViewModels.Remove(item);
                            _notificationListAdapter.UpdateData(_notificationViewModels);
                         }
                     }
