@@ -687,12 +687,15 @@ using Environment = System.Environment;
                 },
                 async (ctoken) =>
                 {
-                    // This branch runs off the main-thread helper, unlike the normal path below;
-                    // it touches views directly.
+                    // This branch, like the normal path below, touches views through the
+                    // main-thread helper.
                     if (ctoken.IsCancellationRequested)
                     {
-                        StopLoading();
-                        HideGoToTopToastr();
+                        ThreadingUtils.ExecuteOnMainThread(() =>
+                        {
+                            StopLoading();
+                            HideGoToTopToastr();
+                        });
                         return;
                     }
 
