@@ -119,6 +119,11 @@ namespace TellaRa.Droid.Activities.UserProfile.Consents
 
             if (_consentsVM.EditMode)
             {
+                instProfItem.AllOnRadioBtn.Visibility = ViewStates.Visible;
+                instProfItem.AllOffRadioBtn.Visibility = ViewStates.Visible;
+                instProfItem.AllOnOffTextTextView.Visibility = ViewStates.Visible;
+                instProfItem.AllOffTextView.Visibility = ViewStates.Visible;
+                instProfItem.AllOnTextView.Visibility = ViewStates.Visible;
                 instProfItem.AllOnOffTextTextView.Text = ConsentViewModel.TEXT_ALL;
                 instProfItem.AllOffTextView.Text = ConsentViewModel.TEXT_CONSENT_OFF;
                 instProfItem.AllOnTextView.Text = ConsentViewModel.TEXT_CONSENT_ON;
