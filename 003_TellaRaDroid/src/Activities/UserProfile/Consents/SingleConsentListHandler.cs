@@ -52,17 +52,21 @@ namespace TellaRa.Droid.Activities.UserProfile.Consents
                 if (convertView == null || convertView.Tag == null || convertView.Tag.GetType() != typeof(SingleConsentEditHolder))
                 {
                     convertView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.single_consent_edit_item_layout, parent, false);
-                    convertView.Tag = new SingleConsentEditHolder(convertView, position, thisConsent);
                 }
+                convertView.Tag = new SingleConsentEditHolder(convertView, position, thisConsent);
                 // This binding runs on every call, not just on inflate, so recycled rows pick up
                 // the current consent's values. Accept/decline consents get the single switch, and
                 // all others get the three class/year/institution switches.
                 convertView.Tag = CreateEditItem((SingleConsentEditHolder)convertView.Tag, thisConsent, !thisConsent.IsAcceptDeclineConsent);
-                // Visibility is only ever turned off here and never back on. A recycled row's
-                // visibility depends on what SetVisibility and the layout default leave in place.
+                // Hidden consents are turned off here and shown consents are turned back on, so a
+                // recycled row does not keep an earlier row's visibility.
                 if (thisConsent.IsShown == false)
                 {
                     Utils.Utils.SetVisibility(((SingleConsentEditHolder)convertView.Tag).ConsentLinearLayout, false);
+                }
+                else
+                {
+                    Utils.Utils.SetVisibility(((SingleConsentEditHolder)convertView.Tag).ConsentLinearLayout, true);
                 }
 
                 // This re-runs validation on bind so that a flagged consent shows its error again
@@ -87,6 +91,10 @@ namespace TellaRa.Droid.Activities.UserProfile.Consents
                 {
                     Utils.Utils.SetVisibility(((SingleConsentViewHolder)convertView.Tag).ConsentLinearLayout, false);
                 }
+                else
+                {
+                    Utils.Utils.SetVisibility(((SingleConsentViewHolder)convertView.Tag).ConsentLinearLayout, true);
+                }
             }
             return convertView;
         }
@@ -101,6 +109,7 @@ namespace TellaRa.Droid.Activities.UserProfile.Consents
             if (isLarge)
             {
                 consentItemHolder.ConsentDescriptionTextView.Text = thisConsent.ConsentDescription;
+                Utils.Utils.SetVisibility(consentItemHolder.ConsentDescriptionTextView, true);
                 Utils.Utils.SetVisibility(consentItemHolder.FirstConsentLinearLayout,
                     thisConsent.ShouldShowFirstLargeConsentSwitch);
                 Utils.Utils.SetVisibility(consentItemHolder.SecondConsentLinearLayout,
@@ -168,11 +177,11 @@ namespace TellaRa.Droid.Activities.UserProfile.Consents
                 Utils.Utils.SetVisibility(consentItemHolder.SmallConsentSwitch, false);
                 Utils.Utils.SetVisibility(consentItemHolder.ConsentTooltipButtonSmall, false);
                 Utils.Utils.SetVisibility(consentItemHolder.ConsentTooltipButtonLarge, true);
-                // The switch values are set before the listeners are attached, so this
+                // The listeners are detached before the switch values are set, so this
                 // programmatic update does not fire the change handlers.
+                RemoveConsentCheckedListener(consentItemHolder);
                 UpdateLargeSwitches(consentItemHolder, thisConsent);
-                // Each bind adds handlers again. These are removed only around a switch change, so
-                // rebinding the same holder can leave more than one subscription.
+                // The handlers were detached above, so each bind leaves a single subscription.
                 AddConsentCheckedListener(consentItemHolder);
 
                 thisConsent.ControlValidationManager.SubscribeValidation(consentItemHolder.FirstConsentSwitch, "FirstLargeConsentSwitch");
@@ -200,8 +209,11 @@ namespace TellaRa.Droid.Activities.UserProfile.Consents
             {
                 consentItemHolder.SmallConsentSwitch.Tag = consentItemHolder;
                 consentItemHolder.SmallConsentTextView.Text = thisConsent.ConsentDescription;
-                // Checked is set before CheckedChange is subscribed below, so this assignment does
+                Utils.Utils.SetVisibility(consentItemHolder.SmallConsentTextView, true);
+                Utils.Utils.SetVisibility(consentItemHolder.SmallConsentSwitch, true);
+                // Checked is set while CheckedChange is unsubscribed, so this assignment does
                 // not count as a user answer.
+                consentItemHolder.SmallConsentSwitch.CheckedChange -= SwSmallConsent_Click;
                 consentItemHolder.SmallConsentSwitch.Checked = thisConsent.SmallConsentSwitch;
                 SetSwitchColors(consentItemHolder.SmallConsentSwitch);
                 Utils.Utils.SetVisibility(consentItemHolder.LargeConsentTextLinearLayout, false);
@@ -209,8 +221,7 @@ namespace TellaRa.Droid.Activities.UserProfile.Consents
                 Utils.Utils.SetVisibility(consentItemHolder.ThirdConsentSwitch, false);
                 Utils.Utils.SetVisibility(consentItemHolder.SecondConsentSwitch, false);
                 Utils.Utils.SetVisibility(consentItemHolder.FirstConsentSwitch, false);
-                // The += runs on every bind of this holder, so the handler can be attached more
-                // than once.
+                // The handler was detached above, so this += leaves a single subscription.
                 consentItemHolder.SmallConsentSwitch.CheckedChange += SwSmallConsent_Click;
                 Utils.Utils.SetVisibility(consentItemHolder.ConsentTooltipButtonSmall, true);
                 Utils.Utils.SetVisibility(consentItemHolder.ConsentTooltipButtonLarge, false);
