@@ -42,19 +42,23 @@ class FrontPageSettingViewHolder : RecyclerView.ViewHolder
     internal void SetData(FrontPageSettingViewModelRow frontPageSettingViewModel, bool editMode, Action<FrontPageSettingConfigurationEnum> onItemClick = null)
     {
         FrontPageSettingViewModel = frontPageSettingViewModel;
+        ParentView.Click -= OnParentViewClick;
+        onClickAction = onItemClick;
 
         if (FrontPageSettingViewModel.Selectable && onItemClick != null)
         {
-            // A new Click handler is added on every SetData call. A recycled holder that is bound
-            // again keeps its earlier handlers as well.
-            ParentView.Click += (sender, ev) =>
-            {
-                // Value is a nullable that is read with .Value, so a selectable row must carry a
-                // value or this throws.
-                onItemClick(FrontPageSettingViewModel.Value.Value);
-            };
+            // A single Click handler is kept per holder. A recycled holder that is bound
+            // again replaces its earlier handler.
+            ParentView.Click += OnParentViewClick;
         }
         UpdateData(editMode);
+    }
+
+    private void OnParentViewClick(object sender, EventArgs ev)
+    {
+        // Value is a nullable that is read with .Value, so a selectable row must carry a
+        // value or this throws.
+        onClickAction?.Invoke(FrontPageSettingViewModel.Value.Value);
     }
     /// <summary>
     /// updates the states of the view model data, based on the in or off edit mode
