@@ -79,9 +79,14 @@ namespace TellaRa.Droid.Activities.UserProfile.MasterData
 
             // The static field is copied and then cleared, so each set of arguments is consumed
             // exactly once. If the activity is recreated without NewIntent being called again,
-            // _activityArguments is null and BindData fails.
+            // _activityArguments is null and the screen is closed.
             _activityArguments = StaticArguments;
             StaticArguments = null;
+            if (_activityArguments == null)
+            {
+                Finish();
+                return;
+            }
 
             CreateView();
             BindData();
