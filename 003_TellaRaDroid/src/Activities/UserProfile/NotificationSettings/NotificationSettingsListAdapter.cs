@@ -119,14 +119,14 @@ namespace TellaRa.Droid.Activities.UserProfile.NotificationSettings
         }
 
         /// <summary>
-        /// The second parameter is the view type, which GetItemViewType sets equal to the row
-        /// position. That is why it can index `_dataList` directly.
+        /// The second parameter is the view type, which GetItemViewType builds from the row
+        /// position and the edit mode. Halving it gives the row position used to index `_dataList`.
         /// </summary>
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int position)
         {
             // Reads the row's model at creation time. Switch state, spinner wiring and visibility
             // set below come from this model and are not refreshed by a later bind.
-            NotificationSettingsItemModel model = _dataList[position];
+            NotificationSettingsItemModel model = _dataList[position / 2];
             switch (model.Type)
             {
                 case NotificationSettingsItemType.OnboardingHeader:
@@ -239,14 +239,14 @@ namespace TellaRa.Droid.Activities.UserProfile.NotificationSettings
         }
 
         /// <summary>
-        /// Each row reports its own position as its view type, so every row gets its own view type
-        /// and the value handed to OnCreateViewHolder is really a position. Changing this to a
-        /// shared per-kind type would break the `_dataList[position]` lookup there and make holders
-        /// reused across rows.
+        /// Each row reports its position, doubled and combined with the edit mode, as its view type,
+        /// so every row gets its own view type per mode and the value handed to OnCreateViewHolder
+        /// encodes a position. Changing this to a shared per-kind type would break the
+        /// `_dataList[position / 2]` lookup there and make holders reused across rows.
         /// </summary>
         public override int GetItemViewType(int position)
         {
-            return position;
+            return position * 2 + (_viewModel.IsEditMode ? 1 : 0);
         }
 
         void SetupSpinner(Spinner spinner)
