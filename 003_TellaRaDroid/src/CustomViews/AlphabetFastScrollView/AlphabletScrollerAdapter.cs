@@ -33,9 +33,6 @@ namespace TellaRa.Droid.CustomViews.AlphabetFastScrollView
             if (holder is CharacterViewHolder charHolder)
             {
                 charHolder.BindData(_dataArray[position], position);
-                // A new handler is added on every bind, so a view that has been bound several
-                // times fires several times for one tap.
-                charHolder._textView.Click += (o, e) => { OnAlphabetItemClicked?.Invoke(_dataArray[position].Possition, position); };
             }
         }
 
@@ -44,7 +41,15 @@ namespace TellaRa.Droid.CustomViews.AlphabetFastScrollView
             View itemView;
             itemView = LayoutInflater.From(parent.Context)
                                      .Inflate(Resource.Layout.lyt_row_alphabet_item, parent, false);
-            return new CharacterViewHolder(itemView);
+            var charHolder = new CharacterViewHolder(itemView);
+            // The handler is added once per view and reads the current position on each tap.
+            charHolder._textView.Click += (o, e) =>
+            {
+                int position = charHolder.AdapterPosition;
+                if (position != RecyclerView.NoPosition)
+                    OnAlphabetItemClicked?.Invoke(_dataArray[position].Possition, position);
+            };
+            return charHolder;
         }
 
         public override int ItemCount => _dataArray.Count();
