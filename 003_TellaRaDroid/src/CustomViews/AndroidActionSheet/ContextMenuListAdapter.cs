@@ -43,21 +43,24 @@ namespace TellaRa.Droid.CustomViews.AndroidActionSheet
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             var item = GetItem(position);
-            // The click handler is attached only when the view is inflated, so it keeps the item
-            // from the first position it was built for; a recycled view passed in gets no handler.
+            // The click handler is attached only when the view is inflated; it reads the row's
+            // current position from the view's tag, which is set each time the view is bound.
             if (convertView == null)
             {
                 convertView = LayoutInflater.From(parent.Context)
                     .Inflate(Resource.Layout.context_menu_item, parent, false);
 
-                convertView.Click += delegate
+                convertView.Click += (sender, args) =>
                 {
-                    if (item != null)
+                    var current = GetItem((int)((View)sender).Tag);
+                    if (current != null)
                     {
-                        OnItemSelected?.Invoke(item);
+                        OnItemSelected?.Invoke(current);
                     }
                 };
             }
+
+            convertView.Tag = position;
 
             var textView = convertView.FindViewById<TextView>(Resource.Id.itemText);
             textView.Text = item?.Text;
