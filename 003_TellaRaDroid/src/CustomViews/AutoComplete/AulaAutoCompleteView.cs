@@ -231,7 +231,7 @@ namespace TellaRa.Droid.CustomViews.AutoComplete
                 // Suppresses exactly one search: clearing the text below fires TextChanged, which
                 // would otherwise start a new search and reopen the dropdown right after a
                 // selection.
-                ShouldNotMakeNextSearch = true;
+                ShouldNotMakeNextSearch = IsTypeAhead;
                 AutoCompleteTextField.Text = string.Empty;
                 AutoCompleteTextField.DismissDropDown();
                 OnDropdownShown?.Invoke(false);
@@ -243,7 +243,7 @@ namespace TellaRa.Droid.CustomViews.AutoComplete
             {
                 // Same one-shot suppression as for rows; the empty-text change that follows must
                 // not trigger a search.
-                ShouldNotMakeNextSearch = true;
+                ShouldNotMakeNextSearch = IsTypeAhead;
                 AutoCompleteTextField.Text = string.Empty;
                 AutoCompleteTextField.DismissDropDown();
                 OnDropdownShown?.Invoke(false);
@@ -288,10 +288,13 @@ namespace TellaRa.Droid.CustomViews.AutoComplete
                         });
                     }
 
-                    // Adapter data is replaced off the main thread here, and the adapter is
-                    // notified only later on the main thread in ShowDataAsync.
-                    adapter.Data.Clear();
-                    adapter.Data.AddRange(result);
+                    // Adapter data is replaced and the adapter notified together on the main thread.
+                    ThreadingUtils.ExecuteOnMainThread(() =>
+                    {
+                        adapter.Data.Clear();
+                        adapter.Data.AddRange(result);
+                        AulaAutoCompleteAdapter.NotifyDataSetChanged();
+                    });
                 }
                 
                 async Task ShowDataAsync(CancellationToken ctoken)
