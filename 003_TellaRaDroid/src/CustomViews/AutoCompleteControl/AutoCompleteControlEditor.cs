@@ -76,7 +76,7 @@ namespace TellaRa.Droid.CustomViews.AutoCompleteControl
         public AutoCompleteControlEditor(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             // The context-only constructor never creates _autoLabelingUtils, so OnAttachedToWindow
-            // throws for a view built that way.
+            // skips labeling for a view built that way.
             _autoLabelingUtils = new AutoLabelingUtils(this, context, attrs);
             Init();
         }
@@ -142,7 +142,7 @@ namespace TellaRa.Droid.CustomViews.AutoCompleteControl
         protected override void OnAttachedToWindow()
         {
             base.OnAttachedToWindow();
-            _autoLabelingUtils.OnAttachedToWindow(Parent, Resource.Id.autoCompleteTextField);
+            _autoLabelingUtils?.OnAttachedToWindow(Parent, Resource.Id.autoCompleteTextField);
         }
 
         public void SetupControl(AutoCompleteControlSelectionPageViewModel dataModel,
