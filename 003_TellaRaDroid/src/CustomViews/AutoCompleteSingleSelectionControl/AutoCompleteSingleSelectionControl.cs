@@ -94,22 +94,21 @@ namespace TellaRa.Droid.CustomViews.AutoCompleteSingleSelectionControl
         }
 
         /// <summary>
-        /// Setting true hides the button, but it also sets Enabled true, so the getter reports
-        /// Enabled, not "disabled".
+        /// Setting true hides and disables the button; setting false shows and enables it.
         /// </summary>
         public bool DisableClearButton
         {
-            get => _closeImageView.Enabled;
+            get => !_closeImageView.Enabled;
             set
             {
                 if (value)
                 {
-                    _closeImageView.Enabled = value;
+                    _closeImageView.Enabled = !value;
                     _closeImageView.Visibility = ViewStates.Gone;
                     return;
                 }
 
-                _closeImageView.Enabled = value;
+                _closeImageView.Enabled = !value;
                 _closeImageView.Visibility = ViewStates.Visible;
             }
         }
