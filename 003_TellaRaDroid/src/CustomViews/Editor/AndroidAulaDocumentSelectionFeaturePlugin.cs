@@ -28,7 +28,7 @@ namespace TellaRa.Droid.CustomViews.Editor
 
         public Action OnFinishedPickingSecureDocHandler;
 
-        private HandlingStressClickHelper _stressHandler = new HandlingStressClickHelper(new TimeSpan(2000));
+        private HandlingStressClickHelper _stressHandler = new HandlingStressClickHelper(TimeSpan.FromMilliseconds(2000));
 
         public AndroidAulaDocumentSelectionFeaturePlugin(Android.Content.Context context)
         {
