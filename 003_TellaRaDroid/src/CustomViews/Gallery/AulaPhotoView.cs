@@ -42,6 +42,7 @@ namespace TellaRa.Droid.CustomViews.Gallery
         private string _fileUrl;
         private IFileViewModel _fileViewModel;
         private ThumbnailSizeEnum _size;
+        private int _requestVersion;
 
         private Context _context;
         private AulaImageZoomGestureRecognizer _gestureClass;
@@ -85,7 +86,7 @@ namespace TellaRa.Droid.CustomViews.Gallery
 
         private void Init(Context context)
         {
-            _gestureClass = new AulaImageZoomGestureRecognizer(_singleTapAction);
+            _gestureClass = new AulaImageZoomGestureRecognizer(() => _singleTapAction?.Invoke());
             _gestureDetector = new GestureDetector(context, _gestureClass);
         }
 
@@ -168,6 +169,7 @@ namespace TellaRa.Droid.CustomViews.Gallery
             _size = size;
             // The url is stored before decoding, so a redraw decodes it once, not twice.
             _fileUrl = fileUrl;
+            var requestVersion = ++_requestVersion;
 
             Glide.With(this).Clear(this);
 
@@ -195,6 +197,7 @@ namespace TellaRa.Droid.CustomViews.Gallery
 
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
+                        if (requestVersion != _requestVersion) return;
                         if (!string.IsNullOrEmpty(localUrl))
                         {
                             if (IsOkToLoadImage)
