@@ -57,13 +57,15 @@ namespace TellaRa.Droid.CustomViews.Gallery
         public virtual void SetData(AulaMediaResultViewModel aulaFileResult = null, string imageUrl = null, ThumbnailSizeEnum size = ThumbnailSizeEnum.SMALL_THUMBNAIL)
         {
             // Pending images and other non-video, non-message media get the placeholder. The
-            // method returns before the last values are recorded, so a later call with the
+            // method clears the last recorded values before it returns, so a later call with the
             // finished file is not skipped.
             if (aulaFileResult != null && aulaFileResult.Status == FileStatusEnum.Pending)
             {
                 if (aulaFileResult.MediaType != MediaTypeEnum.Video && aulaFileResult.MediaType != MediaTypeEnum.Message)
                 {
                     SetPendingImagePlaceholder(aulaFileResult);
+                    _lastImageUrl = null;
+                    _lastAulaFileResult = null;
 
                     return;
                 }
