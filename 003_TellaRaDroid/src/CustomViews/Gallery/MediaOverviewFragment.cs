@@ -59,7 +59,11 @@ namespace TellaRa.Droid.CustomViews.Gallery
         /// </summary>
         public void OnImageClicked()
         {
-            // Throws if _position is outside the current list or the view model is null.
+            // Throws if _position is outside the current list; does nothing if the view model is null.
+            if (_mediaFilesPlayerOverviewPageViewModel is null)
+            {
+                return;
+            }
             if (!_mediaFilesPlayerOverviewPageViewModel.NotDisabledFiles.Value[_position].IsMediaPlayable)
             {
                 var layoutParams = new RelativeLayout.LayoutParams(
@@ -70,7 +74,7 @@ namespace TellaRa.Droid.CustomViews.Gallery
                 _aulaMediaControl.RequestFocus();
             }
             // The listener is invoked for both playable and non-playable items.
-            _listener.Invoke(_position);
+            _listener?.Invoke(_position);
         }
 
         public void SetData()
