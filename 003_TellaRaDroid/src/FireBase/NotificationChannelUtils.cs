@@ -37,7 +37,7 @@ namespace TellaRa.Droid.FireBase
             var channel = notificationManager.GetNotificationChannel(channelId);
 
             // Importance None means the user has blocked this channel in system settings.
-            return ((NotificationImportance)channel.Importance) != NotificationImportance.None;
+            return channel != null && ((NotificationImportance)channel.Importance) != NotificationImportance.None;
         }
 
         public static bool AreNotificationsEnabled(Context context)
