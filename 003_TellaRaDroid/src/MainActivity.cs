@@ -541,17 +541,14 @@ namespace TellaRa.Droid
                     {
                         // First() throws if ReadBottomTabData returned no items; here it never can
                         // be empty, since groups is always in the list.
-                        _currentViewItemId = _bottomNavigationItemDTOs.First().Id;
+                        _currentViewItemId = (forceChange && _currentViewItemId != null) ? _currentViewItemId : _bottomNavigationItemDTOs.First().Id;
                         EnableMessageSplitViewIfTablet(_currentViewItemId);
 
-                        // The outer forceChange test has no effect by itself: a selection happens
-                        // only on the first load, so a reorder keeps the current tab.
+                        // A selection happens on the first load and on a reorder; a reorder keeps
+                        // the current tab and marks it selected again.
                         if (forceChange || (_isTabBarLoaded == false))
                         {
-                            if (_isTabBarLoaded == false)
-                            {
-                                _bottomNavigationView?.SelectPreviousOrFirstItem();
-                            }
+                            _bottomNavigationView?.SelectPreviousOrFirstItem();
                         }
 
                         _isTabBarLoaded = true;
