@@ -44,7 +44,7 @@ namespace TellaRa.Droid.Utils
 
             // Only a negative last delta can trigger loading, so a list filled from the bottom
             // loads more when the user scrolls toward the top.
-            if (y < 0)
+            if (newState == RecyclerView.ScrollStateIdle && y < 0)
             {
                 // Example: 10 children shown from position 40 with 50 items gives 50 >= 50, so the
                 // end is reached.
