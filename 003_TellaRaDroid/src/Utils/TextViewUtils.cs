@@ -21,7 +21,7 @@ namespace TellaRa.Droid.Utils
             // Markers of the form @@digit@@ become spaces before measuring, so the width check
             // uses the text as it will be shown.
             var cleanedText = Regex.Replace(textToTruncate, @"@@[0-9]@@", " ", RegexOptions.Multiline).Trim();
-            while (textView.IsTruncatedWidth(cleanedText))
+            while (TextViewUtils.IsTruncatedWidth(textView, cleanedText))
             {
                 // Shortening always starts from the raw marked text with a growing count; the loop
                 // stops once shortening no longer changes the text.
