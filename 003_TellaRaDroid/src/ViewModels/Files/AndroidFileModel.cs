@@ -96,7 +96,7 @@ namespace TellaRa.Droid.ViewModels.Files
         /// <summary>
         /// FileSize in MB
         /// </summary>
-        public decimal FileSize => FileSizeProp / 1048576;
+        public decimal FileSize => (decimal)FileSizeProp / 1048576;
         /// <summary>
         /// Raw byte count. FileSize is derived from this value.
         /// </summary>
