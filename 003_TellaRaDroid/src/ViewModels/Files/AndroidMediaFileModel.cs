@@ -69,8 +69,11 @@ namespace TellaRa.Droid.ViewModels.Files
                 }
                 catch
                 {
-                    retriever.Release();
                     return null;
+                }
+                finally
+                {
+                    retriever.Release();
                 }
             }
         }
