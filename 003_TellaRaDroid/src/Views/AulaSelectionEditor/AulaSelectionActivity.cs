@@ -178,7 +178,7 @@ namespace TellaRa.Droid.Views.AulaSelectionEditor
             if (Arguments?.OnBeforeItemSelected != null)
             {
                 // When the pre-check delegate is missing, the result falls back to false.
-                selectedResult = await (Arguments?.OnBeforeItemSelected?.Invoke(_selectedItem) ?? Task.FromResult(false));
+                selectedResult = await (Arguments?.OnBeforeItemSelected?.Invoke(selectedItem) ?? Task.FromResult(false));
             }
             
             if (selectedResult && Arguments != null)
