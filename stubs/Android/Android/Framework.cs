@@ -58,6 +58,7 @@ namespace Android.App
         public bool IsAdded => Activity != null;
         public Dialog Dialog { get; private set; }
         public bool Cancelable { get; set; } = true;
+        public bool ShowsDialog { get; set; } = true;
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;

@@ -21,6 +21,10 @@ namespace TellaRa.Droid.Views.AulaSelectionEditor
 
         public List<SelectionTableDataGroup<ISelection>> Source { get; }
 
+        public AulaSelectionDialogFragment()
+        {
+        }
+
         public AulaSelectionDialogFragment(List<SelectionTableDataGroup<ISelection>> source)
         {
             this.Source = source;
@@ -29,10 +33,20 @@ namespace TellaRa.Droid.Views.AulaSelectionEditor
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Source == null)
+            {
+                ShowsDialog = false;
+                DismissAllowingStateLoss();
+            }
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (Source == null)
+            {
+                return null;
+            }
+
             var view = inflater.Inflate(Resource.Layout.fragment_selection_dialog, container, false);
 
             _selectionListView = view.FindViewById<SelectionListView.SelectionListView>(Resource.Id.fragment_selection_dialog_selectionView);
