@@ -49,9 +49,14 @@ namespace TellaRa.Droid.Views.AulaSelectionEditor
             base.OnCreate(savedInstanceState);
             // Takes the handed-over view model and clears the static so it is not held after this
             // activity owns it. If the activity is recreated from saved state with no fresh
-            // NewIntent call, this is null and the next line throws.
+            // NewIntent call, this is null and the activity finishes.
             this.PageViewModel = PageViewModelStatic;
             PageViewModelStatic = null;
+            if (this.PageViewModel == null)
+            {
+                Finish();
+                return;
+            }
             this.PageViewModel.SetPresenter(this);
             SetContentView(Resource.Layout.activity_multi_aula_selection);
             // Back presses go through the view model's GoBack rather than finishing directly, so
