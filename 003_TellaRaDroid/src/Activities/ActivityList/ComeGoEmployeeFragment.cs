@@ -35,7 +35,7 @@ namespace TellaRa.Droid.Activities.ActivityList
 			base.OnViewCreated(view, savedInstanceState);
             // The child transaction needs the container from the inflated view, so it runs in
             // OnViewCreated rather than OnCreate.
-            ChildFragmentManager.BeginTransaction().Replace(Resource.Id.activity_list_container, _overviewFragment).AddToBackStack(null).Commit();
+            ChildFragmentManager.BeginTransaction().Replace(Resource.Id.activity_list_container, _overviewFragment).Commit();
         }
 
         public void OnCameBackFromPinScreenFragment()
