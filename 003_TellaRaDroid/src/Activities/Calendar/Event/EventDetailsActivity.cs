@@ -854,10 +854,12 @@ namespace TellaRa.Droid.Activities.Calendar.Event
         private async Task GotoEditEvent()
         {
             ShowLoading(true);
-            // The loader is hidden before navigation whether or not the fetch worked. The edit
-            // form receives whatever this call returns.
+            // The loader is hidden before navigation whether or not the fetch worked. A failed
+            // reload gives null and the edit form is not opened.
             var eventDetailForEditForm = await _eventDetail.GetEventDetailWhenGoToEditForm(_viewEventInput.SelectedDateTime);
             ShowLoading(false);
+            if (eventDetailForEditForm == null)
+                return;
 
             var eventEditFormViewModel = new EventEditFormViewModel(eventDetailForEditForm, null);
             // Removing each handler before adding it keeps exactly one subscription on this view
