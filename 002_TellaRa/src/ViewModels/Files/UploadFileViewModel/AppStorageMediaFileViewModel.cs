@@ -26,9 +26,8 @@ public class AppStorageMediaFileViewModel : IMediaFileViewModel
         Name = fileInfo.Name;
         Extension = fileInfo.Extension;
         FileSizeInBytes = (ulong)fileInfo.Length;
-        // Whole megabytes by integer division, so anything under 1 MB reports 0; for example
-        // 3,500,000 bytes gives 3.
-        FileSize = fileInfo.Length / (1024 * 1024); //MB unit
+        // Megabytes with their fraction; for example 3,500,000 bytes gives about 3.34.
+        FileSize = (decimal)fileInfo.Length / (1024 * 1024); //MB unit
         
         ValidDimension = mediaFileViewModel.ValidDimension;
         IsPortrait = mediaFileViewModel.IsPortrait; 
