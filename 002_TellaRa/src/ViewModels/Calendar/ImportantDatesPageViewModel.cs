@@ -43,8 +43,8 @@ namespace TellaRa.ViewModels.Calendar
             var today = DateTime.Now.Date;
 
             // Scans forward from today in two-day windows for up to three months, stopping once
-            // ten entries are collected. Because each window starts on the previous end date, the
-            // boundary day is shared by two adjacent windows.
+            // ten entries are collected. Each window starts on the previous end date, which that
+            // window leaves out, so no day is shared by two adjacent windows.
             var fromDate = today;
             var endDate = today.AddMonths(3);
 
