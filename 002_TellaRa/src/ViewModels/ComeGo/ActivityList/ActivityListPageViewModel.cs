@@ -15,7 +15,7 @@ using TellaRa.ViewModels.ComeGo.ActivityList.ActivityEditForm;
 using TellaRa.ViewModels.ComeGo.ActivityList.Filtering;
 using I18NPortable;
 using ResultModel = TellaRa.Models.ComeGo.ActivityList.ActivityListResultModel;
-using ProfileMigratedEvent = TellaRa.Utils.MessagingCenter.FilterProfileBarMessagingCenter;
+using FilterProfileBarMessagingCenter = TellaRa.Utils.MessagingCenter.FilterProfileBarMessagingCenter;
 
 namespace TellaRa.ViewModels.ComeGo.ActivityList;
 
@@ -68,7 +68,7 @@ public class ActivityListPageViewModel : BaseViewModel
     /// </summary>
     ~ActivityListPageViewModel()
     {
-        ProfileMigratedEvent.Unsubscribe(this);
+        FilterProfileBarMessagingCenter.Unsubscribe(this);
 
         RefreshTaskScheduler?.Stop();
         RefreshTaskScheduler = null;
