@@ -184,7 +184,7 @@ public class CalendarServiceManager : GenericServiceManager<ICalendarService>, I
             return null;
         }
 
-        return new EmployeeVacationRegistrationOverviewViewModel((EventDetailsDto)response.Data,
+        return new EmployeeVacationRegistrationOverviewViewModel(response.Data,
             new ComeGoEmployeeDashboardWeekOverviewDomainService());
     }
 

@@ -740,7 +740,7 @@ public static class DateUtils
     public static int ToWeekMaskValueOnUI(this DayOfWeek dayOfWeek)
     {
         // Monday is 0 and Sunday is 6, for example Wednesday (3) minus Monday (1) gives 2.
-        return (int)(dayOfWeek == DayOfWeek.Sunday ? 6 : dayOfWeek - DayOfWeek.Monday);
+        return dayOfWeek == DayOfWeek.Sunday ? 6 : dayOfWeek - DayOfWeek.Monday;
     }
 
     public static string ToDurationFormat(this TimeSpan timeSpan)

@@ -148,7 +148,7 @@ namespace TellaRa.ViewModels
                     }
 
                 if (value != null) {
-                    result.AddRange((IEnumerable<FrontPageSettingViewModelRow>) value);
+                    result.AddRange(value);
                 }
             }
 

@@ -344,7 +344,7 @@ public class AdditionalMasterDataViewModel
             // The role is mapped to a number (Employee 1, Guardian 3, anything else 2) and
             // compared with the integer value of the current portal role. Child profiles are
             // always kept.
-            int currentPortalNumber = (int)(AdditionalMasterData[i].InstitutionProfile.Role == Enums.PortalRole.Employee ? 1 : AdditionalMasterData[i].InstitutionProfile.Role == Enums.PortalRole.Guardian ? 3 : 2);
+            int currentPortalNumber = AdditionalMasterData[i].InstitutionProfile.Role == Enums.PortalRole.Employee ? 1 : AdditionalMasterData[i].InstitutionProfile.Role == Enums.PortalRole.Guardian ? 3 : 2;
             if (currentPortalNumber != (int)ProfileManager.Instance.PortalRole && AdditionalMasterData[i].InstitutionProfile.Role != Enums.PortalRole.Child)
             {
                 AdditionalMasterData.RemoveAt(i--);

@@ -24,7 +24,7 @@ namespace TellaRa.ViewModels.ComeGo
             {
                 // Only the institution profile ids are passed on, and the overview list order
                 // decides the display order.
-                List<long> ids = profilenIds.Select(x => (long)x.InstitutionProfileId).ToList();
+                List<long> ids = profilenIds.Select(x => x.InstitutionProfileId).ToList();
 
                 List<ParentsDailyOverviewResultModel> dailyOverviews =  await ParentsComeGoViewModel.ComeGoServiceManager.GetDailyOverviewAndChildIds(ids);
 

@@ -369,7 +369,7 @@ namespace TellaRa.Droid.CustomViews.Attachment
          {
             // A null result is still reported, as a list holding a single null entry.
             var androidFileModel = file == null? null: AndroidMediaFileModel.Create(Uri.FromFile(new Java.IO.File(file.FilePath)), _redirectContext);
-            OnFinished(AulaFilePickerEnum.CloudFileOneDrive, new List<IMetaDataFileViewModel>{(IMetaDataFileViewModel)androidFileModel});
+            OnFinished(AulaFilePickerEnum.CloudFileOneDrive, new List<IMetaDataFileViewModel>{androidFileModel});
          });
       }
 

@@ -286,8 +286,8 @@ namespace TellaRa.Droid.Activities.Calendar.Event
             // More advanced text items
             var infoRecipientsGroupTextViewList = new List<Tuple<RecipientsGroupTextView, Drawable>>
                 {
-                    Tuple.Create(_tvMeetingAcceptedInvitees, GetDrawable(Resource.Drawable.widgetcalender_popup_checkmarks) as Drawable),
-                    Tuple.Create(_tvMeetingNotRespondedInvitees, GetDrawable(Resource.Drawable.widgetcalender_popup_cancel) as Drawable),
+                    Tuple.Create(_tvMeetingAcceptedInvitees, GetDrawable(Resource.Drawable.widgetcalender_popup_checkmarks)),
+                    Tuple.Create(_tvMeetingNotRespondedInvitees, GetDrawable(Resource.Drawable.widgetcalender_popup_cancel)),
                 };
 
             infoRecipientsGroupTextViewList.ForEach(x =>
