@@ -178,7 +178,7 @@ namespace TellaRa.CustomViews.AutoCompleteControl.SearchRecipients
         {
             // If every item in the section is already selected, the toggle deselects them all;
             // otherwise it selects them all.
-            var shouldSelect = Data[section].Data.All(x => SelectedData.Contains(x));
+            var shouldDeselect = Data[section].Data.All(x => SelectedData.Contains(x));
 
             // Only level-one rows are toggled; nested rows follow their parent through
             // OnEntitySelected.
@@ -187,7 +187,7 @@ namespace TellaRa.CustomViews.AutoCompleteControl.SearchRecipients
 
             for (var i = 0; i < dataIndices.Length; i++)
             {
-                await RowSelected(dataIndices[i], shouldSelect);
+                await RowSelected(dataIndices[i], shouldDeselect);
             }
         }
 
