@@ -42,10 +42,7 @@ namespace TellaRa.Droid.Activities.Gallery
 
             // Totals are summed here over all sections; UpdateData recomputes them for each new
             // item list. A null item list leaves both sums null, which hides the total row.
-            this._adultParticipants = _items?.Sum((RecipientsListByTypeEntity profile) =>
-                profile?.Entities?.Sum(entity => entity?.RecipientViewModel?.NumberOfAdultParticipants ?? 0));
-            this._childParticipants = _items?.Sum((RecipientsListByTypeEntity profile) =>
-                profile?.Entities?.Sum(entity => entity?.RecipientViewModel?.NumberOfChildParticipants ?? 0));
+            CountParticipants();
 
             _isItemClickable = isItemClickable;
         }
@@ -53,11 +50,16 @@ namespace TellaRa.Droid.Activities.Gallery
         public void UpdateData(List<RecipientsListByTypeEntity> items)
         {
             _items = items;
+            CountParticipants();
+            NotifyDataSetChanged();
+        }
+
+        private void CountParticipants()
+        {
             this._adultParticipants = _items?.Sum((RecipientsListByTypeEntity profile) =>
                 profile?.Entities?.Sum(entity => entity?.RecipientViewModel?.NumberOfAdultParticipants ?? 0));
             this._childParticipants = _items?.Sum((RecipientsListByTypeEntity profile) =>
                 profile?.Entities?.Sum(entity => entity?.RecipientViewModel?.NumberOfChildParticipants ?? 0));
-            NotifyDataSetChanged();
         }
 
         public override int SectionCount()
