@@ -537,11 +537,7 @@ namespace TellaRa.Droid.Activities.Calendar
             // ShowOrHideImportantDateTab applies the same rule again on each resume.
             if (DelegateAccessManager.Instance.CurrentDelegate == null && GroupManager.Instance.ChoosingGroup == null)
             {
-                _importantDateTab = new TabBarItem
-                {
-                    Text = "CALENDAR_IMPORTANT_DATE".Translate().ToUpper(),
-                    Fragment = new Lazy<Fragment>(() => ImportantDateFragment.GetInstance())
-                };
+                _importantDateTab = NewImportantDateTab();
                 _tabBarItems.Add(_importantDateTab);
             }
             var item4 = new TabBarItem
@@ -601,6 +597,12 @@ namespace TellaRa.Droid.Activities.Calendar
         }
         #endregion
 
+        static TabBarItem NewImportantDateTab() => new TabBarItem
+        {
+            Text = "CALENDAR_IMPORTANT_DATE".Translate().ToUpper(),
+            Fragment = new Lazy<Fragment>(() => ImportantDateFragment.GetInstance())
+        };
+
         void ShowOrHideImportantDateTab()
         {
             // If the tab was never created at startup, _importantDateTab is null. The lookup then
@@ -614,14 +616,7 @@ namespace TellaRa.Droid.Activities.Calendar
             {
                 // When the tab is re-added it goes to the end, after birthdays, not back to its
                 // original position.
-                if (_importantDateTab == null)
-                {
-                    _importantDateTab = new TabBarItem
-                    {
-                        Text = "CALENDAR_IMPORTANT_DATE".Translate().ToUpper(),
-                        Fragment = new Lazy<Fragment>(() => ImportantDateFragment.GetInstance())
-                    };
-                }
+                _importantDateTab ??= NewImportantDateTab();
                 _tabBarItems.Add(_importantDateTab);
             }
 
