@@ -29,6 +29,8 @@ public static class ValidatorManager
         // GetRuntimeProperties includes non-public and inherited properties, so attributes on any
         // of them are honoured.
         var properties = model.GetType().GetRuntimeProperties().ToList();
+        // Dependencies are looked up among all of the model's properties, not only the filtered ones.
+        var allProperties = properties;
 
         if (validateOnProperties.Length != 0)
             properties = properties.Where(p => validateOnProperties.Contains(p.Name)).ToList();
@@ -54,7 +56,7 @@ public static class ValidatorManager
 
                     // An attribute with dependencies runs only when at least one named bool
                     // property on the model is true.
-                    if (dependOnProperties is null or { Length: 0 } || HasRequiredProperties(dependOnProperties, model.GetType().GetRuntimeProperties(), model))
+                    if (dependOnProperties is null or { Length: 0 } || HasRequiredProperties(dependOnProperties, allProperties, model))
                         if (!await attribute.IsValid(value))
                         {
                             // Every failing attribute adds a message; Priority is stored with it,
@@ -129,6 +131,7 @@ public static class ValidatorManager
         // Same filter rule as Validate: null or empty means all properties.
         validateOnProperties = validateOnProperties ?? Array.Empty<string>();
         var properties = model.GetType().GetRuntimeProperties().ToList();
+        var allProperties = properties;
 
         if (validateOnProperties.Any())
         {
@@ -155,7 +158,7 @@ public static class ValidatorManager
                 {
                     var dependOnProperties = attribute.DependOnProperties;
 
-                    if (dependOnProperties == null || dependOnProperties.Length == 0 || HasRequiredProperties(dependOnProperties, model.GetType().GetRuntimeProperties(), model))
+                    if (dependOnProperties == null || dependOnProperties.Length == 0 || HasRequiredProperties(dependOnProperties, allProperties, model))
                         if (!await attribute.IsValid(value))
                         {
                             var errorMessage = attribute.GetErrorMessage(model, property);
