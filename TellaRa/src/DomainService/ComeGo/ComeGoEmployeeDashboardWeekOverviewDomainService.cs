@@ -114,10 +114,6 @@ namespace TellaRa.DomainService.ComeGo
 
         public string WeekNumberForDisplay(DateTime ShowingDate, DateTime DefaultDate = default)
         {
-            var culture = new CultureInfo("da-DK");
-            var calenderWeek = culture.Calendar;
-            var weekRule = culture.DateTimeFormat.CalendarWeekRule;
-            var firstWeeDay = culture.DateTimeFormat.FirstDayOfWeek;
             // Week number follows Danish rules (Monday start, first four-day week), whatever the
             // device culture; DefaultDate plays no part.
             return "PRESENCE_WEEK".Translate() + " " + ISOWeek.GetWeekOfYear(ShowingDate);
