@@ -1,6 +1,6 @@
 // Stand-in for the Android platform: the Java side of the swipe library (com.norderel.swipe) that
 // Com.Norderel.Swipe binds. SwipeLayout keeps its open state and tells its listeners;
-// BaseSwipeAdapter remembers which rows are open; the Java bodies of the item managers that 001's
+// BaseSwipeAdapter remembers which rows are open; the Java bodies of the item managers that its
 // bindings invoke through JNI run here, on the fields those bindings read.
 using Android.Content;
 using Android.Runtime;
