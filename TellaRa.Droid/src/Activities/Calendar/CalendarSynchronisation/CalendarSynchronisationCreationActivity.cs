@@ -71,10 +71,10 @@ namespace TellaRa.Droid.Activities.Calendar.CalendarSynchronisation
       _backHandler = new BackButtonPressedHandler(OnBackButtonPressed);
       OnBackPressedDispatcher.AddCallback(_backHandler);
 
-      // FetchData is async void and only builds the adapter after the event types load; the list
-      // stays empty until then, while SetUI runs at once.
-      FetchData();
+      // SetUI finds the list before FetchData, which builds the adapter once the event types load;
+      // a load that completes at once builds it right away. The list stays empty until then.
       SetUI();
+      FetchData();
     }
 
     protected override void OnDestroy()
