@@ -49,7 +49,7 @@ public static class ComeGoEmployeeWeekOverviewFilterOptionEnumHelper {
     public static PresenceStatusEnum ToPresenceStatus(this ComeGoEmployeeWeekOverviewFilterOptionEnum weekOverviewFilterValue) {
         switch (weekOverviewFilterValue) {
             case ComeGoEmployeeWeekOverviewFilterOptionEnum.Present:
-                return PresenceStatusEnum.NotPresent;
+                return PresenceStatusEnum.Present;
             case ComeGoEmployeeWeekOverviewFilterOptionEnum.Sick:
                 return PresenceStatusEnum.Sick;
             case ComeGoEmployeeWeekOverviewFilterOptionEnum.Vacation:
