@@ -134,8 +134,8 @@ namespace TellaRa.Droid.Activities.ComeGo.AbsenceTab
             _statusSwitch.Checked = true;
             _statusSwitch.CheckedChange += (sender, e) =>
             {
-                // _row comes from SetData; the switch is updated in SetData before _row, so that
-                // change writes through the index of the earlier binding.
+                // _row comes from SetData, which sets it before the switch, so a rebind writes the
+                // new row's own state into its own slot.
                 _vacationEntries.VacationActive[_row] = _statusSwitch.Checked;
                 // Thumb and track are tinted green/blue when on and red/pink when off; the tint
                 // changes only when the checked state changes.
@@ -150,9 +150,9 @@ namespace TellaRa.Droid.Activities.ComeGo.AbsenceTab
         {
             _isCreateMode = isCreateMode;
             _isEditMode = isEditMode;
+            _row = row;
             _statusSwitch.Checked = switchState;
             _statusSwitch.Text = name;
-            _row = row;
             SetEditState();
 
         }
