@@ -1,3 +1,5 @@
+using AndroidX.Fragment.App;
+using TellaRa.Droid.Activities.Onboarding.Policy;
 using TellaRa.Tests.App;
 
 namespace TellaRa.Tests.Session;
@@ -155,5 +157,18 @@ public class ProfileAndSettingsTests
         app.Run("dialog positive");
         Assert.Equal("LoginActivity", app.Top);
         Assert.NotEmpty(TestApp.Backend.RequestsFor("notifications.unregisterDevice"));
+    }
+
+    [Fact]
+    public void APolicyPageThatAndroidBringsBackByItsTypeMakesWayForTheGeneralTerms()
+    {
+        using var app = OpenProfilePage();
+        app.Run("tap PROFILE_MENU_GENERALTERMS");
+        // Android recreates a fragment from its type name alone, e.g. after the dark mode changed.
+        app.Phone.OnMain(() => ((FragmentActivity)app.Phone.Top).SupportFragmentManager.BeginTransaction().Add(Droid.Resource.Id.policy_fragment,
+            Fragment.Instantiate(app.Phone.Top, typeof(PolicyFragment).AssemblyQualifiedName)).Commit());
+
+        Assert.Contains("Persondatapolitik for Nordby Skole(Nordby Skole)  og Persondatapolitik for Nordby SFO", app.Screen);
+        Assert.Single(app.Phone.OnMain(() => ((FragmentActivity)app.Phone.Top).SupportFragmentManager.Fragments));
     }
 }

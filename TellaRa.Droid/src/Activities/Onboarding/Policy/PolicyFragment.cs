@@ -42,6 +42,10 @@ namespace TellaRa.Droid.Activities.Onboarding.Policy
 		private HandlingStressClickHelper _stressClickHelper =
 			new HandlingStressClickHelper();
 
+        public PolicyFragment()
+        {
+        }
+
         public PolicyFragment(OnboardingViewModel onboardingViewModel, bool isFromProfile = false)
         {
             _onboardingViewModel = onboardingViewModel;
@@ -50,6 +54,13 @@ namespace TellaRa.Droid.Activities.Onboarding.Policy
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (_onboardingViewModel == null)
+            {
+                // Recreated by the system without its view model, so the page cannot be shown.
+                ParentFragmentManager.BeginTransaction().Remove(this).CommitAllowingStateLoss();
+                return null;
+            }
+
             var fragmentLayout = inflater.Inflate(Resource.Layout.onboarding_step_2_layout, container, false);
             PolicyScrollView = fragmentLayout.FindViewById<ScrollView>(Resource.Id.policyScrollView);
             _progressBarOverlay = fragmentLayout.FindViewById<RelativeLayout>(Resource.Id.progressBarOverlay);
