@@ -1,3 +1,5 @@
+using AndroidX.Fragment.App;
+using TellaRa.Droid.Activities.PersonalReferenceData.ViewOtherMasterData;
 using TellaRa.Tests.App;
 
 namespace TellaRa.Tests.Session;
@@ -28,6 +30,23 @@ public class PersonalReferenceDataTests
         app.Run("tap CONTACT_LIST_FILTER_ALL_CHILDREN");
         Assert.Contains("\"Telefon til afhentning\"", app.Run("row recycler_view 0"));
         Assert.Equal("201", TestApp.Backend.RequestsFor("profiles.getAdditionalDataResponsesByInstitutionProfileIds").Last()["institutionProfileIds[]"]);
+    }
+
+    [Fact]
+    public void AFilterSheetThatAndroidBringsBackByItsTypeMakesWayAndTheAnswersStillFilter()
+    {
+        using var app = TestApp.Start("Session/employee.json", staffApp: true).SignIn();
+        app.Run("tap \"Personal reference data\"");
+        Pick(app, "autoCompleteEditText 3", "3.A (Nordby Skole)");
+        Pick(app, "viewOtherMasterDataQuestion e", "Må fotograferes");
+        app.Run("tap viewOtherMasterDataSubmit");
+        // Android recreates a fragment from its type name alone, e.g. after the dark mode changed.
+        app.Phone.OnMain(() => ((FragmentActivity)app.Phone.Top).SupportFragmentManager.BeginTransaction().Add(Droid.Resource.Id.viewOtherMasterDataSheet,
+            Fragment.Instantiate(app.Phone.Top, typeof(ViewOtherMasterDataFilteringFragment).AssemblyQualifiedName)).Commit());
+
+        app.Run("tap viewOtherMasterDataFilterButton");
+        app.Run("tap CONTACT_LIST_FILTER_GUARDIAN");
+        Assert.Equal("guardian", TestApp.Backend.RequestsFor("personalReferenceData.getPersonalReferenceDataAdditionalDataAnswer").Last()["filter"]);
     }
 
     /// <summary>Types into a search field and taps the found row once the search has shown it.</summary>

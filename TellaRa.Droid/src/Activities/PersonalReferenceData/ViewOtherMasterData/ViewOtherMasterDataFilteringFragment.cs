@@ -30,9 +30,13 @@ namespace TellaRa.Droid.Activities.PersonalReferenceData.ViewOtherMasterData
         public event Action OnFilteringChanged;
         public event Action OnFilteringShouldBeClosed;
 
+        public ViewOtherMasterDataFilteringFragment() : base()
+        {
+        }
+
         /// <summary>
-        /// The view model is passed in the constructor and no parameterless constructor exists
-        /// here, so the fragment relies on its creator keeping that instance.
+        /// The view model is passed in the constructor, so a fragment that the system recreates
+        /// through the parameterless one has none and takes itself away.
         /// </summary>
         public ViewOtherMasterDataFilteringFragment(ViewOtherMasterDataSortAndFilterViewModel filterViewModel) : base()
         {
@@ -46,6 +50,13 @@ namespace TellaRa.Droid.Activities.PersonalReferenceData.ViewOtherMasterData
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (_filterViewModel == null)
+            {
+                // Recreated by the system without its view model, so the sheet cannot be shown.
+                ParentFragmentManager.BeginTransaction().Remove(this).CommitAllowingStateLoss();
+                return null;
+            }
+
             View view = inflater.Inflate(Resource.Layout.activity_view_other_master_data_filer_fragment, container, false);
 
             _recycleView = view.FindViewById<RecyclerView>(Resource.Id.recyclerview);
