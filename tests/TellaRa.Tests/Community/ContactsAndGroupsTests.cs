@@ -1,4 +1,7 @@
 using Android.App;
+using AndroidX.Fragment.App;
+using TellaRa.Droid.Activities.ContactsList;
+using TellaRa.Droid.Activities.ContactsList.OverView;
 using TellaRa.Tests.App;
 
 namespace TellaRa.Tests.Community;
@@ -34,6 +37,22 @@ public class ContactsAndGroupsTests
         var otherGroup = app.Run("wait 1000");
         Assert.Equal("302", TestApp.Backend.RequestsFor("profiles.getContactList").Last()["groupId"]);
         Assert.Contains("Olga Nielsen", otherGroup);
+    }
+
+    [Fact]
+    public void ASortPanelThatAndroidBringsBackByItsTypeMakesWayAndTheListStillSorts()
+    {
+        using var app = TestApp.Start("Community/community.json").SignIn();
+        app.Run("tap Contacts");
+        // Android recreates a fragment from its type name alone, e.g. after the dark mode changed.
+        app.Phone.OnMain(() => ((FragmentActivity)app.Phone.Top).SupportFragmentManager.Fragments.OfType<ContactListOverviewFragment>().Single()
+            .ChildFragmentManager.BeginTransaction().Add(Droid.Resource.Id.ll_sort_and_filter,
+                Fragment.Instantiate(app.Phone.Top, typeof(ContactListOverviewSortingAndFilteringFragment).AssemblyQualifiedName)).Commit());
+
+        app.Run("tap bt_filter");
+        app.Run("tap CONTACT_LIST_SORT_BIRTHDAY");
+        app.Run("wait 1000");
+        Assert.Equal("birthday", TestApp.Backend.RequestsFor("profiles.getContactList").Last()["field"]);
     }
 
     [Fact]

@@ -33,6 +33,10 @@ namespace TellaRa.Droid.Activities.ContactsList.OverView
 		private ContactListFilterAdapter _adapter;
         private int _traverseBeforeId;
 
+		public ContactListOverviewSortingAndFilteringFragment()
+		{
+		}
+
         /// <summary>
         /// traverseBeforeId is the view that screen readers should reach after this panel's lists
         /// and labels.
@@ -50,6 +54,13 @@ namespace TellaRa.Droid.Activities.ContactsList.OverView
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
+			if (viewModel == null)
+			{
+				// Recreated by the system without its view model, so the panel cannot be shown.
+				ParentFragmentManager.BeginTransaction().Remove(this).CommitAllowingStateLoss();
+				return null;
+			}
+
 			// Inflated without attaching, since the fragment manager adds the returned view to the
 			// container.
 			View rootView = inflater.Inflate(Resource.Layout.Sort_And_Filter_Overview, container, false);
