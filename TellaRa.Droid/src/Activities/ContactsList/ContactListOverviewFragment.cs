@@ -64,6 +64,14 @@ namespace TellaRa.Droid.Activities.ContactsList
         private bool _isFromContactList;
         protected override string MainModuleType => "contacts";
 
+        /// <summary>
+        /// The system recreates the tab through this one, with the value that MainActivity creates
+        /// it with, so the master data that a contact opens keeps custody and sharing hidden.
+        /// </summary>
+        public ContactListOverviewFragment() : this(true)
+        {
+        }
+
         public ContactListOverviewFragment(bool isFromContactList)
         {
             _isFromContactList = isFromContactList;
