@@ -79,7 +79,14 @@ namespace TellaRa.Utils
 
 		protected override void RemoveItem(int index)
 		{
-			MainThread.BeginInvokeOnMainThread(() => base.RemoveItem(index));
+			// The index is of the state the caller sees; work posted before may have moved the item.
+			T item = this[index];
+			MainThread.BeginInvokeOnMainThread(() =>
+			{
+				int current = IndexOf(item);
+				if (current >= 0)
+					base.RemoveItem(current);
+			});
 		}
 
 		public override void RemoveRange(IEnumerable<T> collection)

@@ -1,6 +1,8 @@
 using TellaRa.Enums.CloudStorageIntegration;
 using TellaRa.Enums.Gallery;
+using TellaRa.Utils;
 using TellaRa.Utils.Files;
+using Microsoft.Maui.ApplicationModel;
 
 namespace TellaRa.Tests.Media;
 
@@ -35,5 +37,18 @@ public class MediaFileRulesTests
         Assert.Equal(CloudStorageService.OneDrive, CloudStorageServiceEnumHelpers.ToCloudStorageServiceEnum("OneDrive"));
         Assert.Equal(CloudStorageService.Unknown, CloudStorageServiceEnumHelpers.ToCloudStorageServiceEnum("Dropbox"));
         Assert.Equal("Google Drive", CloudStorageService.GoogleDrive.ToCloudStorageServiceString());
+    }
+
+    [Fact]
+    public async Task AlbumMediasRemovedOffTheMainThreadBeforeItRunsAreTheOnesRemoved()
+    {
+        var medias = new MainThreadRangeObservableCollection<string>(new List<string> { "a", "b", "c" });
+        using var busy = new ManualResetEventSlim();
+        MainThread.BeginInvokeOnMainThread(() => busy.Wait());
+        medias.Remove("a");
+        medias.Remove("b");
+        busy.Set();
+        await MainThread.InvokeOnMainThreadAsync(() => { });
+        Assert.Equal(new[] { "c" }, medias);
     }
 }
