@@ -83,6 +83,7 @@ public class EventTests
         Assert.Contains("SUCCESS_TOAST_EVENT_UPDATE", app.Run("tap btnToolbarSave"));
         var update = Assert.Single(TestApp.Backend.RequestsFor("calendar.updateSimpleEvent"));
         Assert.Equal(("Skovtur i Dyrehaven", "601"), (update["title"], update["eventId"]));
+        Assert.Equal(Day(1).ToString("yyyy-MM-dd"), update["responseDeadline"]);
         Assert.Equal(new[] { "100", "110", "120" }, update.All("inviteeIds[]"));
 
         app.Run("tap btnMoreOptions");

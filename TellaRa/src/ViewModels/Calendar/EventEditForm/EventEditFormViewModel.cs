@@ -134,8 +134,8 @@ namespace TellaRa.ViewModels.Calendar.EventEditForm
             // from the creator's own calendar.
             AddToInstitutionCalendar = _eventViewModel is { HideInOwnCalendar: false, AddedToInstitutionCalendar: true };
             HideInOwnCalendar = _eventViewModel.HideInOwnCalendar;
-            ResponseDeadline = _eventViewModel.ResponseDeadline;
             IsResponseDeadlineEnabled = _eventViewModel.ResponseDeadline.HasValue;
+            ResponseDeadline = _eventViewModel.ResponseDeadline;
             DoRequestNumberOfParticipants = eventViewModel.DoRequestNumberOfParticipants;
             
             // In a group dashboard the recipients of an edited event are locked so none can be
