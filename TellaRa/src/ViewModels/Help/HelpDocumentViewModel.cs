@@ -22,11 +22,7 @@ namespace TellaRa.ViewModels.Help
         public static string TextTitleSafeFile => "HELP_GUIDE_TITLE_CREATE_SAFE_FILE".Translate();
         public static string TextSafeFile => "HELP_GUIDE_CREATE_SAFE_FILE".Translate();
         public static string TextTitleSort => "HELP_GUIDE_TITLE_SORT".Translate();
-        /// <summary>
-        /// Reuses the safe-file key, so the sort entry shows the same body text as the safe-file
-        /// entry.
-        /// </summary>
-        public static string TextSort => "HELP_GUIDE_CREATE_SAFE_FILE".Translate();
+        public static string TextSort => "HELP_GUIDE_SORT".Translate();
         public static string TextTitleShareWith => "HELP_GUIDE_TITLE_SHARE_WITH".Translate();
         public static string TextShareWith => "HELP_GUIDE_SHARE_WITH".Translate();
         public static string TextShareWithBold => "HELP_GUIDE_SHARE_WITH_BOLD".Translate();
