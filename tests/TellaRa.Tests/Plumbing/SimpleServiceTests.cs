@@ -69,4 +69,22 @@ public class SimpleServiceTests
         Assert.Equal(SimpleService.NoResponseCode, broken.Status.HttpCode);
         Assert.NotNull(broken.Status.Exception);
     }
+
+    [Fact]
+    public async Task CachedGetOfAnotherQueryAsksTheServerAgain()
+    {
+        var port = FreePort();
+        using var listener = new HttpListener();
+        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Start();
+        var service = new RequestCachingService();
+        var url = new AulaUrl(7, $"http://127.0.0.1:{port}/api/v22/?method=items.getItem");
+
+        var served = Answer(listener, 200, "{\"status\":{\"code\":0,\"message\":\"OK\"},\"data\":{\"id\":5,\"name\":\"x\"}}");
+        Assert.Equal("x", (await service.GetAndCacheRequest<Item>(url, new { ItemId = 5 })).Data.Name);
+        await served;
+        served = Answer(listener, 200, "{\"status\":{\"code\":0,\"message\":\"OK\"},\"data\":{\"id\":6,\"name\":\"y\"}}");
+        Assert.Equal("y", (await service.GetAndCacheRequest<Item>(url, new { ItemId = 6 })).Data.Name);
+        Assert.Equal("/api/v22/?method=items.getItem&itemId=6", (await served).url);
+    }
 }

@@ -32,13 +32,14 @@ public class RequestCachingService : SimpleService
         AulaServiceResponse<T> rettype;
         AulaServiceResponse<T> response = null;
         
-        // Cache is keyed by url.Url alone, so calls with different queryObject values share one
-        // entry.
-        if (!forceRefresh && (!Barrel.Current.IsExpired(key: url.Url)) && Barrel.Current.Exists(key: url.Url))
+        // The key includes the query, so calls with different queryObject values get separate
+        // entries.
+        string cacheKey = GetFullQuery(url, queryObject).Url;
+        if (!forceRefresh && (!Barrel.Current.IsExpired(key: cacheKey)) && Barrel.Current.Exists(key: cacheKey))
         {
             response =
                 Barrel.Current
-                    .Get<AulaServiceResponse<T>>(key: url.Url);
+                    .Get<AulaServiceResponse<T>>(key: cacheKey);
         }
         try
         {
@@ -50,8 +51,8 @@ public class RequestCachingService : SimpleService
                 {
                     // Only successful replies are stored; Empty first drops any old entry under
                     // the same key.
-                    Barrel.Current.Empty(url.Url); // Clear existing cached response.
-                    Barrel.Current.Add(key: url.Url, data: response,
+                    Barrel.Current.Empty(cacheKey); // Clear existing cached response.
+                    Barrel.Current.Add(key: cacheKey, data: response,
                         expireIn: TimeSpan.FromDays(days));
                 }
             }
