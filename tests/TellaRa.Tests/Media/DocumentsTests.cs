@@ -88,6 +88,16 @@ public class DocumentsTests
     }
 
     [Fact]
+    public void ACommonFileWithoutAFileIsListedAndOpensNothing()
+    {
+        const string page = "\"commonFiles.getCommonFiles?page=0\": {\n   \"totalCount\": 5,\n   \"commonFiles\": [";
+        using var app = StartSignedIn(data => data.Replace(page, page + "{ \"id\": 809, \"title\": \"Aarsplan\", \"created\": \"2026-03-12T09:00:00\" },"));
+        app.Run("tap \"Documents\"");
+        Assert.Contains("#0 \"Aarsplan\"", app.Run("tap \"DOCUMENTS_TYPES_COMMON_FILES_TITLE\""));
+        Assert.DoesNotContain("left the app", app.Run("tap \"Aarsplan\""));
+    }
+
+    [Fact]
     public void ACommonFileFoundByTheGlobalSearchOpensTheSameFile()
     {
         using var app = StartSignedIn();

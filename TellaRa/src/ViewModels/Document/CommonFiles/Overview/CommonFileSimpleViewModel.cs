@@ -46,7 +46,7 @@ namespace TellaRa.ViewModels.Document.CommonFiles.Overview
             return CommonFileDto.Title + (CommonFileDto.IsDataPolicy ? $" ({"DOCUMENTS_DATA_POLICY".Translate()})" : "");
         }
 
-        public bool IsEnabledBasedOnScanStatus => AttachmentDomainService.IsScanningStatusAvailableOrBypassed(ScanningStatus);
-        public bool ShouldShowScanningBlockedSection => AttachmentDomainService.IsScanningStatusBlocked(CommonFileDto.Attachment.File.ScanningStatus);
+        public bool IsEnabledBasedOnScanStatus => HasFile && AttachmentDomainService.IsScanningStatusAvailableOrBypassed(ScanningStatus);
+        public bool ShouldShowScanningBlockedSection => HasFile && AttachmentDomainService.IsScanningStatusBlocked(CommonFileDto.Attachment.File.ScanningStatus);
     }
 }
