@@ -128,10 +128,10 @@ namespace TellaRa.Droid.Activities.Messages
             // there is nothing to act on, so the tap is ignored.
             if (_messageViewModel == null) return;
             var moreOptions = AddImageResourcesToMoreOptions(_messageViewModel.GetDropdownPickerModelMessageMoreOptions());
-            // The view model is read again when an option is chosen, after the menu was shown. If
-            // the row is rebound while the menu is open, the action applies to the newly bound
-            // message.
-            AndroidActionSheet.ShowContextMenu((View)sender, moreOptions.ToList(), action => MoreOptionSelectedHandler(_messageViewModel, action));
+            // The view model is kept when the menu is shown, so if the row is rebound while the
+            // menu is open, the chosen action still applies to the message whose menu it is.
+            var messageViewModel = _messageViewModel;
+            AndroidActionSheet.ShowContextMenu((View)sender, moreOptions.ToList(), action => MoreOptionSelectedHandler(messageViewModel, action));
         }
 
         private SimpleDropdownPickerModel<MessageMoreOption>[] AddImageResourcesToMoreOptions(SimpleDropdownPickerModel<MessageMoreOption>[] moreOptions)
@@ -161,7 +161,7 @@ namespace TellaRa.Droid.Activities.Messages
             switch (action)
             {
                 case MessageMoreOption.Edit:
-                    OnEditMessageSelect();
+                    OnEditMessageSelect(messageViewModel);
                     break;
 
                 case MessageMoreOption.Delete:
@@ -183,9 +183,9 @@ namespace TellaRa.Droid.Activities.Messages
                 await _parentFragment.ForwardThreadOrSingleMessageHandler(messageViewModel);
         }
 
-        private void OnEditMessageSelect()
+        private void OnEditMessageSelect(MessageViewModel messageViewModel)
         {
-            _parentFragment?.PopulateTextEditorForMessageEditing(_messageViewModel);
+            _parentFragment?.PopulateTextEditorForMessageEditing(messageViewModel);
         }
 
         public void SetCanReplySingleMessage(MessageViewModel messageViewModel, ThreadSubscriptionInfoViewModel threadSubscriptionViewModel)
