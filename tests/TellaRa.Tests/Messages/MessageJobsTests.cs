@@ -1,3 +1,4 @@
+using AndroidX.RecyclerView.Widget;
 using TellaRa.Backend;
 using TellaRa.Tests.App;
 
@@ -196,6 +197,25 @@ public class MessageJobsTests
         Shows(app, "DELETE_MESSAGE_WARNING");
         app.Run("dialog ok");
         Assert.Equal("m-1002-1", Sent(app, "messaging.deleteMessage")["messageId"]);
+    }
+
+    [Fact]
+    public void ARecycledMessageRowActsOnAndShowsItsOwnMessage()
+    {
+        using var app = OpenMessages();
+        Tap(app, "\"Parent meeting in May\"");
+        Shows(app, "Can we meet in May about Alma?");
+        // A refresh rebinds the rows while the first message's menu is open: delete still takes that message.
+        Tap(app, "ibMessageMoreOptions");
+        app.Phone.OnMain(() => app.Phone.Top.FindViewById<RecyclerView>(Droid.Resource.Id.rvThreadMessages).GetAdapter().NotifyDataSetChanged());
+        Tap(app, "DELETE");
+        Shows(app, "DELETE_MESSAGE_WARNING");
+        app.Run("dialog ok");
+        Assert.Equal("m-1002-1", Sent(app, "messaging.deleteMessage")["messageId"]);
+        // A reply rebinds the rows: the row that was styled as deleted shows the next message's sender and avatar.
+        app.Run("type etThreadReply See you there.");
+        Tap(app, "btThreadSend");
+        Assert.Contains("#1 \"Mette Lund (Headteacher)\" \"ML\"", Shows(app, "list (3 rows)"));
     }
 
     [Fact]

@@ -233,6 +233,9 @@ namespace TellaRa.Droid.Activities.Messages
             TvRecipientsSystemMessage.SetVisibility(false);
             TvInfoMessage.SetVisibility(false);
             LlBaseMessage.SetVisibility(true);
+            InfoTop.SetVisibility(true);
+            AuthorImage.SetVisibility(true);
+            MyImage.SetVisibility(true);
             ForwardContainerView.SetVisibility(false);
             TvUserSeen.SetVisibility(false);
             LinkRenderingView.SetVisibility(true);
