@@ -352,9 +352,8 @@ namespace TellaRa.Droid.Activities.Messages
             }
             
 
-            // Only in this case does the label become a toggle with an arrow. Otherwise no arrow
-            // is set here, and any arrow or click handler from an earlier bind stays on the
-            // recycled view.
+            // Only in this case does the label become a toggle with an arrow. Otherwise the arrow
+            // and click handler of an earlier bind are taken off the recycled view.
             if (messageSeenBy.ShouldShowSeenByUsers)
             {
                 TvUserSeen.Text = messageSeenBy.FinalLongString;
@@ -362,6 +361,11 @@ namespace TellaRa.Droid.Activities.Messages
                 // Remove-then-add keeps one subscription across repeated binds of the same holder.
                 TvSeenBy.Click -= OnSeenByClick;
                 TvSeenBy.Click += OnSeenByClick;
+            }
+            else
+            {
+                TvSeenBy.SetCompoundDrawablesWithIntrinsicBounds(0, 0, 0, 0);
+                TvSeenBy.Click -= OnSeenByClick;
             }
 
             TvSeenBy.Text = messageSeenBy.NumberOfUsersSeenOutOfTotalText;
