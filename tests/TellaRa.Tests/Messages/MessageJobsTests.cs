@@ -1,3 +1,4 @@
+using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Backend;
 using TellaRa.Tests.App;
@@ -56,6 +57,10 @@ public class MessageJobsTests
         foreach (var subject in new[] { "Trip to the forest on Friday", "Parent meeting in May", "Christmas party" }) Assert.Contains(subject, screen);
         var unreadMarks = app.Run("tree").Split('\n').Where(line => line.Contains("[labelUnread]")).ToList();
         Assert.Equal(new[] { false, true, false }, unreadMarks.Select(line => line.Contains("(Gone)")));
+        // Outside editing each row's avatar keeps the tint of its read state.
+        var avatarTints = app.Phone.OnMain(() => Views(app.Phone.Top.Window.DecorView).Where(v => v.Id == Droid.Resource.Id.multiProfileImage).Select(v => v.Foreground).ToList());
+        Assert.NotEmpty(avatarTints);
+        Assert.All(avatarTints, Assert.NotNull);
 
         Tap(app, "\"Christmas party\"");
         Shows(app, "list (5 rows)");
@@ -266,6 +271,9 @@ public class MessageJobsTests
         Assert.Equal("401", Sent(app, "messaging.deleteAutoReply")["autoReplyId"]);
         Shows(app, "[btn_create_autoReply]");
     }
+
+    private static IEnumerable<View> Views(View root) =>
+        root is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Views(group.GetChildAt(i))).Prepend(root) : new[] { root };
 
     /// <summary>Opens the recipient field's selection page, searches by first name and keeps the person.</summary>
     private static void ChooseRecipient(TestApp app, string field, string name)

@@ -535,14 +535,14 @@ namespace TellaRa.Droid.Activities.Messages
             SetMultiProfileImageForeground(_cellData);
 
             // While editing, an unchecked row gets a blue rounded outline over its check icon.
-            // Outside editing the avatar overlay is cleared, but the next call replaces it anyway.
+            // Outside editing that outline is cleared, and the avatar keeps its read/unread tint.
             if (isEditing)
             {
                 MultiCheckIcon.Foreground = _cellData.Checked ? null : _parentView.Context.Resources.GetDrawable(Resource.Drawable.unchecked_rounded_blue);
             }
             else
             {
-                MultiProfileImage.Foreground = null;
+                MultiCheckIcon.Foreground = null;
             }
 
             // The icons container is hidden only when all three icons are Invisible.
