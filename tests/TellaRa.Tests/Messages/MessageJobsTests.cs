@@ -205,6 +205,24 @@ public class MessageJobsTests
     }
 
     [Fact]
+    public void DraftFilterListsTheKeptDraftOfABundledThread()
+    {
+        using var app = OpenMessages();
+        Tap(app, "\"Christmas party\"");
+        Shows(app, "list (5 rows)");
+        Tap(app, "\"Sounds lovely, see you there.\"");
+        Shows(app, "MessageThreadActivity");
+        app.Run("type etThreadReply We bring cake.");
+        app.Run("back");
+        Shows(app, "MESSAGE_SAVE_DRAFT_WARNING");
+        app.Run("dialog ok");
+        Shows(app, "MessagesOverviewFragment");
+        Tap(app, "btFilter");
+        Tap(app, "tvFilterDraft");
+        Assert.Contains("\"We bring cake.\"", Shows(app, "list (4 rows)"));
+    }
+
+    [Fact]
     public void ARecycledMessageRowActsOnAndShowsItsOwnMessage()
     {
         using var app = OpenMessages();

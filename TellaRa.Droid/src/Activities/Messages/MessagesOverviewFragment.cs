@@ -65,6 +65,7 @@ using TellaRa.ViewModels.Message.MessageFolders;
 using TellaRa.ViewModels.Message.MessageFolders.ListItems;
 using TellaRa.ViewModels.MessageThreads;
 using CommonServiceLocator;
+using Microsoft.Maui.ApplicationModel;
 using Com.Norderel.Swipe;
 using I18NPortable;
 using static TellaRa.Droid.Utils.AccessibilityUtils;
@@ -720,6 +721,7 @@ namespace TellaRa.Droid.Activities.Messages
 
                     _adapter.Data = distinctDraftThreads;
                     SelectLatestCellIfNeeded();
+                    return Task.CompletedTask;
                 }, true);
             }
         }
@@ -756,7 +758,7 @@ namespace TellaRa.Droid.Activities.Messages
         private bool IsShowing { get; set; }
 
         // MARK: GetDataTypes For Listview
-        private async Task GetMessageThreads(Action<IList<MessageOverviewCellData>> processingAction, bool isRequestingLoadMore = false)
+        private async Task GetMessageThreads(Func<IList<MessageOverviewCellData>, Task> processingAction, bool isRequestingLoadMore = false)
         {
             if (!await _singleThreadQueue.CanContinueAndAwaitLock())
             {
@@ -785,11 +787,11 @@ namespace TellaRa.Droid.Activities.Messages
                         isRequestingLoadMore: isRequestingLoadMore);
                 }, async (cToken) =>
                 {
-                    ThreadingUtils.ExecuteOnMainThread(() =>
+                    await MainThread.InvokeOnMainThreadAsync(async () =>
                     {
                         if (list != null)
                         {
-                            processingAction?.Invoke(list);
+                            await (processingAction?.Invoke(list) ?? Task.CompletedTask);
                             ShouldBindDraftMessage();
                             _adapter.NotifyDataSetChanged();
                         }
@@ -816,9 +818,8 @@ namespace TellaRa.Droid.Activities.Messages
             _viewModel.RefreshTaskScheduler.MarkLastActionAtPresent();
             _viewModel.Page = 0;
 
-            // The lambda is async but passed as an Action, so the caller does not wait for the
-            // draft binding. ShouldBindDraftMessage and NotifyDataSetChanged in GetMessageThreads
-            // may run before the dedup below.
+            // GetMessageThreads awaits the lambda, so the draft binding and the dedup below are
+            // done before it notifies the list and releases its lock.
             await GetMessageThreads(async list =>
             {
                 try
