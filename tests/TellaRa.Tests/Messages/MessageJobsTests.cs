@@ -1,3 +1,5 @@
+using Android.Views;
+using AndroidX.RecyclerView.Widget;
 using TellaRa.Backend;
 using TellaRa.Tests.App;
 
@@ -55,6 +57,10 @@ public class MessageJobsTests
         foreach (var subject in new[] { "Trip to the forest on Friday", "Parent meeting in May", "Christmas party" }) Assert.Contains(subject, screen);
         var unreadMarks = app.Run("tree").Split('\n').Where(line => line.Contains("[labelUnread]")).ToList();
         Assert.Equal(new[] { false, true, false }, unreadMarks.Select(line => line.Contains("(Gone)")));
+        // Outside editing each row's avatar keeps the tint of its read state.
+        var avatarTints = app.Phone.OnMain(() => Views(app.Phone.Top.Window.DecorView).Where(v => v.Id == Droid.Resource.Id.multiProfileImage).Select(v => v.Foreground).ToList());
+        Assert.NotEmpty(avatarTints);
+        Assert.All(avatarTints, Assert.NotNull);
 
         Tap(app, "\"Christmas party\"");
         Shows(app, "list (5 rows)");
@@ -199,6 +205,43 @@ public class MessageJobsTests
     }
 
     [Fact]
+    public void DraftFilterListsTheKeptDraftOfABundledThread()
+    {
+        using var app = OpenMessages();
+        Tap(app, "\"Christmas party\"");
+        Shows(app, "list (5 rows)");
+        Tap(app, "\"Sounds lovely, see you there.\"");
+        Shows(app, "MessageThreadActivity");
+        app.Run("type etThreadReply We bring cake.");
+        app.Run("back");
+        Shows(app, "MESSAGE_SAVE_DRAFT_WARNING");
+        app.Run("dialog ok");
+        Shows(app, "MessagesOverviewFragment");
+        Tap(app, "btFilter");
+        Tap(app, "tvFilterDraft");
+        Assert.Contains("\"We bring cake.\"", Shows(app, "list (4 rows)"));
+    }
+
+    [Fact]
+    public void ARecycledMessageRowActsOnAndShowsItsOwnMessage()
+    {
+        using var app = OpenMessages();
+        Tap(app, "\"Parent meeting in May\"");
+        Shows(app, "Can we meet in May about Alma?");
+        // A refresh rebinds the rows while the first message's menu is open: delete still takes that message.
+        Tap(app, "ibMessageMoreOptions");
+        app.Phone.OnMain(() => app.Phone.Top.FindViewById<RecyclerView>(Droid.Resource.Id.rvThreadMessages).GetAdapter().NotifyDataSetChanged());
+        Tap(app, "DELETE");
+        Shows(app, "DELETE_MESSAGE_WARNING");
+        app.Run("dialog ok");
+        Assert.Equal("m-1002-1", Sent(app, "messaging.deleteMessage")["messageId"]);
+        // A reply rebinds the rows: the row that was styled as deleted shows the next message's sender and avatar.
+        app.Run("type etThreadReply See you there.");
+        Tap(app, "btThreadSend");
+        Assert.Contains("#1 \"Mette Lund (Headteacher)\" \"ML\"", Shows(app, "list (3 rows)"));
+    }
+
+    [Fact]
     public void NewMessageIsRefusedWithoutRecipientAndSubjectThenSentWithTheChosenValues()
     {
         using var app = OpenMessages();
@@ -246,6 +289,9 @@ public class MessageJobsTests
         Assert.Equal("401", Sent(app, "messaging.deleteAutoReply")["autoReplyId"]);
         Shows(app, "[btn_create_autoReply]");
     }
+
+    private static IEnumerable<View> Views(View root) =>
+        root is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Views(group.GetChildAt(i))).Prepend(root) : new[] { root };
 
     /// <summary>Opens the recipient field's selection page, searches by first name and keeps the person.</summary>
     private static void ChooseRecipient(TestApp app, string field, string name)

@@ -128,10 +128,10 @@ namespace TellaRa.Droid.Activities.Messages
             // there is nothing to act on, so the tap is ignored.
             if (_messageViewModel == null) return;
             var moreOptions = AddImageResourcesToMoreOptions(_messageViewModel.GetDropdownPickerModelMessageMoreOptions());
-            // The view model is read again when an option is chosen, after the menu was shown. If
-            // the row is rebound while the menu is open, the action applies to the newly bound
-            // message.
-            AndroidActionSheet.ShowContextMenu((View)sender, moreOptions.ToList(), action => MoreOptionSelectedHandler(_messageViewModel, action));
+            // The view model is kept when the menu is shown, so if the row is rebound while the
+            // menu is open, the chosen action still applies to the message whose menu it is.
+            var messageViewModel = _messageViewModel;
+            AndroidActionSheet.ShowContextMenu((View)sender, moreOptions.ToList(), action => MoreOptionSelectedHandler(messageViewModel, action));
         }
 
         private SimpleDropdownPickerModel<MessageMoreOption>[] AddImageResourcesToMoreOptions(SimpleDropdownPickerModel<MessageMoreOption>[] moreOptions)
@@ -161,7 +161,7 @@ namespace TellaRa.Droid.Activities.Messages
             switch (action)
             {
                 case MessageMoreOption.Edit:
-                    OnEditMessageSelect();
+                    OnEditMessageSelect(messageViewModel);
                     break;
 
                 case MessageMoreOption.Delete:
@@ -183,9 +183,9 @@ namespace TellaRa.Droid.Activities.Messages
                 await _parentFragment.ForwardThreadOrSingleMessageHandler(messageViewModel);
         }
 
-        private void OnEditMessageSelect()
+        private void OnEditMessageSelect(MessageViewModel messageViewModel)
         {
-            _parentFragment?.PopulateTextEditorForMessageEditing(_messageViewModel);
+            _parentFragment?.PopulateTextEditorForMessageEditing(messageViewModel);
         }
 
         public void SetCanReplySingleMessage(MessageViewModel messageViewModel, ThreadSubscriptionInfoViewModel threadSubscriptionViewModel)
@@ -233,6 +233,9 @@ namespace TellaRa.Droid.Activities.Messages
             TvRecipientsSystemMessage.SetVisibility(false);
             TvInfoMessage.SetVisibility(false);
             LlBaseMessage.SetVisibility(true);
+            InfoTop.SetVisibility(true);
+            AuthorImage.SetVisibility(true);
+            MyImage.SetVisibility(true);
             ForwardContainerView.SetVisibility(false);
             TvUserSeen.SetVisibility(false);
             LinkRenderingView.SetVisibility(true);
@@ -349,9 +352,8 @@ namespace TellaRa.Droid.Activities.Messages
             }
             
 
-            // Only in this case does the label become a toggle with an arrow. Otherwise no arrow
-            // is set here, and any arrow or click handler from an earlier bind stays on the
-            // recycled view.
+            // Only in this case does the label become a toggle with an arrow. Otherwise the arrow
+            // and click handler of an earlier bind are taken off the recycled view.
             if (messageSeenBy.ShouldShowSeenByUsers)
             {
                 TvUserSeen.Text = messageSeenBy.FinalLongString;
@@ -359,6 +361,11 @@ namespace TellaRa.Droid.Activities.Messages
                 // Remove-then-add keeps one subscription across repeated binds of the same holder.
                 TvSeenBy.Click -= OnSeenByClick;
                 TvSeenBy.Click += OnSeenByClick;
+            }
+            else
+            {
+                TvSeenBy.SetCompoundDrawablesWithIntrinsicBounds(0, 0, 0, 0);
+                TvSeenBy.Click -= OnSeenByClick;
             }
 
             TvSeenBy.Text = messageSeenBy.NumberOfUsersSeenOutOfTotalText;
