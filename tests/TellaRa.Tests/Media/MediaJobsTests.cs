@@ -146,6 +146,22 @@ public class MediaJobsTests
     }
 
     [Fact]
+    public void TaggingAnAlbumsUploadedMediaOffersNoRotation()
+    {
+        using var app = StartInAlbum();
+        app.Run("tap tv_titleRight");
+        app.Run("row rvMoreOptions 1");
+        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("00:42")), app.Screen);
+        app.Run("tap selectManySwitch");
+        app.Run("row importMediasRv 0");
+        app.Run("row importMediasRv 1");
+        app.Run("tap \"ACCESS_ADD_TAGS\"");
+
+        Assert.Contains("[RcvViewAlbumTagImages] list (2 rows)", app.Screen);
+        Assert.DoesNotMatch("\\[btn_rotate_media_(right|left)\\]\n", app.Run("tree"));
+    }
+
+    [Fact]
     public void RefusedTagUpdateKeepsTheMediasEarlierTags()
     {
         using var app = StartSignedIn(json => json["methods"]["files.updateAttachments"] = JObject.Parse("{\"$status\": {\"code\": 1, \"httpCode\": 500, \"message\": \"refused\"}}"));

@@ -34,8 +34,8 @@ namespace TellaRa.Droid.Activities.Album.Adapters
                 _mediaControl.SetLocalData(aulaMediaFileViewModel.PhysicalFileViewModel);
                 _physicalFileViewModel = aulaMediaFileViewModel.PhysicalFileViewModel;
 
-                // Visibility is set only for local items; a holder recycled for a remote item
-                // keeps the buttons from its earlier bind.
+                // Visibility is set on every bind, so a holder recycled for a remote item hides
+                // the buttons of its earlier local item.
                 _rotateRightBtn.Visibility = aulaMediaFileViewModel.CanRotate ? ViewStates.Visible : ViewStates.Gone;
                 _rotateLeftBtn.Visibility = aulaMediaFileViewModel.CanRotate ? ViewStates.Visible : ViewStates.Gone;
 
@@ -51,6 +51,8 @@ namespace TellaRa.Droid.Activities.Album.Adapters
             }
             else
             {
+                _rotateRightBtn.Visibility = ViewStates.Gone;
+                _rotateLeftBtn.Visibility = ViewStates.Gone;
                 _mediaControl.SetupCachingManager(Enums.CacheType.small);
                 _mediaControl.SetData(aulaMediaFileViewModel.RemoteFileViewModel, null, ThumbnailSizeEnum.MIN);
             }
