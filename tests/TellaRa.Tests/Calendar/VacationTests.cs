@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Android.App;
 using TellaRa.Tests.App;
 using static TellaRa.Tests.Calendar.CalendarData;
@@ -30,6 +31,22 @@ public class VacationTests
         Assert.Equal(("610", Day(1).ToString("yyyy-MM-dd")), (update["id"], update["responseDeadline"]));
         Assert.Equal("VacationRegistrationOverviewActivity", app.Top);
         Assert.Contains("CALENDAR_REQUEST_VACATION_UPDATED_SUCCESS", saved);
+    }
+
+    [Fact]
+    public void AVacationRequestsOpenDaysKeepTheirArrowBesideAClosedDayWhenTheListIsLoadedAgain()
+    {
+        // The first day of the request is a closed day.
+        File.WriteAllText(TestApp.Data("Calendar/employee.closed.run.json"), File.ReadAllText(TestApp.Data("Calendar/employee.json"))
+            .Replace("\"closedDays\": []", "\"closedDays\": [{\"id\": 1, \"startDate\": \"{{day+4}}T00:00:00\", \"endDate\": \"{{day+4}}T00:00:00\", \"name\": \"Lukkedag\"}]"));
+        using var app = OpenCalendar("employee.closed.run.json", staffApp: true);
+        app.Run("row recyclerviewEvent 11");
+        app.Run("row RegistrationOverviewRecyclerView 2");
+        app.Run("back");
+        Assert.True(app.Phone.WaitFor(() => TestApp.Backend.RequestsFor("calendar.getVacationRequestResponses").Count == 2), app.Screen);
+        app.Run("wait 500");
+
+        Assert.Single(Regex.Matches(app.Run("tree"), @"\[imageForwardArrow\] \(Gone\)"));
     }
 
     [Fact]

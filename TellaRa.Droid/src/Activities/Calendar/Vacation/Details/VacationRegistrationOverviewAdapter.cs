@@ -75,8 +75,7 @@ namespace TellaRa.Droid.Activities.Calendar.Vacation.Details
                     vacationDayStats.ShownDate,
                     string.Format(vacationDayStats.ClosedDayText, closedDaysForDate.First().Name),
                     indexPath);
-                // The arrow is only ever hidden, never shown again, so a recycled holder keeps it
-                // hidden when later bound to an open day.
+                // SetData shows the arrow again, so only a closed day's cell hides it.
                 item?.HideTheButton();
             }
             else

@@ -43,6 +43,8 @@ namespace TellaRa.Droid.Activities.Calendar.Vacation.Details
         {
             _tvRegistrationDate.Text = date;
             _tvRegistrationOverviewText.Text = dayOverviewText;
+            // Shown on every bind, so a holder recycled from a closed day shows it again.
+            _imageForwardArrow.Visibility = ViewStates.Visible;
             // The position is stored on every bind so that a recycled holder reports the day it
             // currently shows.
             _index = index;
