@@ -25,6 +25,7 @@ namespace TellaRa.Droid.Activities.Gallery
     [Activity(Theme = "@style/AulaDetailsPageMaterialTheme", ConfigurationChanges = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenLayout | ConfigChanges.ScreenSize, WindowSoftInputMode = SoftInput.StateHidden | SoftInput.AdjustResize, Exported = false)]
     public class SelectUserToTagActivity : AulaBaseAppCompatActivity
     {
+        public const string SelectedUsersExtra = "SelectedUsers";
         private AndroidX.AppCompat.Widget.Toolbar _toolbar;
         private TextView _tvToolbarTitle;
         private ProgressBar _progressBar;
@@ -81,10 +82,10 @@ namespace TellaRa.Droid.Activities.Gallery
 
         private void OnToolbarSave_Click(object sender, EventArgs e)
         {
-            // The selection is computed but not put in the result Intent, so the caller gets Ok
-            // with no extras.
+            // The checked users go back to the caller in the result Intent, as JSON.
             var selected = _adapter.AllUsers.Where(x => x.IsSelected).ToList();
             var intent = new Android.Content.Intent();
+            intent.PutExtra(SelectedUsersExtra, Newtonsoft.Json.JsonConvert.SerializeObject(selected));
             SetResult(Android.App.Result.Ok, intent);
             Finish();
         }
