@@ -75,11 +75,14 @@ public class VacationTests
 
         Assert.Contains("[body_fragment_general_title_txt] \"Juleferie tilmelding - Alma Berg\"", request);
         Assert.Equal("901", Assert.Single(TestApp.Backend.RequestsFor("presence.getVacationRegistrationResponse"))["vacationRegistrationResponseId"]);
-        app.Run("tap ForcedRegisterVacationCellComingRadioButton#0");
+        // The request's weekdays depend on today's weekday: where they fill a week, a whole-week row comes first.
+        var first = request.Contains("CALENDAR_LABEL_EVENT_WHOLE_WEEK") ? 1 : 0;
+        var rows = request.Split("[ForcedRegisterVacationCellComingRadioButton]").Length - 1;
+        app.Run($"tap ForcedRegisterVacationCellComingRadioButton#{first}");
         Assert.Contains("COME_GO_REGISTER_VACATION_PLEASE_PICK_DECISION", app.Run("tap toolbar_edit_cta"));
         app.Run("dialog ok");
-        app.Run("tap ForcedRegisterVacationCellNotComingRadioButton#1");
-        app.Run("tap ForcedRegisterVacationCellComingRadioButton#2");
+        app.Run($"tap ForcedRegisterVacationCellNotComingRadioButton#{first + 1}");
+        for (var row = first + 2; row < rows; row++) app.Run($"tap ForcedRegisterVacationCellComingRadioButton#{row}");
         app.Run("tap toolbar_edit_cta");
 
         var answer = Assert.Single(TestApp.Backend.RequestsFor("calendar.respondToVacationRegistrationRequest"));
