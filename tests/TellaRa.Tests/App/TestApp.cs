@@ -103,6 +103,10 @@ public sealed class TestApp : IDisposable
     /// <summary>The name of the activity on top.</summary>
     public string Top => Phone.Top?.GetType().Name;
 
+    /// <summary>The view and every view under it, shown or not.</summary>
+    public static IEnumerable<Android.Views.View> Views(Android.Views.View root) =>
+        root is Android.Views.ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Views(group.GetChildAt(i))).Prepend(root) : new[] { root };
+
     public void Dispose()
     {
         // The phone is put upright again for the next test.

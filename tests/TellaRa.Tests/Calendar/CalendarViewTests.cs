@@ -1,6 +1,5 @@
 using System.Globalization;
 using Android.App;
-using Android.Views;
 using Android.Widget;
 using TellaRa.Tests.App;
 using static TellaRa.Tests.Calendar.CalendarData;
@@ -50,11 +49,8 @@ public class CalendarViewTests
         app.Run("wait 1100");
         if (day.Month != DateTime.Today.Month) app.Run("tap \">\"");
         app.Run("wait 1100");
-        app.Phone.OnMain(() => Views(ActivityStack.Current.Window.DecorView).OfType<TextView>()
+        app.Phone.OnMain(() => TestApp.Views(ActivityStack.Current.Window.DecorView).OfType<TextView>()
             .First(v => v.Enabled && v.Text?.TrimEnd('•') == day.Day.ToString()).PerformClick());
         return app.Run("wait 1500");
     }
-
-    private static IEnumerable<View> Views(View root) =>
-        root is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Views(group.GetChildAt(i))).Prepend(root) : new[] { root };
 }

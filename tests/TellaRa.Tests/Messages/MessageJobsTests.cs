@@ -1,4 +1,3 @@
-using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using TellaRa.Backend;
 using TellaRa.Tests.App;
@@ -58,7 +57,7 @@ public class MessageJobsTests
         var unreadMarks = app.Run("tree").Split('\n').Where(line => line.Contains("[labelUnread]")).ToList();
         Assert.Equal(new[] { false, true, false }, unreadMarks.Select(line => line.Contains("(Gone)")));
         // Outside editing each row's avatar keeps the tint of its read state.
-        var avatarTints = app.Phone.OnMain(() => Views(app.Phone.Top.Window.DecorView).Where(v => v.Id == Droid.Resource.Id.multiProfileImage).Select(v => v.Foreground).ToList());
+        var avatarTints = app.Phone.OnMain(() => TestApp.Views(app.Phone.Top.Window.DecorView).Where(v => v.Id == Droid.Resource.Id.multiProfileImage).Select(v => v.Foreground).ToList());
         Assert.NotEmpty(avatarTints);
         Assert.All(avatarTints, Assert.NotNull);
 
@@ -289,9 +288,6 @@ public class MessageJobsTests
         Assert.Equal("401", Sent(app, "messaging.deleteAutoReply")["autoReplyId"]);
         Shows(app, "[btn_create_autoReply]");
     }
-
-    private static IEnumerable<View> Views(View root) =>
-        root is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Views(group.GetChildAt(i))).Prepend(root) : new[] { root };
 
     /// <summary>Opens the recipient field's selection page, searches by first name and keeps the person.</summary>
     private static void ChooseRecipient(TestApp app, string field, string name)
