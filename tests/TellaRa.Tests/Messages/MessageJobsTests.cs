@@ -103,6 +103,17 @@ public class MessageJobsTests
         Tap(app, "tvFilterUnread");
         SentWith(app, "messaging.getThreads", r => r["filterType"] == "unread");
         Shows(app, "[filterButtonText] \"MESSAGE_TOOLBAR_FILTER_UNREAD\"");
+
+        // A reload while the swipe menu's delete warning is open puts another thread first: the chosen one is deleted.
+        Tap(app, "swipeActionDelete#0");
+        Shows(app, "SOFT_DELETE_SINGLE_THREAD_WARNING");
+        var run = TestApp.Data("Messages/messages.run.json");
+        File.WriteAllText(run, File.ReadAllText(run).Replace("getThreads?filterType=unread\"", "x\"").Replace("getThreads?sortType=subject\"", "getThreads?filterType=unread\""));
+        TestApp.Backend.Load(run);
+        var reload = app.Phone.OnMain(() => ((AndroidX.Fragment.App.FragmentActivity)app.Phone.Top).SupportFragmentManager.Fragments.OfType<Droid.Activities.Messages.MessagesOverviewFragment>().Single().RefreshTableViewData());
+        Assert.True(app.Phone.WaitFor(() => reload.IsCompleted));
+        app.Run("dialog ok");
+        Assert.Equal("7001", Sent(app, "messaging.leaveThreads")["subscriptionIds[]"]);
     }
 
     [Fact]

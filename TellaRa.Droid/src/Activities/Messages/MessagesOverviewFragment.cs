@@ -144,10 +144,11 @@ namespace TellaRa.Droid.Activities.Messages
         private TextView _commonInboxParticipantsCountTextView;
 
         /// <summary>
-        /// Position of the row chosen for deletion from a swipe menu. DeleteItem reads it back
-        /// after the confirmation await, so it must be set before any await in DisplayDeleteDialog.
+        /// Row chosen for deletion from a swipe menu, kept as its data so that a reload while the
+        /// confirmation is open does not change it. It must be set before any await in
+        /// DisplayDeleteDialog.
         /// </summary>
-        private int _itemToDelete;
+        private MessageOverviewCellData _itemToDelete;
         /// <summary>
         /// Thread to select after the next list load. It is set when a reply form reports a list
         /// change, and SelectLatestCellIfNeeded clears it after one use.
@@ -1341,7 +1342,7 @@ namespace TellaRa.Droid.Activities.Messages
         /// </summary>
         public async void DisplayDeleteDialog(int position)
         {
-            _itemToDelete = position;
+            _itemToDelete = _adapter.Data[position];
             CloseSwipeMenu();
 
             if (_adapter.Data[position].CellDataType != MessageOverviewCellData.MessageCellDataType.FromDraft)
@@ -1352,9 +1353,8 @@ namespace TellaRa.Droid.Activities.Messages
 
                 DeleteItem(null, null);
 
-                // This reads the row at the same position after deletion. Drafts never reach this
-                // branch, so no row is removed locally first.
-                if (_adapter.Data[position].BundledMessageType == BundledMessageType.PrimaryMessage)
+                // This reads the deleted row, not the row now at its position.
+                if (_itemToDelete.BundledMessageType == BundledMessageType.PrimaryMessage)
                 {
                     await RefreshTableViewData();
                 }
@@ -1367,7 +1367,7 @@ namespace TellaRa.Droid.Activities.Messages
 
         private void DeleteItem(object sender, EventArgs e)
         {
-            var message = _adapter.Data[_itemToDelete];
+            var message = _itemToDelete;
             var tmpData = new List<MessageOverviewCellData> { message };
             DeleteItems(tmpData);
         }
