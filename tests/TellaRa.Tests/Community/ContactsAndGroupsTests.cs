@@ -56,6 +56,27 @@ public class ContactsAndGroupsTests
     }
 
     [Fact]
+    public void ALetterTouchedInTheFastScrollBarIsTheOneShownSelected()
+    {
+        var data = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(TestApp.Data("Community/community.json")));
+        var contacts = (Newtonsoft.Json.Linq.JArray)data["methods"]["profiles.getContactList"];
+        // More than ten contacts sorted by name bring the letter bar: A to K and M.
+        foreach (var letter in "BCDEFGHIJ")
+        {
+            var contact = contacts[0].DeepClone();
+            contact["firstName"] = contact["fullName"] = letter + "ente";
+            contacts.Add(contact);
+        }
+        File.WriteAllText(TestApp.Data("Community/community.letters.run.json"), data.ToString());
+        using var app = TestApp.Start("Community/community.letters.run.json").SignIn();
+        app.Run("tap Contacts");
+        app.Run("tap tvChar#2");
+        var selected = app.Phone.OnMain(() => TestApp.Views(app.Phone.Top.Window.DecorView).OfType<Android.Widget.TextView>()
+            .Where(v => v.Id == Droid.Resource.Id.tvChar && v.Selected).Select(v => v.Text).ToList());
+        Assert.Equal("C", Assert.Single(selected));
+    }
+
+    [Fact]
     public void AContactsPhoneAndMailLeaveTheAppAsIntents()
     {
         using var app = TestApp.Start("Community/community.json").SignIn();

@@ -18,11 +18,12 @@ namespace TellaRa.Droid.CustomViews.AlphabetFastScrollView
 
         public void BindData(AlphabetItem item, int position)
         {
-            // A null item or text leaves the previous letter in the recycled view.
+            // A null item or text leaves the previous letter and its selection in the recycled view.
             if (item == null || item.Text == null)
                 return;
 
             _textView.Text = item.Text;
+            _textView.Selected = item.IsActive;
         }
     }
 }
