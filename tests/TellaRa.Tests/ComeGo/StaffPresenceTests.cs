@@ -127,4 +127,17 @@ public class StaffPresenceTests
         Assert.Contains("COME_GO_VIEW_VACATION_REQUEST_OVERVIEW_TEXT", answers);
         Assert.Equal("701", Last("calendar.getVacationRequestResponses", "vacationRequestId"));
     }
+
+    [Fact]
+    public void AVacationRequestIsSentFromItsFormUnderAWhiteToolbar()
+    {
+        using var app = SignedInOnPresence();
+        app.Run("menu COME_GO_VACATION_REGISTRATION_OVERVIEW_TITLE");
+        app.Run("tap FragmentVacationListOverview_createVacationRegistrationBtn");
+        var toolbar = app.Phone.OnMain(() => app.Phone.Top.FindViewById(Droid.Resource.Id.toolbar).Background);
+        Assert.Equal(Android.Graphics.Color.White, Assert.IsType<Android.Graphics.Drawables.ColorDrawable>(toolbar).Color);
+        app.Run("type etTitle Summer closing");
+        Assert.Contains("CALENDAR_REQUEST_VACATION_SUCCESS", app.Run("tap createBtn"));
+        Assert.Equal("Summer closing", Last("calendar.createVacationRequest", "title"));
+    }
 }

@@ -339,7 +339,7 @@ public class RequestRegisterVacationActivity : AulaBaseAppCompatActivity
         // The title is lower-cased for the content description, so screen readers speak it as a
         // word and not letter by letter.
         toolbarText.ContentDescription = RequestRegisterVacationPageViewModel.PageTitle.ToLower();
-        toolbar.SetBackgroundColor(Resources.GetColor(2131099681, Theme));
+        toolbar.SetBackgroundColor(Resources.GetColor(Resource.Color.request_vacation_toolbar_background, Theme));
         toolbarText.SetTextColor(Resources.GetColor(Resource.Color.aula_black01, Theme));
     }
 
