@@ -79,7 +79,7 @@ namespace TellaRa.ViewModels.ContactList
                     var filterTitle = ProfileManager.Instance.IsEmployee()
                         ? "GROUP_MY_GROUPS_LABEL".Translate()
                         : groupFilter.DisplayName;
-                    _filteringList.Add(new ContactListFilteringGroupSectionHolderItem(filterTitle));
+                    _filteringList.Add(new ContactListFilteringGroupSectionHolderItem(filterTitle, 1));
                     if (IsContactParent(groupFilter))
                     {
                         AddContactParent();
@@ -217,7 +217,7 @@ namespace TellaRa.ViewModels.ContactList
             
             foreach (var group in dataSource.AsEnumerable())
             {
-                filteringSelectableList.Add(new ContactListFilteringGroupSectionHolderItem(group.Key.InstName));
+                filteringSelectableList.Add(new ContactListFilteringGroupSectionHolderItem(group.Key.InstName, 1));
                 foreach (var item in group)
                 {
                     // Remote items go only into the display list, not _filteringSelectableList, so
