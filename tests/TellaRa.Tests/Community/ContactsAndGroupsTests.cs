@@ -34,9 +34,9 @@ public class ContactsAndGroupsTests
 
         app.Run("wait 1000");
         app.Run("tap bt_group");
-        // A child's section starts at the edge.
+        // A child's section starts at the edge and its groups are indented one step under it.
         var left = app.Phone.OnMain(() => TestApp.Views(app.Phone.Top.Window.DecorView).Where(v => v.Id == Droid.Resource.Id.tv_filter_text).ToDictionary(v => ((TextView)v).Text, v => v.Left));
-        Assert.True(left["Alma"] == 0, string.Join(", ", left));
+        Assert.True(left["Alma"] == 0 && left["3.A"] > 0, string.Join(", ", left));
         app.Run("tap \"1.B\"");
         var otherGroup = app.Run("wait 1000");
         Assert.Equal("302", TestApp.Backend.RequestsFor("profiles.getContactList").Last()["groupId"]);

@@ -117,7 +117,7 @@ namespace TellaRa.ViewModels.ContactList
         private void AddGroup(GroupByContextDto group)
         {
             var item = new ContactListFilteringGroupSelectableItem(
-                new GroupRecipientViewModel(group.Id, group.Name, null, null));
+                new GroupRecipientViewModel(group.Id, group.Name, null, null), 1);
             
             _filteringList.Add(item);
             _filteringSelectableList.Add(item);
@@ -148,7 +148,7 @@ namespace TellaRa.ViewModels.ContactList
         {
             // Id -1 marks the contact-parent pseudo group; LoadContactListData routes requests
             // with this id to the contact-parent endpoint.
-            var item = new ContactListFilteringGroupSelectableItem(new GroupRecipientViewModel(-1, CONTACT_LIST_GROUP_CONTACT_PARENTS, null, null));
+            var item = new ContactListFilteringGroupSelectableItem(new GroupRecipientViewModel(-1, CONTACT_LIST_GROUP_CONTACT_PARENTS, null, null), 1);
             _filteringList.Add(item);
             _filteringSelectableList.Add(item);
         }
@@ -222,7 +222,7 @@ namespace TellaRa.ViewModels.ContactList
                 {
                     // Remote items go only into the display list, not _filteringSelectableList, so
                     // they are never restored as a default or fallback selection.
-                    filteringSelectableList.Add(new ContactListFilteringGroupSelectableItem(new GroupRecipientViewModel(item.Id, item.Name, null, null)));
+                    filteringSelectableList.Add(new ContactListFilteringGroupSelectableItem(new GroupRecipientViewModel(item.Id, item.Name, null, null), 1));
                 }
             }
             if (searchResult.Count() > NUMBER_OF_FETCHING_GROUPS)
