@@ -28,7 +28,7 @@ namespace TellaRa.ViewModels.ContactList
         public bool Selectable => false;
         public int IndentLevel { get; }
         
-        public ContactListFilteringGroupSectionHolderItem(string text, int indentLevel = 0)
+        public ContactListFilteringGroupSectionHolderItem(string text, int indentLevel)
         {
             Text = text;
             this.IndentLevel = indentLevel;
@@ -39,7 +39,7 @@ namespace TellaRa.ViewModels.ContactList
     {
         public GroupRecipientViewModel GroupModel;
 
-        public ContactListFilteringGroupSelectableItem(GroupRecipientViewModel groupModel, int indentLevel = 0)
+        public ContactListFilteringGroupSelectableItem(GroupRecipientViewModel groupModel, int indentLevel)
             : base(indentLevel)
         {
             this.GroupModel = groupModel;
