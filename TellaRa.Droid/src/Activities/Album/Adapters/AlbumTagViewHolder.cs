@@ -20,9 +20,9 @@ namespace TellaRa.Droid.Activities.Album.Adapters
 
         public AlbumTagViewHolder(View view) : base(view)
         {
-            _mediaControl = view.FindViewById<AulaMediaControl>(2131363200);
-            _rotateRightBtn = view.FindViewById<Android.Widget.RelativeLayout>(2131362897);
-            _rotateLeftBtn = view.FindViewById<Android.Widget.RelativeLayout>(2131362896);
+            _mediaControl = view.FindViewById<AulaMediaControl>(Resource.Id.mediaControl);
+            _rotateRightBtn = view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.btn_rotate_media_right);
+            _rotateLeftBtn = view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.btn_rotate_media_left);
             _rotateRightBtn.ContentDescription = ProfilePictureValidateAndRotatePageViewModel.ACCESS_ROTATE_MEDIA_RIGHT;
             _rotateLeftBtn.ContentDescription = ProfilePictureValidateAndRotatePageViewModel.ACCESS_ROTATE_MEDIA_LEFT;
         }

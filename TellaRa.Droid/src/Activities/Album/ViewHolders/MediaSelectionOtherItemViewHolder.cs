@@ -89,12 +89,12 @@ namespace TellaRa.Droid.Activities.Album.ViewHolders
 
         private void BindView(View view)
         {
-            _mediaControl = view.FindViewById<AulaMediaControl>(2131363200);
+            _mediaControl = view.FindViewById<AulaMediaControl>(Resource.Id.mediaControl);
             CheckboxSelected = view.FindViewById<Droid.Views.AulaCheckbox.AulaCheckbox>(Resource.Id.checkbox_item_selected);
             _deleteLayout = view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.layout_delete_item);
             _rotateRightBtn = view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.btn_rotate_media_right);
             _rotateLeftBtn = view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.btn_rotate_media_left);
-            _selectedOverlay = view.FindViewById<View>(2131362166);
+            _selectedOverlay = view.FindViewById<View>(Resource.Id.selected_overlay);
         }
 
         private void SetupAccessibility()

@@ -388,10 +388,10 @@ namespace TellaRa.Droid.Activities.Onboarding.MasterData
                 DescriptionValidationField.Text = _institutionProfile.InstitutionProfileDescriptions;
             }
 
-            EmailValidationField.ChangeEditTextBackground(colorId: 2131230839);
-            HomePhoneValidationField.ChangeEditTextBackground(colorId: 2131230839);
-            WorkPhoneValidationField.ChangeEditTextBackground(colorId: 2131230839);
-            MobilePhoneValidationField.ChangeEditTextBackground(colorId: 2131230839);
+            EmailValidationField.ChangeEditTextBackground(colorId: Resource.Drawable.master_data_edit_text_background);
+            HomePhoneValidationField.ChangeEditTextBackground(colorId: Resource.Drawable.master_data_edit_text_background);
+            WorkPhoneValidationField.ChangeEditTextBackground(colorId: Resource.Drawable.master_data_edit_text_background);
+            MobilePhoneValidationField.ChangeEditTextBackground(colorId: Resource.Drawable.master_data_edit_text_background);
 
             // The contact fields become editable only when the profile is in edit mode and the
             // current user may edit contact information.
