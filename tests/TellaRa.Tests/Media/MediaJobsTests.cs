@@ -151,7 +151,7 @@ public class MediaJobsTests
         using var app = StartInAlbum();
         app.Run("tap tv_titleRight");
         app.Run("row rvMoreOptions 1");
-        Assert.True(app.Phone.WaitFor(() => app.Phone.Shows("00:42")), app.Screen);
+        Assert.True(app.Phone.WaitFor(() => app.Screen.Contains("[importMediasRv] list (3 rows)")), app.Screen);
         app.Run("tap selectManySwitch");
         app.Run("row importMediasRv 0");
         app.Run("row importMediasRv 1");
