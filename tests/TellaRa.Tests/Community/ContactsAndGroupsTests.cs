@@ -75,7 +75,7 @@ public class ContactsAndGroupsTests
         using var app = TestApp.Start("Community/community.letters.run.json").SignIn();
         app.Run("tap Contacts");
         app.Run("tap tvChar#2");
-        var selected = app.Phone.OnMain(() => TestApp.Views(app.Phone.Top.Window.DecorView).OfType<Android.Widget.TextView>()
+        var selected = app.Phone.OnMain(() => TestApp.Views(app.Phone.Top.Window.DecorView).OfType<TextView>()
             .Where(v => v.Id == Droid.Resource.Id.tvChar && v.Selected).Select(v => v.Text).ToList());
         Assert.Equal("C", Assert.Single(selected));
     }
