@@ -69,7 +69,8 @@ namespace Launcher
 
         public void OnMain(Action work) => OnMain(() => { work(); return true; });
 
-        /// <summary>Waits until the main thread has been idle and no web request has been open for QuietTime.</summary>
+        /// <summary>Waits until the main thread has been idle, no web request has been open and no queued worker
+        /// task has waited to start for QuietTime.</summary>
         public void WaitIdle(TimeSpan? max = null)
         {
             var until = DateTime.UtcNow + (max ?? MaxWait);
@@ -77,7 +78,7 @@ namespace Launcher
             while (DateTime.UtcNow < until)
             {
                 Thread.Sleep(50);
-                if (!Looper.MainLooper.IsIdleFor(TimeSpan.FromMilliseconds(50)) || HttpWatch.Open > 0) quietSince = DateTime.UtcNow;
+                if (!Looper.MainLooper.IsIdleFor(TimeSpan.FromMilliseconds(50)) || HttpWatch.Open > 0 || ThreadPool.PendingWorkItemCount > 0) quietSince = DateTime.UtcNow;
                 else if (DateTime.UtcNow - quietSince >= QuietTime) return;
             }
         }

@@ -865,16 +865,22 @@ namespace Android.Views
         internal override View FindViewTraversal(int id)
         {
             if (Id == id) return this;
-            foreach (var child in _children)
+            // By index, as Android walks its child array: a lookup from a worker thread while the main
+            // thread adds a view does not throw.
+            for (var i = 0; i < _children.Count; i++)
             {
-                var found = child.FindViewTraversal(id);
+                var found = GetChildAt(i)?.FindViewTraversal(id);
                 if (found != null) return found;
             }
             return null;
         }
 
-        internal override View FindViewWithTagTraversal(Java.Lang.Object tag) =>
-            base.FindViewWithTagTraversal(tag) ?? _children.Select(c => c.FindViewWithTagTraversal(tag)).FirstOrDefault(v => v != null);
+        internal override View FindViewWithTagTraversal(Java.Lang.Object tag)
+        {
+            var found = base.FindViewWithTagTraversal(tag);
+            for (var i = 0; found == null && i < _children.Count; i++) found = GetChildAt(i)?.FindViewWithTagTraversal(tag);
+            return found;
+        }
 
         internal override void DispatchAttached(bool attached)
         {

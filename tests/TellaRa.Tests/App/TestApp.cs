@@ -92,6 +92,8 @@ public sealed class TestApp : IDisposable
         Run("type appOnboardingPinFieldReentry " + pin);
         Run("tap nextOnboardingButton");
         Assert.True(Phone.WaitFor(() => Phone.Top?.GetType().Name == "MainActivity"), "no main page after sign-in:\n" + Phone.Screen());
+        // The main page may come up after the last step's wait: its start (the profile bar's lookups among it) settles before the first touch.
+        Phone.WaitIdle();
         return this;
     }
 
